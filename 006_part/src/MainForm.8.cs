@@ -1,0 +1,407 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+
+public sealed partial class MainForm : Form
+{
+    private void RunTransfer()
+    {
+        bool[] flagArray = new bool[AppState.chartsInGroup];
+        // A cell edit still in progress is committed so that the values read later include it.
+        if (this.dataGrid.IsCurrentCellInEditMode)
+        {
+            this.dataGrid.EndEdit();
+        }
+        // The run goes ahead only while isBusy is true.
+        if (!this.isBusy)
+        {
+            MessageBox.Show(this, StringTable.DecodeConstString(218848130), StringTable.DecodeConstString(218848192), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+            return;
+        }
+        if (!this.HasSelectedRows())
+        {
+            MessageBox.Show(this, StringTable.DecodeConstString(218855905), StringTable.DecodeConstString(218855896), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+            return;
+        }
+        // At least nrBackupsMin backups are needed before anything is written.
+        if (AppState.nrBackups < AppState.nrBackupsMin)
+        {
+            MessageBox.Show(this, StringTable.DecodeConstString(218856041) + Environment.NewLine + StringTable.DecodeConstString(218856112), StringTable.DecodeConstString(218856186), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+            return;
+        }
+        this.dataGrid.Columns[this.columnIndexes[ColumnKey.Data_BackupAuto]].Visible = false;
+        this.dataGrid.Columns[this.columnIndexes[ColumnKey.Data_RestoreAuto]].Visible = false;
+        this.dataGrid.Columns[this.columnIndexes[ColumnKey.Data_BackupAutoFileName]].Visible = false;
+        this.dataGrid.Columns[this.columnIndexes[ColumnKey.Data_BackupManualFileName]].Visible = false;
+        this.dataGrid.Columns[this.columnIndexes[ColumnKey.Data_RestoreAutoFileName]].Visible = false;
+        this.dataGrid.Columns[this.columnIndexes[ColumnKey.Data_RestoreManualFileName]].Visible = false;
+        this.dataGrid.Columns[this.columnIndexes[ColumnKey.Data_CalibrationManualReadingsFileName]].Visible = false;
+        this.dataGrid.Columns[this.columnIndexes[ColumnKey.Data_CalibrationAutoReadingsFileName]].Visible = false;
+        this.dataGrid.Columns[this.columnIndexes[ColumnKey.Data_BackupAutoFileName]].Visible = false;
+        this.iconProgress.Image = ResourceBitmaps.Bitmap16();
+        this.firstIconPicture.Image = ResourceBitmaps.Bitmap15();
+        this.dataGrid.ClearSelection();
+        // Controls stay disabled for the whole transfer. The lines after it enable them again
+        // whether it succeeded or failed.
+        this.SetControlsEnabled(false);
+        this.Cursor = Cursors.WaitCursor;
+        // The returned count is compared with chartsInGroup and scales the progress bar. flagArray
+        // is filled in place.
+        int smoothedLayers = this.CollectCheckedRows(ref flagArray);
+        this.progressBar.Value = 0;
+        // The unit count is 5 fixed plus 12 per checked row, so 3 rows give 41. One more is added
+        // when every row is checked, otherwise one per checked row, so 3 of 4 rows give 44.
+        // RunStep and ExecuteActions also receive the bar.
+        this.progressBar.Maximum = 5 + (12 * smoothedLayers);
+        this.progressBar.Visible = true;
+        this.progressBar.Step = 1;
+        if (smoothedLayers == AppState.chartsInGroup)
+        {
+            this.progressBar.Maximum++;
+        }
+        else
+        {
+            this.progressBar.Maximum += smoothedLayers;
+        }
+        // A failure only swaps the icon; the cleanup below runs in both cases.
+        if (!this.TransferSelectedRows(flagArray))
+        {
+            this.iconProgress.Image = ResourceBitmaps.Bitmap07();
+        }
+        // In this mode listening is stopped after each channel's measurement, so it is started
+        // again here.
+        if (AppState.skipColorimeter)
+        {
+            this.StartListening();
+        }
+        this.SetControlsEnabled(true);
+        this.ShowBusyOverlay(false, string.Empty, false);
+        this.Cursor = Cursors.Default;
+        this.Enabled = true;
+        this.progressBar.Visible = false;
+    }
+
+    private bool TransferSelectedRows(bool[] flagArray)
+    {
+        string[] strArray;
+        // One reply buffer is shared by every saveVariable call. Each call overwrites it, so a
+        // reply must be used before the next call.
+        string str = string.Empty;
+        RunStatus continueWithColorimeter;
+        int index = 0;
+        // Every checked row is validated before anything goes to the device. A failed check or a
+        // No answer here leaves the device untouched.
+        while (index < AppState.chartsInGroup)
+        {
+            float hue;
+            if (flagArray[index])
+            {
+                // Any zero start or end value stops the whole run, with no option to go on.
+                // Convert.ToDecimal turns a null cell into 0, so an empty cell also stops it.
+                if ((Convert.ToDecimal(this.dataGrid.Rows[index].Cells[this.columnIndexes[ColumnKey.Data_ColorAtStart_Red]].Value) == 0M) || (Convert.ToDecimal(this.dataGrid.Rows[index].Cells[this.columnIndexes[ColumnKey.Data_ColorAtEnd_Red]].Value) == 0M) || (Convert.ToDecimal(this.dataGrid.Rows[index].Cells[this.columnIndexes[ColumnKey.Data_ColorAtStart_Green]].Value) == 0M) || (Convert.ToDecimal(this.dataGrid.Rows[index].Cells[this.columnIndexes[ColumnKey.Data_ColorAtEnd_Green]].Value) == 0M) || (Convert.ToDecimal(this.dataGrid.Rows[index].Cells[this.columnIndexes[ColumnKey.Data_ColorAtStart_Blue]].Value) == 0M) || (Convert.ToDecimal(this.dataGrid.Rows[index].Cells[this.columnIndexes[ColumnKey.Data_ColorAtEnd_Blue]].Value) == 0M))
+                {
+                    MessageBox.Show(this, StringTable.DecodeConstString(218846297) + Environment.NewLine + StringTable.DecodeConstString(218848297), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    return false;
+                }
+                // Color.GetHue gives degrees from 0 to 360. For red only the upper bound is
+                // tested, so a hue of 350 warns just as 90 does. Each hue warning can be
+                // overridden with Yes.
+                Color color = HueCalculator.rgb2Hue(Convert.ToDouble(this.dataGrid.Rows[index].Cells[this.columnIndexes[ColumnKey.Data_ColorAtStart_Red]].Value), Convert.ToDouble(this.dataGrid.Rows[index].Cells[this.columnIndexes[ColumnKey.Data_ColorAtEnd_Red]].Value));
+                hue = color.GetHue();
+                if (hue > 70f)
+                {
+                    // Row numbers in these messages are 1-based.
+                    string[] textArray1 = new string[] { StringTable.DecodeConstString(218848360), (index + 1).ToString(), StringTable.DecodeConstString(218848426), Environment.NewLine, StringTable.DecodeConstString(218856713) };
+                    if (MessageBox.Show(this, string.Concat(textArray1), StringTable.DecodeConstString(218848432), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
+                    {
+                        return false;
+                    }
+                }
+                // The green window of 75–180 and the blue window of 170–290 overlap between 170
+                // and 180.
+                color = HueCalculator.rgb2Hue(Convert.ToDouble(this.dataGrid.Rows[index].Cells[this.columnIndexes[ColumnKey.Data_ColorAtStart_Green]].Value), Convert.ToDouble(this.dataGrid.Rows[index].Cells[this.columnIndexes[ColumnKey.Data_ColorAtEnd_Green]].Value));
+                hue = color.GetHue();
+                if ((hue < 75f) || (hue > 180f))
+                {
+                    string[] textArray2 = new string[] { StringTable.DecodeConstString(218848415), (index + 1).ToString(), StringTable.DecodeConstString(218848479), Environment.NewLine, StringTable.DecodeConstString(218856713) };
+                    if (MessageBox.Show(this, string.Concat(textArray2), StringTable.DecodeConstString(218848432), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
+                    {
+                        return false;
+                    }
+                }
+                color = HueCalculator.rgb2Hue(Convert.ToDouble(this.dataGrid.Rows[index].Cells[this.columnIndexes[ColumnKey.Data_ColorAtStart_Blue]].Value), Convert.ToDouble(this.dataGrid.Rows[index].Cells[this.columnIndexes[ColumnKey.Data_ColorAtEnd_Blue]].Value));
+                hue = color.GetHue();
+                if ((hue < 170f) || (hue > 290f))
+                {
+                    string[] textArray3 = new string[] { StringTable.DecodeConstString(218848571), (index + 1).ToString(), StringTable.DecodeConstString(218848634), Environment.NewLine, StringTable.DecodeConstString(218856713) };
+                    if (MessageBox.Show(this, string.Concat(textArray3), StringTable.DecodeConstString(218848432), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
+                    {
+                        return false;
+                    }
+                }
+            }
+            index++;
+        }
+        this.ShowBusyOverlay(true, StringTable.DecodeConstString(218849368), false);
+        index = 0;
+        // Each checked row gets one command with a 3000 ms timeout and one progress step. Any
+        // failure aborts before measuring starts.
+        while (index < AppState.chartsInGroup)
+        {
+            if (flagArray[index])
+            {
+                this.statusLabel2.Text = StringTable.DecodeConstString(218848577) + (index + 1).ToString();
+                if (!AppState.saveVariable(ref AppState.atmel, StringTable.DecodeConstString(218835691) + (index + 1).ToString(StringTable.DecodeConstString(218837633)), ref str, 3000))
+                {
+                    MessageBox.Show(this, StringTable.DecodeConstString(218848699), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    return false;
+                }
+                this.progressBar.PerformStep();
+            }
+            index++;
+        }
+        this.statusLabel2.Text = StringTable.DecodeConstString(218848668);
+        index = 0;
+        // This second command per row adds no step per row; the progress bar advances once for the
+        // whole loop, after it.
+        while (index < AppState.chartsInGroup)
+        {
+            if (flagArray[index] && !AppState.saveVariable(ref AppState.atmel, StringTable.DecodeConstString(218852882) + (index + 1).ToString(StringTable.DecodeConstString(218837633)) + StringTable.DecodeConstString(218846668), ref str, 1500))
+            {
+                MessageBox.Show(this, StringTable.DecodeConstString(218846674) + (index + 1).ToString(StringTable.DecodeConstString(218837633)), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                return false;
+            }
+            index++;
+        }
+        this.progressBar.PerformStep();
+        AppState.deviceFW = ProcessMode.MUNKI;
+        this.ResetRowFlags();
+        // The channel order here fixes the slot layout of strArray4 and which argument is taken
+        // from textArray14.
+        string[] strArray2 = new string[] { StringTable.DecodeConstString(218854070), StringTable.DecodeConstString(218854028), StringTable.DecodeConstString(218854040) };
+        // Holds the second reply of each checked row for each channel, at slot chartsInGroup ×
+        // channel + (row − 1). With three channels the 60 slots cover at most 20 rows per group.
+        // For example, chartsInGroup 8, channel 2 and row 3 land in slot 18.
+        string[] strArray4 = new string[60];
+        int channel = 0;
+        while (channel < strArray2.Length)
+        {
+            if (this.openOutputCheckBox.Checked)
+            {
+                string[] textArray14 = new string[] { StringTable.DecodeConstString(218847260), StringTable.DecodeConstString(218847342), StringTable.DecodeConstString(218847352) };
+                // The argument array needs one entry per channel, in the same order as strArray2.
+                // Process.Start does not wait for the program, so the 400 ms pause is the only
+                // delay before measuring.
+                Process.Start(Path.GetFullPath(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), StringTable.DecodeConstString(218847306))), StringTable.DecodeConstString(218847314) + textArray14[channel]);
+                Thread.Sleep(400);
+            }
+            this.statusLabel2.Text = StringTable.DecodeConstString(218847469) + strArray2[channel] + StringTable.DecodeConstString(218830810);
+            if (!AppState.skipColorimeter)
+            {
+                // When the output box is checked the user is not asked. Only the unchecked path
+                // can be cancelled here.
+                if (!this.openOutputCheckBox.Checked && (MessageBox.Show(this, StringTable.DecodeConstString(218847419) + strArray2[channel] + StringTable.DecodeConstString(218848766), StringTable.DecodeConstString(218847382) + strArray2[channel], MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk) == DialogResult.Cancel))
+                {
+                    return false;
+                }
+                this.statusLabel2.Text = StringTable.DecodeConstString(218855620);
+                this.ShowBusyOverlay(true, StringTable.DecodeConstString(218855620), false);
+                continueWithColorimeter = this.RunStep(ref this.progressBar);
+            }
+            else
+            {
+                this.ackPending = true;
+                this.ShowBusyOverlay(true, StringTable.DecodeConstString(218847419) + strArray2[channel] + StringTable.DecodeConstString(218848707), true);
+                this.statusLabel2.Text = StringTable.DecodeConstString(218849696);
+                this.StartListening();
+                this.cancelRequested = false;
+                this.stopEvent.Reset();
+                // This polls every 5 ms and pumps messages in between, so the overlay stays
+                // responsive and a cancel can set cancelRequested. stopEvent is reset above so
+                // that a signal left over from an earlier channel cannot end this wait at once.
+                while (!this.stopEvent.WaitOne(5) && !this.cancelRequested)
+                {
+                    Application.DoEvents();
+                }
+                if (this.cancelRequested)
+                {
+                    return false;
+                }
+                this.ShowBusyOverlay(false, string.Empty, false);
+                continueWithColorimeter = this.ExecuteActions(ref this.progressBar);
+            }
+            // Any status other than 0 from RunStep or ExecuteActions ends the run, after the row
+            // states are refreshed.
+            if (continueWithColorimeter != 0)
+            {
+                this.RefreshRowStates();
+                this.ShowActionWarning(continueWithColorimeter);
+                return false;
+            }
+            this.UpdateRowValues(true);
+            if (AppState.skipColorimeter)
+            {
+                this.StopListening();
+            }
+            // Row numbers here and in the write phase are 1-based, while flagArray and records
+            // stay 0-based.
+            index = 1;
+            while (index <= AppState.chartsInGroup)
+            {
+                if (flagArray[index - 1])
+                {
+                    if (!AppState.saveVariable(ref AppState.atmel, StringTable.DecodeConstString(218834976) + index.ToString(StringTable.DecodeConstString(218837633)), ref str, 1500))
+                    {
+                        MessageBox.Show(this, StringTable.DecodeConstString(218848820) + index.ToString(StringTable.DecodeConstString(218837633)), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        return false;
+                    }
+                    int num18 = 0;
+                    if (!int.TryParse(str, out num18))
+                    {
+                        MessageBox.Show(this, StringTable.DecodeConstString(218848888) + index.ToString(StringTable.DecodeConstString(218837633)) + StringTable.DecodeConstString(218837917) + Environment.NewLine + StringTable.DecodeConstString(218848855), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        return false;
+                    }
+                    // Besides a non-numeric reply, 0 and 999999 are rejected, each with its own
+                    // message.
+                    if (num18 == 0)
+                    {
+                        MessageBox.Show(this, StringTable.DecodeConstString(218848896) + index.ToString(StringTable.DecodeConstString(218837633)) + StringTable.DecodeConstString(218837917) + Environment.NewLine + StringTable.DecodeConstString(218848855), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        return false;
+                    }
+                    if (num18 == 999999)
+                    {
+                        MessageBox.Show(this, StringTable.DecodeConstString(218849009) + index.ToString(StringTable.DecodeConstString(218837633)) + StringTable.DecodeConstString(218837917) + Environment.NewLine + StringTable.DecodeConstString(218848855), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        return false;
+                    }
+                    // This parses the reply already checked as num18 a second time. It runs once
+                    // per channel, so the field ends up with the value read for the last channel.
+                    int.TryParse(str, out this.records[index - 1].deviceFrameStart);
+                    if (!AppState.saveVariable(ref AppState.atmel, StringTable.DecodeConstString(218849057) + index.ToString(StringTable.DecodeConstString(218837633)), ref str, 1500))
+                    {
+                        MessageBox.Show(this, StringTable.DecodeConstString(218849073) + index.ToString(StringTable.DecodeConstString(218837633)), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        return false;
+                    }
+                    // The write phase reads this slot back with the same formula, using the
+                    // channel as the multiplier.
+                    int num23 = (AppState.chartsInGroup * channel) + (index - 1);
+                    strArray4[num23] = str;
+                }
+                index++;
+            }
+            // This is asked after each channel. No stops the run before the next channel is
+            // measured and before anything is written.
+            if (this.ShowRangeWarning(AppState.isDebugOn, true) == DialogResult.No)
+            {
+                return false;
+            }
+            channel++;
+        }
+        // Writing starts only after all three channels have been measured for every checked row.
+        this.ShowBusyOverlay(true, StringTable.DecodeConstString(218850266), false);
+        index = 1;
+        while (index <= AppState.chartsInGroup)
+        {
+            if (flagArray[index - 1])
+            {
+                int[] numArray = new int[] { this.columnIndexes[ColumnKey.Data_ColorAtStart_Red], this.columnIndexes[ColumnKey.Data_ColorAtStart_Green], this.columnIndexes[ColumnKey.Data_ColorAtStart_Blue] };
+                int[] numArray2 = new int[] { this.columnIndexes[ColumnKey.Data_ColorAtEnd_Red], this.columnIndexes[ColumnKey.Data_ColorAtEnd_Green], this.columnIndexes[ColumnKey.Data_ColorAtEnd_Blue] };
+                int[] numArray3 = new int[] { this.columnIndexes[ColumnKey.Data_FrameDelta_Red], this.columnIndexes[ColumnKey.Data_FrameDelta_Green], this.columnIndexes[ColumnKey.Data_FrameDelta_Blue] };
+                int num24 = 0;
+                while (num24 < strArray2.Length)
+                {
+                    // The stored reply must have at least three space-separated fields, because
+                    // fields 0, 1 and 2 feed the three commands below. A double space gives an
+                    // empty field, which is sent as it is.
+                    strArray = strArray4[(AppState.chartsInGroup * num24) + (index - 1)].Split(new char[] { ' ' });
+                    this.statusLabel2.Text = StringTable.DecodeConstString(218847667) + strArray2[num24] + StringTable.DecodeConstString(218830810);
+                    if (!AppState.saveVariable(ref AppState.atmel, StringTable.DecodeConstString(218849125) + strArray2[num24] + StringTable.DecodeConstString(218847724) + index.ToString(StringTable.DecodeConstString(218837633)) + strArray[0], ref str, 5000))
+                    {
+                        MessageBox.Show(this, StringTable.DecodeConstString(218849139) + strArray2[num24] + StringTable.DecodeConstString(218849108), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        return false;
+                    }
+                    Thread.Sleep(120);
+                    if (!AppState.saveVariable(ref AppState.atmel, StringTable.DecodeConstString(218849125) + strArray2[num24] + StringTable.DecodeConstString(218847716) + index.ToString(StringTable.DecodeConstString(218837633)) + strArray[1], ref str, 5000))
+                    {
+                        MessageBox.Show(this, StringTable.DecodeConstString(218849187) + strArray2[num24] + StringTable.DecodeConstString(218849108), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        return false;
+                    }
+                    Thread.Sleep(120);
+                    if (!AppState.saveVariable(ref AppState.atmel, StringTable.DecodeConstString(218849125) + strArray2[num24] + StringTable.DecodeConstString(218838390) + index.ToString(StringTable.DecodeConstString(218837633)) + strArray[2], ref str, 5000))
+                    {
+                        MessageBox.Show(this, StringTable.DecodeConstString(218849156) + strArray2[num24] + StringTable.DecodeConstString(218849108), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        return false;
+                    }
+                    Thread.Sleep(120);
+                    this.progressBar.PerformStep();
+                    num24++;
+                }
+                // Start, end and delta for each channel come from the grid as it stands after
+                // UpdateRowValues.
+                int index3 = 0;
+                while (index3 < strArray2.Length)
+                {
+                    this.statusLabel2.Text = StringTable.DecodeConstString(218847740) + index.ToString() + StringTable.DecodeConstString(218830810);
+                    double result = 0d;
+                    // If the cell text does not parse, result stays 0 and 0 is sent. Every comma
+                    // is replaced by a dot, so a decimal comma from the current culture reaches
+                    // the device as a dot.
+                    double.TryParse(AppState.fixDecimalSeparator(this.dataGrid.Rows[index - 1].Cells[numArray[index3]].Value.ToString()), out result);
+                    if (!AppState.saveVariable(ref AppState.atmel, StringTable.DecodeConstString(218847707) + strArray2[index3] + StringTable.DecodeConstString(218838467) + index.ToString(StringTable.DecodeConstString(218837633)) + result.ToString(StringTable.DecodeConstString(218847703)).Replace(',', '.'), ref str, 10000))
+                    {
+                        MessageBox.Show(this, StringTable.DecodeConstString(218847776) + strArray2[index3] + StringTable.DecodeConstString(218847772) + index.ToString(StringTable.DecodeConstString(218837633)), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        return false;
+                    }
+                    Thread.Sleep(120);
+                    result = 0d;
+                    double.TryParse(AppState.fixDecimalSeparator(this.dataGrid.Rows[index - 1].Cells[numArray2[index3]].Value.ToString()), out result);
+                    if (!AppState.saveVariable(ref AppState.atmel, StringTable.DecodeConstString(218847707) + strArray2[index3] + StringTable.DecodeConstString(218838491) + index.ToString(StringTable.DecodeConstString(218837633)) + result.ToString(StringTable.DecodeConstString(218847703)).Replace(',', '.'), ref str, 10000))
+                    {
+                        MessageBox.Show(this, StringTable.DecodeConstString(218847843) + strArray2[index3] + StringTable.DecodeConstString(218847772) + index.ToString(StringTable.DecodeConstString(218837633)), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        return false;
+                    }
+                    Thread.Sleep(120);
+                    this.progressBar.PerformStep();
+                    result = 0d;
+                    double.TryParse(AppState.fixDecimalSeparator(this.dataGrid.Rows[index - 1].Cells[numArray3[index3]].Value.ToString()), out result);
+                    // The delta uses its own number format, not the one used for start and end.
+                    string str2 = StringTable.DecodeConstString(218847707) + strArray2[index3] + StringTable.DecodeConstString(218838577) + index.ToString(StringTable.DecodeConstString(218837633)) + result.ToString(StringTable.DecodeConstString(218840946)).Replace(',', '.');
+                    if (!AppState.saveVariable(ref AppState.atmel, str2, ref str, 10000))
+                    {
+                        MessageBox.Show(this, StringTable.DecodeConstString(218847839) + strArray2[index3] + StringTable.DecodeConstString(218847772) + index.ToString(StringTable.DecodeConstString(218837633)), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        return false;
+                    }
+                    Thread.Sleep(120);
+                    this.progressBar.PerformStep();
+                    index3++;
+                }
+                this.statusLabel2.Text = StringTable.DecodeConstString(218849273) + index.ToString() + StringTable.DecodeConstString(218830810);
+                if (!AppState.saveVariable(ref AppState.atmel, StringTable.DecodeConstString(218849238) + index.ToString(StringTable.DecodeConstString(218837633)), ref str, 5000))
+                {
+                    MessageBox.Show(this, StringTable.DecodeConstString(218841120) + index.ToString(StringTable.DecodeConstString(218837633)), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    return false;
+                }
+                Thread.Sleep(300);
+                this.progressBar.PerformStep();
+                // A row is marked DataWritten only after its final command succeeds. Rows finished
+                // before a later failure keep that mark.
+                AppState.tableData[index - 1].sessionPhase = RowStatus.DataWritten;
+            }
+            index++;
+        }
+        if (this.openOutputCheckBox.Checked)
+        {
+            Process.Start(Path.GetFullPath(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), StringTable.DecodeConstString(218847306))), StringTable.DecodeConstString(218848025));
+            Thread.Sleep(400);
+        }
+        AppState.writeLog(ref AppState.atmel, AppState.sessionInfo);
+        // The log and these flags are set only once every checked row has been written.
+        this.isCompleted = true;
+        this.isBusy2 = false;
+        this.iconProgress.Image = ResourceBitmaps.Bitmap14();
+        MessageBox.Show(this, StringTable.DecodeConstString(218848066), StringTable.DecodeConstString(218848179), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+        return true;
+    }
+}

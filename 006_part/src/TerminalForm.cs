@@ -1,0 +1,735 @@
+using System;
+using System.Drawing;
+using System.Drawing.Printing;
+using System.IO.Ports;
+using System.Linq;
+using System.Windows.Forms;
+
+public sealed class TerminalForm : Form
+{
+  /// <summary>
+  /// historyState is -1 after load, 0 after a send or typing, 1 after Up and 2 after Down. Down
+  /// does nothing at 0, and the first Up after typing shows history[0] without advancing.
+  /// </summary>
+  int historyCount, historyIndex, historyState;
+
+  int indicatorTicks;
+
+  string[] printLines;
+
+  int printLineIndex, printCharOffset;
+
+  string[] history = new string[40];
+
+  private Timer pollTimer = new Timer();
+
+  private Timer indicatorTimer = new Timer();
+
+  System.ComponentModel.IContainer components;
+
+  private Label infoLabel;
+
+  private Button saveButton;
+
+  private Button printButton;
+
+  private Button clearButton;
+
+  private Label headerLabel;
+
+  private RichTextBox outputBox;
+
+  private TextBox inputBox;
+
+  private PictureBox activityIcon;
+
+  private SaveFileDialog saveFileDialog;
+
+  private PrintDialog printDialog;
+
+  private PrintDocument printDocument;
+
+  private ToolTip toolTip;
+
+  public Button closeButton;
+
+  private PictureBox receiveIcon;
+
+  private PictureBox sendIcon;
+
+  private PictureBox idleIcon;
+  public TerminalForm()
+  {
+    InitializeComponent();
+
+    if (!AppState.UsesSerialPort)
+    {
+      BackColor = Color.FromArgb(240, 240, 240);
+      AppState.ApplyStyle(Controls);
+    }
+
+    indicatorTimer.Enabled = false;
+    indicatorTimer.Interval = 10;
+    indicatorTimer.Tick += RefreshUpYellow;
+
+    printDocument.PrintPage += new PrintPageEventHandler(PrintDocumentPage);
+
+    if (AppState.UsesSerialPort)
+    {
+      AppState.Source.LineReceived = new DataSource.LineCallback(SerialDataReceived);
+      AppState.Source.SetReceiving(false);
+    }
+    else
+    {
+      AppState.Source.SetReceiving(false);
+      pollTimer.Enabled = false;
+      pollTimer.Interval = 60;
+      pollTimer.Tick += RefreshTextBox;
+      AppState.ApplyStyle(Controls);
+    }
+  }
+
+  void FormLoad(object b, EventArgs a)
+  {
+    historyIndex = 0;
+    historyState = -1;
+    outputBox.Text = StringTable.Get(218889137);
+  }
+
+  /// <summary>
+  /// indicatorTicks counts down in milliseconds by the timer interval. 100 gives about ten 10 ms
+  /// ticks before the idle image returns.
+  /// </summary>
+  void RefreshUpYellow(object a, EventArgs b)
+  {
+    if (indicatorTicks > 0)
+    {
+      indicatorTicks -= indicatorTimer.Interval;
+    }
+    else
+    {
+      indicatorTimer.Enabled = false;
+      activityIcon.Image = idleIcon.Image;
+    }
+  }
+
+  void AppendReceivedText(string a)
+  {
+    // Serial data arrives on a port thread, so the call is re-posted to the UI thread before
+    // touching controls.
+    if (outputBox.InvokeRequired)
+    {
+      AppendTextHandler a1 = new AppendTextHandler(AppendReceivedText);
+      Invoke(a1, new object[] { a });
+      return;
+    }
+    outputBox.SelectionStart = outputBox.Text.Length;
+    outputBox.SelectionColor = Color.Blue;
+    outputBox.SelectedText = a;
+    outputBox.ScrollToCaret();
+    activityIcon.Image = receiveIcon.Image;
+    indicatorTicks = 100;
+    indicatorTimer.Enabled = true;
+  }
+
+  void SerialDataReceived(object a, SerialDataReceivedEventArgs b)
+  {
+    SerialPort a1 = (SerialPort)a;
+    if (a1.BytesToRead == 0)
+    {
+      return;
+    }
+    string r = a1.ReadExisting();
+    if (r.Length > 0)
+    {
+      r = r.Replace(StringTable.Get(218833787), string.Empty);
+      AppendReceivedText(r);
+    }
+  }
+
+  void RemoveDisplay(object a, EventArgs b)
+  {
+    if (MessageBox.Show(this, StringTable.Get(218889194), StringTable.Get(218889181), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+    {
+      outputBox.Text = string.Empty;
+    }
+    inputBox.Focus();
+  }
+
+  public void PrintOutput(object a, EventArgs b)
+  {
+    if (outputBox.Text.Length == 0)
+    {
+      MessageBox.Show(this, StringTable.Get(218889275), StringTable.Get(218889221), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+      inputBox.Focus();
+      return;
+    }
+
+    // The form stays disabled during the print dialog. The outer catch restores it if anything
+    // throws.
+    Enabled = false;
+    Cursor = Cursors.WaitCursor;
+    try
+    {
+      // Split treats '\r' and '\n' separately, and the print cursor is reset so every job starts
+      // from the first line.
+      printLines = outputBox.Text.Split(new char[] { '\r', '\n' });
+      printLineIndex = 0;
+      printCharOffset = 0;
+      if (PrinterSettings.InstalledPrinters.Count > 0)
+      {
+        printDialog.Document = printDocument;
+        if (printDialog.ShowDialog(this) == DialogResult.OK)
+        {
+          try
+          {
+            printDocument.Print();
+          }
+          catch (Exception err)
+          {
+            MessageBox.Show(err.Message, StringTable.Get(218837858), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+          }
+        }
+      }
+      else
+      {
+        MessageBox.Show(this, StringTable.Get(218889322), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+      }
+      Enabled = true;
+      Cursor = Cursors.Default;
+      inputBox.Focus();
+    }
+    catch
+    {
+      Enabled = true;
+      Cursor = Cursors.Default;
+      inputBox.Focus();
+    }
+  }
+
+  /// <summary>
+  /// Fields printLineIndex and printCharOffset persist between calls, so a page that sets
+  /// HasMorePages resumes at the next unprinted line. printCharOffset tracks the line's position in
+  /// outputBox.Text so the colour at that spot (blue received, black sent) becomes the brush
+  /// colour.
+  /// </summary>
+  void PrintDocumentPage(object a, PrintPageEventArgs b)
+  {
+    int x = b.MarginBounds.Left;
+    int y = b.MarginBounds.Top;
+    while (printLineIndex < printLines.Count())
+    {
+      if (printLines[printLineIndex].Length > 0)
+      {
+        outputBox.SelectionStart = printCharOffset;
+        Brush p = new SolidBrush(outputBox.SelectionColor);
+        b.Graphics.DrawString(printLines[printLineIndex], outputBox.Font, p, x, y);
+        printCharOffset = printCharOffset + printLines[printLineIndex].Length;
+        p.Dispose();
+      }
+      printLineIndex++;
+      // Adds one for the separator that Split consumed; "ab\ncd" puts "ab" at 0 and "cd" at 2+1=3.
+      // Empty entries from "\r\n" pairs still advance by one, matching their single character.
+      printCharOffset++;
+      y += 15;
+      if (y >= b.MarginBounds.Bottom)
+      {
+        b.HasMorePages = true;
+        return;
+      }
+    }
+    b.HasMorePages = false;
+  }
+
+  void SaveOutput(object a, EventArgs b)
+  {
+    if (outputBox.Text.Length == 0)
+    {
+      MessageBox.Show(this, StringTable.Get(218889275), StringTable.Get(218889221), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+      inputBox.Focus();
+      return;
+    }
+
+    Enabled = false;
+    Cursor = Cursors.WaitCursor;
+
+    saveFileDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+    saveFileDialog.Title = StringTable.Get(218889290);
+    saveFileDialog.Filter = StringTable.Get(218889305);
+
+    // Any result other than Cancel goes on to save.
+    if (saveFileDialog.ShowDialog(this) == DialogResult.Cancel)
+    {
+      Enabled = true;
+      Cursor = Cursors.Default;
+      return;
+    }
+
+    try
+    {
+      outputBox.SaveFile(saveFileDialog.FileName, RichTextBoxStreamType.PlainText);
+      inputBox.Focus();
+    }
+    catch (Exception err)
+    {
+      MessageBox.Show(this, StringTable.Get(218889448) + err.Message, StringTable.Get(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+      inputBox.Focus();
+    }
+    Enabled = true;
+    Cursor = Cursors.Default;
+  }
+
+  public void ResetHistoryCursor()
+  {
+    historyState = 0;
+  }
+
+  void Exit(object a, EventArgs b)
+  {
+    Close();
+  }
+
+  void KeyPress(object a, KeyPressEventArgs b)
+  {
+    bool f = false;
+    if (b.KeyChar == '\r')
+    {
+      if (inputBox.Text.Length == 0)
+      {
+        return;
+      }
+      // The placeholder shown at load is dropped on the first send.
+      if (outputBox.Text == StringTable.Get(218889137))
+      {
+        outputBox.Text = string.Empty;
+      }
+      outputBox.SelectionStart = outputBox.Text.Length;
+      outputBox.SelectionColor = Color.Black;
+      outputBox.SelectedText = inputBox.Text + StringTable.Get(218833316);
+      outputBox.ScrollToCaret();
+      activityIcon.Image = sendIcon.Image;
+      indicatorTicks = 150;
+      indicatorTimer.Enabled = true;
+      if (inputBox.Text.ToUpper() == StringTable.Get(218889466))
+      {
+        Close();
+        b.Handled = true;
+        return;
+      }
+
+      if (inputBox.Text.ToUpper().Contains(StringTable.Get(218889457)))
+      {
+        MessageBox.Show(this, StringTable.Get(218889411) + Environment.NewLine + StringTable.Get(218889479), StringTable.Get(218889538), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+        b.Handled = true;
+        return;
+      }
+
+      if (inputBox.Text.ToUpper() == StringTable.Get(218889557))
+      {
+        inputBox.Text = string.Empty;
+        if (MessageBox.Show(this, StringTable.Get(218889635), StringTable.Get(218889617), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+        {
+          outputBox.Clear();
+        }
+        inputBox.Focus();
+        b.Handled = true;
+        return;
+      }
+      // On a failed send the input is cleared, and the command is neither stored in history nor
+      // followed by receiving.
+      try
+      {
+        if (!f)
+          AppState.Source.Send(inputBox.Text);
+      }
+      catch
+      {
+        MessageBox.Show(this, StringTable.Get(218889702) + Environment.NewLine + StringTable.Get(218889766), StringTable.Get(218889753), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+        inputBox.Clear();
+
+        b.Handled = true;
+        return;
+      }
+      // Receiving or polling starts only after the first successful send. The constructor leaves
+      // both off.
+      if (AppState.UsesSerialPort)
+      {
+        AppState.Source.SetReceiving(true);
+      }
+      else
+      {
+        pollTimer.Enabled = true;
+      }
+      // Newest entry sits at index 0 and a repeat of the last command is not stored again. The
+      // shift drops the oldest at index 39 once all 40 slots are used, and historyCount stops at
+      // 40.
+      if (inputBox.Text != history[0])
+      {
+        if (historyCount > 0)
+        {
+          for (int i = history.Length - 1; i > 0; i--)
+          {
+            history[i] = history[i - 1];
+          }
+        }
+        if (historyCount < history.Length)
+        {
+          historyCount++;
+        }
+        history[0] = inputBox.Text;
+      }
+      historyIndex = 0;
+      historyState = 0;
+      inputBox.Clear();
+      outputBox.SelectionStart = outputBox.Text.Length;
+
+      b.Handled = true;
+      return;
+    }
+    // Pasted text goes straight into the selection and is not run through the character filter.
+    if (b.KeyChar == 22)
+    {  //Ctrl-V
+      if (Clipboard.ContainsText())
+      {
+        inputBox.SelectedText = Clipboard.GetText();
+      }
+      b.Handled = true;
+      return;
+    }
+
+    if (b.KeyChar == 24)
+    {  //Ctrl-X
+      if (inputBox.SelectedText.Length > 0)
+      {
+        Clipboard.SetText(inputBox.SelectedText);
+        inputBox.SelectedText = string.Empty;
+      }
+      b.Handled = true;
+      return;
+    }
+
+    // Only these characters reach the box: '#'..'&', '('..'+', '-'..'~' except '`', and controls
+    // below '\n' such as backspace. Space, '!', '"', '\'', ',', '`' and anything above '~' are
+    // swallowed by Handled below.
+    if ((b.KeyChar >= '#' && b.KeyChar <= '&') ||
+        (b.KeyChar >= '(' && b.KeyChar <= '+') ||
+        (b.KeyChar >= '-' && b.KeyChar <= '~' && b.KeyChar != '`') ||
+        b.KeyChar < '\n')
+    {
+      historyIndex = 0;
+      historyState = 0;
+      return;
+    }
+
+    b.Handled = true;
+  }
+  void KeyDown(object a, KeyEventArgs b)
+  {
+    if (b.KeyValue == 38)
+    {
+      if (historyCount == 0)
+      {
+        return;
+      }
+      if (historyState > 0 &&
+          historyCount > 1 &&
+          (historyIndex < (historyCount - 1)))
+      {
+        historyIndex++;
+      }
+      inputBox.Text = history[historyIndex];
+      inputBox.SelectionStart = history[historyIndex].Length;
+      historyState = 1;
+      b.Handled = true;
+      return;
+    }
+    if (b.KeyValue == 40)
+    {
+      if (historyCount == 0 ||
+          historyState == 0)
+      {
+        return;
+      }
+      if (historyCount > 1 &&
+          historyIndex > 0)
+      {
+        historyIndex--;
+      }
+      inputBox.Text = history[historyIndex];
+      inputBox.SelectionStart = history[historyIndex].Length;
+      historyState = 2;
+      b.Handled = true;
+    }
+  }
+
+  /// <summary>
+  /// Stops receiving or polling as the form closes.
+  /// </summary>
+  void Closing(object a, FormClosingEventArgs b)
+  {
+    if (AppState.UsesSerialPort)
+    {
+      AppState.Source.SetReceiving(false);
+      return;
+    }
+    pollTimer.Enabled = false;
+  }
+
+  /// <summary>
+  /// Tag holds the last key released here. A 'C' released right after the Control key (value 17)
+  /// still copies. A null or non-int Tag throws on the cast, and the empty catch ignores that.
+  /// </summary>
+  void OutputKeyUp(object a, KeyEventArgs b)
+  {
+    if (b.Control && (b.KeyValue == 'C' || b.KeyValue == 'c'))
+    {
+      if (outputBox.SelectedText.Length > 0)
+      {
+        Clipboard.SetText(outputBox.SelectedText);
+      }
+      outputBox.Tag = 0;
+    }
+    else
+    {
+      if (b.KeyValue == 'C' || b.KeyValue == 'c')
+      {
+        try
+        {
+          if (((int)outputBox.Tag) == 17)
+          {
+            Clipboard.SetText(outputBox.SelectedText);
+          }
+        }
+        catch
+        {
+        }
+        outputBox.Tag = 0;
+      }
+      else
+      {
+        outputBox.Tag = b.KeyValue;
+      }
+    }
+
+    b.Handled = true;
+  }
+
+  void RefreshTextBox(object a, EventArgs b)
+  {
+    pollTimer.Enabled = false;
+    string s = AppState.Source.ReadPending();
+    int k = s.Length;
+    if (k > 0)
+    {
+      // Poll interval shrinks as the backlog grows. 300 or more characters means 20 ms, 100 to 299
+      // means 32 ms, otherwise 40 ms, and 60 ms when nothing was pending.
+      if (k >= 300)
+      {
+        pollTimer.Interval = 20;
+      }
+      else if (k >= 100)
+      {
+        pollTimer.Interval = 32;
+      }
+      else
+      {
+        pollTimer.Interval = 40;
+      }
+
+      s = s.Replace(Convert.ToString((char)4), string.Empty);
+      k = s.Length;
+
+      outputBox.SelectionStart = outputBox.Text.Length;
+      outputBox.SelectionColor = Color.Blue;
+      outputBox.SelectedText = s;
+      outputBox.ScrollToCaret();
+
+      inputBox.Clear();
+
+      activityIcon.Image = receiveIcon.Image;
+      indicatorTicks = 100;
+      indicatorTimer.Enabled = true;
+    }
+    else
+    {
+      pollTimer.Interval = 60;
+    }
+    pollTimer.Enabled = true;
+  }
+
+  protected override void Dispose(bool a)
+  {
+    if (a && (components != null))
+    {
+      components.Dispose();
+    }
+    base.Dispose(a);
+  }
+
+  void InitializeComponent()
+  {
+    components = new System.ComponentModel.Container();
+    System.ComponentModel.ComponentResourceManager c = new System.ComponentModel.ComponentResourceManager(typeof(TerminalForm));
+    infoLabel = new Label();
+    headerLabel = new Label();
+    outputBox = new RichTextBox();
+    inputBox = new TextBox();
+    saveFileDialog = new SaveFileDialog();
+    printDialog = new PrintDialog();
+    printDocument = new PrintDocument();
+    toolTip = new ToolTip(components);
+    closeButton = new Button();
+    idleIcon = new PictureBox();
+    sendIcon = new PictureBox();
+    receiveIcon = new PictureBox();
+    activityIcon = new PictureBox();
+    clearButton = new Button();
+    printButton = new Button();
+    saveButton = new Button();
+    ((System.ComponentModel.ISupportInitialize)idleIcon).BeginInit();
+    ((System.ComponentModel.ISupportInitialize)sendIcon).BeginInit();
+    ((System.ComponentModel.ISupportInitialize)receiveIcon).BeginInit();
+    ((System.ComponentModel.ISupportInitialize)activityIcon).BeginInit();
+    SuspendLayout();
+    infoLabel.Location = new Point(288, 3);
+    infoLabel.Name = StringTable.Get(218831764);
+    infoLabel.Size = new Size(346, 32);
+    infoLabel.TabIndex = 0;
+    infoLabel.Text = StringTable.Get(218889848);
+    infoLabel.TextAlign = ContentAlignment.MiddleLeft;
+    headerLabel.Anchor = (AnchorStyles)(AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
+    headerLabel.BackColor = Color.Gray;
+    headerLabel.Font = new Font(StringTable.Get(218837038), 8.25f, FontStyle.Bold, GraphicsUnit.Point, (byte)0);
+    headerLabel.ForeColor = Color.White;
+    headerLabel.Location = new Point(0, 41);
+    headerLabel.Name = StringTable.Get(218831963);
+    headerLabel.Size = new Size(639, 20);
+    headerLabel.TabIndex = 6;
+    headerLabel.Text = StringTable.Get(218889983);
+    headerLabel.TextAlign = ContentAlignment.MiddleCenter;
+    outputBox.Anchor = (AnchorStyles)((((AnchorStyles.Top | AnchorStyles.Bottom) | AnchorStyles.Left) | AnchorStyles.Right));
+    outputBox.BackColor = SystemColors.Window;
+    outputBox.Font = new Font(StringTable.Get(218838622), 9f, FontStyle.Regular, GraphicsUnit.Point, (byte)0);
+    outputBox.Location = new Point(0, 61);
+    outputBox.Name = StringTable.Get(218889930);
+    outputBox.ReadOnly = true;
+    outputBox.Size = new Size(639, 317);
+    outputBox.TabIndex = 7;
+    outputBox.Text = string.Empty;
+    outputBox.KeyUp += new KeyEventHandler(OutputKeyUp);
+    inputBox.AcceptsReturn = true;
+    inputBox.AcceptsTab = true;
+    inputBox.Anchor = (AnchorStyles)(((AnchorStyles.Bottom | AnchorStyles.Left) | AnchorStyles.Right));
+    inputBox.BackColor = Color.FromArgb(253, 251, 255);
+    inputBox.Font = new Font(StringTable.Get(218838622), 9f, FontStyle.Regular, GraphicsUnit.Point, (byte)0);
+    inputBox.Location = new Point(4, 381);
+    inputBox.Name = StringTable.Get(218889944);
+    inputBox.Size = new Size(602, 21);
+    inputBox.TabIndex = 1;
+    inputBox.KeyDown += new KeyEventHandler(KeyDown);
+    inputBox.KeyPress += new KeyPressEventHandler(KeyPress);
+    printDialog.UseEXDialog = true;
+    closeButton.Image = (Image)c.GetObject(StringTable.Get(218890025));
+    closeButton.Location = new Point(214, 5);
+    closeButton.Name = StringTable.Get(218890034);
+    closeButton.Size = new Size(68, 30);
+    closeButton.TabIndex = 5;
+    closeButton.UseVisualStyleBackColor = true;
+    closeButton.Click += Exit;
+    idleIcon.Anchor = (AnchorStyles)(((AnchorStyles.Bottom | AnchorStyles.Right)));
+    idleIcon.Image = (Image)c.GetObject(StringTable.Get(218889997));
+    idleIcon.Location = new Point(612, 321);
+    idleIcon.Name = StringTable.Get(218890089);
+    idleIcon.Size = new Size(24, 23);
+    idleIcon.SizeMode = PictureBoxSizeMode.CenterImage;
+    idleIcon.TabIndex = 12;
+    idleIcon.TabStop = false;
+    idleIcon.Tag = string.Empty;
+    idleIcon.Visible = false;
+    sendIcon.Anchor = (AnchorStyles)(((AnchorStyles.Bottom | AnchorStyles.Right)));
+    sendIcon.Image = (Image)c.GetObject(StringTable.Get(218890099));
+    sendIcon.Location = new Point(552, 321);
+    sendIcon.Name = StringTable.Get(218890079);
+    sendIcon.Size = new Size(24, 23);
+    sendIcon.SizeMode = PictureBoxSizeMode.CenterImage;
+    sendIcon.TabIndex = 11;
+    sendIcon.TabStop = false;
+    sendIcon.Tag = string.Empty;
+    sendIcon.Visible = false;
+    receiveIcon.Anchor = (AnchorStyles)(((AnchorStyles.Bottom | AnchorStyles.Right)));
+    receiveIcon.Image = (Image)c.GetObject(StringTable.Get(218890145));
+    receiveIcon.Location = new Point(582, 321);
+    receiveIcon.Name = StringTable.Get(218890112);
+    receiveIcon.Size = new Size(24, 23);
+    receiveIcon.SizeMode = PictureBoxSizeMode.CenterImage;
+    receiveIcon.TabIndex = 10;
+    receiveIcon.TabStop = false;
+    receiveIcon.Tag = string.Empty;
+    receiveIcon.Visible = false;
+    activityIcon.Anchor = (AnchorStyles)(((AnchorStyles.Bottom | AnchorStyles.Right)));
+    activityIcon.Image = (Image)c.GetObject(StringTable.Get(218890217));
+    activityIcon.Location = new Point(612, 381);
+    activityIcon.Name = StringTable.Get(218890187);
+    activityIcon.Size = new Size(24, 23);
+    activityIcon.SizeMode = PictureBoxSizeMode.CenterImage;
+    activityIcon.TabIndex = 9;
+    activityIcon.TabStop = false;
+    activityIcon.Tag = string.Empty;
+    clearButton.Image = (Image)c.GetObject(StringTable.Get(218890195));
+    clearButton.Location = new Point(147, 5);
+    clearButton.Name = StringTable.Get(218882107);
+    clearButton.Size = new Size(68, 30);
+    clearButton.TabIndex = 4;
+    toolTip.SetToolTip(clearButton, StringTable.Get(218882057));
+    clearButton.UseVisualStyleBackColor = true;
+    clearButton.Click += RemoveDisplay;
+    printButton.Image = (Image)c.GetObject(StringTable.Get(218882073));
+    printButton.Location = new Point(80, 5);
+    printButton.Name = StringTable.Get(218882146);
+    printButton.Size = new Size(68, 30);
+    printButton.TabIndex = 3;
+    toolTip.SetToolTip(printButton, StringTable.Get(218882173));
+    printButton.UseVisualStyleBackColor = true;
+    printButton.Click += PrintOutput;
+    saveButton.Image = (Image)c.GetObject(StringTable.Get(218882121));
+    saveButton.Location = new Point(13, 5);
+    saveButton.Name = StringTable.Get(218882141);
+    saveButton.Size = new Size(68, 30);
+    saveButton.TabIndex = 2;
+    toolTip.SetToolTip(saveButton, StringTable.Get(218882223));
+    saveButton.UseVisualStyleBackColor = true;
+    saveButton.Click += SaveOutput;
+    AutoScaleDimensions = new SizeF(6f, 13f);
+    AutoScaleMode = AutoScaleMode.Font;
+    BackColor = SystemColors.ButtonFace;
+    ClientSize = new Size(639, 407);
+    Controls.Add(idleIcon);
+    Controls.Add(sendIcon);
+    Controls.Add(receiveIcon);
+    Controls.Add(closeButton);
+    Controls.Add(activityIcon);
+    Controls.Add(inputBox);
+    Controls.Add(outputBox);
+    Controls.Add(headerLabel);
+    Controls.Add(clearButton);
+    Controls.Add(printButton);
+    Controls.Add(saveButton);
+    Controls.Add(infoLabel);
+    Icon = (Icon)c.GetObject(StringTable.Get(218864833));
+    MaximizeBox = false;
+    MinimizeBox = false;
+    Name = StringTable.Get(218882234);
+    ShowInTaskbar = false;
+    StartPosition = FormStartPosition.CenterScreen;
+    Text = StringTable.Get(218882184);
+    FormClosing += new FormClosingEventHandler(Closing);
+    Load += new EventHandler(FormLoad);
+    ((System.ComponentModel.ISupportInitialize)idleIcon).EndInit();
+    ((System.ComponentModel.ISupportInitialize)sendIcon).EndInit();
+    ((System.ComponentModel.ISupportInitialize)receiveIcon).EndInit();
+    ((System.ComponentModel.ISupportInitialize)activityIcon).EndInit();
+    ResumeLayout(false);
+    PerformLayout();
+  }
+  delegate void AppendTextHandler(string tx);
+}
