@@ -1,0 +1,16 @@
+#!/usr/bin/env bash
+# Builds the solution and runs every test under Xvfb with xunit's console runner under Mono.
+# Prints "N passed, N failed, N skipped" on a line of its own and exits with the runner's code.
+set -u
+cd "$(dirname "$0")/.."
+dotnet build Suite.slnx -p:UseSharedCompilation=false -v q -nologo || exit 1
+runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
+rm -f Tests/results.xml
+xvfb-run -a mono "$runner" Tests/bin/Debug/net48/Tests.dll -noshadow -xml Tests/results.xml "$@"
+code=$?
+python3 - <<'PY' || code=${code/#0/1}
+import xml.etree.ElementTree as ET
+a = [e.attrib for e in ET.parse("Tests/results.xml").getroot().iter("assembly")]
+print("%d passed, %d failed, %d skipped" % tuple(sum(int(x[k]) for x in a) for k in ("passed", "failed", "skipped")))
+PY
+exit $code
