@@ -4,7 +4,7 @@ using System.Management;
 /// <summary>
 /// Static, mutable settings shared by all forms; a write from one form is seen everywhere.
 /// </summary>
-internal static class AppConfig
+internal static partial class AppConfig
 {
 	public static string SelectedPath;
 	public static DataSource Session = new DataSource();

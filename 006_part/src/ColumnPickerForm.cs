@@ -68,7 +68,7 @@ public sealed class ColumnPickerForm : Form
         if (!AppState.ny)
         {
             BackColor = Color.FromArgb(240, 240, 240);
-            AppState.oa(Controls);
+            AppState.ApplyClassicStyle(Controls);
             Height = button_OK.Top + button_OK.Height + 35;
         }
     } // Constructor

@@ -36,7 +36,7 @@ public sealed class ComponentSelectionForm : Form
         // the OK button.
         if (!AppState.ny) {
             this.BackColor = Color.FromArgb(240, 240, 240);
-            AppState.oa(this.Controls);
+            AppState.ApplyClassicStyle(this.Controls);
             this.Height = okButton.Top + okButton.Height + 35;
         }
     }

@@ -25,18 +25,18 @@ public sealed class LevelPickerForm : Form
         if (!AppState.ny)
         {
             BackColor = Color.FromArgb(240, 240, 240);
-            AppState.oa(Controls);
+            AppState.ApplyClassicStyle(Controls);
         }
     } // Constructor
 
     public void LoadLevel(object sender, EventArgs e)
     { // LoadLevel()
         // A stored level above 15 would give a track value below 1 and throw.
-        if (AppState.ml < 1)
+        if (AppState.FirmwareVersion < 1)
         { // default crunch
-            AppState.ml = 1;
+            AppState.FirmwareVersion = 1;
         } // default crunch
-        levelTrack.Value = 16 - AppState.ml;
+        levelTrack.Value = 16 - AppState.FirmwareVersion;
     } // LoadLevel()
 
     public void UpdateValueDisplay(object sender, EventArgs e)
@@ -60,7 +60,7 @@ public sealed class LevelPickerForm : Form
         try
         {
             // "d" writes the level as a plain integer.
-            if (!AppState.oa(ref AppState.nv, "" + (16 - levelTrack.Value).ToString("d"), ref error, 2500))
+            if (!AppState.SendCommand(ref AppState.Device, "" + (16 - levelTrack.Value).ToString("d"), ref error, 2500))
             { // send prompt when saving fails
                 MessageBox.Show(this, "Cannot write to selected directory:\r\nRestoring to last saved configuration ", "Preferences", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 this.Enabled = true;
@@ -68,7 +68,7 @@ public sealed class LevelPickerForm : Form
                 KeyPreview = true;
                 return;
             } // send prompt when saving fails
-            AppState.ml = 16 - levelTrack.Value;
+            AppState.FirmwareVersion = 16 - levelTrack.Value;
             DialogResult = DialogResult.OK;
         }
         catch
@@ -129,16 +129,16 @@ public sealed class LevelPickerForm : Form
         // 
         // valueDisplay
         // 
-        this.valueDisplay.aii(System.Windows.Forms.AutoScaleMode.None);
-        this.valueDisplay.aik(System.Drawing.Color.White);
-        this.valueDisplay.aii(System.Drawing.Color.LightGray);
-        this.valueDisplay.aij(System.Drawing.Color.LightGray);
-        this.valueDisplay.aii(true);
-        this.valueDisplay.aii(1);
-        this.valueDisplay.aij(1);
+        this.valueDisplay.SetAutoScaleMode(System.Windows.Forms.AutoScaleMode.None);
+        this.valueDisplay.SetFillColor(System.Drawing.Color.White);
+        this.valueDisplay.SetBorderColor(System.Drawing.Color.LightGray);
+        this.valueDisplay.SetHoverBorderColor(System.Drawing.Color.LightGray);
+        this.valueDisplay.SetRoundedCorners(true);
+        this.valueDisplay.SetBorderWidth(1);
+        this.valueDisplay.SetHoverBorderWidth(1);
         this.valueDisplay.Location = new System.Drawing.Point(42, 205);
         this.valueDisplay.Name = "label_CrunchValue";
-        this.valueDisplay.aik(3);
+        this.valueDisplay.SetCornerRadius(3);
         this.valueDisplay.Size = new System.Drawing.Size(51, 23);
         this.valueDisplay.TabIndex = 26;
         this.valueDisplay.Text = "0";

@@ -15,14 +15,14 @@ public sealed partial class MainForm : Form
         Enabled = false;
         Cursor = Cursors.WaitCursor;
 
-        if (AppState.nc)
+        if (AppState.AutoListen)
         {
             StopListening();
         }
 
         // Only MultiIncidence and MultiEmission ask for confirmation. No is the default button and
         // cancels the run, while every other mode goes straight on.
-        if (AppState.nf != AppState.EditionKind.MultiIncidence && AppState.nf != AppState.EditionKind.MultiEmission ||
+        if (AppState.Edition != AppState.EditionKind.MultiIncidence && AppState.Edition != AppState.EditionKind.MultiEmission ||
             MessageBox.Show(this, StringTable.ahu(218844499) + Environment.NewLine + StringTable.ahu(218856713), StringTable.ahu(218844623),
                             MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2) != DialogResult.No)
         {
@@ -40,35 +40,35 @@ public sealed partial class MainForm : Form
                 // Modes with no branch below open the report with both title arrays empty.
                 string[] columnTitles = new string[] { }, groupTitles = new string[] { };
 
-                if (AppState.nf == AppState.EditionKind.SingleEmission)
+                if (AppState.Edition == AppState.EditionKind.SingleEmission)
                 {
                     columnTitles = new string[] { StringTable.ahu(218844748) };
                 }
-                else if (AppState.nf == AppState.EditionKind.SingleIncidence)
+                else if (AppState.Edition == AppState.EditionKind.SingleIncidence)
                 {
                     columnTitles = new string[] { StringTable.ahu(218844741) };
                 }
-                else if (AppState.nf == AppState.EditionKind.Normalization)
+                else if (AppState.Edition == AppState.EditionKind.Normalization)
                 {
                     columnTitles = new string[] { StringTable.ahu(218828132) };
                 }
-                else if (AppState.nf == AppState.EditionKind.MultiCombined)
+                else if (AppState.Edition == AppState.EditionKind.MultiCombined)
                 {
                     // The three multi modes share two column titles and three group titles.
                     columnTitles = new string[] { StringTable.ahu(218844748), StringTable.ahu(218844741) };
                     groupTitles = new string[] { StringTable.ahu(218843983), StringTable.ahu(218843973), StringTable.ahu(218843985) };
                 }
-                else if (AppState.nf == AppState.EditionKind.MultiEmission)
+                else if (AppState.Edition == AppState.EditionKind.MultiEmission)
                 {
                     columnTitles = new string[] { StringTable.ahu(218844748), StringTable.ahu(218844741) };
                     groupTitles = new string[] { StringTable.ahu(218843983), StringTable.ahu(218843973), StringTable.ahu(218843985) };
                 }
-                else if (AppState.nf == AppState.EditionKind.MultiIncidence)
+                else if (AppState.Edition == AppState.EditionKind.MultiIncidence)
                 {
                     columnTitles = new string[] { StringTable.ahu(218844748), StringTable.ahu(218844741) };
                     groupTitles = new string[] { StringTable.ahu(218843983), StringTable.ahu(218843973), StringTable.ahu(218843985) };
                 }
-                else if (AppState.nf == AppState.EditionKind.ColorTable)
+                else if (AppState.Edition == AppState.EditionKind.ColorTable)
                 {
                     columnTitles = new string[] { StringTable.ahu(218844758) };
                 }
@@ -80,7 +80,7 @@ public sealed partial class MainForm : Form
             }
         }
 
-        if (AppState.nc)
+        if (AppState.AutoListen)
         {
             StartListening();
         }
@@ -94,7 +94,7 @@ public sealed partial class MainForm : Form
     {
         string response = string.Empty;
 
-        if (AppState.nc)
+        if (AppState.AutoListen)
         {
             StopListening();
         }
@@ -107,8 +107,8 @@ public sealed partial class MainForm : Form
             Cursor = Cursors.WaitCursor;
 
             // The entered value is sent with a prefix through AppState.oa, with 2000 passed
-            // through. If this fails, AppState.mq and the button text stay unchanged.
-            if (!AppState.oa(ref AppState.nv, StringTable.ahu(218844844) + input.aos, ref response, 2000))
+            // through. If this fails, AppState.FirmwareVersion and the button text stay unchanged.
+            if (!AppState.SendCommand(ref AppState.Device, StringTable.ahu(218844844) + input.aos, ref response, 2000))
             {
                 MessageBox.Show(this, StringTable.ahu(218844849) + Environment.NewLine + StringTable.ahu(218844901), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
@@ -118,39 +118,39 @@ public sealed partial class MainForm : Form
 
                 // The stored value and button text change only after the device exchange
                 // succeeded.
-                AppState.mq = input.aos;
-                currentValueButton.Text = AppState.mq.ToString();
+                AppState.FirmwareVersion = input.aos;
+                currentValueButton.Text = AppState.FirmwareVersion.ToString();
 
                 bool calculated = true;
 
                 // Only LampEmission copies each row's ol into the EmissionValue column and
                 // rehighlights it. Modes with no branch keep calculated as true, so icons and
                 // flags are still reset.
-                if (AppState.nf == AppState.EditionKind.LampEmission)
+                if (AppState.Edition == AppState.EditionKind.LampEmission)
                 {
                     calculated = AppState.oc(this);
                     if (calculated)
                     {
-                        for (int rowIndex = 0; rowIndex < AppState.mj; rowIndex++)
+                        for (int rowIndex = 0; rowIndex < AppState.ChannelCount; rowIndex++)
                         {
                             dataGrid.Rows[rowIndex].Cells[columnIndexes[AppState.ColumnKey.EmissionValue]].Value = AppState.mv[rowIndex].ol;
                             HighlightOutOfRange(rowIndex);
                         }
                     }
                 }
-                else if (AppState.nf == AppState.EditionKind.SingleIncidence)
+                else if (AppState.Edition == AppState.EditionKind.SingleIncidence)
                 {
                     calculated = AppState.od(this);
                 }
-                else if (AppState.nf == AppState.EditionKind.SingleEmission)
+                else if (AppState.Edition == AppState.EditionKind.SingleEmission)
                 {
                     calculated = AppState.oe(this);
                 }
-                else if (AppState.nf == AppState.EditionKind.ColorTable)
+                else if (AppState.Edition == AppState.EditionKind.ColorTable)
                 {
                     calculated = AppState.of(this);
                 }
-                else if (AppState.nf == AppState.EditionKind.Normalization)
+                else if (AppState.Edition == AppState.EditionKind.Normalization)
                 {
                     calculated = AppState.og(this);
                 }
@@ -160,12 +160,12 @@ public sealed partial class MainForm : Form
                     // Icons are refreshed before the process mode and row flags are cleared.
                     UpdateRowIcons();
 
-                    AppState.nt = AppState.ProcessMode.None;
+                    AppState.CurrentProcessMode = AppState.ProcessMode.None;
                     ResetRowFlags();
 
                     // Only rows ticked in cell 1 have their test counters set to 0 and their blink
                     // columns set to the placeholder text.
-                    for (int rowIndex = 0; rowIndex < AppState.mj; rowIndex++)
+                    for (int rowIndex = 0; rowIndex < AppState.ChannelCount; rowIndex++)
                     {
                         if ((bool)dataGrid.Rows[rowIndex].Cells[1].Value)
                         {
@@ -227,7 +227,7 @@ public sealed partial class MainForm : Form
 
         // This cleanup runs whether the dialog was confirmed or cancelled. It restores the
         // controls, the overlay, the cursor and the progress bar.
-        if (AppState.nc)
+        if (AppState.AutoListen)
         {
             StartListening();
         }
@@ -243,13 +243,13 @@ public sealed partial class MainForm : Form
     /// <summary>
     /// Sets each row's pass or fail icon from the current mode's rule; other modes leave the icons
     /// as they are. The icon is written only when the StatusIcon column exists, and AppState.mv
-    /// must hold at least AppState.mj entries.
+    /// must hold at least AppState.ChannelCount entries.
     /// </summary>
     void UpdateRowIcons()
     {
-        if (AppState.nf == AppState.EditionKind.LampEmission)
+        if (AppState.Edition == AppState.EditionKind.LampEmission)
         {
-            for (int rowIndex = 0; rowIndex < AppState.mj; rowIndex++)
+            for (int rowIndex = 0; rowIndex < AppState.ChannelCount; rowIndex++)
             {
                 // Pass only when ol is exactly 100.
                 Image icon = AppState.mv[rowIndex].ol == 100 ? passIcon.Image : failIcon.Image;
@@ -259,9 +259,9 @@ public sealed partial class MainForm : Form
                 }
             }
         }
-        else if (AppState.nf == AppState.EditionKind.SingleIncidence)
+        else if (AppState.Edition == AppState.EditionKind.SingleIncidence)
         {
-            for (int rowIndex = 0; rowIndex < AppState.mj; rowIndex++)
+            for (int rowIndex = 0; rowIndex < AppState.ChannelCount; rowIndex++)
             {
                 // Pass when om is 0 or 1.
                 Image icon = AppState.mv[rowIndex].om == 1 || AppState.mv[rowIndex].om == 0 ? passIcon.Image : failIcon.Image;
@@ -271,9 +271,9 @@ public sealed partial class MainForm : Form
                 }
             }
         }
-        else if (AppState.nf == AppState.EditionKind.SingleEmission)
+        else if (AppState.Edition == AppState.EditionKind.SingleEmission)
         {
-            for (int rowIndex = 0; rowIndex < AppState.mj; rowIndex++)
+            for (int rowIndex = 0; rowIndex < AppState.ChannelCount; rowIndex++)
             {
                 // Pass only when both oo and op are 0.
                 Image icon = AppState.mv[rowIndex].oo == 0 && AppState.mv[rowIndex].op == 0 ? passIcon.Image : failIcon.Image;
@@ -283,9 +283,9 @@ public sealed partial class MainForm : Form
                 }
             }
         }
-        else if (AppState.nf == AppState.EditionKind.ColorTable)
+        else if (AppState.Edition == AppState.EditionKind.ColorTable)
         {
-            for (int rowIndex = 0; rowIndex < AppState.mj; rowIndex++)
+            for (int rowIndex = 0; rowIndex < AppState.ChannelCount; rowIndex++)
             {
                 // Pass only when oq, os and ot are all 1.
                 Image icon = AppState.mv[rowIndex].oq == 1 && AppState.mv[rowIndex].os == 1 && AppState.mv[rowIndex].ot == 1 ? passIcon.Image : failIcon.Image;
@@ -295,9 +295,9 @@ public sealed partial class MainForm : Form
                 }
             }
         }
-        else if (AppState.nf == AppState.EditionKind.Normalization)
+        else if (AppState.Edition == AppState.EditionKind.Normalization)
         {
-            for (int rowIndex = 0; rowIndex < AppState.mj; rowIndex++)
+            for (int rowIndex = 0; rowIndex < AppState.ChannelCount; rowIndex++)
             {
                 // Pass only when ou is 0.
                 Image icon = AppState.mv[rowIndex].ou == 0 ? passIcon.Image : failIcon.Image;
@@ -522,7 +522,7 @@ public sealed partial class MainForm : Form
 
                         if (parts[column].Length > 0)
                         {
-                            isNumber = double.TryParse(AppState.asy(parts[column]), out number);
+                            isNumber = double.TryParse(AppState.NormalizeDecimal(parts[column]), out number);
                             stopScan = true;
 
                             for (slot = 0; slot < fir.Length; slot++)
@@ -578,7 +578,7 @@ public sealed partial class MainForm : Form
 
                     if (parts[column].Length > 0 && slot != -1)
                     {
-                        if (!double.TryParse(AppState.asy(parts[column]), out number))
+                        if (!double.TryParse(AppState.NormalizeDecimal(parts[column]), out number))
                         {
                             isDataRow = false;
                             break;
@@ -613,7 +613,7 @@ public sealed partial class MainForm : Form
         // option.
         if (fillSelectedOnly)
         {
-            for (rowIndex = 0; rowIndex < AppState.mj; rowIndex++)
+            for (rowIndex = 0; rowIndex < AppState.ChannelCount; rowIndex++)
             {
                 if ((bool)dataGrid.Rows[rowIndex].Cells[1].Value)
                 {
@@ -621,7 +621,7 @@ public sealed partial class MainForm : Form
                 }
             }
 
-            for (int lineIndex = row; lineIndex < AppState.ng.Count && rowIndex < AppState.mj; lineIndex++)
+            for (int lineIndex = row; lineIndex < AppState.ng.Count && rowIndex < AppState.ChannelCount; lineIndex++)
             {
                 parts = AppState.ng[lineIndex].Split(first);
 
@@ -655,8 +655,8 @@ public sealed partial class MainForm : Form
                     rowIndex++;
 
                     // This moves to the next ticked row. If none is left, rowIndex reaches
-                    // AppState.mj and the outer loop ends.
-                    for (; rowIndex < AppState.mj; rowIndex++)
+                    // AppState.ChannelCount and the outer loop ends.
+                    for (; rowIndex < AppState.ChannelCount; rowIndex++)
                     {
                         if ((bool)dataGrid.Rows[rowIndex].Cells[1].Value)
                         {
@@ -668,7 +668,7 @@ public sealed partial class MainForm : Form
         }
         else
         {
-            for (int lineIndex = row; lineIndex < AppState.ng.Count && rowIndex < AppState.mj; lineIndex++)
+            for (int lineIndex = row; lineIndex < AppState.ng.Count && rowIndex < AppState.ChannelCount; lineIndex++)
             {
                 parts = AppState.ng[lineIndex].Split(first);
 
@@ -799,12 +799,12 @@ public sealed partial class MainForm : Form
         options.Add(StringTable.ahu(218825927));
         columns.Add(columnIndexes[AppState.ColumnKey.Identifier]);
 
-        if (AppState.nf == AppState.EditionKind.LampEmission)
+        if (AppState.Edition == AppState.EditionKind.LampEmission)
         {
             options.Add(dataGrid.Columns[columnIndexes[AppState.ColumnKey.EmissionValue]].HeaderText);
             columns.Add(columnIndexes[AppState.ColumnKey.EmissionValue]);
         }
-        else if (AppState.nf == AppState.EditionKind.SingleEmission)
+        else if (AppState.Edition == AppState.EditionKind.SingleEmission)
         {
             options.Add(dataGrid.Columns[columnIndexes[AppState.ColumnKey.ValueB1]].HeaderText);
             columns.Add(columnIndexes[AppState.ColumnKey.ValueB1]);
@@ -812,17 +812,17 @@ public sealed partial class MainForm : Form
             options.Add(dataGrid.Columns[columnIndexes[AppState.ColumnKey.ValueC1]].HeaderText);
             columns.Add(columnIndexes[AppState.ColumnKey.ValueC1]);
         }
-        else if (AppState.nf == AppState.EditionKind.Normalization)
+        else if (AppState.Edition == AppState.EditionKind.Normalization)
         {
             options.Add(dataGrid.Columns[columnIndexes[AppState.ColumnKey.LevelValue]].HeaderText);
             columns.Add(columnIndexes[AppState.ColumnKey.LevelValue]);
         }
-        else if (AppState.nf == AppState.EditionKind.SingleIncidence)
+        else if (AppState.Edition == AppState.EditionKind.SingleIncidence)
         {
             options.Add(dataGrid.Columns[columnIndexes[AppState.ColumnKey.ValueA1]].HeaderText);
             columns.Add(columnIndexes[AppState.ColumnKey.ValueA1]);
         }
-        else if (AppState.nf == AppState.EditionKind.ColorTable)
+        else if (AppState.Edition == AppState.EditionKind.ColorTable)
         {
             options.Add(dataGrid.Columns[columnIndexes[AppState.ColumnKey.ColorValue1]].HeaderText);
             columns.Add(columnIndexes[AppState.ColumnKey.ColorValue1]);
@@ -833,7 +833,7 @@ public sealed partial class MainForm : Form
             options.Add(dataGrid.Columns[columnIndexes[AppState.ColumnKey.ColorValue3]].HeaderText);
             columns.Add(columnIndexes[AppState.ColumnKey.ColorValue3]);
         }
-        else if (AppState.nf == AppState.EditionKind.MultiCombined || AppState.nf == AppState.EditionKind.MultiEmission || AppState.nf == AppState.EditionKind.MultiIncidence)
+        else if (AppState.Edition == AppState.EditionKind.MultiCombined || AppState.Edition == AppState.EditionKind.MultiEmission || AppState.Edition == AppState.EditionKind.MultiIncidence)
         {
             options.Add(dataGrid.Columns[columnIndexes[AppState.ColumnKey.ValueB1]].HeaderText);
             columns.Add(columnIndexes[AppState.ColumnKey.ValueB1]);
@@ -990,7 +990,7 @@ public sealed partial class MainForm : Form
                         sw.WriteLine(string.Join(separator, info));
                     }
 
-                    for (int row = 0; row < AppState.mj; row++)
+                    for (int row = 0; row < AppState.ChannelCount; row++)
                     {
                         info.Clear();
 
@@ -1033,7 +1033,7 @@ public sealed partial class MainForm : Form
 
     void ShowModeDialog(object sender, EventArgs e)
     {
-        if (AppState.nc)
+        if (AppState.AutoListen)
         {
             StopListening();
         }
@@ -1059,7 +1059,7 @@ public sealed partial class MainForm : Form
         // The mode label is refreshed from AppState.mm whatever the dialog result.
         modeStatusLabel.Text = AppState.mm ? StringTable.ahu(218854743) : StringTable.ahu(218854721);
 
-        if (AppState.nc)
+        if (AppState.AutoListen)
         {
             StartListening();
         }
@@ -1067,7 +1067,7 @@ public sealed partial class MainForm : Form
 
     void ShowCountDialog(object sender, EventArgs e)
     {
-        if (AppState.nc)
+        if (AppState.AutoListen)
         {
             StopListening();
         }
@@ -1079,7 +1079,7 @@ public sealed partial class MainForm : Form
 
         // The label and the MeasurementCount column are updated from AppState.mk whether or not
         // the dialog was confirmed. Every grid row is updated, using dataGrid.RowCount rather than
-        // AppState.mj.
+        // AppState.ChannelCount.
         countStatusLabel.Text = StringTable.ahu(218854846) + AppState.mk.ToString();
 
         if (HasColumn(AppState.ColumnKey.MeasurementCount))
@@ -1090,7 +1090,7 @@ public sealed partial class MainForm : Form
             }
         }
 
-        if (AppState.nc)
+        if (AppState.AutoListen)
         {
             StartListening();
         }

@@ -114,7 +114,7 @@ public sealed partial class MainForm : Form
                 for (int round = 0; round < 4; round++)
                 {
                     statusLabel2.Text = sensors[sensor] + StringTable.Get(218871649) + (round + 1).ToString() + StringTable.Get(218849633) + 4.ToString() + StringTable.Get(218838398);
-                    AppState.Processing = AppState.ProcessMode.Normal;
+                    AppState.CurrentProcessMode = AppState.ProcessMode.Normal;
                     ResetRowFlags();
                     if (!AppState.IsContinuous)
                     {
@@ -421,7 +421,7 @@ public sealed partial class MainForm : Form
         // reply, and only in continuous mode.
         if (AppState.IsStandalone)
         {
-            AppState.Source.SetListening(false);
+            AppState.Device.SetListening(false);
         }
         else
         {
@@ -439,13 +439,13 @@ public sealed partial class MainForm : Form
 
         if (cacheCheckBox.Checked)
         {
-            AppState.Source.Write(StringTable.Get(218873086) + channel);
+            AppState.Device.Write(StringTable.Get(218873086) + channel);
         }
         else
         {
-            AppState.Source.Write(StringTable.Get(218873031));
+            AppState.Device.Write(StringTable.Get(218873031));
         }
-        reply = AppState.Source.SendCommand(400, 0, StringTable.Get(218838722) + AppState.Terminator, false);
+        reply = AppState.Device.SendCommand(400, 0, StringTable.Get(218838722) + AppState.Terminator, false);
 
         // Tested first: an elapsed time of 400 ms or more counts as no answer, even if text
         // arrived.
@@ -472,8 +472,8 @@ public sealed partial class MainForm : Form
         {
             if (AppState.IsStandalone)
             {
-                AppState.Source.DataReceived = new DataSource.LineCallback(OnSerialDataReceived);
-                AppState.Source.SetListening(true);
+                AppState.Device.DataReceived = new DataSource.LineCallback(OnSerialDataReceived);
+                AppState.Device.SetListening(true);
             }
             else
             {
@@ -537,10 +537,10 @@ public sealed partial class MainForm : Form
         if (AppState.IsStandalone)
         {
             // Does nothing if the source already listens.
-            if (!AppState.Source.IsListening())
+            if (!AppState.Device.IsListening())
             {
-                AppState.Source.DataReceived = new DataSource.LineCallback(OnSerialDataReceived);
-                AppState.Source.SetListening(true);
+                AppState.Device.DataReceived = new DataSource.LineCallback(OnSerialDataReceived);
+                AppState.Device.SetListening(true);
                 return;
             }
         }
@@ -553,8 +553,8 @@ public sealed partial class MainForm : Form
     {
         if (AppState.IsStandalone)
         {
-            AppState.Source.SetListening(false);
-            AppState.Source.DataReceived = null;
+            AppState.Device.SetListening(false);
+            AppState.Device.DataReceived = null;
             return;
         }
         pollTimer.Enabled = false;

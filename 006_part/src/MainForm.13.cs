@@ -7,6 +7,10 @@ using System.Linq;
 using System.Drawing;
 using System.Diagnostics;
 using System.Threading;
+using ColumnKey = AppState.ColumnKey;
+using RunMode = AppState.RunMode;
+using RunStatus = AppState.RunStatus;
+using ActionStep = AppState.ActionStep;
 
 public sealed partial class MainForm : Form
 {
@@ -401,13 +405,13 @@ public sealed partial class MainForm : Form
 		bool hasZero = false;
 		// The row numbers from GetCheckedRowNumbers are 1-based, so grid rows are addressed as k -
 		// 1.
-		for (k = 1; k <= AppState.RowCount; k++)
+		for (k = 1; k <= AppState.ChannelCount; k++)
 		{
 			if (rows.Contains(k))
 			{
 				for (m = 0; m < 3; m++)
 				{
-					if (!double.TryParse(AppState.NormalizeNumber(dataGrid.Rows[k - 1].Cells[changePointCols[m]].Value.ToString()), out value))
+					if (!double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[k - 1].Cells[changePointCols[m]].Value.ToString()), out value))
 						value = 0;
 					// An unparsable cell counts as 0 and is highlighted too. All zero cells are
 					// marked before the run stops, so the user sees every one at once. Scale is
@@ -417,14 +421,14 @@ public sealed partial class MainForm : Form
 						hasZero = true;
 						dataGrid.Rows[k - 1].Cells[changePointCols[m]].Style.BackColor = highlightColor;
 					}
-					if (!double.TryParse(AppState.NormalizeNumber(dataGrid.Rows[k - 1].Cells[correctionCols[m]].Value.ToString()), out value))
+					if (!double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[k - 1].Cells[correctionCols[m]].Value.ToString()), out value))
 						value = 0;
 					if (value == 0.0)
 					{
 						hasZero = true;
 						dataGrid.Rows[k - 1].Cells[correctionCols[m]].Style.BackColor = highlightColor;
 					}
-					if (!double.TryParse(AppState.NormalizeNumber(dataGrid.Rows[k - 1].Cells[scaleCols[m]].Value.ToString()), out value))
+					if (!double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[k - 1].Cells[scaleCols[m]].Value.ToString()), out value))
 						value = 0;
 					if (value == 0.0)
 					{
@@ -489,7 +493,7 @@ public sealed partial class MainForm : Form
 						// Backup, calculation and comparison run in this order. The results go to
 						// the records field, which is indexed by 0-based grid row below. It is
 						// rewritten on each of the three passes.
-						status = AppState.RunActions(this, ref progressBar, rows, 0, false, true, 0, new ActionStep[] { ActionStep.Backup, ActionStep.Calculate, ActionStep.Compare }, out records);
+						status = AppState.RunSteps(this, ref progressBar, rows, 0, false, true, 0, new ActionStep[] { ActionStep.Backup, ActionStep.Calculate, ActionStep.Compare }, out records);
 					}
 					else
 					{
@@ -539,7 +543,7 @@ public sealed partial class MainForm : Form
 						dataGrid.Columns[columnIndexes[ColumnKey.JointChangePointDiff]].Visible = true;
 						dataGrid.Columns[columnIndexes[ColumnKey.JointCorrectionDiff]].Visible = true;
 
-						for (i = 0; i < AppState.RowCount; i++)
+						for (i = 0; i < AppState.ChannelCount; i++)
 						{
 							if (rows.Contains(i + 1))
 							{
@@ -599,7 +603,7 @@ public sealed partial class MainForm : Form
 						dataGrid.Columns[columnIndexes[ColumnKey.XyzChangePointDiff]].Visible = true;
 						dataGrid.Columns[columnIndexes[ColumnKey.XyzCorrectionDiff]].Visible = true;
 
-						for (j = 0; j < AppState.RowCount; j++)
+						for (j = 0; j < AppState.ChannelCount; j++)
 						{
 							if (rows.Contains(j + 1))
 							{
@@ -649,7 +653,7 @@ public sealed partial class MainForm : Form
 						dataGrid.Columns[columnIndexes[ColumnKey.XyzPowerChangePointDiff]].Visible = true;
 						dataGrid.Columns[columnIndexes[ColumnKey.XyzPowerCorrectionDiff]].Visible = true;
 
-						for (m = 0; m < AppState.RowCount; m++)
+						for (m = 0; m < AppState.ChannelCount; m++)
 						{
 							if (rows.Contains(m + 1))
 							{

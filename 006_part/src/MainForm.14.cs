@@ -409,7 +409,7 @@ public sealed partial class MainForm : Form
 					double value = 0.0;
 					// The cell text is normalized before parsing. A value that still fails to
 					// parse leaves 0, so it is highlighted like a missing factor.
-					double.TryParse(AppState.NormalizeNumber(this.dataGrid.Rows[index].Cells[this.columnIndexes[AppState.ColumnKey.Factor]].Value.ToString()), out value);
+					double.TryParse(AppState.NormalizeDecimal(this.dataGrid.Rows[index].Cells[this.columnIndexes[AppState.ColumnKey.Factor]].Value.ToString()), out value);
 					if (value == 0.0)
 					{
 						hasZero = true;

@@ -76,21 +76,21 @@ public sealed partial class MainForm : Form {
                         // is sent.
                         if (command == StringTable.ahu(218853883))
                         {
-                            if (AppState.nf == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_APSS_ONLY)
+                            if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_APSS_ONLY)
                                 messenger.asf(StringTable.ahu(218853837));
-                            else if (AppState.nf == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_EHOSTDL)
+                            else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_EHOSTDL)
                                 messenger.asf(StringTable.ahu(218853841));
-                            else if (AppState.nf == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SBL)
+                            else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SBL)
                                 messenger.asf(StringTable.ahu(218853921));
-                            else if (AppState.nf == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_STREAMING_EDL)
+                            else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_STREAMING_EDL)
                                 messenger.asf(StringTable.ahu(218853942));
-                            else if (AppState.nf == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SAHARA)
+                            else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SAHARA)
                                 messenger.asf(StringTable.ahu(218853914));
-                            else if (AppState.nf == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SAHARA_UART)
+                            else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SAHARA_UART)
                                 messenger.asf(StringTable.ahu(218853909));
-                            else if (AppState.nf == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_QSB2)
+                            else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_QSB2)
                                 messenger.asf(StringTable.ahu(218854003));
-                            else if (AppState.nf == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SECDL)
+                            else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SECDL)
                                 messenger.asf(StringTable.ahu(218853953));
                             handled = true;
                             buffer = string.Empty;
@@ -308,11 +308,11 @@ public sealed partial class MainForm : Form {
 
     /// <summary>
     /// Builds one value per column, in column order. This must run after all columns are added, or
-    /// rows.Add will misalign values. It adds AppState.mj rows.
+    /// rows.Add will misalign values. It adds AppState.ChannelCount rows.
     /// </summary>
     private void FillDefaultRows() {
         List<object> values = new List<object>();
-        for (int row = 0; row < AppState.mj; row++) {
+        for (int row = 0; row < AppState.ChannelCount; row++) {
             values.Clear();
             foreach (System.Windows.Forms.DataGridViewColumn column in dataGrid.Columns) {
                 if (column.GetType() == typeof(DataGridViewCheckBoxColumn)) {
@@ -349,25 +349,25 @@ public sealed partial class MainForm : Form {
 
     private void OnFormLoad(object sender, EventArgs e) {
         int i, j, k;
-        bool bootMode = AppState.mg == AppState.RunMode.BOOT || (AppState.mg == AppState.RunMode.STREAMING && AppState.mh.Contains(StringTable.ahu(218853700)));
+        bool bootMode = AppState.Mode == AppState.RunMode.BOOT || (AppState.Mode == AppState.RunMode.STREAMING && AppState.mh.Contains(StringTable.ahu(218853700)));
         Text = StringTable.ahu(218854194)+Application.ProductVersion;
         if (AppState.nz)
             Text += StringTable.ahu(218854147);
-        if (AppState.nf == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SBL)
+        if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SBL)
             Text += StringTable.ahu(218854166);
-        else if (AppState.nf == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_APSS_ONLY)
+        else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_APSS_ONLY)
             Text += StringTable.ahu(218854260);
-        else if (AppState.nf == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_QSB2)
+        else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_QSB2)
             Text += StringTable.ahu(218854315);
-        else if (AppState.nf == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SECDL)
+        else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SECDL)
             Text += StringTable.ahu(218854320);
-        else if (AppState.nf == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SAHARA_UART)
+        else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SAHARA_UART)
             Text += StringTable.ahu(218854296);
-        else if (AppState.nf == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_EHOSTDL)
+        else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_EHOSTDL)
             Text += StringTable.ahu(218854393);
-        else if (AppState.nf == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_STREAMING_EDL)
+        else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_STREAMING_EDL)
             Text += StringTable.ahu(218854362);
-        else if (AppState.nf == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SAHARA)
+        else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SAHARA)
             Text += StringTable.ahu(218854362);
         Text += StringTable.ahu(218854434);
         if (!AppState.ob(this)) {
@@ -391,7 +391,7 @@ public sealed partial class MainForm : Form {
             sourceCombo.Items.Add(StringTable.ahu(218854550));
             sourceCombo.Items.Add(StringTable.ahu(218854624));
         }
-        if (AppState.mg == AppState.RunMode.FFU || AppState.mg == AppState.RunMode.FLASH)
+        if (AppState.Mode == AppState.RunMode.FFU || AppState.Mode == AppState.RunMode.FLASH)
             sourceCombo.Items.Add(StringTable.ahu(218854642));
         if (AppState.mi)
             sourceCombo.Items.Add(StringTable.ahu(218854597));
@@ -415,7 +415,7 @@ public sealed partial class MainForm : Form {
         infoLabel.Text = AppState.mf;
         if (AppState.mi)
             AppState.mm = AppState.ni[0].qd;
-        if (AppState.mg == AppState.RunMode.EHOST_UART || AppState.mg == AppState.RunMode.STREAMING || AppState.mg == AppState.RunMode.BOOT) {
+        if (AppState.Mode == AppState.RunMode.EHOST_UART || AppState.Mode == AppState.RunMode.STREAMING || AppState.Mode == AppState.RunMode.BOOT) {
             exportMenuItem.Enabled = false;
             modeStatusLabel.Enabled = false;
         }
@@ -430,10 +430,10 @@ public sealed partial class MainForm : Form {
         isCompleted = false;
         confirmCheckBox.Checked = AppState.np;
         sourceCombo.SelectedIndex = AppState.no;
-        // This writes AppState.mj rows, so FillDefaultRows must already have created at least that
+        // This writes AppState.ChannelCount rows, so FillDefaultRows must already have created at least that
         // many.
-        if (AppState.nf == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SBL) {
-            for (i = 0; i < AppState.mj; i++) {
+        if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SBL) {
+            for (i = 0; i < AppState.ChannelCount; i++) {
                 dataGrid.Rows[i].Cells[columnIndexes[AppState.ColumnKey.PACK_RESULT]].Value = AppState.mv[i].ol;
                 HighlightOutOfRange(i);
             }
@@ -441,15 +441,15 @@ public sealed partial class MainForm : Form {
         // AppState.nq must hold at least one entry per grid row.
         for (j = 0; j < dataGrid.RowCount; j++)
             dataGrid.Rows[j].Cells[columnIndexes[AppState.ColumnKey.CHECK]].Value = AppState.nq[j];
-        for (k = 0; k < AppState.mj; k++)
+        for (k = 0; k < AppState.ChannelCount; k++)
             flaggedRows[k] = false;
-        fiveModeItem.Visible = AppState.mg == AppState.RunMode.EDL;
-        secondaryCutItem.Visible = AppState.mg == AppState.RunMode.FFU;
-        pairModeItem.Visible = AppState.mg == AppState.RunMode.FLASH;
-        quadModeItem.Visible = AppState.mg == AppState.RunMode.EHOST_UART;
-        secondaryFindItem.Visible = AppState.mg == AppState.RunMode.STREAMING;
-        helpDebugItem.Visible = AppState.mg == AppState.RunMode.BOOT;
-        if (AppState.mg == AppState.RunMode.EDL)
+        fiveModeItem.Visible = AppState.Mode == AppState.RunMode.EDL;
+        secondaryCutItem.Visible = AppState.Mode == AppState.RunMode.FFU;
+        pairModeItem.Visible = AppState.Mode == AppState.RunMode.FLASH;
+        quadModeItem.Visible = AppState.Mode == AppState.RunMode.EHOST_UART;
+        secondaryFindItem.Visible = AppState.Mode == AppState.RunMode.STREAMING;
+        helpDebugItem.Visible = AppState.Mode == AppState.RunMode.BOOT;
+        if (AppState.Mode == AppState.RunMode.EDL)
             aboutMenuItem.Visible = false;
         if (bootMode) {
             AppState.lv = 0.001f;
@@ -459,16 +459,16 @@ public sealed partial class MainForm : Form {
             AppState.lw = 99;
         }
         // The cache option is offered only outside boot mode. Listening starts on load only when
-        // AppState.nc is set.
+        // AppState.AutoListen is set.
         if (AppState.nb && !bootMode) {
             cacheCheckBox.Enabled = true;
-            if (AppState.nc) {
+            if (AppState.AutoListen) {
                 StartListening();
                 cacheCheckBox.Checked = true;
             }
         } else
             cacheCheckBox.Enabled = false;
-        AppState.nt = AppState.ProcessMode.CANCEL_CHECK;
+        AppState.CurrentProcessMode = AppState.ProcessMode.CANCEL_CHECK;
     }
 
     private void OnKeyDown(object sender, KeyEventArgs e) {
@@ -489,13 +489,13 @@ public sealed partial class MainForm : Form {
            else if (e.KeyCode== Keys.F4) {
                 // Listening is paused while the terminal dialog is open and resumed after it
                 // closes, but only when it was enabled.
-                if (AppState.nc) {
+                if (AppState.AutoListen) {
                     StopListening();
                 }
                 using (TerminalForm terminal = new TerminalForm()) {
                     terminal.ShowDialog(this);
                 }
-                if (AppState.nc) {
+                if (AppState.AutoListen) {
                     StartListening();
                 }
             } else if (e.KeyCode == Keys.F5 && Enabled) {
@@ -506,7 +506,7 @@ public sealed partial class MainForm : Form {
     }
 
     private void ShowActionWarning(AppState.RunStatus status) {
-        bool bootMode = (AppState.mg == AppState.RunMode.BOOT) || ((AppState.mg == AppState.RunMode.STREAMING) && AppState.mh.Contains(StringTable.ahu(218853700)));
+        bool bootMode = (AppState.Mode == AppState.RunMode.BOOT) || ((AppState.Mode == AppState.RunMode.STREAMING) && AppState.mh.Contains(StringTable.ahu(218853700)));
         if (status == AppState.RunStatus.ERROR) {
             if (sourceCombo.SelectedIndex == 0) {
                 // A count above 1 adds a further line to the message.
@@ -583,7 +583,7 @@ public sealed partial class MainForm : Form {
         // The cancel mode then depends on AppState.nd: 0 selects the USB COM variant.
         if (stopEvent.WaitOne(5)) {
             dataLoaded = true;
-            AppState.nt = (AppState.nd == 0) ? AppState.ProcessMode.CANCEL_USBCOM : AppState.ProcessMode.CANCEL_USBSER;
+            AppState.CurrentProcessMode = (AppState.nd == 0) ? AppState.ProcessMode.CANCEL_USBCOM : AppState.ProcessMode.CANCEL_USBSER;
             return true;
         }
         if (AppState.oa(this, ref progressBar, sourceCombo.SelectedIndex, matchesOption, confirmCheckBox.Checked,countCombo.SelectedIndex)) {
@@ -603,36 +603,36 @@ public sealed partial class MainForm : Form {
         List<AppState.ActionStep> steps = new List<AppState.ActionStep>();
         // The step list depends on the edition. For example, QSB2 runs SET_MAGIC and then
         // PACK_FIRMWARE. When AppState.mz is set, signing is always appended last.
-        if (AppState.nf == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SBL)
+        if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SBL)
             steps.Add(AppState.ActionStep.CMD_GFH_PACK_PACK_FIRMWARE);
-        else if (AppState.nf == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_QSB2)
+        else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_QSB2)
         {
             steps.Add(AppState.ActionStep.CMD_GFH_PACK_SET_MAGIC);
             steps.Add(AppState.ActionStep.CMD_GFH_PACK_PACK_FIRMWARE);
         }
-        else if (AppState.nf == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SAHARA_UART)
+        else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SAHARA_UART)
         {
             steps.Add(AppState.ActionStep.CMD_GFH_PACK_OFFSET);
             steps.Add(AppState.ActionStep.CMD_GFH_PACK_PACK_FIRMWARE);
         }
-        else if (AppState.nf == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_APSS_ONLY)
+        else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_APSS_ONLY)
         {
             steps.Add(AppState.ActionStep.CMD_GFH_PACK_MAGIC_TZ);
             steps.Add(AppState.ActionStep.CMD_GFH_PACK_PACK_FIRMWARE);
         }
-        else if (AppState.nf == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_EHOSTDL)
+        else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_EHOSTDL)
         {
             steps.Add(AppState.ActionStep.CMD_GFH_PACK_SET_MAGIC);
             steps.Add(AppState.ActionStep.CMD_GFH_PACK_MAGIC_SBL);
         }
-        else if (AppState.nf == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_STREAMING_EDL)
+        else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_STREAMING_EDL)
         {
             steps.Add(AppState.ActionStep.CMD_GFH_PACK_SET_MAGIC);
             steps.Add(AppState.ActionStep.CMD_GFH_PACK_MAGIC_TZ);
         }
-        else if (AppState.nf == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SECDL)
+        else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SECDL)
             steps.Add(AppState.ActionStep.CMD_GFH_PACK_SET_HEADER);
-        else if (AppState.nf == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SAHARA)
+        else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SAHARA)
         {
             steps.Add(AppState.ActionStep.CMD_GFH_PACK_SET_HEADER);
             steps.Add(AppState.ActionStep.CMD_GFH_PACK_SET_MAGIC);
@@ -648,7 +648,7 @@ public sealed partial class MainForm : Form {
         AppState.RunStatus result = AppState.oa(this, ref progressBar, rowNumbers, steps.ToArray(), out records);
         // All flags are cleared first, so rows that were not checked in this run do not keep flags
         // from an earlier one.
-        for (i = 0; i < AppState.mj; i++)
+        for (i = 0; i < AppState.ChannelCount; i++)
             flaggedRows[i] = false;
         for (j = 0; j < rowNumbers.Length; j++) {
             int index = rowNumbers[j] - 1;

@@ -227,7 +227,7 @@ public sealed partial class MainForm : Form {
     /// </summary>
     AppState.RangeState GetRowStatus(int row) {
         if (AppState.LevelCheck || AppState.LevelCheckExtended) {
-            if (AppState.Mode == AppState.ProcessMode.None || AppState.Mode == AppState.ProcessMode.Prepared) {
+            if (AppState.CurrentProcessMode == AppState.ProcessMode.None || AppState.CurrentProcessMode == AppState.ProcessMode.Prepared) {
                 return AppState.RangeState.NotApplicable;
             }
 
@@ -242,7 +242,7 @@ public sealed partial class MainForm : Form {
             // A LevelPercent of exactly zero means there is no percent reading, and the RawCount
             // checks below are used instead.
             if (records[row].LevelPercent != 0) {
-                if (AppState.Mode == AppState.ProcessMode.Verify) {
+                if (AppState.CurrentProcessMode == AppState.ProcessMode.Verify) {
                     if (records[row].LevelPercent < AppState.MinLevelPercent) {
                         return AppState.RangeState.Low;
                     }
@@ -262,7 +262,7 @@ public sealed partial class MainForm : Form {
                     }
                 }
             } else if (AppState.HighRange) {
-                if (AppState.Mode == AppState.ProcessMode.Verify) {
+                if (AppState.CurrentProcessMode == AppState.ProcessMode.Verify) {
                     if (records[row].RawCount < 615) {
                         return AppState.RangeState.Low;
                     }
@@ -283,7 +283,7 @@ public sealed partial class MainForm : Form {
                 // In the normal range, Verify accepts MinRawCount to 98000 and other modes accept
                 // 20000 to 95000. For example, outside Verify a RawCount of 19999 is Low and 20000
                 // is in range.
-                if (AppState.Mode == AppState.ProcessMode.Verify) {
+                if (AppState.CurrentProcessMode == AppState.ProcessMode.Verify) {
                     if (records[row].RawCount < AppState.MinRawCount) {
                         return AppState.RangeState.Low;
                     }
@@ -315,7 +315,7 @@ public sealed partial class MainForm : Form {
     /// </summary>
     string GetStatusText(int row) {
         if (AppState.LevelCheck || AppState.LevelCheckExtended) {
-            if (AppState.Mode != AppState.ProcessMode.None && AppState.Mode != AppState.ProcessMode.Prepared) {
+            if (AppState.CurrentProcessMode != AppState.ProcessMode.None && AppState.CurrentProcessMode != AppState.ProcessMode.Prepared) {
                 string text = string.Empty;
 
                 if (records[row].Underflow) {
@@ -330,7 +330,7 @@ public sealed partial class MainForm : Form {
                 text = StringTable.Get(218838722);
 
                 if (records[row].LevelPercent != 0) {
-                    if (AppState.Mode == AppState.ProcessMode.Verify) {
+                    if (AppState.CurrentProcessMode == AppState.ProcessMode.Verify) {
                         if (records[row].LevelPercent < AppState.MinLevelPercent) {
                             text = StringTable.Get(218855847);
                         } else if (records[row].LevelPercent > AppState.MaxLevelPercent) {
@@ -344,7 +344,7 @@ public sealed partial class MainForm : Form {
                         }
                     }
                 } else if (AppState.HighRange) {
-                    if (AppState.Mode == AppState.ProcessMode.Verify) {
+                    if (AppState.CurrentProcessMode == AppState.ProcessMode.Verify) {
                         if (records[row].RawCount < 615) {
                             text = StringTable.Get(218855847);
                         } else if (records[row].RawCount > 98000) {
@@ -357,7 +357,7 @@ public sealed partial class MainForm : Form {
                             text = StringTable.Get(218855869);
                         }
                     }
-                } else if (AppState.Mode == AppState.ProcessMode.Verify) {
+                } else if (AppState.CurrentProcessMode == AppState.ProcessMode.Verify) {
                     if (records[row].RawCount < AppState.MinRawCount) {
                         text = StringTable.Get(218855847);
                     } else if (records[row].RawCount > 98000) {
@@ -388,7 +388,7 @@ public sealed partial class MainForm : Form {
     /// </summary>
     string GetPercentText(int row) {
         if (AppState.LevelCheck || AppState.LevelCheckExtended) {
-            if (AppState.Mode != AppState.ProcessMode.None && AppState.Mode != AppState.ProcessMode.Prepared) {
+            if (AppState.CurrentProcessMode != AppState.ProcessMode.None && AppState.CurrentProcessMode != AppState.ProcessMode.Prepared) {
                 string format = StringTable.Get(218855814);
 
                 if (AppState.LevelCheckExtended && records[row].LevelPercent < 1) {
@@ -462,7 +462,7 @@ public sealed partial class MainForm : Form {
 
             // Mode is reset to None first, so level and status cells show the placeholder until
             // the run sets a new mode.
-            AppState.Mode = AppState.ProcessMode.None;
+            AppState.CurrentProcessMode = AppState.ProcessMode.None;
             ResetRowFlags();
             dataGrid.ClearSelection();
 
@@ -626,7 +626,7 @@ public sealed partial class MainForm : Form {
         }
 
         // A firmware version of -1 skips this check, as does IgnoreFirmwareVersion.
-        if (!AppState.IgnoreFirmwareVersion && AppState.FirmwareVersion != -1 && AppState.FirmwareVersion < AppState.MinFirmwareVersion) {
+        if (!AppState.SkipVersionCheck && AppState.FirmwareVersion != -1 && AppState.FirmwareVersion < AppState.MinimumFirmwareVersion) {
             MessageBox.Show(this, StringTable.Get(218856041) + Environment.NewLine + StringTable.Get(218856112), StringTable.Get(218856186), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
         }
@@ -638,7 +638,7 @@ public sealed partial class MainForm : Form {
         SetControlsEnabled(false);
         Cursor = Cursors.WaitCursor;
         int count = CollectCheckedRows(ref selected);
-        AppState.Mode = AppState.ProcessMode.None;
+        AppState.CurrentProcessMode = AppState.ProcessMode.None;
         ResetRowFlags();
         progressBar.Value = 0;
         progressBar.Step = 1;
@@ -699,7 +699,7 @@ public sealed partial class MainForm : Form {
     /// placeholder.
     /// </summary>
     void ClearRowData() {
-        AppState.Mode = AppState.ProcessMode.None;
+        AppState.CurrentProcessMode = AppState.ProcessMode.None;
 
         for (int row = 0; row < AppState.ChannelCount; row++) {
             records[row].Overflow = false;

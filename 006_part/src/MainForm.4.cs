@@ -60,7 +60,7 @@ public sealed partial class MainForm : Form
             return;
         }
         // A FirmwareVersion of -1 skips the minimum-version check, as does multi-device mode.
-        if (!AppState.MultiDevice && AppState.FirmwareVersion != -1 && AppState.FirmwareVersion < AppState.MinFirmwareVersion)
+        if (!AppState.MultiDevice && AppState.FirmwareVersion != -1 && AppState.FirmwareVersion < AppState.MinimumFirmwareVersion)
         {
             MessageBox.Show(this, StringTable.Get(218856041) + Environment.NewLine + StringTable.Get(218856112), StringTable.Get(218856186), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
@@ -161,7 +161,7 @@ public sealed partial class MainForm : Form
             // 3 passes give 6 + 12 + 15 = 33.
             this.progressBar.Maximum = 6 + 3 * checkedCount + (1 + checkedCount) * AppState.PassCount;
             this.progressBar.Visible = true;
-            if (AppState.UseListener)
+            if (AppState.AutoListen)
             {
                 this.StopListening();
             }
@@ -190,7 +190,7 @@ public sealed partial class MainForm : Form
                 // The loaded data no longer matches the device. The next run is refused at the
                 // dataLoaded check until data is loaded again.
                 this.dataLoaded = false;
-                AppState.CurrentProcess = AppState.ProcessMode.None;
+                AppState.CurrentProcessMode = AppState.ProcessMode.None;
                 this.ResetRowFlags();
                 if (AppState.ExtendedMode)
                 {
@@ -218,7 +218,7 @@ public sealed partial class MainForm : Form
                     }
                     for (pass = 0; pass < AppState.PassCount; pass++)
                     {
-                        if (!AppState.UseListener)
+                        if (!AppState.AutoListen)
                         {
                             string passText = StringTable.Get(218849555) + (pass + 1).ToString() + StringTable.Get(218849633) + AppState.PassCount.ToString() + StringTable.Get(218849660);
                             this.statusLabel2.Text = passText;
@@ -424,7 +424,7 @@ public sealed partial class MainForm : Form
                             }
                         }
                         this.progressBar.PerformStep();
-                        if (AppState.UseListener)
+                        if (AppState.AutoListen)
                         {
                             this.StopListening();
                         }
@@ -476,7 +476,7 @@ public sealed partial class MainForm : Form
                 this.isCompleted = true;
                 this.isBusy2 = false;
                 bool stopped = false;
-                if (!AppState.UseListener)
+                if (!AppState.AutoListen)
                 {
                     if (MessageBox.Show(this, StringTable.Get(218850577), StringTable.Get(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
                     {
@@ -568,7 +568,7 @@ public sealed partial class MainForm : Form
         }
         // This cleanup runs on every path after the controls were disabled. Listening is restarted
         // when UseListener is on, because it was stopped before the gains were sent.
-        if (AppState.UseListener)
+        if (AppState.AutoListen)
         {
             this.StartListening();
         }

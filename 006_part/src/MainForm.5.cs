@@ -18,7 +18,7 @@ public sealed partial class MainForm : Form
         string skippedRows = string.Empty;
         // One entry per channel, filled by CollectCheckedRows. Grid rows beyond mj are never
         // considered.
-        bool[] on = new bool[AppState.mj];
+        bool[] on = new bool[AppState.ChannelCount];
         AppState.RunStatus result = AppState.RunStatus.Ok;
         bool aborted = false;
         // Commit the cell being edited so the value just typed is the one read below.
@@ -32,7 +32,7 @@ public sealed partial class MainForm : Form
             return;
         }
         // Refuse to run when mi is false and mq is known (not -1) but below ms.
-        if (!AppState.mi && AppState.mq != -1 && AppState.mq < AppState.ms)
+        if (!AppState.mi && AppState.FirmwareVersion != -1 && AppState.FirmwareVersion < AppState.MinimumFirmwareVersion)
         {
             MessageBox.Show(this, StringTable.ahu(218856041) + Environment.NewLine + StringTable.ahu(218856112), StringTable.ahu(218856186), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
@@ -52,14 +52,14 @@ public sealed partial class MainForm : Form
         this.progressBar.Visible = true;
         this.ResetRowFlags();
         bool flag = false;
-        for (i = 0; i < AppState.mj; i++)
+        for (i = 0; i < AppState.ChannelCount; i++)
         {
             if (on[i])
             {
                 double value = 0.0;
                 // TryParse leaves value at 0.0 when the text does not parse, so unparseable
                 // entries are shaded and rejected the same way as a zero reference.
-                double.TryParse(AppState.asy(this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceLevel]].Value.ToString()), out value);
+                double.TryParse(AppState.NormalizeDecimal(this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceLevel]].Value.ToString()), out value);
                 if (value == 0.0)
                 {
                     flag = true;
@@ -75,15 +75,15 @@ public sealed partial class MainForm : Form
         }
         else
         {
-            if (AppState.nc)
+            if (AppState.AutoListen)
             {
-                // Listening is stopped while commands go through AppState.nv. It is started again
+                // Listening is stopped while commands go through AppState.Device. It is started again
                 // only for the wait below and at the end.
                 this.StopListening();
             }
             this.statusLabel2.Text = StringTable.ahu(218852927);
             this.ShowBusyOverlay(true, StringTable.ahu(218849368), false);
-            for (i = 0; i < AppState.mj; i++)
+            for (i = 0; i < AppState.ChannelCount; i++)
             {
                 if (on[i])
                 {
@@ -98,7 +98,7 @@ public sealed partial class MainForm : Form
                     // Stops at the first channel that fails. Channels before it have already been
                     // reset and the rest are untouched. aborted then skips every later step down
                     // to the cleanup.
-                    if (!AppState.oa(ref AppState.nv, command, ref reply, 300))
+                    if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 300))
                     {
                         this.iconImageFour.Image = ResourceBitmaps.Bitmap07();
                         MessageBox.Show(this, StringTable.ahu(218852980), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -117,10 +117,10 @@ public sealed partial class MainForm : Form
             if (!aborted)
             {
                 this.progressBar.PerformStep();
-                AppState.nt = AppState.ProcessMode.Normal;
+                AppState.CurrentProcessMode = AppState.ProcessMode.Normal;
                 // Without nc the user confirms by dialog. With nc the code waits for stopEvent
                 // instead.
-                if (!AppState.nc)
+                if (!AppState.AutoListen)
                 {
                     if (MessageBox.Show(this, StringTable.ahu(218849435), StringTable.ahu(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
                     {
@@ -187,7 +187,7 @@ public sealed partial class MainForm : Form
                     else
                     {
                         this.progressBar.PerformStep();
-                        if (AppState.nc)
+                        if (AppState.AutoListen)
                         {
                             this.StopListening();
                         }
@@ -195,7 +195,7 @@ public sealed partial class MainForm : Form
                         this.ShowBusyOverlay(true, StringTable.ahu(218850266), false);
                         // Progress steps once per ticked channel, whether it was written or
                         // skipped.
-                        for (i = 0; i < AppState.mj; i++)
+                        for (i = 0; i < AppState.ChannelCount; i++)
                         {
                             if (on[i])
                             {
@@ -216,11 +216,11 @@ public sealed partial class MainForm : Form
                                     // records[i].pg. For example, a reference of 10.0 over a
                                     // measured 8.0 gives 1.25. The same cell text passed the
                                     // TryParse check above, and pg is non-zero on this branch.
-                                    double num2 = double.Parse(AppState.asy(this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceLevel]].Value.ToString())) / this.records[i].pg;
+                                    double num2 = double.Parse(AppState.NormalizeDecimal(this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceLevel]].Value.ToString())) / this.records[i].pg;
                                     // Adds the ratio with a dot as the decimal separator whatever
                                     // the current culture, so "1,25" is sent as "1.25".
                                     command += num2.ToString(StringTable.ahu(218840946)).Replace(',', '.');
-                                    if (!AppState.oa(ref AppState.nv, command, ref reply, 300))
+                                    if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 300))
                                     {
                                         this.iconImageFour.Image = ResourceBitmaps.Bitmap07();
                                         MessageBox.Show(this, StringTable.ahu(218853005), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -247,7 +247,7 @@ public sealed partial class MainForm : Form
                         {
                             // Reached whenever no write failed, even if some channels were
                             // skipped. Only a run with no skipped channels sets isCompleted.
-                            AppState.atg(ref AppState.nv, AppState.mt);
+                            AppState.atg(ref AppState.Device, AppState.mt);
                             this.progressBar.PerformStep();
                             if (skippedRows.Length > 0)
                             {
@@ -279,7 +279,7 @@ public sealed partial class MainForm : Form
         }
         // Every path past the early returns ends here. Listening is restarted if nc is set, and
         // controls, cursor and progress bar are restored.
-        if (AppState.nc)
+        if (AppState.AutoListen)
         {
             this.StartListening();
         }
@@ -304,12 +304,12 @@ public sealed partial class MainForm : Form
     /// </summary>
     private void HandleFormClosing(object sender, FormClosingEventArgs e)
     {
-        if (AppState.nc)
+        if (AppState.AutoListen)
         {
             this.StopListening();
         }
         AppState.oa(this);
-        if (AppState.ny)
+        if (AppState.IsPrimaryInstance)
         {
             this.StopPipeServer();
         }
@@ -327,7 +327,7 @@ public sealed partial class MainForm : Form
     private void ApplyOffsetClick(object sender, EventArgs e)
     {
         int i;
-        bool[] array = new bool[AppState.mj];
+        bool[] array = new bool[AppState.ChannelCount];
         AppState.RunStatus result = AppState.RunStatus.Ok;
         bool aborted = false;
         if (this.dataGrid.IsCurrentCellInEditMode)
@@ -349,7 +349,7 @@ public sealed partial class MainForm : Form
         // Result columns are hidden before the mi/mq check, so they stay hidden if that check
         // returns early.
         this.dataGrid.Columns[this.columnIndexes[AppState.ColumnKey.ResultB]].Visible = false;
-        if (!AppState.mi && AppState.mq != -1 && AppState.mq < AppState.ms)
+        if (!AppState.mi && AppState.FirmwareVersion != -1 && AppState.FirmwareVersion < AppState.MinimumFirmwareVersion)
         {
             MessageBox.Show(this, StringTable.ahu(218856041) + Environment.NewLine + StringTable.ahu(218856112), StringTable.ahu(218856186), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
@@ -367,7 +367,7 @@ public sealed partial class MainForm : Form
         this.progressBar.Visible = true;
         this.ResetRowFlags();
         bool flag = false;
-        for (i = 0; i < AppState.mj; i++)
+        for (i = 0; i < AppState.ChannelCount; i++)
         {
             if (array[i])
             {
@@ -393,13 +393,13 @@ public sealed partial class MainForm : Form
         }
         else
         {
-            if (AppState.nc)
+            if (AppState.AutoListen)
             {
                 this.StopListening();
             }
             this.statusLabel2.Text = StringTable.ahu(218853191);
             this.ShowBusyOverlay(true, StringTable.ahu(218849368), false);
-            for (i = 0; i < AppState.mj; i++)
+            for (i = 0; i < AppState.ChannelCount; i++)
             {
                 if (array[i])
                 {
@@ -423,8 +423,8 @@ public sealed partial class MainForm : Form
             }
             else
             {
-                AppState.nt = AppState.ProcessMode.Normal;
-                if (!AppState.nc)
+                AppState.CurrentProcessMode = AppState.ProcessMode.Normal;
+                if (!AppState.AutoListen)
                 {
                     if (MessageBox.Show(this, StringTable.ahu(218849435), StringTable.ahu(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
                     {
@@ -478,7 +478,7 @@ public sealed partial class MainForm : Form
                     {
                         this.statusLabel2.Text = StringTable.ahu(218853282);
                         this.ShowBusyOverlay(true, StringTable.ahu(218850266), false);
-                        for (i = 0; i < AppState.mj; i++)
+                        for (i = 0; i < AppState.ChannelCount; i++)
                         {
                             if (array[i])
                             {
@@ -510,7 +510,7 @@ public sealed partial class MainForm : Form
                             }
                         }
                         this.progressBar.PerformStep();
-                        if (AppState.nc)
+                        if (AppState.AutoListen)
                         {
                             this.StopListening();
                         }
@@ -522,7 +522,7 @@ public sealed partial class MainForm : Form
                         }
                         else
                         {
-                            AppState.atg(ref AppState.nv, AppState.mt);
+                            AppState.atg(ref AppState.Device, AppState.mt);
                             this.progressBar.PerformStep();
                             this.isCompleted = true;
                             this.isBusy2 = false;
@@ -534,7 +534,7 @@ public sealed partial class MainForm : Form
                 }
             }
         }
-        if (AppState.nc)
+        if (AppState.AutoListen)
         {
             this.StartListening();
         }
@@ -552,7 +552,7 @@ public sealed partial class MainForm : Form
     private int CollectCheckedRows(ref bool[] selected)
     {
         int num = 0;
-        for (int i = 0; i < AppState.mj; i++)
+        for (int i = 0; i < AppState.ChannelCount; i++)
         {
             if ((bool)this.dataGrid.Rows[i].Cells[1].Value)
             {
@@ -574,7 +574,7 @@ public sealed partial class MainForm : Form
     private int[] GetCheckedRowNumbers()
     {
         List<int> list = new List<int>();
-        for (int i = 0; i < AppState.mj; i++)
+        for (int i = 0; i < AppState.ChannelCount; i++)
         {
             if ((bool)this.dataGrid.Rows[i].Cells[1].Value)
             {
@@ -592,7 +592,7 @@ public sealed partial class MainForm : Form
     {
         int num;
         int num2;
-        bool[] array = new bool[AppState.mj];
+        bool[] array = new bool[AppState.ChannelCount];
         AppState.RunStatus result = AppState.RunStatus.Ok;
         bool aborted = false;
         if (this.dataGrid.IsCurrentCellInEditMode)
@@ -610,7 +610,7 @@ public sealed partial class MainForm : Form
             return;
         }
         this.dataGrid.Columns[this.columnIndexes[AppState.ColumnKey.ResultA]].Visible = false;
-        if (!AppState.mi && AppState.mq != -1 && AppState.mq < AppState.ms)
+        if (!AppState.mi && AppState.FirmwareVersion != -1 && AppState.FirmwareVersion < AppState.MinimumFirmwareVersion)
         {
             MessageBox.Show(this, StringTable.ahu(218856041) + Environment.NewLine + StringTable.ahu(218856112), StringTable.ahu(218856186), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
@@ -628,11 +628,11 @@ public sealed partial class MainForm : Form
         this.progressBar.Visible = true;
         this.ResetRowFlags();
         bool flag = false;
-        for (num = 0; num < AppState.mj; num++)
+        for (num = 0; num < AppState.ChannelCount; num++)
         {
             if (array[num])
             {
-                if (AppState.mg == AppState.RunMode.Extended)
+                if (AppState.Mode == AppState.RunMode.Extended)
                 {
                     if (System.Convert.ToDouble(this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceRange]].Value) < 680.0 || System.Convert.ToDouble(this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceRange]].Value) > 950.0)
                     {
@@ -651,7 +651,7 @@ public sealed partial class MainForm : Form
         if (flag)
         {
             this.iconImageSeven.Image = ResourceBitmaps.Bitmap07();
-            if (AppState.mg == AppState.RunMode.Extended)
+            if (AppState.Mode == AppState.RunMode.Extended)
             {
                 MessageBox.Show(this, StringTable.ahu(218853252) + Environment.NewLine + StringTable.ahu(218853336), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
@@ -662,13 +662,13 @@ public sealed partial class MainForm : Form
         }
         else
         {
-            if (AppState.nc)
+            if (AppState.AutoListen)
             {
                 this.StopListening();
             }
             this.statusLabel2.Text = StringTable.ahu(218853191);
             this.ShowBusyOverlay(true, StringTable.ahu(218849368), false);
-            for (num = 0; num < AppState.mj; num++)
+            for (num = 0; num < AppState.ChannelCount; num++)
             {
                 if (array[num])
                 {
@@ -687,10 +687,10 @@ public sealed partial class MainForm : Form
             }
             else
             {
-                AppState.nt = AppState.ProcessMode.Normal;
+                AppState.CurrentProcessMode = AppState.ProcessMode.Normal;
                 // Row flags are reset again after oe and before the measurement step.
                 this.ResetRowFlags();
-                if (!AppState.nc)
+                if (!AppState.AutoListen)
                 {
                     if (MessageBox.Show(this, StringTable.ahu(218849435), StringTable.ahu(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
                     {
@@ -745,7 +745,7 @@ public sealed partial class MainForm : Form
                         this.progressBar.PerformStep();
                         this.statusLabel2.Text = StringTable.ahu(218853282);
                         this.ShowBusyOverlay(true, StringTable.ahu(218850266), false);
-                        for (num = 0; num < AppState.mj; num++)
+                        for (num = 0; num < AppState.ChannelCount; num++)
                         {
                             if (array[num])
                             {
@@ -753,7 +753,7 @@ public sealed partial class MainForm : Form
                                 // records[num].po, capped to ±99. Math.Round rounds halves to
                                 // even, so 2.5 becomes 2 and 3.5 becomes 4. For example, 700 -
                                 // 612.4 = 87.6 gives 88, and 950 - 800 = 150 is stored as 99.
-                                num2 = (int)Math.Round(System.Convert.ToDouble(AppState.asy(this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceRange]].Value.ToString())) - this.records[num].po);
+                                num2 = (int)Math.Round(System.Convert.ToDouble(AppState.NormalizeDecimal(this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceRange]].Value.ToString())) - this.records[num].po);
                                 if (num2 > 99)
                                 {
                                     num2 = 99;
@@ -768,7 +768,7 @@ public sealed partial class MainForm : Form
                             }
                         }
                         this.progressBar.PerformStep();
-                        if (AppState.nc)
+                        if (AppState.AutoListen)
                         {
                             this.StopListening();
                         }
@@ -778,7 +778,7 @@ public sealed partial class MainForm : Form
                         }
                         else
                         {
-                            AppState.atg(ref AppState.nv, AppState.mt);
+                            AppState.atg(ref AppState.Device, AppState.mt);
                             this.progressBar.PerformStep();
                             this.isCompleted = true;
                             this.isBusy2 = false;
@@ -790,7 +790,7 @@ public sealed partial class MainForm : Form
                 }
             }
         }
-        if (AppState.nc)
+        if (AppState.AutoListen)
         {
             this.StartListening();
         }
@@ -814,7 +814,7 @@ public sealed partial class MainForm : Form
     {
         int num;
         string reply = string.Empty;
-        bool[] array = new bool[AppState.mj];
+        bool[] array = new bool[AppState.ChannelCount];
         if (this.dataGrid.IsCurrentCellInEditMode)
         {
             this.dataGrid.EndEdit();
@@ -824,7 +824,7 @@ public sealed partial class MainForm : Form
             MessageBox.Show(this, StringTable.ahu(218855905), StringTable.ahu(218855896), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
         }
-        if (!AppState.mi && AppState.mq != -1 && AppState.mq < AppState.ms)
+        if (!AppState.mi && AppState.FirmwareVersion != -1 && AppState.FirmwareVersion < AppState.MinimumFirmwareVersion)
         {
             MessageBox.Show(this, $"{StringTable.ahu(218856041)}{Environment.NewLine}{StringTable.ahu(218856112)}", StringTable.ahu(218856186), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
@@ -844,13 +844,13 @@ public sealed partial class MainForm : Form
         this.progressBar.Step = 1;
         this.progressBar.Maximum = 1 + num2;
         this.progressBar.Visible = true;
-        if (AppState.nc)
+        if (AppState.AutoListen)
         {
             this.StopListening();
         }
         this.statusLabel2.Text = StringTable.ahu(218845412);
         bool aborted = false;
-        for (num = 0; num < AppState.mj; num++)
+        for (num = 0; num < AppState.ChannelCount; num++)
         {
             if (array[num])
             {
@@ -859,7 +859,7 @@ public sealed partial class MainForm : Form
                 string str = ((!AppState.mi) ? $"{StringTable.ahu(218852882)}{(num + 1).ToString(StringTable.ahu(218837633))}{StringTable.ahu(218852966)}" : $"{StringTable.ahu(218852882)}{(num + 1).ToString(StringTable.ahu(218840271))}{StringTable.ahu(218852966)}");
                 // The first failing channel stops the loop. atg and the grid refresh below are
                 // then skipped.
-                if (!AppState.oa(ref AppState.nv, str, ref reply, 300))
+                if (!AppState.SendCommand(ref AppState.Device, str, ref reply, 300))
                 {
                     this.iconImageTwo.Image = ResourceBitmaps.Bitmap07();
                     MessageBox.Show(this, StringTable.ahu(218852980), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -876,7 +876,7 @@ public sealed partial class MainForm : Form
             this.dataGrid.Columns[this.columnIndexes[AppState.ColumnKey.ResultA]].Visible = false;
             this.UpdateFormWidth();
             // Reached only after every ticked channel accepted the command.
-            AppState.atg(ref AppState.nv, AppState.mt);
+            AppState.atg(ref AppState.Device, AppState.mt);
             this.ClearRowData();
             this.ResetRowFlags();
             this.UpdateRowValues(true);
@@ -884,7 +884,7 @@ public sealed partial class MainForm : Form
             this.iconImageTwo.Image = ResourceBitmaps.Bitmap14();
             MessageBox.Show(this, StringTable.ahu(218845378), StringTable.ahu(218845451), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         }
-        if (AppState.nc)
+        if (AppState.AutoListen)
         {
             this.StartListening();
         }
@@ -901,7 +901,7 @@ public sealed partial class MainForm : Form
     private void ConfirmResetOffsetsClick(object sender, EventArgs e)
     {
         int i;
-        bool[] array = new bool[AppState.mj];
+        bool[] array = new bool[AppState.ChannelCount];
         if (this.dataGrid.IsCurrentCellInEditMode)
         {
             this.dataGrid.EndEdit();
@@ -911,7 +911,7 @@ public sealed partial class MainForm : Form
             MessageBox.Show(this, StringTable.ahu(218855905), StringTable.ahu(218855896), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
         }
-        if (!AppState.mi && AppState.mq != -1 && AppState.mq < AppState.ms)
+        if (!AppState.mi && AppState.FirmwareVersion != -1 && AppState.FirmwareVersion < AppState.MinimumFirmwareVersion)
         {
             MessageBox.Show(this, StringTable.ahu(218856041) + Environment.NewLine + StringTable.ahu(218856112), StringTable.ahu(218856186), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
@@ -932,7 +932,7 @@ public sealed partial class MainForm : Form
         this.progressBar.Maximum = 2 + count;
         this.progressBar.Visible = true;
         this.statusLabel2.Text = StringTable.ahu(218853191);
-        for (i = 0; i < AppState.mj; i++)
+        for (i = 0; i < AppState.ChannelCount; i++)
         {
             if (array[i])
             {
@@ -950,7 +950,7 @@ public sealed partial class MainForm : Form
         this.UpdateFormWidth();
         this.progressBar.PerformStep();
         // Listening is stopped only after the grid update, right before oc.
-        if (AppState.nc)
+        if (AppState.AutoListen)
         {
             this.StopListening();
         }
@@ -960,7 +960,7 @@ public sealed partial class MainForm : Form
         }
         else
         {
-            AppState.atg(ref AppState.nv, AppState.mt);
+            AppState.atg(ref AppState.Device, AppState.mt);
             this.dataGrid.Columns[this.columnIndexes[AppState.ColumnKey.ResultA]].Visible = false;
             this.UpdateFormWidth();
             this.ClearRowData();
@@ -970,7 +970,7 @@ public sealed partial class MainForm : Form
             this.iconImageEight.Image = ResourceBitmaps.Bitmap14();
             MessageBox.Show(this, StringTable.ahu(218845378), StringTable.ahu(218845451), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         }
-        if (AppState.nc)
+        if (AppState.AutoListen)
         {
             this.StartListening();
         }

@@ -24,7 +24,7 @@ public sealed partial class MainForm : Form
 
         // Any open cell edit is committed first, so the checked rows and values read below include
         // it.
-        bools = new bool[AppState.RowCount]; if (dataGrid.IsCurrentCellInEditMode)
+        bools = new bool[AppState.ChannelCount]; if (dataGrid.IsCurrentCellInEditMode)
             dataGrid.EndEdit();
         if (!HasSelectedRows())
         {
@@ -34,7 +34,7 @@ public sealed partial class MainForm : Form
         }
         // A level of -1 is exempt from the minimum-level check, as is any level when
         // SkipLevelCheck is set.
-        if (!AppState.SkipLevelCheck && AppState.Level != -1 && AppState.Level < AppState.MinimumLevel)
+        if (!AppState.SkipVersionCheck && AppState.FirmwareVersion != -1 && AppState.FirmwareVersion < AppState.MinimumFirmwareVersion)
         {
             MessageBox.Show(this, StringTable.Get(218856041) + Environment.NewLine + StringTable.Get(218856112), StringTable.Get(218856186),
                 MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -64,7 +64,7 @@ public sealed partial class MainForm : Form
 
             // Only checked rows are reset to state 0 with the pass icon and a fresh result text;
             // unchecked rows keep their previous status.
-            for (i = 0; i < AppState.RowCount; i++)
+            for (i = 0; i < AppState.ChannelCount; i++)
                 if (bools[i])
                 {
                     AppState.RowInfos[i].State = 0;
@@ -76,8 +76,8 @@ public sealed partial class MainForm : Form
             UpdateFormWidth(); progressBar.PerformStep();
 
             // Listening is paused for the whole run and resumed afterwards only if
-            // AppState.Listening is still set.
-            if (AppState.Listening)
+            // AppState.AutoListen is still set.
+            if (AppState.AutoListen)
                 StopListening();
 
             // On failure the reload and the grid refresh are skipped and only the status icon
@@ -86,7 +86,7 @@ public sealed partial class MainForm : Form
                 iconImageFive.Image = ResourceBitmaps.Bitmap07();
             else
             {
-                AppState.Reload(ref AppState.Source, AppState.ReloadMode);
+                AppState.Reload(ref AppState.Device, AppState.ReloadMode);
 
                 dataGrid.Columns[columnIndexes[AppState.ColumnKey.Result]].Visible = false;
                 UpdateFormWidth(); ClearRowData(); ResetRowFlags(); UpdateRowValues(true);
@@ -98,7 +98,7 @@ public sealed partial class MainForm : Form
                     MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
 
-            if (AppState.Listening) 
+            if (AppState.AutoListen) 
                 StartListening();
 
             SetControlsEnabled(true);
@@ -488,12 +488,12 @@ public sealed partial class MainForm : Form
         int dumb;
         string reply = string.Empty;
 
-        bools = new bool[AppState.RowCount];
+        bools = new bool[AppState.ChannelCount];
 
         if (dataGrid.IsCurrentCellInEditMode)
             dataGrid.EndEdit();
 
-        dumb = AppState.Level;
+        dumb = AppState.FirmwareVersion;
 
         if (!HasSelectedRows())
         {
@@ -501,7 +501,7 @@ public sealed partial class MainForm : Form
                 MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
         }
-        if (AppState.Level < AppState.MinimumLevel)
+        if (AppState.FirmwareVersion < AppState.MinimumFirmwareVersion)
         {
             MessageBox.Show(this, StringTable.Get(218856041) + Environment.NewLine + StringTable.Get(218856112), StringTable.Get(218856186),
                 MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -523,15 +523,15 @@ public sealed partial class MainForm : Form
             progressBar.Maximum = cz + 1;
             progressBar.Visible = true;
 
-            if (AppState.Listening)
+            if (AppState.AutoListen)
                 StopListening();
 
             bool sent = true;
-            for (i = 0; i < AppState.RowCount; i++)
+            for (i = 0; i < AppState.ChannelCount; i++)
                 if (bools[i])
                 {
                     // Commands carry the 1-based row number and wait up to 8000 for a reply.
-                    if (!AppState.SendCommand(ref AppState.Source, StringTable.Get(218846112) +
+                    if (!AppState.SendCommand(ref AppState.Device, StringTable.Get(218846112) +
                         (i + 1).ToString(StringTable.Get(218837633)),
                         ref reply, 8000))
                     {
@@ -549,14 +549,14 @@ public sealed partial class MainForm : Form
 
             if (sent)
             {
-                AppState.Reload(ref AppState.Source, AppState.ReloadMode);
+                AppState.Reload(ref AppState.Device, AppState.ReloadMode);
                 progressBar.PerformStep();
 
                 MessageBox.Show(this, StringTable.Get(218846199), StringTable.Get(218845451),
                     MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
 
-            if (AppState.Listening)
+            if (AppState.AutoListen)
                 StartListening();
 
             SetControlsEnabled(true);

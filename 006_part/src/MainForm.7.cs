@@ -25,7 +25,7 @@ public sealed partial class MainForm : Form
         // operator just typed.
         if (dataGrid.IsCurrentCellInEditMode) { dataGrid.EndEdit(); }
         if (!this.HasSelectedRows()) { _ = MessageBox.Show(this, StringTable.Get(218855905), StringTable.Get(218855896), MessageBoxButtons.OK, MessageBoxIcon.Asterisk); return; }
-        if (AppState.FirmwareVersion < AppState.MinFirmwareVersion) { _ = MessageBox.Show(this, StringTable.Get(218856041) + Environment.NewLine + StringTable.Get(218856112), StringTable.Get(218856186), MessageBoxButtons.OK, MessageBoxIcon.Asterisk); return; }
+        if (AppState.FirmwareVersion < AppState.MinimumFirmwareVersion) { _ = MessageBox.Show(this, StringTable.Get(218856041) + Environment.NewLine + StringTable.Get(218856112), StringTable.Get(218856186), MessageBoxButtons.OK, MessageBoxIcon.Asterisk); return; }
         dataGrid.Columns[this.columnIndexes[AppState.ColumnKey.Result1]].Visible = false; dataGrid.Columns[this.columnIndexes[AppState.ColumnKey.Result2]].Visible = false; dataGrid.Columns[this.columnIndexes[AppState.ColumnKey.Result3]].Visible = false;
         // When the output option is on, the named helper process must already be running;
         // otherwise nothing is started.
@@ -75,7 +75,7 @@ public sealed partial class MainForm : Form
             {
                 // The listener is stopped while commands go out. The finally block starts it again
                 // on every exit from the try block.
-                if (AppState.ExternalTrigger) { StopListening(); }
+                if (AppState.AutoListen) { StopListening(); }
                 this.ShowBusyOverlay(true, StringTable.Get(218849368), false);
                 this.statusLabel2.Text = StringTable.Get(218849368);
                 for (channel = 0; channel < AppState.ChannelCount; channel++)
@@ -120,7 +120,7 @@ public sealed partial class MainForm : Form
                             }
                         }
                         this.progressBar.PerformStep();
-                        AppState.ProcessState = AppState.ProcessMode.None;
+                        AppState.CurrentProcessMode = AppState.ProcessMode.None;
                         this.ResetRowFlags();
                         // Yes zeroes before recording, No records without zeroing, and Cancel ends
                         // the run.
@@ -176,7 +176,7 @@ public sealed partial class MainForm : Form
                                         string[] helperArguments = { StringTable.Get(218847260), StringTable.Get(218847342), StringTable.Get(218847352) }; Process.Start(Path.GetFullPath(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), StringTable.Get(218847306))), StringTable.Get(218847314) + helperArguments[pointIndex]); Thread.Sleep(400);
                                     }
                                     else { if (MessageBox.Show(this, StringTable.Get(218847419) + pointNames[pointIndex] + StringTable.Get(218847374), StringTable.Get(218847382) + pointNames[pointIndex], MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk) == DialogResult.Cancel) { return; } }
-                                    if (!AppState.ExternalTrigger)
+                                    if (!AppState.AutoListen)
                                     {
                                         this.ShowBusyOverlay(true, StringTable.Get(218847469) + pointNames[pointIndex] + StringTable.Get(218830810), false);
                                         this.statusLabel2.Text = StringTable.Get(218847469) + pointNames[pointIndex] + StringTable.Get(218830810);
@@ -204,7 +204,7 @@ public sealed partial class MainForm : Form
                                         if (this.cancelRequested) { return; }
                                         this.ShowBusyOverlay(false, string.Empty, false);
                                     }
-                                    if (AppState.ExternalTrigger) { this.StopListening(); }
+                                    if (AppState.AutoListen) { this.StopListening(); }
                                     // Readings are taken for every channel, selected or not, so
                                     // each slot of a point is filled.
                                     for (channel = 1; channel <= AppState.ChannelCount; channel++)
@@ -296,7 +296,7 @@ public sealed partial class MainForm : Form
         {
             // Runs on every return inside the try block, including failed commands and cancel. It
             // brings back the listener and the controls disabled at the start.
-            if (AppState.ExternalTrigger) { this.StartListening(); }
+            if (AppState.AutoListen) { this.StartListening(); }
             this.SetControlsEnabled(true);
             this.ShowBusyOverlay(false, string.Empty, false);
             this.Cursor = Cursors.Default;

@@ -4,12 +4,15 @@ using System.Drawing;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
+using ColumnKey = AppState.ColumnKey;
+using ProcessMode = AppState.ProcessMode;
+using RunStatus = AppState.RunStatus;
 
 public sealed partial class MainForm : Form
 {
     private void RunTransfer()
     {
-        bool[] flagArray = new bool[AppState.chartsInGroup];
+        bool[] flagArray = new bool[AppState.ChannelCount];
         // A cell edit still in progress is committed so that the values read later include it.
         if (this.dataGrid.IsCurrentCellInEditMode)
         {
@@ -58,7 +61,7 @@ public sealed partial class MainForm : Form
         this.progressBar.Maximum = 5 + (12 * smoothedLayers);
         this.progressBar.Visible = true;
         this.progressBar.Step = 1;
-        if (smoothedLayers == AppState.chartsInGroup)
+        if (smoothedLayers == AppState.ChannelCount)
         {
             this.progressBar.Maximum++;
         }
@@ -94,7 +97,7 @@ public sealed partial class MainForm : Form
         int index = 0;
         // Every checked row is validated before anything goes to the device. A failed check or a
         // No answer here leaves the device untouched.
-        while (index < AppState.chartsInGroup)
+        while (index < AppState.ChannelCount)
         {
             float hue;
             if (flagArray[index])
@@ -149,12 +152,12 @@ public sealed partial class MainForm : Form
         index = 0;
         // Each checked row gets one command with a 3000 ms timeout and one progress step. Any
         // failure aborts before measuring starts.
-        while (index < AppState.chartsInGroup)
+        while (index < AppState.ChannelCount)
         {
             if (flagArray[index])
             {
                 this.statusLabel2.Text = StringTable.DecodeConstString(218848577) + (index + 1).ToString();
-                if (!AppState.saveVariable(ref AppState.atmel, StringTable.DecodeConstString(218835691) + (index + 1).ToString(StringTable.DecodeConstString(218837633)), ref str, 3000))
+                if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218835691) + (index + 1).ToString(StringTable.DecodeConstString(218837633)), ref str, 3000))
                 {
                     MessageBox.Show(this, StringTable.DecodeConstString(218848699), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     return false;
@@ -167,9 +170,9 @@ public sealed partial class MainForm : Form
         index = 0;
         // This second command per row adds no step per row; the progress bar advances once for the
         // whole loop, after it.
-        while (index < AppState.chartsInGroup)
+        while (index < AppState.ChannelCount)
         {
-            if (flagArray[index] && !AppState.saveVariable(ref AppState.atmel, StringTable.DecodeConstString(218852882) + (index + 1).ToString(StringTable.DecodeConstString(218837633)) + StringTable.DecodeConstString(218846668), ref str, 1500))
+            if (flagArray[index] && !AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218852882) + (index + 1).ToString(StringTable.DecodeConstString(218837633)) + StringTable.DecodeConstString(218846668), ref str, 1500))
             {
                 MessageBox.Show(this, StringTable.DecodeConstString(218846674) + (index + 1).ToString(StringTable.DecodeConstString(218837633)), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return false;
@@ -249,11 +252,11 @@ public sealed partial class MainForm : Form
             // Row numbers here and in the write phase are 1-based, while flagArray and records
             // stay 0-based.
             index = 1;
-            while (index <= AppState.chartsInGroup)
+            while (index <= AppState.ChannelCount)
             {
                 if (flagArray[index - 1])
                 {
-                    if (!AppState.saveVariable(ref AppState.atmel, StringTable.DecodeConstString(218834976) + index.ToString(StringTable.DecodeConstString(218837633)), ref str, 1500))
+                    if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218834976) + index.ToString(StringTable.DecodeConstString(218837633)), ref str, 1500))
                     {
                         MessageBox.Show(this, StringTable.DecodeConstString(218848820) + index.ToString(StringTable.DecodeConstString(218837633)), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return false;
@@ -279,14 +282,14 @@ public sealed partial class MainForm : Form
                     // This parses the reply already checked as num18 a second time. It runs once
                     // per channel, so the field ends up with the value read for the last channel.
                     int.TryParse(str, out this.records[index - 1].deviceFrameStart);
-                    if (!AppState.saveVariable(ref AppState.atmel, StringTable.DecodeConstString(218849057) + index.ToString(StringTable.DecodeConstString(218837633)), ref str, 1500))
+                    if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218849057) + index.ToString(StringTable.DecodeConstString(218837633)), ref str, 1500))
                     {
                         MessageBox.Show(this, StringTable.DecodeConstString(218849073) + index.ToString(StringTable.DecodeConstString(218837633)), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return false;
                     }
                     // The write phase reads this slot back with the same formula, using the
                     // channel as the multiplier.
-                    int num23 = (AppState.chartsInGroup * channel) + (index - 1);
+                    int num23 = (AppState.ChannelCount * channel) + (index - 1);
                     strArray4[num23] = str;
                 }
                 index++;
@@ -302,7 +305,7 @@ public sealed partial class MainForm : Form
         // Writing starts only after all three channels have been measured for every checked row.
         this.ShowBusyOverlay(true, StringTable.DecodeConstString(218850266), false);
         index = 1;
-        while (index <= AppState.chartsInGroup)
+        while (index <= AppState.ChannelCount)
         {
             if (flagArray[index - 1])
             {
@@ -315,21 +318,21 @@ public sealed partial class MainForm : Form
                     // The stored reply must have at least three space-separated fields, because
                     // fields 0, 1 and 2 feed the three commands below. A double space gives an
                     // empty field, which is sent as it is.
-                    strArray = strArray4[(AppState.chartsInGroup * num24) + (index - 1)].Split(new char[] { ' ' });
+                    strArray = strArray4[(AppState.ChannelCount * num24) + (index - 1)].Split(new char[] { ' ' });
                     this.statusLabel2.Text = StringTable.DecodeConstString(218847667) + strArray2[num24] + StringTable.DecodeConstString(218830810);
-                    if (!AppState.saveVariable(ref AppState.atmel, StringTable.DecodeConstString(218849125) + strArray2[num24] + StringTable.DecodeConstString(218847724) + index.ToString(StringTable.DecodeConstString(218837633)) + strArray[0], ref str, 5000))
+                    if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218849125) + strArray2[num24] + StringTable.DecodeConstString(218847724) + index.ToString(StringTable.DecodeConstString(218837633)) + strArray[0], ref str, 5000))
                     {
                         MessageBox.Show(this, StringTable.DecodeConstString(218849139) + strArray2[num24] + StringTable.DecodeConstString(218849108), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return false;
                     }
                     Thread.Sleep(120);
-                    if (!AppState.saveVariable(ref AppState.atmel, StringTable.DecodeConstString(218849125) + strArray2[num24] + StringTable.DecodeConstString(218847716) + index.ToString(StringTable.DecodeConstString(218837633)) + strArray[1], ref str, 5000))
+                    if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218849125) + strArray2[num24] + StringTable.DecodeConstString(218847716) + index.ToString(StringTable.DecodeConstString(218837633)) + strArray[1], ref str, 5000))
                     {
                         MessageBox.Show(this, StringTable.DecodeConstString(218849187) + strArray2[num24] + StringTable.DecodeConstString(218849108), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return false;
                     }
                     Thread.Sleep(120);
-                    if (!AppState.saveVariable(ref AppState.atmel, StringTable.DecodeConstString(218849125) + strArray2[num24] + StringTable.DecodeConstString(218838390) + index.ToString(StringTable.DecodeConstString(218837633)) + strArray[2], ref str, 5000))
+                    if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218849125) + strArray2[num24] + StringTable.DecodeConstString(218838390) + index.ToString(StringTable.DecodeConstString(218837633)) + strArray[2], ref str, 5000))
                     {
                         MessageBox.Show(this, StringTable.DecodeConstString(218849156) + strArray2[num24] + StringTable.DecodeConstString(218849108), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return false;
@@ -348,16 +351,16 @@ public sealed partial class MainForm : Form
                     // If the cell text does not parse, result stays 0 and 0 is sent. Every comma
                     // is replaced by a dot, so a decimal comma from the current culture reaches
                     // the device as a dot.
-                    double.TryParse(AppState.fixDecimalSeparator(this.dataGrid.Rows[index - 1].Cells[numArray[index3]].Value.ToString()), out result);
-                    if (!AppState.saveVariable(ref AppState.atmel, StringTable.DecodeConstString(218847707) + strArray2[index3] + StringTable.DecodeConstString(218838467) + index.ToString(StringTable.DecodeConstString(218837633)) + result.ToString(StringTable.DecodeConstString(218847703)).Replace(',', '.'), ref str, 10000))
+                    double.TryParse(AppState.NormalizeDecimal(this.dataGrid.Rows[index - 1].Cells[numArray[index3]].Value.ToString()), out result);
+                    if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218847707) + strArray2[index3] + StringTable.DecodeConstString(218838467) + index.ToString(StringTable.DecodeConstString(218837633)) + result.ToString(StringTable.DecodeConstString(218847703)).Replace(',', '.'), ref str, 10000))
                     {
                         MessageBox.Show(this, StringTable.DecodeConstString(218847776) + strArray2[index3] + StringTable.DecodeConstString(218847772) + index.ToString(StringTable.DecodeConstString(218837633)), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return false;
                     }
                     Thread.Sleep(120);
                     result = 0d;
-                    double.TryParse(AppState.fixDecimalSeparator(this.dataGrid.Rows[index - 1].Cells[numArray2[index3]].Value.ToString()), out result);
-                    if (!AppState.saveVariable(ref AppState.atmel, StringTable.DecodeConstString(218847707) + strArray2[index3] + StringTable.DecodeConstString(218838491) + index.ToString(StringTable.DecodeConstString(218837633)) + result.ToString(StringTable.DecodeConstString(218847703)).Replace(',', '.'), ref str, 10000))
+                    double.TryParse(AppState.NormalizeDecimal(this.dataGrid.Rows[index - 1].Cells[numArray2[index3]].Value.ToString()), out result);
+                    if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218847707) + strArray2[index3] + StringTable.DecodeConstString(218838491) + index.ToString(StringTable.DecodeConstString(218837633)) + result.ToString(StringTable.DecodeConstString(218847703)).Replace(',', '.'), ref str, 10000))
                     {
                         MessageBox.Show(this, StringTable.DecodeConstString(218847843) + strArray2[index3] + StringTable.DecodeConstString(218847772) + index.ToString(StringTable.DecodeConstString(218837633)), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return false;
@@ -365,10 +368,10 @@ public sealed partial class MainForm : Form
                     Thread.Sleep(120);
                     this.progressBar.PerformStep();
                     result = 0d;
-                    double.TryParse(AppState.fixDecimalSeparator(this.dataGrid.Rows[index - 1].Cells[numArray3[index3]].Value.ToString()), out result);
+                    double.TryParse(AppState.NormalizeDecimal(this.dataGrid.Rows[index - 1].Cells[numArray3[index3]].Value.ToString()), out result);
                     // The delta uses its own number format, not the one used for start and end.
                     string str2 = StringTable.DecodeConstString(218847707) + strArray2[index3] + StringTable.DecodeConstString(218838577) + index.ToString(StringTable.DecodeConstString(218837633)) + result.ToString(StringTable.DecodeConstString(218840946)).Replace(',', '.');
-                    if (!AppState.saveVariable(ref AppState.atmel, str2, ref str, 10000))
+                    if (!AppState.SendCommand(ref AppState.Device, str2, ref str, 10000))
                     {
                         MessageBox.Show(this, StringTable.DecodeConstString(218847839) + strArray2[index3] + StringTable.DecodeConstString(218847772) + index.ToString(StringTable.DecodeConstString(218837633)), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return false;
@@ -378,7 +381,7 @@ public sealed partial class MainForm : Form
                     index3++;
                 }
                 this.statusLabel2.Text = StringTable.DecodeConstString(218849273) + index.ToString() + StringTable.DecodeConstString(218830810);
-                if (!AppState.saveVariable(ref AppState.atmel, StringTable.DecodeConstString(218849238) + index.ToString(StringTable.DecodeConstString(218837633)), ref str, 5000))
+                if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218849238) + index.ToString(StringTable.DecodeConstString(218837633)), ref str, 5000))
                 {
                     MessageBox.Show(this, StringTable.DecodeConstString(218841120) + index.ToString(StringTable.DecodeConstString(218837633)), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     return false;
@@ -396,7 +399,7 @@ public sealed partial class MainForm : Form
             Process.Start(Path.GetFullPath(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), StringTable.DecodeConstString(218847306))), StringTable.DecodeConstString(218848025));
             Thread.Sleep(400);
         }
-        AppState.writeLog(ref AppState.atmel, AppState.sessionInfo);
+        AppState.writeLog(ref AppState.Device, AppState.sessionInfo);
         // The log and these flags are set only once every checked row has been written.
         this.isCompleted = true;
         this.isBusy2 = false;

@@ -79,17 +79,17 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                             // setpoints of a checked channel must be non-zero. Each offending cell
                             // is shaded so the operator can find it, and all cells are checked
                             // before the single warning is shown.
-                            if (!double.TryParse(AppState.NormalizeNumber(dataGrid.Rows[row-1].Cells[columnsA[part]].Value.ToString()), out value)) value=0;
+                            if (!double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[row-1].Cells[columnsA[part]].Value.ToString()), out value)) value=0;
                             if (value==0) {
                                 hasZero=true;
                                 ShadeCell(row-1, columnsA[part]);
                             }
-                            if (!double.TryParse(AppState.NormalizeNumber(dataGrid.Rows[row-1].Cells[columnsB[part]].Value.ToString()), out value)) value=0;
+                            if (!double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[row-1].Cells[columnsB[part]].Value.ToString()), out value)) value=0;
                             if (value==0) {
                                 hasZero=true;
                                 ShadeCell(row-1, columnsB[part]);
                             }
-                            if (!double.TryParse(AppState.NormalizeNumber(dataGrid.Rows[row-1].Cells[columnsC[part]].Value.ToString()), out value)) value=0;
+                            if (!double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[row-1].Cells[columnsC[part]].Value.ToString()), out value)) value=0;
                             if (value==0) {
                                 hasZero=true;
                                 ShadeCell(row-1, columnsC[part]);
@@ -253,7 +253,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                             // controls stay disabled, so the parsed values here are those checked
                             // values.
                             value=0;
-                            double.TryParse(AppState.NormalizeNumber(dataGrid.Rows[row-1].Cells[columnsA[0]].Value.ToString()), out value);
+                            double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[row-1].Cells[columnsA[0]].Value.ToString()), out value);
                             // The number is formatted under the current culture, and ',' is then
                             // replaced by '.'. The device therefore always receives a dot as the
                             // decimal separator. For example, 2,5 becomes 2.5.
@@ -266,7 +266,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                                 return;
                             }
                             value=0;
-                            double.TryParse(AppState.NormalizeNumber(dataGrid.Rows[row-1].Cells[columnsB[0]].Value.ToString()), out value);
+                            double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[row-1].Cells[columnsB[0]].Value.ToString()), out value);
                             command=StringTable.Get(218842252)+row.ToString(StringTable.Get(218837633))+value.ToString(StringTable.Get(218847703)).Replace(',', '.');
                             if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 1000)) {
                                 System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842180)+command+StringTable.Get(218840323), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -274,7 +274,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                                 return;
                             }
                             value=0;
-                            double.TryParse(AppState.NormalizeNumber(dataGrid.Rows[row-1].Cells[columnsC[0]].Value.ToString()), out value);
+                            double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[row-1].Cells[columnsC[0]].Value.ToString()), out value);
                             command=StringTable.Get(218842268)+row.ToString(StringTable.Get(218837633))+string.Format(StringTable.Get(218842338), value).Replace(',', '.');
                             if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 1000)) {
                                 System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842180)+command+StringTable.Get(218840323), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -305,7 +305,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                             progressBar.PerformStep();
                             statusLabel2.Text=StringTable.Get(218842389)+row.ToString()+StringTable.Get(218849660);
                             value=0;
-                            double.TryParse(AppState.NormalizeNumber(dataGrid.Rows[row-1].Cells[columnsA[1]].Value.ToString()), out value);
+                            double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[row-1].Cells[columnsA[1]].Value.ToString()), out value);
                             command=StringTable.Get(218842458)+row.ToString(StringTable.Get(218837633))+value.ToString(StringTable.Get(218847703)).Replace(',', '.');
                             if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 30000)) {
                                 System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842180)+command+StringTable.Get(218840323), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -313,7 +313,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                                 return;
                             }
                             value=0;
-                            double.TryParse(AppState.NormalizeNumber(dataGrid.Rows[row-1].Cells[columnsB[1]].Value.ToString()), out value);
+                            double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[row-1].Cells[columnsB[1]].Value.ToString()), out value);
                             command=StringTable.Get(218842536)+row.ToString(StringTable.Get(218837633))+value.ToString(StringTable.Get(218847703)).Replace(',', '.');
                             if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 30000)) {
                                 System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842180)+command+StringTable.Get(218840323), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -321,7 +321,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                                 return;
                             }
                             value=0;
-                            double.TryParse(AppState.NormalizeNumber(dataGrid.Rows[row-1].Cells[columnsC[1]].Value.ToString()), out value);
+                            double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[row-1].Cells[columnsC[1]].Value.ToString()), out value);
                             command=StringTable.Get(218842558)+row.ToString(StringTable.Get(218837633))+string.Format(StringTable.Get(218842338), value).Replace(',', '.');
                             if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 30000)) {
                                 System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842180)+command+StringTable.Get(218840323), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -350,7 +350,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                             progressBar.PerformStep();
                             statusLabel2.Text=StringTable.Get(218842683)+row.ToString()+StringTable.Get(218849660);
                             value=0;
-                            double.TryParse(AppState.NormalizeNumber(dataGrid.Rows[row-1].Cells[columnsA[2]].Value.ToString()), out value);
+                            double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[row-1].Cells[columnsA[2]].Value.ToString()), out value);
                             command=StringTable.Get(218842731)+row.ToString(StringTable.Get(218837633))+value.ToString(StringTable.Get(218847703)).Replace(',', '.');
                             if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 30000)) {
                                 System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842180)+command+StringTable.Get(218840323), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -358,7 +358,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                                 return;
                             }
                             value=0;
-                            double.TryParse(AppState.NormalizeNumber(dataGrid.Rows[row-1].Cells[columnsB[2]].Value.ToString()), out value);
+                            double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[row-1].Cells[columnsB[2]].Value.ToString()), out value);
                             command=StringTable.Get(218842744)+row.ToString(StringTable.Get(218837633))+value.ToString(StringTable.Get(218847703)).Replace(',', '.');
                             if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 30000)) {
                                 System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842180)+command+StringTable.Get(218840323), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -366,7 +366,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                                 return;
                             }
                             value=0;
-                            double.TryParse(AppState.NormalizeNumber(dataGrid.Rows[row-1].Cells[columnsC[2]].Value.ToString()), out value);
+                            double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[row-1].Cells[columnsC[2]].Value.ToString()), out value);
                             command=StringTable.Get(218842697)+row.ToString(StringTable.Get(218837633))+string.Format(StringTable.Get(218842338), value).Replace(',', '.');
                             if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 30000)) {
                                 System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842180)+command+StringTable.Get(218840323), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);

@@ -26,7 +26,7 @@ public sealed class OptionsDialog : Form
 	}
 	public void LoadLevel(object sender, EventArgs e)
 	{
-		levelTrackBar.Value = 16 - AppState.Level;
+		levelTrackBar.Value = 16 - AppState.FirmwareVersion;
 		if (!AppState.IsModernStyle)
 		{
 			AppState.ApplyClassicStyle(base.Controls);
@@ -45,7 +45,7 @@ public sealed class OptionsDialog : Form
 		base.KeyPreview = false;
 		try
 		{
-			if (!AppState.SendCommand(ref AppState.Connection, $"STRING.{218825056}" + (16 - levelTrackBar.Value).ToString($"STRING.{218837633}"), ref response, 2500))
+			if (!AppState.SendCommand(ref AppState.Device, $"STRING.{218825056}" + (16 - levelTrackBar.Value).ToString($"STRING.{218837633}"), ref response, 2500))
 			{
 				MessageBox.Show(this, $"STRING.{218825072}", $"STRING.{218837858}", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				Enabled = true;
@@ -54,7 +54,7 @@ public sealed class OptionsDialog : Form
 			}
 			else
 			{
-				AppState.Level = 16 - levelTrackBar.Value;
+				AppState.FirmwareVersion = 16 - levelTrackBar.Value;
 				Enabled = true;
 				Cursor = Cursors.Default;
 				DialogResult = DialogResult.OK;

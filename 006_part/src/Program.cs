@@ -117,6 +117,6 @@ static class SingleInstanceLauncher
             return;
         }
 
-        Application.Run(new br());
+        Application.Run(new MainForm());
     }
 }

@@ -47,7 +47,7 @@ public sealed class ReportForm : Form
         if (!AppState.ny)
         {
             this.BackColor = Color.FromArgb(240, 240, 240);
-            AppState.oa(this.Controls);
+            AppState.ApplyClassicStyle(this.Controls);
             this.statusPanel.SetFillColor(Color.FromArgb(240, 240, 240));
             this.statusLabel.BackColor = Color.FromArgb(240, 240, 240);
             this.calibrateButton.BackColor = Color.FromArgb(240, 240, 240);
@@ -115,17 +115,17 @@ public sealed class ReportForm : Form
         {
             this.currentRow--;
             this.rowLabel.Text = this.currentRow.ToString();
-            this.nextButton.Enabled = (this.currentRow < AppState.mj);
+            this.nextButton.Enabled = (this.currentRow < AppState.ChannelCount);
             this.previousButton.Enabled = (this.currentRow > 1);
         }
     }
     private void nextButton_Click(object sender, EventArgs e)
     {
-        if (this.currentRow <= AppState.mj)
+        if (this.currentRow <= AppState.ChannelCount)
         {
             this.currentRow++;
             this.rowLabel.Text = this.currentRow.ToString();
-            this.nextButton.Enabled = (this.currentRow < AppState.mj);
+            this.nextButton.Enabled = (this.currentRow < AppState.ChannelCount);
             this.previousButton.Enabled = (this.currentRow > 1);
         }
     }
@@ -299,7 +299,7 @@ public sealed class ReportForm : Form
         float[] array = this.GetValues();
         string text = this.GetSelectedOption();
         // Rows are 1-based, like currentRow, and the upper bound is inclusive.
-        for (int i = 1; i <= AppState.mj; i++)
+        for (int i = 1; i <= AppState.ChannelCount; i++)
         {
             mainForm.SetRowValues(i, array, text);
         }

@@ -65,7 +65,7 @@ public sealed class TerminalForm : Form
     if (!AppState.UsesSerialPort)
     {
       BackColor = Color.FromArgb(240, 240, 240);
-      AppState.ApplyStyle(Controls);
+      AppState.ApplyClassicStyle(Controls);
     }
 
     indicatorTimer.Enabled = false;
@@ -76,16 +76,16 @@ public sealed class TerminalForm : Form
 
     if (AppState.UsesSerialPort)
     {
-      AppState.Source.LineReceived = new DataSource.LineCallback(SerialDataReceived);
-      AppState.Source.SetReceiving(false);
+      AppState.Device.DataReceived = new DataSource.LineCallback(SerialDataReceived);
+      AppState.Device.SetListening(false);
     }
     else
     {
-      AppState.Source.SetReceiving(false);
+      AppState.Device.SetListening(false);
       pollTimer.Enabled = false;
       pollTimer.Interval = 60;
       pollTimer.Tick += RefreshTextBox;
-      AppState.ApplyStyle(Controls);
+      AppState.ApplyClassicStyle(Controls);
     }
   }
 
@@ -340,7 +340,7 @@ public sealed class TerminalForm : Form
       try
       {
         if (!f)
-          AppState.Source.Send(inputBox.Text);
+          AppState.Device.Write(inputBox.Text);
       }
       catch
       {
@@ -354,7 +354,7 @@ public sealed class TerminalForm : Form
       // both off.
       if (AppState.UsesSerialPort)
       {
-        AppState.Source.SetReceiving(true);
+        AppState.Device.SetListening(true);
       }
       else
       {
@@ -469,7 +469,7 @@ public sealed class TerminalForm : Form
   {
     if (AppState.UsesSerialPort)
     {
-      AppState.Source.SetReceiving(false);
+      AppState.Device.SetListening(false);
       return;
     }
     pollTimer.Enabled = false;
@@ -517,7 +517,7 @@ public sealed class TerminalForm : Form
   void RefreshTextBox(object a, EventArgs b)
   {
     pollTimer.Enabled = false;
-    string s = AppState.Source.ReadPending();
+    string s = AppState.Device.ReadPending();
     int k = s.Length;
     if (k > 0)
     {
