@@ -26,12 +26,8 @@ internal static class AppState
     // Editions, modes and process state
     public static EditionKind Edition;
     public static RunMode Mode;
-    public static RunMode CurrentRunMode;
     public static ProcessMode CurrentProcessMode;
     public static ProcessMode deviceFW;
-    public static string mh = string.Empty;
-    public static string ModeName = string.Empty;
-    public static string DeviceModel = string.Empty;
     public static string DeviceName = string.Empty;
     public static string ModelName = string.Empty;
     public static int DeviceId;
@@ -47,10 +43,8 @@ internal static class AppState
     public static bool UsesSerialPort = true;
     public static bool IsStandalone = true;
     public static bool AutoListen;
-    public static bool IsContinuous;
     public static bool nb = true;
     public static bool RemoteMode;
-    public static bool UseRemoteTool;
     public static string Terminator = string.Empty;
 
     // Channels and per-channel records
@@ -84,12 +78,9 @@ internal static class AppState
     public static string mp = string.Empty;
     public static string mc = string.Empty;
     public static string mf = string.Empty;
-    public static bool mm;
     public static int mk;
     public static int my;
     public static int mx;
-    public static bool np;
-    public static int no;
     public static bool nr;
     public static int nd;
     public static bool mz;
@@ -102,9 +93,6 @@ internal static class AppState
     public static bool AskToSave = true;
     public static bool UseDotDecimal = true;
     public static bool LongChannelFormat;
-    public static bool isDebugOn;
-    public static bool CheckRange;
-    public static bool RangeExceeded;
     public static bool skipColorimeter;
     public static string sessionInfo = string.Empty;
 
@@ -123,7 +111,6 @@ internal static class AppState
     public static bool LevelCheckExtended;
     public static float MinLevelPercent;
     public static float MaxLevelPercent = 100f;
-    public static bool HighRange;
     public static int MinRawCount;
     public static float MinimumSignal;
     public static int AverageCount = 1;

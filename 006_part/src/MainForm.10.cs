@@ -42,7 +42,7 @@ public sealed partial class MainForm : Form
                 else
                     break;
             }
-            else if (loadColIndx == GetColumnIndex(ColumnKey.Wavelength) && AppState.CurrentRunMode == RunMode.Infrared)
+            else if (loadColIndx == GetColumnIndex(ColumnKey.Wavelength) && AppState.Mode == RunMode.Infrared)
             {
                 // The infrared branch must come before the plain wavelength branch, because that
                 // branch would also match this column.
@@ -568,7 +568,7 @@ public sealed partial class MainForm : Form
                         ShowActionWarning(status);
                         iconImageThirteen.Image = ResourceBitmaps.Bitmap07();
                     }
-                    else if (ShowRangeWarning(AppState.RangeExceeded, true) == DialogResult.No)
+                    else if (ShowRangeWarning(AppState.ExtendedMode, true) == DialogResult.No)
                     {
                         iconImageThirteen.Image = ResourceBitmaps.Bitmap07();
                     }

@@ -1040,7 +1040,7 @@ public sealed partial class MainForm : Form
 
         using (InfoDialog dialog = new InfoDialog(StringTable.ahu(218870048) + Environment.NewLine + StringTable.ahu(218870182)))
         {
-            if (AppState.mm)
+            if (AppState.ExtendedMode)
             {
                 dialog.jk(StringTable.ahu(218827028));
             }
@@ -1056,8 +1056,8 @@ public sealed partial class MainForm : Form
             }
         }
 
-        // The mode label is refreshed from AppState.mm whatever the dialog result.
-        modeStatusLabel.Text = AppState.mm ? StringTable.ahu(218854743) : StringTable.ahu(218854721);
+        // The mode label is refreshed from AppState.ExtendedMode whatever the dialog result.
+        modeStatusLabel.Text = AppState.ExtendedMode ? StringTable.ahu(218854743) : StringTable.ahu(218854721);
 
         if (AppState.AutoListen)
         {

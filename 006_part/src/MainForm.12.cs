@@ -116,7 +116,7 @@ public sealed partial class MainForm : Form
                     statusLabel2.Text = sensors[sensor] + StringTable.Get(218871649) + (round + 1).ToString() + StringTable.Get(218849633) + 4.ToString() + StringTable.Get(218838398);
                     AppState.CurrentProcessMode = AppState.ProcessMode.Normal;
                     ResetRowFlags();
-                    if (!AppState.IsContinuous)
+                    if (!AppState.AutoListen)
                     {
                         string prompt = StringTable.Get(218871667) + sensors[sensor] + StringTable.Get(218838376) + (round + 1).ToString() + StringTable.Get(218837219) + 4.ToString() + StringTable.Get(218849660);
                         ShowBusyOverlay(true, prompt, false);
@@ -229,7 +229,7 @@ public sealed partial class MainForm : Form
                     // round.
                     if (askRange)
                     {
-                        DialogResult rangeResult = ShowRangeWarning(AppState.CheckRange, true);
+                        DialogResult rangeResult = ShowRangeWarning(AppState.ExtendedMode, true);
                         if (rangeResult == DialogResult.No)
                         {
                             iconPrimary.Image = ResourceBitmaps.Bitmap07();
@@ -352,7 +352,7 @@ public sealed partial class MainForm : Form
             // Every return passes here, including cancel and abort. Continuous mode starts
             // listening again, the controls come back, and the overlay and progress bar are
             // hidden.
-            if (AppState.IsContinuous)
+            if (AppState.AutoListen)
             {
                 StartListening();
             }
@@ -396,7 +396,7 @@ public sealed partial class MainForm : Form
     private void OnSerialModeChanged(object sender, EventArgs e)
     {
         // Only a real difference between the checkbox and the current mode talks to the device.
-        if (cacheCheckBox.Checked == AppState.IsContinuous)
+        if (cacheCheckBox.Checked == AppState.AutoListen)
         {
             return;
         }
@@ -467,8 +467,8 @@ public sealed partial class MainForm : Form
         }
         // The mode changes only after a successful, non-empty reply. On the early returns above,
         // it stays as it was.
-        AppState.IsContinuous = cacheCheckBox.Checked;
-        if (AppState.IsContinuous)
+        AppState.AutoListen = cacheCheckBox.Checked;
+        if (AppState.AutoListen)
         {
             if (AppState.IsStandalone)
             {

@@ -458,7 +458,7 @@ public sealed partial class MainForm : Form
 				string[] files = { "JOINT.pkl", "XYZ.pkl", "XYZPWR.pkl" };
 				for (l = 0; l < 3; l++)
 				{
-					if (!AppState.UseRemoteTool)
+					if (!AppState.RemoteMode)
 					{
 						string fileList = string.Empty;
 						foreach (string file in files)
@@ -486,7 +486,7 @@ public sealed partial class MainForm : Form
 					}
 
 					RunStatus status;
-					if (!AppState.UseRemoteTool)
+					if (!AppState.RemoteMode)
 					{
 						statusLabel2.Text = "USERCALフォルダを確認しています。";
 						ShowBusyOverlay(true, "USERCALフォルダを確認しています。", false);

@@ -239,7 +239,7 @@ public sealed partial class MainForm : Form
 			{
 				if (checkedRows[index])
 				{
-					if (AppState.CurrentRunMode == AppState.RunMode.HighRange)
+					if (AppState.Mode == AppState.RunMode.HighRange)
 					{
 						// HighRange accepts 680 to 950 inclusive. Every other run mode accepts 430
 						// to 690.
@@ -260,7 +260,7 @@ public sealed partial class MainForm : Form
 			if (outOfRange)
 			{
 				this.busyPicture.Image = ResourceBitmaps.Bitmap07();
-				if (AppState.CurrentRunMode == AppState.RunMode.HighRange)
+				if (AppState.Mode == AppState.RunMode.HighRange)
 				{
 					MessageBox.Show(this, StringTable.Get(218853252) + Environment.NewLine + StringTable.Get(218853336), StringTable.Get(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				}

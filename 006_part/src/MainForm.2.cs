@@ -349,7 +349,7 @@ public sealed partial class MainForm : Form {
 
     private void OnFormLoad(object sender, EventArgs e) {
         int i, j, k;
-        bool bootMode = AppState.Mode == AppState.RunMode.BOOT || (AppState.Mode == AppState.RunMode.STREAMING && AppState.mh.Contains(StringTable.ahu(218853700)));
+        bool bootMode = AppState.Mode == AppState.RunMode.BOOT || (AppState.Mode == AppState.RunMode.STREAMING && AppState.DeviceName.Contains(StringTable.ahu(218853700)));
         Text = StringTable.ahu(218854194)+Application.ProductVersion;
         if (AppState.nz)
             Text += StringTable.ahu(218854147);
@@ -396,7 +396,7 @@ public sealed partial class MainForm : Form {
         if (AppState.mi)
             sourceCombo.Items.Add(StringTable.ahu(218854597));
         // Index 0 is set first because the items were just rebuilt. It is replaced by the saved
-        // index AppState.no below, which must be within the item count, or the setter throws.
+        // index AppState.SourceIndex below, which must be within the item count, or the setter throws.
         sourceCombo.SelectedIndex = 0;
         countCombo.Items.Clear();
         countCombo.Items.Add(StringTable.ahu(218854699));
@@ -414,12 +414,12 @@ public sealed partial class MainForm : Form {
             modeLabel.Text = StringTable.ahu(218854783)+AppState.mc;
         infoLabel.Text = AppState.mf;
         if (AppState.mi)
-            AppState.mm = AppState.ni[0].qd;
+            AppState.ExtendedMode = AppState.ni[0].qd;
         if (AppState.Mode == AppState.RunMode.EHOST_UART || AppState.Mode == AppState.RunMode.STREAMING || AppState.Mode == AppState.RunMode.BOOT) {
             exportMenuItem.Enabled = false;
             modeStatusLabel.Enabled = false;
         }
-        modeStatusLabel.Text = AppState.mm ? StringTable.ahu(218854743) : StringTable.ahu(218854721);
+        modeStatusLabel.Text = AppState.ExtendedMode ? StringTable.ahu(218854743) : StringTable.ahu(218854721);
         if (AppState.mi)
             confirmCheckBox.Enabled = false;
         else
@@ -428,8 +428,8 @@ public sealed partial class MainForm : Form {
         AppState.my = 0;
         AppState.mx = 3;
         isCompleted = false;
-        confirmCheckBox.Checked = AppState.np;
-        sourceCombo.SelectedIndex = AppState.no;
+        confirmCheckBox.Checked = AppState.OptionChecked;
+        sourceCombo.SelectedIndex = AppState.SourceIndex;
         // This writes AppState.ChannelCount rows, so FillDefaultRows must already have created at least that
         // many.
         if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SBL) {
@@ -506,7 +506,7 @@ public sealed partial class MainForm : Form {
     }
 
     private void ShowActionWarning(AppState.RunStatus status) {
-        bool bootMode = (AppState.Mode == AppState.RunMode.BOOT) || ((AppState.Mode == AppState.RunMode.STREAMING) && AppState.mh.Contains(StringTable.ahu(218853700)));
+        bool bootMode = (AppState.Mode == AppState.RunMode.BOOT) || ((AppState.Mode == AppState.RunMode.STREAMING) && AppState.DeviceName.Contains(StringTable.ahu(218853700)));
         if (status == AppState.RunStatus.ERROR) {
             if (sourceCombo.SelectedIndex == 0) {
                 // A count above 1 adds a further line to the message.

@@ -261,7 +261,7 @@ public sealed partial class MainForm : Form {
                         return AppState.RangeState.High;
                     }
                 }
-            } else if (AppState.HighRange) {
+            } else if (AppState.ExtendedMode) {
                 if (AppState.CurrentProcessMode == AppState.ProcessMode.Verify) {
                     if (records[row].RawCount < 615) {
                         return AppState.RangeState.Low;
@@ -343,7 +343,7 @@ public sealed partial class MainForm : Form {
                             text = StringTable.Get(218855869);
                         }
                     }
-                } else if (AppState.HighRange) {
+                } else if (AppState.ExtendedMode) {
                     if (AppState.CurrentProcessMode == AppState.ProcessMode.Verify) {
                         if (records[row].RawCount < 615) {
                             text = StringTable.Get(218855847);
@@ -493,7 +493,7 @@ public sealed partial class MainForm : Form {
             } else {
                 ShowBusyOverlay(false, string.Empty, false);
 
-                if (ShowRangeWarning(AppState.HighRange, false) != DialogResult.Cancel) {
+                if (ShowRangeWarning(AppState.ExtendedMode, false) != DialogResult.Cancel) {
                     statusLabel2.Text = StringTable.Get(218855939);
                 }
             }

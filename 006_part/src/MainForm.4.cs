@@ -672,7 +672,7 @@ public sealed partial class MainForm : Form
         tooLow = false;
         highest = 0f;
         // In distance mode count limits are ignored, while percent limits still apply.
-        bool distanceMode = AppState.Mode == AppState.RunMode.거리 || (AppState.Mode == AppState.RunMode.기타 && AppState.ModeName.Contains(StringTable.Get(218853700)));
+        bool distanceMode = AppState.Mode == AppState.RunMode.거리 || (AppState.Mode == AppState.RunMode.기타 && AppState.DeviceName.Contains(StringTable.Get(218853700)));
         if (this.sourceCombo.SelectedIndex > 0)
         {
             if (extended)

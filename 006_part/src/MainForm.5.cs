@@ -180,7 +180,7 @@ public sealed partial class MainForm : Form
                 {
                     this.progressBar.PerformStep();
                     // Only an answer of No stops here; any other result continues to the write.
-                    if (this.ShowRangeWarning(AppState.mm, true) == DialogResult.No)
+                    if (this.ShowRangeWarning(AppState.ExtendedMode, true) == DialogResult.No)
                     {
                         this.iconImageFour.Image = ResourceBitmaps.Bitmap07();
                     }
@@ -470,7 +470,7 @@ public sealed partial class MainForm : Form
                         this.ShowActionWarning(result);
                         this.iconImageTen.Image = ResourceBitmaps.Bitmap07();
                     }
-                    else if (this.ShowRangeWarning(AppState.mm, true) == DialogResult.No)
+                    else if (this.ShowRangeWarning(AppState.ExtendedMode, true) == DialogResult.No)
                     {
                         this.iconImageTen.Image = ResourceBitmaps.Bitmap07();
                     }
@@ -736,7 +736,7 @@ public sealed partial class MainForm : Form
                         this.ShowActionWarning(result);
                         this.iconImageSeven.Image = ResourceBitmaps.Bitmap07();
                     }
-                    else if (this.ShowRangeWarning(AppState.mm, true) == DialogResult.No)
+                    else if (this.ShowRangeWarning(AppState.ExtendedMode, true) == DialogResult.No)
                     {
                         this.iconImageSeven.Image = ResourceBitmaps.Bitmap07();
                     }

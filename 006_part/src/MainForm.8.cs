@@ -296,7 +296,7 @@ public sealed partial class MainForm : Form
             }
             // This is asked after each channel. No stops the run before the next channel is
             // measured and before anything is written.
-            if (this.ShowRangeWarning(AppState.isDebugOn, true) == DialogResult.No)
+            if (this.ShowRangeWarning(AppState.ExtendedMode, true) == DialogResult.No)
             {
                 return false;
             }

@@ -82,7 +82,7 @@ public sealed class TipDialog : Form
 				tipImageKeys.Add($"STRING.{218836894}");
 				tipTexts.Add($"STRING.{218882645}");
 				tipImageKeys.Add($"STRING.{218836753}");
-				if (AppState.Mode == AppState.RunMode.Standard && AppState.DeviceModel.Contains($"STRING.{218853700}"))
+				if (AppState.Mode == AppState.RunMode.Standard && AppState.DeviceName.Contains($"STRING.{218853700}"))
 				{
 					tipTexts.Add($"STRING.{218884488}");
 					tipImageKeys.Add($"STRING.{218828815}");
