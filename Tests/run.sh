@@ -1,12 +1,14 @@
 #!/usr/bin/env bash
-# Builds the solution and runs every test under Xvfb with xunit's console runner under Mono.
+# Builds the solution and stubs/ptyshim.so, runs every test under Xvfb with xunit's console runner
+# under Mono (ptyshim preloaded).
 # Prints "N passed, N failed, N skipped" on a line of its own and exits with the runner's code.
 set -u
 cd "$(dirname "$0")/.."
 dotnet build Suite.slnx -p:UseSharedCompilation=false -v q -nologo || exit 1
+gcc -shared -fPIC -O2 -o stubs/ptyshim.so stubs/ptyshim.c -ldl || exit 1
 runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 rm -f Tests/results.xml
-xvfb-run -a mono "$runner" Tests/bin/Debug/net48/Tests.dll -noshadow -xml Tests/results.xml "$@"
+xvfb-run -a env LD_PRELOAD="$PWD/stubs/ptyshim.so" mono "$runner" Tests/bin/Debug/net48/Tests.dll -noshadow -xml Tests/results.xml "$@"
 code=$?
 python3 - <<'PY' || code=${code/#0/1}
 import xml.etree.ElementTree as ET
