@@ -8,6 +8,7 @@ settings:
   --mode board  the board of 001's LicenseValidator: replies end with --end (AppState.ServiceEndpoint).
   --mode silent answers nothing.
 --record FILE appends every byte received to FILE, in any mode (the serial printer stand-in).
+It also ends when the process that started it ends.
 Mono needs stubs/ptyshim.so in LD_PRELOAD to open the link (see README, "Serial devices").
 """
 import argparse
@@ -153,7 +154,10 @@ def main(argv):
     master, slave = os.openpty()
     tty.setraw(slave)
     # The slave stays open here too, so that the link survives the program closing its end.
-    os.symlink(os.ttyname(slave), a.link)
+    try:
+        os.symlink(os.ttyname(slave), a.link)
+    except FileExistsError:
+        sys.exit("hub.py: %s exists" % a.link)
     stop = []
     signal.signal(signal.SIGTERM, lambda *_: stop.append(1))
     signal.signal(signal.SIGINT, lambda *_: stop.append(1))
@@ -163,8 +167,9 @@ def main(argv):
     sys.stderr.write("hub.py: %s -> %s (%s mode)\n" % (a.link, os.ttyname(slave), a.mode))
     sys.stderr.flush()
     buf = b""
+    parent = os.getppid()
     try:
-        while not stop:
+        while not stop and os.getppid() == parent:
             try:
                 ready = select.select([master], [], [], 0.2)[0]
             except InterruptedError:
