@@ -10,7 +10,7 @@ public sealed class ChoiceDialog : System.Windows.Forms.Form
 public ChoiceDialog()
 {
 InitializeComponent();
-choiceLink.ca();
+choiceLink.ClearOptions();
 }
 #region "Local VARIABLES"
 private System.ComponentModel.IContainer components;
@@ -27,9 +27,9 @@ this.Close();
 private void ChoiceLink_Click(object sender, System.EventArgs e)
 {
 // A -1 leaves the dialog open and AppState unchanged.
-if (choiceLink.no() != -1)
+if (choiceLink.SelectedIndex != -1)
 {
-AppState.SelectedChoice = choiceLink.no();
+AppState.SelectedChoice = choiceLink.SelectedIndex;
 AppState.UserConfirmed = true;
 this.Close();
 }
@@ -57,7 +57,7 @@ base.Dispose(disposing);
 }
 public void SetMessage(string message)
 {
-choiceLink.nm(message);
+choiceLink.AddOption(message);
 // Height stacks the link, a 10 px gap, the button and 55 px; with link height 131 and button
 // height 26 that is 222.
 this.ClientSize = new System.Drawing.Size(this.ClientSize.Width, choiceLink.Size.Height + 10 + cancelButton.Height + 55);
@@ -69,7 +69,7 @@ private void InitializeComponent()
 {
 this.cancelButton = new System.Windows.Forms.Button();
 this.promptLabel = new System.Windows.Forms.Label();
-this.choiceLink = new ChoiceLink();
+this.choiceLink = new FlatListLib.FlatListCtl();
 this.SuspendLayout();
 this.cancelButton.Image = Resources2.GetPromptButtonImage();
 this.cancelButton.Location = new System.Drawing.Point(192, 183);
@@ -87,15 +87,15 @@ this.promptLabel.Text = string.Empty;
 this.choiceLink.AutoSize = true;
 this.choiceLink.Location = new System.Drawing.Point(12, 42);
 this.choiceLink.Name = "choiceLink";
-this.choiceLink.ca(System.Drawing.SystemColors.ButtonFace);
-this.choiceLink.cb(System.Drawing.Color.Blue);
-this.choiceLink.cc(System.Drawing.Color.BlueViolet);
-this.choiceLink.ca(System.Windows.Forms.Cursors.Hand);
-this.choiceLink.ca(new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif, 8.25f));
-this.choiceLink.cd(System.Drawing.SystemColors.ControlText);
-this.choiceLink.ce(System.Drawing.Color.White);
-this.choiceLink.cf(System.Drawing.Color.White);
-this.choiceLink.cb(string.Empty);
+this.choiceLink.OptionsBackgroundColor = System.Drawing.SystemColors.ButtonFace;
+this.choiceLink.OptionsBackgroundColorOver = System.Drawing.Color.Blue;
+this.choiceLink.OptionsBackgroundColorSelected = System.Drawing.Color.BlueViolet;
+this.choiceLink.OptionsCursor = System.Windows.Forms.Cursors.Hand;
+this.choiceLink.OptionsFont = new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif, 8.25f);
+this.choiceLink.OptionsTextColor = System.Drawing.SystemColors.ControlText;
+this.choiceLink.OptionsTextOver = System.Drawing.Color.White;
+this.choiceLink.OptionsTextSelected = System.Drawing.Color.White;
+this.choiceLink.SelectedText = string.Empty;
 this.choiceLink.Size = new System.Drawing.Size(260, 131);
 this.choiceLink.TabIndex = 0;
 this.choiceLink.Click += new System.EventHandler(this.ChoiceLink_Click);
@@ -120,5 +120,5 @@ this.PerformLayout();
 
 private System.Windows.Forms.Button cancelButton;
 private System.Windows.Forms.Label promptLabel;
-private ChoiceLink choiceLink;
+private FlatListLib.FlatListCtl choiceLink;
 }

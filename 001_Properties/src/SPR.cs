@@ -36,11 +36,11 @@ return -1;
 
 public string FetchKeyFromServer()
 {
-AppState.ServiceClient.co("L," + "0," + "4");
-LicenseServiceClient.ServiceResponse response = AppState.ServiceClient.co(300, 0, AppState.ServiceEndpoint, true);
-// Each check compares cp against the same number passed first to the read call, so change both
+AppState.ServiceClient.SendCommand("L," + "0," + "4");
+ICT_Config.clsComm.ComResp response = AppState.ServiceClient.ReceiveData(300, 0, AppState.ServiceEndpoint, true);
+// Each check compares Elapsed against the same number passed first to the read call, so change both
 // together. The single | evaluates both operands.
-if (response.cp >= 300 | response.cq)
+if (response.Elapsed >= 300 | response.SyntaxError)
 {
 System.Windows.Forms.MessageBox.Show("Board version read failed.", string.Empty, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
 return string.Empty;
@@ -48,32 +48,32 @@ return string.Empty;
 else
 {
 // Empty means failure; the message box has already been shown, so callers need not show one.
-return response.cr;
+return response.Response;
 }
 }
 
 public string FetchSecondaryKey()
 
 {
-AppState.ServiceClient.co("L," + "0," + "0");
-LicenseServiceClient.ServiceResponse response = AppState.ServiceClient.co(300, 0, AppState.ServiceEndpoint, true);
-if (response.cp >= 300 | response.cq)
+AppState.ServiceClient.SendCommand("L," + "0," + "0");
+ICT_Config.clsComm.ComResp response = AppState.ServiceClient.ReceiveData(300, 0, AppState.ServiceEndpoint, true);
+if (response.Elapsed >= 300 | response.SyntaxError)
 {
 System.Windows.Forms.MessageBox.Show("DUT Serial number read failed.", string.Empty, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
 return string.Empty;
 }
 else
 {
-return response.cr;
+return response.Response;
 }
 }
 
 public bool VerifyActivation()
 {
 
-AppState.ServiceClient.co("I");
-LicenseServiceClient.ServiceResponse response = AppState.ServiceClient.co(4500, 0, "5," + AppState.ServiceEndpoint, true);
-if (response.cp >= 4500 | response.cq)
+AppState.ServiceClient.SendCommand("I");
+ICT_Config.clsComm.ComResp response = AppState.ServiceClient.ReceiveData(4500, 0, "5," + AppState.ServiceEndpoint, true);
+if (response.Elapsed >= 4500 | response.SyntaxError)
 {
 System.Windows.Forms.MessageBox.Show("Device Information read failed.", string.Empty, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
 return false;
@@ -87,9 +87,9 @@ return true;
 public bool ValidateServerCode(int code)
 {
 // With code 3 the command is "D3,500". Unlike the other reads, failure shows no message.
-AppState.ServiceClient.co("D" + Convert.ToString(code) + ",500");
-LicenseServiceClient.ServiceResponse response = AppState.ServiceClient.co(500, 0, "5," + AppState.ServiceEndpoint, true);
-if (response.cp >= 500 | response.cq)
+AppState.ServiceClient.SendCommand("D" + Convert.ToString(code) + ",500");
+ICT_Config.clsComm.ComResp response = AppState.ServiceClient.ReceiveData(500, 0, "5," + AppState.ServiceEndpoint, true);
+if (response.Elapsed >= 500 | response.SyntaxError)
 {
 return false;
 }
@@ -111,9 +111,9 @@ char[] lineBreaks = {
 	(char)13,
 	(char)10
 };
-AppState.ServiceClient.co("Y");
-LicenseServiceClient.ServiceResponse response = AppState.ServiceClient.co(1200, 0, AppState.ServiceEndpoint, false);
-if (response.cr.Length < 10 | response.cq)
+AppState.ServiceClient.SendCommand("Y");
+ICT_Config.clsComm.ComResp response = AppState.ServiceClient.ReceiveData(1200, 0, AppState.ServiceEndpoint, false);
+if (response.Response.Length < 10 | response.SyntaxError)
 {
 System.Windows.Forms.MessageBox.Show("Read DUT Supported List Failed.", string.Empty, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
 return false;
@@ -121,7 +121,7 @@ return false;
 
 // CR and LF are split separately, so each CRLF leaves an empty element, which the Trim length test
 // below drops.
-lines = response.cr.Split(lineBreaks);
+lines = response.Response.Split(lineBreaks);
 
 for (index = 0; index < lines.Length; index++)
 {
@@ -162,7 +162,7 @@ public static int LastError;
 public static string UserName;
 public static string ProductName;
 public static string ClientVersion;
-public static LicenseServiceClient ServiceClient = new LicenseServiceClient();
+public static ICT_Config.clsComm ServiceClient = new ICT_Config.clsComm();
 public static string ServiceEndpoint = "COM1";
 
 // form_information_entry VARIABLES

@@ -1,0 +1,336 @@
+/// <summary>
+/// MainForm's designer part: every control that MainForm.cs declares, in a plain layout: the banner
+/// panel on top, the ten-page tab control, Back/Next under it, the status strip at the bottom. Each
+/// page has a title panel (panel6 to panel15 with label17 to label26) and its controls stacked below.
+/// </summary>
+public sealed partial class MainForm
+{
+/// <summary>
+/// The mode of work and of display the form is in; only the field types are used.
+/// </summary>
+public enum OperatingMode
+{
+}
+
+public enum DisplayMode
+{
+}
+
+private void InitializeComponent()
+{
+this.label1 = new System.Windows.Forms.Label();
+this.label2 = new System.Windows.Forms.Label();
+this.label3 = new System.Windows.Forms.Label();
+this.gaugePanel1 = new GaugePanel();
+this.gaugePanel2 = new GaugePanel();
+this.groupBox1 = new System.Windows.Forms.GroupBox();
+this.groupBox2 = new System.Windows.Forms.GroupBox();
+this.button1 = new System.Windows.Forms.Button();
+this.MainPanel = new System.Windows.Forms.Panel();
+this.LogoBox = new System.Windows.Forms.PictureBox();
+this.BannerBox = new System.Windows.Forms.PictureBox();
+this.groupBox3 = new System.Windows.Forms.GroupBox();
+this.gaugePanel3 = new GaugePanel();
+this.gaugePanel4 = new GaugePanel();
+this.gaugePanel5 = new GaugePanel();
+this.NextButton = new System.Windows.Forms.Button();
+this.StatusBar = new System.Windows.Forms.StatusStrip();
+this.toolStripStatusLabel1 = new System.Windows.Forms.ToolStripStatusLabel();
+this.toolStripStatusLabel2 = new System.Windows.Forms.ToolStripStatusLabel();
+this.StatusLabel = new System.Windows.Forms.ToolStripStatusLabel();
+this.toolStripStatusLabel3 = new System.Windows.Forms.ToolStripStatusLabel();
+this.button2 = new System.Windows.Forms.Button();
+this.label4 = new System.Windows.Forms.Label();
+this.label5 = new System.Windows.Forms.Label();
+this.label6 = new System.Windows.Forms.Label();
+this.label7 = new System.Windows.Forms.Label();
+this.tabPage1 = new System.Windows.Forms.TabPage();
+this.pictureBox1 = new System.Windows.Forms.PictureBox();
+this.tabPage2 = new System.Windows.Forms.TabPage();
+this.panel1 = new System.Windows.Forms.Panel();
+this.pictureBox2 = new System.Windows.Forms.PictureBox();
+this.label8 = new System.Windows.Forms.Label();
+this.tabPage3 = new System.Windows.Forms.TabPage();
+this.label9 = new System.Windows.Forms.Label();
+this.pictureBox3 = new System.Windows.Forms.PictureBox();
+this.tabPage4 = new System.Windows.Forms.TabPage();
+this.pictureBox4 = new System.Windows.Forms.PictureBox();
+this.label10 = new System.Windows.Forms.Label();
+this.tabPage5 = new System.Windows.Forms.TabPage();
+this.panel2 = new System.Windows.Forms.Panel();
+this.pictureBox5 = new System.Windows.Forms.PictureBox();
+this.label11 = new System.Windows.Forms.Label();
+this.tabPage6 = new System.Windows.Forms.TabPage();
+this.pictureBox6 = new System.Windows.Forms.PictureBox();
+this.panel3 = new System.Windows.Forms.Panel();
+this.pictureBox7 = new System.Windows.Forms.PictureBox();
+this.label12 = new System.Windows.Forms.Label();
+this.tabPage7 = new System.Windows.Forms.TabPage();
+this.label13 = new System.Windows.Forms.Label();
+this.tabPage8 = new System.Windows.Forms.TabPage();
+this.pictureBox8 = new System.Windows.Forms.PictureBox();
+this.label14 = new System.Windows.Forms.Label();
+this.tabPage9 = new System.Windows.Forms.TabPage();
+this.panel4 = new System.Windows.Forms.Panel();
+this.pictureBox9 = new System.Windows.Forms.PictureBox();
+this.label15 = new System.Windows.Forms.Label();
+this.tabPage10 = new System.Windows.Forms.TabPage();
+this.pictureBox10 = new System.Windows.Forms.PictureBox();
+this.panel5 = new System.Windows.Forms.Panel();
+this.pictureBox11 = new System.Windows.Forms.PictureBox();
+this.label16 = new System.Windows.Forms.Label();
+this.pictureBox12 = new System.Windows.Forms.PictureBox();
+this.panel6 = new System.Windows.Forms.Panel();
+this.panel7 = new System.Windows.Forms.Panel();
+this.panel8 = new System.Windows.Forms.Panel();
+this.panel9 = new System.Windows.Forms.Panel();
+this.panel10 = new System.Windows.Forms.Panel();
+this.panel11 = new System.Windows.Forms.Panel();
+this.panel12 = new System.Windows.Forms.Panel();
+this.panel13 = new System.Windows.Forms.Panel();
+this.panel14 = new System.Windows.Forms.Panel();
+this.panel15 = new System.Windows.Forms.Panel();
+this.label17 = new System.Windows.Forms.Label();
+this.label18 = new System.Windows.Forms.Label();
+this.label19 = new System.Windows.Forms.Label();
+this.label20 = new System.Windows.Forms.Label();
+this.label21 = new System.Windows.Forms.Label();
+this.label22 = new System.Windows.Forms.Label();
+this.label23 = new System.Windows.Forms.Label();
+this.label24 = new System.Windows.Forms.Label();
+this.label25 = new System.Windows.Forms.Label();
+this.label26 = new System.Windows.Forms.Label();
+this.InfoLabel = new System.Windows.Forms.Label();
+this.PrintDialog = new System.Windows.Forms.PrintDialog();
+this.printDocument1 = new System.Drawing.Printing.PrintDocument();
+this.MainTabs = new System.Windows.Forms.TabControl();
+this.label27 = new System.Windows.Forms.Label();
+this.label28 = new System.Windows.Forms.Label();
+this.label29 = new System.Windows.Forms.Label();
+this.label30 = new System.Windows.Forms.Label();
+this.label31 = new System.Windows.Forms.Label();
+this.label32 = new System.Windows.Forms.Label();
+this.label33 = new System.Windows.Forms.Label();
+this.label34 = new System.Windows.Forms.Label();
+this.label35 = new System.Windows.Forms.Label();
+this.BackButton = new System.Windows.Forms.Button();
+this.textBox1 = new System.Windows.Forms.TextBox();
+this.textBox2 = new System.Windows.Forms.TextBox();
+this.textBox3 = new System.Windows.Forms.TextBox();
+this.SuspendLayout();
+this.label1.Name = this.label1.Text = "label1";
+this.label2.Name = this.label2.Text = "label2";
+this.label3.Name = this.label3.Text = "label3";
+this.gaugePanel1.Name = "gaugePanel1";
+this.gaugePanel2.Name = "gaugePanel2";
+this.groupBox1.Name = this.groupBox1.Text = "groupBox1";
+this.groupBox2.Name = this.groupBox2.Text = "groupBox2";
+this.button1.Name = this.button1.Text = "button1";
+this.MainPanel.Name = "MainPanel";
+this.LogoBox.Name = "LogoBox";
+this.BannerBox.Name = "BannerBox";
+this.groupBox3.Name = this.groupBox3.Text = "groupBox3";
+this.gaugePanel3.Name = "gaugePanel3";
+this.gaugePanel4.Name = "gaugePanel4";
+this.gaugePanel5.Name = "gaugePanel5";
+this.NextButton.Name = "NextButton";
+this.StatusBar.Name = "StatusBar";
+this.toolStripStatusLabel1.Name = this.toolStripStatusLabel1.Text = "toolStripStatusLabel1";
+this.toolStripStatusLabel2.Name = this.toolStripStatusLabel2.Text = "toolStripStatusLabel2";
+this.StatusLabel.Name = this.StatusLabel.Text = "StatusLabel";
+this.toolStripStatusLabel3.Name = this.toolStripStatusLabel3.Text = "toolStripStatusLabel3";
+this.button2.Name = this.button2.Text = "button2";
+this.label4.Name = this.label4.Text = "label4";
+this.label5.Name = this.label5.Text = "label5";
+this.label6.Name = this.label6.Text = "label6";
+this.label7.Name = this.label7.Text = "label7";
+this.tabPage1.Name = this.tabPage1.Text = "tabPage1";
+this.pictureBox1.Name = "pictureBox1";
+this.tabPage2.Name = this.tabPage2.Text = "tabPage2";
+this.panel1.Name = "panel1";
+this.pictureBox2.Name = "pictureBox2";
+this.label8.Name = this.label8.Text = "label8";
+this.tabPage3.Name = this.tabPage3.Text = "tabPage3";
+this.label9.Name = this.label9.Text = "label9";
+this.pictureBox3.Name = "pictureBox3";
+this.tabPage4.Name = this.tabPage4.Text = "tabPage4";
+this.pictureBox4.Name = "pictureBox4";
+this.label10.Name = this.label10.Text = "label10";
+this.tabPage5.Name = this.tabPage5.Text = "tabPage5";
+this.panel2.Name = "panel2";
+this.pictureBox5.Name = "pictureBox5";
+this.label11.Name = this.label11.Text = "label11";
+this.tabPage6.Name = this.tabPage6.Text = "tabPage6";
+this.pictureBox6.Name = "pictureBox6";
+this.panel3.Name = "panel3";
+this.pictureBox7.Name = "pictureBox7";
+this.label12.Name = this.label12.Text = "label12";
+this.tabPage7.Name = this.tabPage7.Text = "tabPage7";
+this.label13.Name = this.label13.Text = "label13";
+this.tabPage8.Name = this.tabPage8.Text = "tabPage8";
+this.pictureBox8.Name = "pictureBox8";
+this.label14.Name = this.label14.Text = "label14";
+this.tabPage9.Name = this.tabPage9.Text = "tabPage9";
+this.panel4.Name = "panel4";
+this.pictureBox9.Name = "pictureBox9";
+this.label15.Name = this.label15.Text = "label15";
+this.tabPage10.Name = this.tabPage10.Text = "tabPage10";
+this.pictureBox10.Name = "pictureBox10";
+this.panel5.Name = "panel5";
+this.pictureBox11.Name = "pictureBox11";
+this.label16.Name = this.label16.Text = "label16";
+this.pictureBox12.Name = "pictureBox12";
+this.panel6.Name = "panel6";
+this.panel7.Name = "panel7";
+this.panel8.Name = "panel8";
+this.panel9.Name = "panel9";
+this.panel10.Name = "panel10";
+this.panel11.Name = "panel11";
+this.panel12.Name = "panel12";
+this.panel13.Name = "panel13";
+this.panel14.Name = "panel14";
+this.panel15.Name = "panel15";
+this.label17.Name = this.label17.Text = "label17";
+this.label18.Name = this.label18.Text = "label18";
+this.label19.Name = this.label19.Text = "label19";
+this.label20.Name = this.label20.Text = "label20";
+this.label21.Name = this.label21.Text = "label21";
+this.label22.Name = this.label22.Text = "label22";
+this.label23.Name = this.label23.Text = "label23";
+this.label24.Name = this.label24.Text = "label24";
+this.label25.Name = this.label25.Text = "label25";
+this.label26.Name = this.label26.Text = "label26";
+this.InfoLabel.Name = this.InfoLabel.Text = "InfoLabel";
+this.PrintDialog.Document = this.printDocument1;
+this.MainTabs.Name = "MainTabs";
+this.label27.Name = this.label27.Text = "label27";
+this.label28.Name = this.label28.Text = "label28";
+this.label29.Name = this.label29.Text = "label29";
+this.label30.Name = this.label30.Text = "label30";
+this.label31.Name = this.label31.Text = "label31";
+this.label32.Name = this.label32.Text = "label32";
+this.label33.Name = this.label33.Text = "label33";
+this.label34.Name = this.label34.Text = "label34";
+this.label35.Name = this.label35.Text = "label35";
+this.BackButton.Name = "BackButton";
+this.textBox1.Name = "textBox1";
+this.textBox2.Name = "textBox2";
+this.textBox3.Name = "textBox3";
+this.NextButton.Text = "Next >";
+this.BackButton.Text = "< Back";
+this.MainPanel.Dock = System.Windows.Forms.DockStyle.Top;
+this.MainPanel.Height = 60;
+this.LogoBox.Dock = System.Windows.Forms.DockStyle.Left;
+this.LogoBox.Width = 200;
+this.BannerBox.Dock = System.Windows.Forms.DockStyle.Fill;
+this.MainPanel.Controls.AddRange(new System.Windows.Forms.Control[] { this.BannerBox, this.LogoBox });
+this.StatusBar.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { this.toolStripStatusLabel1, this.toolStripStatusLabel2, this.StatusLabel, this.toolStripStatusLabel3 });
+this.MainTabs.Location = new System.Drawing.Point(0, 60);
+this.MainTabs.Size = new System.Drawing.Size(800, 470);
+this.MainTabs.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
+this.MainTabs.Controls.AddRange(new System.Windows.Forms.Control[] { this.tabPage1, this.tabPage2, this.tabPage3, this.tabPage4, this.tabPage5, this.tabPage6, this.tabPage7, this.tabPage8, this.tabPage9, this.tabPage10 });
+this.InfoLabel.Location = new System.Drawing.Point(12, 540);
+this.InfoLabel.Size = new System.Drawing.Size(500, 23);
+this.InfoLabel.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
+this.BackButton.Location = new System.Drawing.Point(620, 538);
+this.NextButton.Location = new System.Drawing.Point(710, 538);
+this.BackButton.Anchor = this.NextButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
+this.groupBox1.AutoSize = true;
+Stack(this.groupBox1, 20, this.label1, this.gaugePanel1, this.textBox1);
+this.groupBox2.AutoSize = true;
+Stack(this.groupBox2, 20, this.label2, this.gaugePanel2, this.textBox2);
+this.groupBox3.AutoSize = true;
+Stack(this.groupBox3, 20, this.label3, this.gaugePanel3, this.gaugePanel4, this.gaugePanel5, this.textBox3);
+this.panel6.Dock = System.Windows.Forms.DockStyle.Top;
+this.panel6.Height = 30;
+this.label17.Dock = System.Windows.Forms.DockStyle.Fill;
+this.panel6.Controls.Add(this.label17);
+this.tabPage1.AutoScroll = true;
+this.tabPage1.Controls.Add(this.panel6);
+Stack(this.tabPage1, 36, this.pictureBox1, this.pictureBox12, this.label4, this.label5);
+this.panel7.Dock = System.Windows.Forms.DockStyle.Top;
+this.panel7.Height = 30;
+this.label18.Dock = System.Windows.Forms.DockStyle.Fill;
+this.panel7.Controls.Add(this.label18);
+this.tabPage2.AutoScroll = true;
+this.tabPage2.Controls.Add(this.panel7);
+Stack(this.tabPage2, 36, this.panel1, this.pictureBox2, this.label8, this.label6, this.label7);
+this.panel8.Dock = System.Windows.Forms.DockStyle.Top;
+this.panel8.Height = 30;
+this.label19.Dock = System.Windows.Forms.DockStyle.Fill;
+this.panel8.Controls.Add(this.label19);
+this.tabPage3.AutoScroll = true;
+this.tabPage3.Controls.Add(this.panel8);
+Stack(this.tabPage3, 36, this.label9, this.pictureBox3, this.groupBox1);
+this.panel9.Dock = System.Windows.Forms.DockStyle.Top;
+this.panel9.Height = 30;
+this.label20.Dock = System.Windows.Forms.DockStyle.Fill;
+this.panel9.Controls.Add(this.label20);
+this.tabPage4.AutoScroll = true;
+this.tabPage4.Controls.Add(this.panel9);
+Stack(this.tabPage4, 36, this.pictureBox4, this.label10, this.groupBox2);
+this.panel10.Dock = System.Windows.Forms.DockStyle.Top;
+this.panel10.Height = 30;
+this.label21.Dock = System.Windows.Forms.DockStyle.Fill;
+this.panel10.Controls.Add(this.label21);
+this.tabPage5.AutoScroll = true;
+this.tabPage5.Controls.Add(this.panel10);
+Stack(this.tabPage5, 36, this.panel2, this.pictureBox5, this.label11, this.groupBox3);
+this.panel11.Dock = System.Windows.Forms.DockStyle.Top;
+this.panel11.Height = 30;
+this.label22.Dock = System.Windows.Forms.DockStyle.Fill;
+this.panel11.Controls.Add(this.label22);
+this.tabPage6.AutoScroll = true;
+this.tabPage6.Controls.Add(this.panel11);
+Stack(this.tabPage6, 36, this.pictureBox6, this.panel3, this.pictureBox7, this.label12, this.button1);
+this.panel12.Dock = System.Windows.Forms.DockStyle.Top;
+this.panel12.Height = 30;
+this.label23.Dock = System.Windows.Forms.DockStyle.Fill;
+this.panel12.Controls.Add(this.label23);
+this.tabPage7.AutoScroll = true;
+this.tabPage7.Controls.Add(this.panel12);
+Stack(this.tabPage7, 36, this.label13, this.label27, this.label28, this.label29);
+this.panel13.Dock = System.Windows.Forms.DockStyle.Top;
+this.panel13.Height = 30;
+this.label24.Dock = System.Windows.Forms.DockStyle.Fill;
+this.panel13.Controls.Add(this.label24);
+this.tabPage8.AutoScroll = true;
+this.tabPage8.Controls.Add(this.panel13);
+Stack(this.tabPage8, 36, this.pictureBox8, this.label14, this.label30, this.label31);
+this.panel14.Dock = System.Windows.Forms.DockStyle.Top;
+this.panel14.Height = 30;
+this.label25.Dock = System.Windows.Forms.DockStyle.Fill;
+this.panel14.Controls.Add(this.label25);
+this.tabPage9.AutoScroll = true;
+this.tabPage9.Controls.Add(this.panel14);
+Stack(this.tabPage9, 36, this.panel4, this.pictureBox9, this.label15, this.label32, this.label33);
+this.panel15.Dock = System.Windows.Forms.DockStyle.Top;
+this.panel15.Height = 30;
+this.label26.Dock = System.Windows.Forms.DockStyle.Fill;
+this.panel15.Controls.Add(this.label26);
+this.tabPage10.AutoScroll = true;
+this.tabPage10.Controls.Add(this.panel15);
+Stack(this.tabPage10, 36, this.pictureBox10, this.panel5, this.pictureBox11, this.label16, this.label34, this.label35, this.button2);
+this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+this.ClientSize = new System.Drawing.Size(800, 592);
+this.Controls.AddRange(new System.Windows.Forms.Control[] { this.MainTabs, this.InfoLabel, this.BackButton, this.NextButton, this.StatusBar, this.MainPanel });
+this.Name = "MainForm";
+this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+this.ResumeLayout(false);
+this.PerformLayout();
+}
+
+/// <summary>
+/// Places the controls one under another from the given top, 6 px apart, and adds them to parent.
+/// </summary>
+private static void Stack(System.Windows.Forms.Control parent, int top, params System.Windows.Forms.Control[] controls)
+{
+foreach (System.Windows.Forms.Control control in controls)
+{
+control.Location = new System.Drawing.Point(12, top);
+top += control.Height + 6;
+}
+parent.Controls.AddRange(controls);
+}
+}

@@ -1,0 +1,58 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Tests.IctConfig
+{
+    public class MainWindowTests
+    {
+        static readonly Assembly Program = typeof(ICT_Config.Global).Assembly;
+
+        static Thread Start()
+        {
+            var main = Program.GetType("ICT_Config.Program").GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
+            var thread = new Thread(() => main.Invoke(null, null));
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            return thread;
+        }
+
+        static Form WaitFor(Func<Form, bool> match)
+        {
+            for (int i = 0; i < 200; i++)
+            {
+                Form form = Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(match);
+                if (form != null) return form;
+                Thread.Sleep(50);
+            }
+            return null;
+        }
+
+        // Program.Main, the README's start, opens 001's MainForm as frmMain; a second start while it
+        // runs says so and opens no second window.
+        [Fact]
+        public void TheMainWindowOpensOnce()
+        {
+            Type mainForm = Program.GetType("MainForm");
+            Thread first = Start();
+            Form window = WaitFor(f => f.GetType() == mainForm);
+            Assert.NotNull(window);
+            Assert.StartsWith("ICT CONFIGURATION TOOL ", window.Text);
+            Assert.Equal(10, ((TabControl)mainForm.GetField("MainTabs").GetValue(window)).TabPages.Count);
+
+            Thread second = Start();
+            Form message = WaitFor(f => f.Text == "Program already running");
+            Assert.NotNull(message);
+            Assert.Single(Application.OpenForms.Cast<Form>().Where(f => f.GetType() == mainForm));
+            message.Invoke(new Action(message.Close));
+            Assert.True(second.Join(10000));
+
+            // The second start ends with Application.Exit, which in one process closes the first window too.
+            if (!window.IsDisposed) window.Invoke(new Action(window.Close));
+            Assert.True(first.Join(10000));
+        }
+    }
+}
