@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Windows.Forms;
+using ICT_Config;
+using Xunit;
+
+namespace Tests.IctConfig
+{
+    // 003's LACommands (hub) and 001's LicenseValidator (board), both through clsComm, against stubs/hub.py.
+    public class SerialTests
+    {
+        static int Open(clsComm comm, HubDevice device)
+        {
+            comm.UpdatePortsList();
+            int slot = int.Parse(comm.ParseNumeric(device.PortName)), baud = 0;
+            Assert.True(comm.OpenPort(slot, ref baud));
+            Assert.Equal(460800, baud);
+            return slot;
+        }
+
+        // Runs act while closing every message box it shows; returns how many it showed.
+        static int MessageBoxes(Action act)
+        {
+            var seen = new HashSet<Form>();
+            bool done = false;
+            var closer = new Thread(() =>
+            {
+                while (!Volatile.Read(ref done))
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+                        if (f.GetType().Name == "MessageBoxForm" && f.IsHandleCreated && seen.Add(f))
+                            f.BeginInvoke(new Action(f.Close));
+                    Thread.Sleep(50);
+                }
+            });
+            closer.Start();
+            try { act(); }
+            finally { Volatile.Write(ref done, true); closer.Join(); }
+            return seen.Count;
+        }
+
+        [Fact]
+        public void LACommandsAgainstTheHub()
+        {
+            using (var hub = new HubDevice("--version", "2.7", "--serial", "HUB0360", "--ports", "8",
+                "--sat", "1:12:S1", "--sat", "3:0:S3", "--sat", "4:8:S4", "--error", "GETSERIAL"))
+            {
+                int slot = Open(Global.comm, hub);
+                var la = new LACommands();
+                Assert.Equal("2.7", la.GetFirmwareVersion());
+                Assert.True(la.Satellites_Detect());
+                Assert.True(la.Satellites_SetPort(0));
+                Assert.False(la.Satellites_SetPort(9));            // ERROR: BAD PORT 9
+
+                Global.Satellites_Count = 0;
+                Assert.True(la.Satellites_Enumrate());
+                Assert.Equal(2, Global.Satellites_Count);        // port 3 has no fibres
+                Assert.Equal(new[] { 1, 12, 4, 8 }, Global.Satellites.Take(2).SelectMany(s => new[] { s.port, s.nFibers }));
+
+                Global.comm.SendCommand("GETHW");
+                string hw = Global.comm.ReceiveData(300, 0, Global.LAResponseFormat, true).Response;
+                Assert.Equal(5, la.GetLAtype(hw));
+
+                string serial = null;
+                Assert.Equal(1, MessageBoxes(() => serial = la.GetSerialNumber()));
+                Assert.Equal("", serial);
+                Assert.Contains("GETVERSION\r\nDETECT\r\nSETPORT0\r\nSETPORT9\r\nPORTINFO\r\nGETHW\r\nGETSERIAL\r\n", hub.Recorded);
+                Global.comm.ClosePort(slot);
+            }
+        }
+
+        [Fact]
+        public void LicenseValidatorAgainstTheBoard()
+        {
+            using (var board = new HubDevice("--mode", "board", "--board-version", "VERSION 2.0", "--dut-serial", "DUT0360",
+                "--entry", "7:2", "--entry", "8:0", "--entry", "9:5", "--silent", "D7,500"))
+            {
+                int slot = Open(AppState.ServiceClient, board);
+                var validator = new LicenseValidator();
+                // The read keeps the board's terminator (AppState.ServiceEndpoint) after the text.
+                Assert.Equal("VERSION 2.0" + AppState.ServiceEndpoint, validator.FetchKeyFromServer());
+                Assert.Equal("DUT0360" + AppState.ServiceEndpoint, validator.FetchSecondaryKey());
+                Assert.True(validator.VerifyActivation());
+                Assert.True(validator.ValidateServerCode(3));
+                Assert.False(validator.ValidateServerCode(7));    // no reply within 500 ms
+
+                AppState.EntryCount = 0;
+                Assert.True(validator.LoadServerEntries());
+                Assert.Equal(2, AppState.EntryCount);            // 8 has quantity 0, "OK" is no entry
+                Assert.Equal(new[] { 7, 2, 9, 5 }, AppState.Entries.Take(2).SelectMany(e => new[] { e.Number, e.Quantity }));
+                Assert.Contains("L,0,4\r\nL,0,0\r\nI\r\nD3,500\r\nD7,500\r\nY\r\n", board.Recorded);
+                AppState.ServiceClient.ClosePort(slot);
+            }
+        }
+
+        // Both classifiers, with the accepted texts read from the code (003's hardware names, 001's versions).
+        [Fact]
+        public void HardwareAndVersionTextsAreClassified()
+        {
+            string code = File.ReadAllText(Path.Combine(Repo.Root, "003_ICTConfig", "src", "ICT_Config", "LACommands.cs"));
+            string[] names = Regex.Matches(code, @"hwdesc == ""([^""]+)""").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+            var la = new LACommands();
+            Assert.Equal(4, names.Length);
+            Assert.All(names, n => Assert.Equal(5, la.GetLAtype(n)));
+            Assert.Equal(-1, la.GetLAtype(names[0] + "-4"));
+            Assert.Equal(-1, la.GetLAtype(""));
+
+            var validator = new LicenseValidator();
+            foreach (string v in new[] { "VERSION 2.5.4", "VERSION 1.4", "VERSION 2.0", "NVRAM_V1.3", "NVRAM_V1.2", "NVRAMxV1" })
+                Assert.Equal(5, validator.ValidateKeyFormat(v));
+            foreach (string v in new[] { "VERSION 2.5", "NVRAM_V2.0", "NVRAM", "2.5.4", "" })
+                Assert.Equal(-1, validator.ValidateKeyFormat(v));
+        }
+    }
+}
