@@ -37,9 +37,9 @@ namespace Tests
                 };
                 start.EnvironmentVariables.Remove("LD_PRELOAD");
                 var p = Process.Start(start);
-                for (int wait = 0; wait < 100 && !p.HasExited && !File.Exists(link); wait++)
-                    Thread.Sleep(50);
-                if (File.Exists(link) && !p.HasExited)
+                // hub.py names its link once it has made it; another run's link on the same n makes it fail.
+                string made = p.StandardError.ReadLine();
+                if (made != null && made.StartsWith("hub.py: " + link + " ") && !p.HasExited)
                 {
                     process = p;
                     PortName = link;
