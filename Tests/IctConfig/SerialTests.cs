@@ -49,24 +49,29 @@ namespace Tests.IctConfig
             using (var hub = new HubDevice("--version", "2.7", "--serial", "HUB0360", "--ports", "8",
                 "--sat", "1:12:S1", "--sat", "3:0:S3", "--sat", "4:8:S4", "--error", "GETSERIAL"))
             {
-                int slot = Open(Global.comm, hub);
                 var la = new LACommands();
-                Assert.Equal("2.7", la.GetFirmwareVersion());
-                Assert.True(la.Satellites_Detect());
-                Assert.True(la.Satellites_SetPort(0));
-                Assert.False(la.Satellites_SetPort(9));            // ERROR: BAD PORT 9
-
-                Global.Satellites_Count = 0;
-                Assert.True(la.Satellites_Enumrate());
-                Assert.Equal(2, Global.Satellites_Count);        // port 3 has no fibres
-                Assert.Equal(new[] { 1, 12, 4, 8 }, Global.Satellites.Take(2).SelectMany(s => new[] { s.port, s.nFibers }));
-
-                Global.comm.SendCommand("GETHW");
-                string hw = Global.comm.ReceiveData(300, 0, Global.LAResponseFormat, true).Response;
-                Assert.Equal(5, la.GetLAtype(hw));
-
+                int slot = 0;
                 string serial = null;
-                Assert.Equal(1, MessageBoxes(() => serial = la.GetSerialNumber()));
+                // Only the refused GETSERIAL shows a message box; any other would fail the test, not stop it.
+                Assert.Equal(1, MessageBoxes(() =>
+                {
+                    slot = Open(Global.comm, hub);
+                    Assert.Equal("2.7", la.GetFirmwareVersion());
+                    Assert.True(la.Satellites_Detect());
+                    Assert.True(la.Satellites_SetPort(0));
+                    Assert.False(la.Satellites_SetPort(9));            // ERROR: BAD PORT 9
+
+                    Global.Satellites_Count = 0;
+                    Assert.True(la.Satellites_Enumrate());
+                    Assert.Equal(2, Global.Satellites_Count);        // port 3 has no fibres
+                    Assert.Equal(new[] { 1, 12, 4, 8 }, Global.Satellites.Take(2).SelectMany(s => new[] { s.port, s.nFibers }));
+
+                    Global.comm.SendCommand("GETHW");
+                    string hw = Global.comm.ReceiveData(300, 0, Global.LAResponseFormat, true).Response;
+                    Assert.Equal(5, la.GetLAtype(hw));
+
+                    serial = la.GetSerialNumber();
+                }));
                 Assert.Equal("", serial);
                 Assert.Contains("GETVERSION\r\nDETECT\r\nSETPORT0\r\nSETPORT9\r\nPORTINFO\r\nGETHW\r\nGETSERIAL\r\n", hub.Recorded);
                 Global.comm.ClosePort(slot);
@@ -79,19 +84,23 @@ namespace Tests.IctConfig
             using (var board = new HubDevice("--mode", "board", "--board-version", "VERSION 2.0", "--dut-serial", "DUT0360",
                 "--entry", "7:2", "--entry", "8:0", "--entry", "9:5", "--silent", "D7,500"))
             {
-                int slot = Open(AppState.ServiceClient, board);
                 var validator = new LicenseValidator();
-                // The read keeps the board's terminator (AppState.ServiceEndpoint) after the text.
-                Assert.Equal("VERSION 2.0" + AppState.ServiceEndpoint, validator.FetchKeyFromServer());
-                Assert.Equal("DUT0360" + AppState.ServiceEndpoint, validator.FetchSecondaryKey());
-                Assert.True(validator.VerifyActivation());
-                Assert.True(validator.ValidateServerCode(3));
-                Assert.False(validator.ValidateServerCode(7));    // no reply within 500 ms
+                int slot = 0;
+                Assert.Equal(0, MessageBoxes(() =>
+                {
+                    slot = Open(AppState.ServiceClient, board);
+                    // The read keeps the board's terminator (AppState.ServiceEndpoint) after the text.
+                    Assert.Equal("VERSION 2.0" + AppState.ServiceEndpoint, validator.FetchKeyFromServer());
+                    Assert.Equal("DUT0360" + AppState.ServiceEndpoint, validator.FetchSecondaryKey());
+                    Assert.True(validator.VerifyActivation());
+                    Assert.True(validator.ValidateServerCode(3));
+                    Assert.False(validator.ValidateServerCode(7));    // no reply within 500 ms
 
-                AppState.EntryCount = 0;
-                Assert.True(validator.LoadServerEntries());
-                Assert.Equal(2, AppState.EntryCount);            // 8 has quantity 0, "OK" is no entry
-                Assert.Equal(new[] { 7, 2, 9, 5 }, AppState.Entries.Take(2).SelectMany(e => new[] { e.Number, e.Quantity }));
+                    AppState.EntryCount = 0;
+                    Assert.True(validator.LoadServerEntries());
+                    Assert.Equal(2, AppState.EntryCount);            // 8 has quantity 0, "OK" is no entry
+                    Assert.Equal(new[] { 7, 2, 9, 5 }, AppState.Entries.Take(2).SelectMany(e => new[] { e.Number, e.Quantity }));
+                }));
                 Assert.Contains("L,0,4\r\nL,0,0\r\nI\r\nD3,500\r\nD7,500\r\nY\r\n", board.Recorded);
                 AppState.ServiceClient.ClosePort(slot);
             }
