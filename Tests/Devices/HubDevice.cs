@@ -39,7 +39,7 @@ namespace Tests
                 var p = Process.Start(start);
                 // hub.py names its link once it has made it; another run's link on the same n makes it fail.
                 string made = p.StandardError.ReadLine();
-                if (made != null && made.StartsWith("hub.py: " + link + " ") && !p.HasExited)
+                if (made != null && made.StartsWith("hub.py: " + link + " -> ") && !p.HasExited)
                 {
                     process = p;
                     PortName = link;
