@@ -1,9 +1,12 @@
+extern alias ict;
 using System;
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
-using ICT_Config;
+using ict::ICT_Config;
 using Xunit;
+using ict::FlatListLib;
+using ChoiceDialog = ict::ChoiceDialog;
 
 namespace Tests.IctConfig
 {
@@ -35,7 +38,7 @@ namespace Tests.IctConfig
             form.AddDevToList("COM 32 Hub B");
             form.AddDevToList("COM 33 Hub C");
             form.Show();
-            var list = Field<FlatListLib.FlatListCtl>(form, "flatListCtl1");
+            var list = Field<FlatListCtl>(form, "flatListCtl1");
             var close = Field<Button>(form, "btnClose");
             // The list grew to three rows and the button moved under it.
             Assert.Equal(list.Bottom + 10, close.Top);
@@ -74,23 +77,23 @@ namespace Tests.IctConfig
             dialog.SetMessage("Entry one");
             dialog.SetMessage("Entry two");
             dialog.Show();
-            var list = Field<FlatListLib.FlatListCtl>(dialog, "choiceLink");
+            var list = Field<FlatListCtl>(dialog, "choiceLink");
             Assert.Equal(list.Bottom + 10, Field<Button>(dialog, "cancelButton").Top);
 
             ClickAt(list, Row(list, 2) + 3);
             Assert.True(dialog.IsDisposed);
-            Assert.True(AppState.UserConfirmed);
-            Assert.Equal(1, AppState.SelectedChoice);
+            Assert.True(ict::AppState.UserConfirmed);
+            Assert.Equal(1, ict::AppState.SelectedChoice);
 
             dialog = new ChoiceDialog();
             dialog.SetMessage("Entry one");
             dialog.Show();
             Field<Button>(dialog, "cancelButton").PerformClick();
             Assert.True(dialog.IsDisposed);
-            Assert.False(AppState.UserConfirmed);
-            Assert.Equal(-1, AppState.SelectedChoice);
+            Assert.False(ict::AppState.UserConfirmed);
+            Assert.Equal(-1, ict::AppState.SelectedChoice);
 
-            AppState.UserConfirmed = true;
+            ict::AppState.UserConfirmed = true;
             dialog = new ChoiceDialog();
             dialog.SetMessage("Entry one");
             dialog.Show();
@@ -98,8 +101,8 @@ namespace Tests.IctConfig
             Assert.False(dialog.IsDisposed);
             Call(dialog, "OnKeyUp", new KeyEventArgs(Keys.Escape));
             Assert.True(dialog.IsDisposed);
-            Assert.False(AppState.UserConfirmed);
-            Assert.Equal(-1, AppState.SelectedChoice);
+            Assert.False(ict::AppState.UserConfirmed);
+            Assert.Equal(-1, ict::AppState.SelectedChoice);
         }
     }
 }

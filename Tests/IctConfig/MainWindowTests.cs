@@ -1,15 +1,17 @@
+extern alias ict;
 using System;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
+using ict::ICT_Config;
 
 namespace Tests.IctConfig
 {
     public class MainWindowTests
     {
-        static readonly Assembly Program = typeof(ICT_Config.Global).Assembly;
+        static readonly Assembly Program = typeof(Global).Assembly;
 
         static Thread Start()
         {

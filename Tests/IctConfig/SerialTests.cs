@@ -1,3 +1,4 @@
+extern alias ict;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -5,8 +6,9 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
-using ICT_Config;
+using ict::ICT_Config;
 using Xunit;
+using LicenseValidator = ict::LicenseValidator;
 
 namespace Tests.IctConfig
 {
@@ -88,21 +90,21 @@ namespace Tests.IctConfig
                 int slot = 0;
                 Assert.Equal(0, MessageBoxes(() =>
                 {
-                    slot = Open(AppState.ServiceClient, board);
+                    slot = Open(ict::AppState.ServiceClient, board);
                     // The read keeps the board's terminator (AppState.ServiceEndpoint) after the text.
-                    Assert.Equal("VERSION 2.0" + AppState.ServiceEndpoint, validator.FetchKeyFromServer());
-                    Assert.Equal("DUT0360" + AppState.ServiceEndpoint, validator.FetchSecondaryKey());
+                    Assert.Equal("VERSION 2.0" + ict::AppState.ServiceEndpoint, validator.FetchKeyFromServer());
+                    Assert.Equal("DUT0360" + ict::AppState.ServiceEndpoint, validator.FetchSecondaryKey());
                     Assert.True(validator.VerifyActivation());
                     Assert.True(validator.ValidateServerCode(3));
                     Assert.False(validator.ValidateServerCode(7));    // no reply within 500 ms
 
-                    AppState.EntryCount = 0;
+                    ict::AppState.EntryCount = 0;
                     Assert.True(validator.LoadServerEntries());
-                    Assert.Equal(2, AppState.EntryCount);            // 8 has quantity 0, "OK" is no entry
-                    Assert.Equal(new[] { 7, 2, 9, 5 }, AppState.Entries.Take(2).SelectMany(e => new[] { e.Number, e.Quantity }));
+                    Assert.Equal(2, ict::AppState.EntryCount);            // 8 has quantity 0, "OK" is no entry
+                    Assert.Equal(new[] { 7, 2, 9, 5 }, ict::AppState.Entries.Take(2).SelectMany(e => new[] { e.Number, e.Quantity }));
                 }));
                 Assert.Contains("L,0,4\r\nL,0,0\r\nI\r\nD3,500\r\nD7,500\r\nY\r\n", board.Recorded);
-                AppState.ServiceClient.ClosePort(slot);
+                ict::AppState.ServiceClient.ClosePort(slot);
             }
         }
 
