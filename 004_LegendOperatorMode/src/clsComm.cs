@@ -340,12 +340,12 @@ namespace Legend_Operator_Mode
 			return false;
 		}
 
-		public bool OpenPort(int PortNumber, int Baudrate)
+		public bool OpenPort(int PortNumber, int Baudrate = 0)
 		{
 			return OpenPort(PortNumber, ref Baudrate);
 		}
 
-		public bool OpenPort(string PortName, int Baudrate)
+		public bool OpenPort(string PortName, int Baudrate = 0)
 		{
 			int PortID = GetPortIDByName(PortName);
 			bool result;
@@ -431,7 +431,7 @@ namespace Legend_Operator_Mode
 		/// StringToWait appears. Timeout is idle time: the clock restarts on every chunk. An
 		/// "ERROR:" or "SYNTAX ERROR" followed by CRLF ends the read early and sets SyntaxError.
 		/// </summary>
-		public sCommResponse ReceiveData(int Timeout, int LengthToWait, string StringToWait, bool FilterCRLF)
+		public sCommResponse ReceiveData(int Timeout, int LengthToWait = 0, string StringToWait = "\r\n\u0004", bool FilterCRLF = true)
 		{
 			char[] Buffer;
 			DateTime Start = DateTime.Now;
