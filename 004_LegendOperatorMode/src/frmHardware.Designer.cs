@@ -305,10 +305,13 @@ namespace Legend_Operator_Mode
             commands.DetectHubs(ref Global.Comm);
 
             //  Gets HubIndex for the satellite to replace
-            HubIndex = GetHubIndexFromtreeIndex(treeSatellites.SelectedNode.Index - 1, ref SatelliteIndex);
+            //  Replace is offered on hub nodes only, whose Index is the hub's position in Global.Hubs
+            HubIndex = treeSatellites.SelectedNode.Index;
             hubsn = Global.Hubs[HubIndex].SN;
 
             frmHubsList f = new frmHubsList(hubsn);
+            //  The list's own Form_Load detects the hubs and lists the others; nothing else starts it
+            f.Load += (s, a) => f.Form_Load();
             this.Cursor = Cursors.Default;
             f.ShowDialog();
 
@@ -488,7 +491,8 @@ namespace Legend_Operator_Mode
                 else
                 {
                     i = treeSatellites.SelectedNode.Index;
-                    j = GetHubIndexFromtreeIndex(i, ref SatelliteIndex);
+                    //  A hub node's Index is its position among the hubs, which is its index in Global.Hubs
+                    j = i;
                     if (treeSatellites.SelectedNode.Parent == null)
                     {   //  Selected node is a HUB
                         Hubs_Satellites SatellitesClass = new Hubs_Satellites();

@@ -74,10 +74,12 @@ namespace Legend_Operator_Mode
             catch
             {
                 Global.AppData = System.Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-                if (!Directory.Exists(Path.GetFullPath(Path.Combine(Global.AppData, "Altelix"))))
-                    Directory.CreateDirectory(Path.GetFullPath(Path.Combine(Global.AppData, "Altelix")));
-                if (!Directory.Exists(Path.GetFullPath(Path.Combine(Global.AppData, "Altelix", "LorleRix"))))
-                    Directory.CreateDirectory(Path.GetFullPath(Path.Combine(Global.AppData, "Altelix", "LorleRix")));
+                // Created under the names that the line after this block combines: lower case off Windows.
+                string company = Global.isWindows ? "Altelix" : "altelix", product = Global.isWindows ? "LorleRix" : "LorleRix".ToLower();
+                if (!Directory.Exists(Path.GetFullPath(Path.Combine(Global.AppData, company))))
+                    Directory.CreateDirectory(Path.GetFullPath(Path.Combine(Global.AppData, company)));
+                if (!Directory.Exists(Path.GetFullPath(Path.Combine(Global.AppData, company, product))))
+                    Directory.CreateDirectory(Path.GetFullPath(Path.Combine(Global.AppData, company, product)));
             }
 
             // The folder creation above does not set AppData to the final folder, so it is
@@ -706,6 +708,7 @@ namespace Legend_Operator_Mode
             if (!Global.EngineeringMode)
             {
                 MessageBox.Show("Enter Engineering Mode First", "", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                return;
             }
             Enabled = false;
             Application.DoEvents();

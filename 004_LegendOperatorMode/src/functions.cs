@@ -278,9 +278,8 @@ namespace Legend_Operator_Mode
 
                 clsComm Comm = new clsComm();
                 Comm.UpdatePortsList();                               //  Updates ports
-                // The port name must be numeric; anything else throws a FormatException that ends
-                // up in the message box.
-                if (Comm.OpenPort(Convert.ToInt32(pPrinterPort), pPrinterBaud))
+                // The port is stored by name (frmSettings), so it is opened by name.
+                if (Comm.OpenPort(pPrinterPort, pPrinterBaud))
                 {
                     for (k = 0; k < strarrText.Length; k++)
                     {
