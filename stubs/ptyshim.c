@@ -4,6 +4,9 @@
  * TIOCMBIC); a pty has none and answers "Inappropriate ioctl for device". On a pty slave
  * this library makes only those four calls succeed (TIOCMGET reports DSR, CTS and CD up);
  * every other call goes to the real ioctl unchanged.
+ * tcflush: on a real port, what the program waited out (BytesToWrite 0) has left the wire and an
+ * output flush finds nothing; on a pty it still waits in the stand-in's read buffer and the flush
+ * would drop it, so on a pty slave only the input half of a flush is done.
  * PTYSHIM_PORTS (optional, read at each listing): device paths separated by spaces, e.g.
  * "/dev/ttyUSB40 /dev/ttyUSB41". While it is set, a listing of /dev shows only those of its tty*
  * entries, so that a program probing every port (SerialPort.GetPortNames()) reaches the stand-ins
@@ -15,6 +18,7 @@
 #include <sys/ioctl.h>
 #include <sys/stat.h>
 #include <sys/sysmacros.h>
+#include <termios.h>
 #include <dirent.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -49,6 +53,20 @@ int ioctl(int fd, unsigned long request, ...)
         return 0;
     }
     return rc;
+}
+
+int tcflush(int fd, int queue)
+{
+    static int (*real_tcflush)(int, int);
+
+    if (!real_tcflush)
+        real_tcflush = (int (*)(int, int))dlsym(RTLD_NEXT, "tcflush");
+    if (queue != TCIFLUSH && is_pty(fd)) {
+        if (queue == TCOFLUSH)
+            return 0;
+        queue = TCIFLUSH;
+    }
+    return real_tcflush(fd, queue);
 }
 
 static DIR *dev_dirs[8];
