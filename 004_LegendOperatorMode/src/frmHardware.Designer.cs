@@ -41,7 +41,8 @@ namespace Legend_Operator_Mode
             BackupHubs.Clear();
             if (Global.Hubs.Count > 0)
             {   //  New Satellites list
-                BackupHubs = new List<Hubs_Satellites.t_Hub>(Global.Hubs);
+                //  Each hub's satellite list is copied too: Delete and Add All change those lists in place
+                BackupHubs = Global.Hubs.ConvertAll(h => { h.Satellites = new List<Hubs_Satellites.t_Satellite>(h.Satellites); return h; });
             }
 
             //  Fills the treeview
@@ -327,7 +328,10 @@ namespace Legend_Operator_Mode
                 return;
             }
 
-            Global.Hubs[HubIndex] = Global.Hubs[i];
+            //  The chosen hub takes the replaced hub's place with its satellites
+            Hubs_Satellites.t_Hub NewHub = Global.Hubs[i];
+            NewHub.Satellites = Global.Hubs[HubIndex].Satellites;
+            Global.Hubs[HubIndex] = NewHub;
             SatTmp.Hub_Remove(i);
 
             //  Refills the tree

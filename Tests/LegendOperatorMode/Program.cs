@@ -11,8 +11,29 @@ namespace Tests.LegendOperatorMode
     {
         public const string Company = "/etc/altelix";
         public static readonly string Folder = Path.Combine(Company, "lorlerix");
+        const string Lock = "/tmp/lorlerix-tests.lock";   // one test at a time on this machine uses the folder
+        readonly bool taken = Take();
         readonly bool existed = Directory.Exists(Company);
         readonly Dictionary<string, byte[]> saved = new Dictionary<string, byte[]>();
+
+        static bool Take()
+        {
+            for (int i = 0; i < 3000; i++)
+                try
+                {
+                    using (var f = new StreamWriter(new FileStream(Lock, FileMode.CreateNew)))
+                        f.Write(System.Diagnostics.Process.GetCurrentProcess().Id);
+                    return true;
+                }
+                catch (IOException)
+                {
+                    string holder = File.Exists(Lock) ? File.ReadAllText(Lock) : "";
+                    if (holder != "" && !Directory.Exists("/proc/" + holder))
+                        File.Delete(Lock);   // left by a run that was killed
+                    System.Threading.Thread.Sleep(100);
+                }
+            return false;
+        }
 
         public DataFolder(string setup = null, string project = null)
         {
@@ -35,17 +56,16 @@ namespace Tests.LegendOperatorMode
 
         public void Dispose()
         {
-            if (!existed)
-            {
-                if (Directory.Exists(Company))
-                    Directory.Delete(Company, true);
-                return;
-            }
-            foreach (var kv in saved)
-                if (kv.Value != null)
-                    File.WriteAllBytes(kv.Key, kv.Value);
-                else if (File.Exists(kv.Key))
-                    File.Delete(kv.Key);
+            if (!existed && Directory.Exists(Company))
+                Directory.Delete(Company, true);
+            else
+                foreach (var kv in saved)
+                    if (kv.Value != null)
+                        File.WriteAllBytes(kv.Key, kv.Value);
+                    else if (File.Exists(kv.Key))
+                        File.Delete(kv.Key);
+            if (taken)
+                File.Delete(Lock);
         }
     }
 

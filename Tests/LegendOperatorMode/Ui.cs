@@ -31,7 +31,7 @@ namespace Tests.LegendOperatorMode
                     else
                     {
                         Forms.Add(f.Name);
-                        OnForm(f);
+                        f.BeginInvoke((Action)(() => OnForm(f)));   // outside the tick, so that it may open boxes itself
                     }
                 }
             };
@@ -50,8 +50,10 @@ namespace Tests.LegendOperatorMode
                     try { body(ui); } catch (Exception e) { error = e; }
             });
             thread.SetApartmentState(ApartmentState.STA);
+            thread.IsBackground = true;
             thread.Start();
-            thread.Join();
+            if (!thread.Join(TimeSpan.FromMinutes(3)))
+                throw new TimeoutException("the windows of the test hang");
             if (error != null)
                 throw new Exception(error.Message, error);
         }

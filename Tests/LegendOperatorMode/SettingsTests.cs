@@ -1,0 +1,87 @@
+using System.Windows.Forms;
+using Legend_Operator_Mode;
+using Xunit;
+
+namespace Tests.LegendOperatorMode
+{
+    // Configure Test (F9 → frmSettings) and the setup.ini it writes.
+    public class SettingsTests
+    {
+        static T C<T>(Form f, string name) => Ui.Control<T>(f, name);
+
+        [Fact]
+        public void ConfigureTestSavesSetupIni()
+        {
+            using (var data = new DataFolder())
+                Ui.Run(ui =>
+                {
+                    var form = Program.Start();   // no hardware and no password: unlocked
+                    string port = null;
+                    ui.OnForm = f =>
+                    {
+                        C<RadioButton>(f, "rbtnONPrintResults").Checked = true;
+                        C<ComboBox>(f, "lstPrinters").SelectedIndex = 0;   // [SERIAL PRINTER]
+                        var ports = C<ComboBox>(f, "lstSerialPrinterPort");
+                        ports.SelectedIndex = ports.Items.Count - 1;
+                        port = (string)ports.SelectedItem;
+                        C<ComboBox>(f, "lstSerialPrinterBaudrate").SelectedItem = "19200 baud";
+                        C<CheckBox>(f, "chkPrintPass").Checked = true;
+                        C<RadioButton>(f, "rbtnONSaveResults").Checked = true;
+                        C<TextBox>(f, "txtLoggingFile").Text = "/tmp/results.log";
+                        C<RadioButton>(f, "rbtnONSerialize").Checked = true;
+                        C<CheckBox>(f, "chkSerialClearPass").Checked = true;
+                        C<TextBox>(f, "txtEMPass").Text = "Pw";
+                        C<Button>(f, "cmdOK").PerformClick();
+                    };
+                    Ui.Key(form, Keys.F9, "frmMain_KeyUp");
+                    Assert.Equal(new[] { "frmSettings" }, ui.Forms);
+                    Assert.Empty(ui.Messages);
+                    string setup = data.Read("setup.ini");
+                    foreach (string line in new[] { "Global.AutoPrinting=1", "SerialPrinter=1", "SerialPrinter_Port=" + port,
+                        "SerialPrinter_Baudrate=19200", "Global.AutoPrinting_PASS=1", "Global.AutoPrinting_FAIL=0", "AutoLogging=1",
+                        "LoggingFile=/tmp/results.log", "Serialize=1", "Serialize_ClearPass=1", "EMP=" + Program.Password("Pw") })
+                        Assert.Contains(line + "\n", setup.Replace("\r", ""));
+                    Assert.Equal("Serialize ON", form.txtSerializeStatus.Text);
+                    Program.Stop(form);
+
+                    // read back at the next start
+                    form = Program.Start();
+                    Assert.True(Global.SerialPrinter && Global.AutoPrinting_PASS && Global.Serialize_ClearPass);
+                    Assert.Equal(port, Global.SerialPrinter_Port);
+                    Assert.Equal(19200, Global.SerialPrinter_Baudrate);
+                    Assert.Equal("Pw", Global.EngineeringMode_Pass);
+                    Program.Stop(form);
+                });
+        }
+
+        [Fact]
+        public void OkRefusesIncompleteSettingsAndCancelKeepsThem()
+        {
+            using (var data = new DataFolder(Program.Setup("AutoLogging=0")))
+                Ui.Run(ui =>
+                {
+                    var form = Program.Start();
+                    var steps = new System.Collections.Generic.Queue<System.Action<Form>>();
+                    ui.OnForm = f =>
+                    {
+                        C<RadioButton>(f, "rbtnONSaveResults").Checked = true;        // logging without a file
+                        C<Button>(f, "cmdOK").PerformClick();
+                        C<RadioButton>(f, "rbtnONPrintResults").Checked = true;       // printing without a printer
+                        C<ComboBox>(f, "lstPrinters").SelectedIndex = -1;
+                        C<Button>(f, "cmdOK").PerformClick();
+                        C<ComboBox>(f, "lstPrinters").SelectedIndex = 0;              // serial printer without a rate
+                        C<CheckBox>(f, "chkPrintFails").Checked = true;
+                        C<ComboBox>(f, "lstSerialPrinterPort").SelectedIndex = 0;
+                        C<Button>(f, "cmdOK").PerformClick();
+                        C<Button>(f, "cmdCancel").PerformClick();
+                    };
+                    Ui.Key(form, Keys.F9, "frmMain_KeyUp");
+                    Assert.Equal(new[] { "The logging file has not been selected!", "The printer has not been selected!",
+                        "The Serial printer Baudrate has not been selected!" }, ui.Messages);
+                    Assert.False(Global.AutoLogging || Global.AutoPrinting);
+                    Assert.Equal("AutoLogging=0\n", data.Read("setup.ini"));
+                    Program.Stop(form);
+                });
+        }
+    }
+}
