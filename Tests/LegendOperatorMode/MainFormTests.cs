@@ -48,6 +48,41 @@ namespace Tests.LegendOperatorMode
                 });
         }
 
+        // Slip mended: off Windows the fallback folder was made under other names than the ones then used.
+        [Fact]
+        public void StartUpFallsBackToTheUsersConfigFolder()
+        {
+            string config = Path.Combine(Path.GetTempPath(), "lom-" + Guid.NewGuid().ToString("N"));
+            string aside = DataFolder.Company + ".aside";
+            using (new DataFolder())
+            {
+                bool moved = Directory.Exists(DataFolder.Company);
+                if (moved)
+                    Directory.Move(DataFolder.Company, aside);
+                File.WriteAllText(DataFolder.Company, "");   // a file where the folder goes: making it fails
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+                try
+                {
+                    Ui.Run(ui =>
+                    {
+                        var form = Program.Start();
+                        Assert.Equal(Path.Combine(config, DataFolder.Names[0], DataFolder.Names[1]), Global.AppData);
+                        Assert.True(Directory.Exists(Global.AppData));
+                        Program.Stop(form);
+                    });
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
+                    File.Delete(DataFolder.Company);
+                    if (moved)
+                        Directory.Move(aside, DataFolder.Company);
+                    if (Directory.Exists(config))
+                        Directory.Delete(config, true);
+                }
+            }
+        }
+
         [Fact]
         public void F2F3F4ToggleAndSaveTheFlags()
         {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Legend_Operator_Mode;
 
@@ -9,8 +10,13 @@ namespace Tests.LegendOperatorMode
     // The program's data folder off Windows (frmMain_Load), filled for a test and put back as it was afterwards.
     sealed class DataFolder : IDisposable
     {
-        public const string Company = "/etc/altelix";
-        public static readonly string Folder = Path.Combine(Company, "lorlerix");
+        // Its two names, read from the line of frmMain_Load that combines them off Windows.
+        public static readonly string[] Names = System.Text.RegularExpressions.Regex.Match(
+            File.ReadAllText(Path.Combine(Repo.Root, "004_LegendOperatorMode", "src", "frmMain.cs")),
+            @"Path\.Combine\(Global\.AppData, ""(\w+)"", ""(\w+)""\.ToLower\(\)\);").Groups.Cast<System.Text.RegularExpressions.Group>()
+            .Skip(1).Select(g => g.Value.ToLower()).ToArray();
+        public static readonly string Company = Path.Combine("/etc", Names[0]);
+        public static readonly string Folder = Path.Combine(Company, Names[1]);
         const string Lock = "/tmp/lorlerix-tests.lock";   // one test at a time on this machine uses the folder
         readonly bool taken = Take();
         readonly bool existed = Directory.Exists(Company);

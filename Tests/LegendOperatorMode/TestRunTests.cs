@@ -38,7 +38,7 @@ namespace Tests.LegendOperatorMode
         {
             WithHub(Devices.Hub(), "", (ui, form, devices) =>
             {
-                form.cmdTest1_Click(form, EventArgs.Empty);
+                Ui.Key(form, System.Windows.Forms.Keys.F5, "frmMain_KeyUp");
                 Assert.Equal("PASS", form.txtResult().Text);
                 Assert.Equal(new[] { "1", "0" }, new[] { form.lblPassCount.Text, form.lblFailCount.Text });
                 Assert.Empty(ui.Messages);
@@ -89,10 +89,11 @@ namespace Tests.LegendOperatorMode
         {
             WithHub(Devices.Hub("--capture", "fail"), Program.Setup("AutoLogging=1", "LoggingFile=" + Log, "Serialize=1"), (ui, form, devices) =>
             {
-                form.txtSN.Text = "SN42";
-                form.cmdTest1_Click(form, EventArgs.Empty);
-                form.txtSN.Text = "SN43";
-                form.cmdTest1_Click(form, EventArgs.Empty);
+                foreach (string sn in new[] { "SN42", "SN43" })
+                {
+                    form.txtSN.Text = sn;   // Enter in the SN box starts the test
+                    Ui.Call(form, "txtSN_KeyPress", form.txtSN, new System.Windows.Forms.KeyPressEventArgs('\r'));
+                }
                 string log = File.ReadAllText(Log);
                 Assert.Contains("SN42;FAIL;", log);
                 Assert.Matches("SN43;FAIL;.*\r?\n.*PORT 1 SN SAT0001 FIBERS 12: FAIL", log);
