@@ -138,13 +138,13 @@ namespace Tests.LegendOperatorMode
         {
             string Setup(Devices d) => Program.Setup("Global.AutoPrinting=1", "SerialPrinter=1", "SerialPrinter_Port=" + d[1].PortName,
                 "SerialPrinter_Baudrate=9600", "Global.AutoPrinting_PASS=1", "Global.AutoPrinting_FAIL=1");
-            WithHubs(new[] { Devices.Hub("--capture", "fail"), Devices.Hub("--serial", "PRINTER") }, Setup, (ui, form, devices) =>
+            WithHubs(new[] { Devices.Hub("--capture", "fail"), Devices.Hub("--hw", "PRINTER") }, Setup, (ui, form, devices) =>
             {
                 form.cmdTest1_Click(form, EventArgs.Empty);
                 Assert.Empty(ui.Messages);
                 Assert.Matches("Date/Time: [^\r]+(\r\n)+PORT 1 SN SAT0001 FIBERS 12: FAIL\r\n", devices[1].Recorded);
             });
-            WithHubs(new[] { Devices.Hub(), Devices.Hub("--serial", "PRINTER") }, Setup, (ui, form, devices) =>
+            WithHubs(new[] { Devices.Hub(), Devices.Hub("--hw", "PRINTER") }, Setup, (ui, form, devices) =>
             {
                 form.cmdTest1_Click(form, EventArgs.Empty);
                 Assert.Empty(ui.Messages);
