@@ -219,6 +219,28 @@ namespace Tests.LegendOperatorMode
                 });
         }
 
+        [Fact]
+        public void StartStopsAtWhatItCannotReach()
+        {
+            using (var data = new DataFolder(Program.Setup("Global.AutoPrinting=1", "DefaultPrinter=", "AutoLogging=1", "LoggingFile="), Program.Project(Port)))
+                Ui.Run(ui =>
+                {
+                    var form = Program.Start();
+                    form.cmdTest1_Click(form, EventArgs.Empty);          // printing on, no printer
+                    Global.DefaultPrinter = "NoSuchPrinter";
+                    form.cmdTest1_Click(form, EventArgs.Empty);
+                    Global.AutoPrinting = false;
+                    form.cmdTest1_Click(form, EventArgs.Empty);          // logging on, no file
+                    Global.AutoLogging = false;
+                    form.cmdTest1_Click(form, EventArgs.Empty);          // the hub's port is not there
+                    Assert.Equal(new[] { "No Printer selected.", "The printer selected is not connected or has not been found.",
+                        "The logging file has not been selected!", "Unable to open communications port!" }, ui.Messages);
+                    Assert.Equal(new[] { "0", "0" }, new[] { form.lblPassCount.Text, form.lblFailCount.Text });
+                    Assert.True(form.cmdTest1.Enabled);
+                    Program.Stop(form);
+                });
+        }
+
         // The harmless mistake the code checks for: START with serialising on and no serial number.
         [Fact]
         public void StartWithSerialisingAndNoSerialNumberIsRefused()

@@ -62,6 +62,23 @@ namespace Tests.LegendOperatorMode
         }
 
         [Fact]
+        public void OneFailingHubFailsTheRun()
+        {
+            using (var devices = new Devices(Devices.Hub(), Devices.Hub("--serial", "HUB0002", "--capture", "fail")))
+            using (new DataFolder("", Program.Project(devices[0].PortName, "HUB0001") + Program.Project(devices[1].PortName, "HUB0002")))
+                Ui.Run(ui =>
+                {
+                    var form = Program.Start();
+                    form.cmdTest1_Click(form, EventArgs.Empty);
+                    Assert.Equal("FAIL", form.txtResult().Text);
+                    Assert.Equal(1, System.Text.RegularExpressions.Regex.Matches(form.txtLog().Text, "-- HUB ").Count);
+                    Assert.Contains("--------------- HUB HUB0002 ---------------", form.txtLog().Text);
+                    Assert.EndsWith("CAPTURETEST\r\n", devices[0].Recorded);
+                    Program.Stop(form);
+                });
+        }
+
+        [Fact]
         public void CaptureErrorIsReportedAndNotCounted()
         {
             WithHub(Devices.Hub("--capture", "error"), "", (ui, form, devices) =>
