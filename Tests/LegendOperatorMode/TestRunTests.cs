@@ -118,10 +118,11 @@ namespace Tests.LegendOperatorMode
         }
 
         // The named printer is the CUPS PDF queue "PDF" that .ci/run and the README set up; cups-pdf
-        // writes each job to ~/PDF of the user who prints.
+        // writes each job to PDF/ in the home folder (as /etc/passwd has it) of the user who prints.
         static string Printed(Action print)
         {
-            string pdfs = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
+            string home = File.ReadLines("/etc/passwd").Select(l => l.Split(':')).First(f => f[0] == Environment.UserName)[5];
+            string pdfs = Path.Combine(home, "PDF");
             string[] Files() => Directory.Exists(pdfs) ? Directory.GetFiles(pdfs, "*.pdf") : new string[0];
             var before = Files();
             print();
