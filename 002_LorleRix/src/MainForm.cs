@@ -3,6 +3,13 @@ using System.Drawing;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
+using LorleRix;
+using CodeIndex = Legend_Operator_Mode.Hubs_Satellites;
+using DeviceService = Legend_Operator_Mode.functions;
+using InfoForm = Legend_Operator_Mode.frmHelp;
+using PasswordDialog = Legend_Operator_Mode.frmInputBox;
+using ResponseParser = Legend_Operator_Mode.Commands;
+using SelectionDialog = Legend_Operator_Mode.frmHardware;
 
 public sealed class MainForm : Form
     {
@@ -155,9 +162,9 @@ public sealed class MainForm : Form
             Settings.gc();
             // Load TargetDevice File
             Settings.fh.Clear();
-            // Settings.fg is passed by ref, so SyncCatalog may replace the instance itself. Any
-            // reference to Settings.fg taken before this line may become stale.
-            responseParser.SyncCatalog(ref Settings.fg, true);
+            // Global.Comm is passed by ref, so GetHubPorts may replace the instance itself. Any
+            // reference to Global.Comm taken before this line may become stale.
+            responseParser.GetHubPorts(ref Legend_Operator_Mode.Global.Comm, true);
             Settings.ge(Settings.ga);
             if (Settings.fx)
             {
@@ -172,9 +179,9 @@ public sealed class MainForm : Form
                 this.InputGroup.Visible = false;
             }
             var flag = true;
-            // Start and Clear become usable only when Settings.fh has entries and codeIndex.en()
+            // Start and Clear become usable only when Settings.fh has entries and codeIndex.Hubs_GetTotalNumFibers()
             // is positive. Otherwise they keep their disabled designer state.
-            if (Settings.fh.Count > 0 && codeIndex.en() > 0)
+            if (Settings.fh.Count > 0 && codeIndex.Hubs_GetTotalNumFibers() > 0)
             {
                 flag = false;
                 this.ClearButton.Enabled = true;
@@ -349,8 +356,8 @@ public sealed class MainForm : Form
                     {
                         passwordDialog.ShowDialog();
                         // This is an exact, case-sensitive string comparison. A dialog closed
-                        // without entry compares whatever passwordDialog.ee holds.
-                        if (Settings.fn == passwordDialog.ee)
+                        // without entry compares whatever passwordDialog.paswword holds.
+                        if (Settings.fn == passwordDialog.paswword)
                         {
                             Settings.fm = true;
                         }
@@ -427,7 +434,7 @@ public sealed class MainForm : Form
                         this.isRunning = false;
                         return;
                     }
-                    else if (deviceService.IsPrinterValid(Settings.fp) == false)
+                    else if (deviceService.CheckPrinterConnected(Settings.fp) == false)
                     {
                         MessageBox.Show(StringTable.cu(-154176435), StringTable.cu(-154176098), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         this.isRunning = false;
@@ -474,9 +481,9 @@ public sealed class MainForm : Form
                 int index = 0;
                 while (index < Settings.fh.Count)
                 {
-                    this.StatusMessageLabel.Text = StringTable.cu(-154176286) + Settings.fh[index].es + StringTable.cu(-154176370);
+                    this.StatusMessageLabel.Text = StringTable.cu(-154176286) + Settings.fh[index].port + StringTable.cu(-154176370);
                     // Connect
-                    if (Settings.fg.cc(Settings.fh[index].es, 0) == false)
+                    if (Settings.fg.cc(Settings.fh[index].port, 0) == false)
                     {
                         MessageBox.Show(StringTable.cu(-154176328), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         this.StartButton.Enabled = true;
@@ -521,7 +528,7 @@ public sealed class MainForm : Form
                         // greater than 1, so the first reply is kept as it is.
                         if (response.cg.IndexOf(StringTable.cu(-154179006)) > 1)
                         {
-                            this.responseParser.CheckReady(ref Settings.fg);
+                            this.responseParser.Satellites_Detect(ref Legend_Operator_Mode.Global.Comm);
                             this.StatusMessageLabel.Text = StringTable.cu(-154178761);
                             Settings.fg.li(StringTable.cu(-154178608));
                             // The retry result replaces response. Unlike the first request, it
@@ -540,7 +547,7 @@ public sealed class MainForm : Form
                         if (response.cg.IndexOf(StringTable.cu(-154178968)) != -1 | response.cg.IndexOf(StringTable.cu(-154178973)) != -1)
                         {
                             hasError = true;
-                            this.ResultTextBox.Text = this.ResultTextBox.Text + StringTable.cu(-154179041) + Settings.fh[index].et + StringTable.cu(-154179014) + Environment.NewLine;
+                            this.ResultTextBox.Text = this.ResultTextBox.Text + StringTable.cu(-154179041) + Settings.fh[index].SN + StringTable.cu(-154179014) + Environment.NewLine;
                         }
 
                         // The same cleaned reply goes to the screen and to charData. Only charData
@@ -576,7 +583,7 @@ public sealed class MainForm : Form
                     }
                     if (Settings.fv)
                     {
-                        deviceService.AppendToLogFile(Settings.fw, prefix + StringTable.cu(-154178876) + DateTime.Now + Environment.NewLine + charData);
+                        deviceService.AddLineToDebugFile(Settings.fw, prefix + StringTable.cu(-154178876) + DateTime.Now + Environment.NewLine + charData);
                     }
 
                     // Settings.fs takes the port route over the printer. The printer is checked
@@ -586,13 +593,13 @@ public sealed class MainForm : Form
                     {
                         if (Settings.fs)
                         {
-                            deviceService.SendTextToPort(StringTable.cu(-154178832) + DateTime.Now + StringTable.cu(-154173783) + charData + StringTable.cu(-154178846), Settings.ft, Settings.fu);
+                            deviceService.PrintDataSerial(StringTable.cu(-154178832) + DateTime.Now + StringTable.cu(-154173783) + charData + StringTable.cu(-154178846), Settings.ft, Settings.fu);
                         }
                         else if (Settings.fp.Length > 0)
                         {
-                            if (deviceService.IsPrinterValid(Settings.fp))
+                            if (deviceService.CheckPrinterConnected(Settings.fp))
                             {
-                                deviceService.PrintText(StringTable.cu(-154178832) + DateTime.Now + StringTable.cu(-154173783) + charData, Settings.fp);
+                                deviceService.PrintData(StringTable.cu(-154178832) + DateTime.Now + StringTable.cu(-154173783) + charData, Settings.fp);
                             }
                         }
                     }
@@ -620,20 +627,20 @@ public sealed class MainForm : Form
                     }
                     if (Settings.fv)
                     {
-                        deviceService.AppendToLogFile(Settings.fw, prefix + StringTable.cu(-154178894) + DateTime.Now);
+                        deviceService.AddLineToDebugFile(Settings.fw, prefix + StringTable.cu(-154178894) + DateTime.Now);
                     }
 
                     if (Settings.fo & Settings.fq)
                     {
                         if (Settings.fs)
                         {
-                            deviceService.SendTextToPort(StringTable.cu(-154178832) + DateTime.Now + StringTable.cu(-154178898), Settings.ft, Settings.fu);
+                            deviceService.PrintDataSerial(StringTable.cu(-154178832) + DateTime.Now + StringTable.cu(-154178898), Settings.ft, Settings.fu);
                         }
                         else if (Settings.fp.Length > 0)
                         {
-                            if (deviceService.IsPrinterValid(Settings.fp))
+                            if (deviceService.CheckPrinterConnected(Settings.fp))
                             {
-                                deviceService.PrintText(StringTable.cu(-154178832) + DateTime.Now + StringTable.cu(-154178937), Settings.fp);
+                                deviceService.PrintData(StringTable.cu(-154178832) + DateTime.Now + StringTable.cu(-154178937), Settings.fp);
                             }
                         }
                     }
@@ -705,7 +712,7 @@ public sealed class MainForm : Form
 
             if (Settings.fh.Count > 0)
             {
-                if (codeIndex.en() > 0)
+                if (codeIndex.Hubs_GetTotalNumFibers() > 0)
                 {
                     this.ClearButton.Enabled = true;
                     this.StartButton.Enabled = true;
@@ -722,9 +729,9 @@ public sealed class MainForm : Form
                         this.InputGroup.Visible = false;
                     }
                 }
-                // When codeIndex.en() is not positive, the input box stays visible if Settings.fx
+                // When codeIndex.Hubs_GetTotalNumFibers() is not positive, the input box stays visible if Settings.fx
                 // is set but cannot be typed in.
-                if (codeIndex.en() <= 0)
+                if (codeIndex.Hubs_GetTotalNumFibers() <= 0)
                 {
                     if (Settings.fx == true)
                     {
@@ -793,9 +800,9 @@ public sealed class MainForm : Form
             Application.DoEvents();
             System.Threading.Thread.Sleep(10);
             selectionDialog.ShowDialog();
-            // Unlike startup, this re-enables Start using codeIndex.en() alone, without checking
+            // Unlike startup, this re-enables Start using codeIndex.Hubs_GetTotalNumFibers() alone, without checking
             // Settings.fh.Count.
-            if (codeIndex.en() > 0)
+            if (codeIndex.Hubs_GetTotalNumFibers() > 0)
             {
                 this.ClearButton.Enabled = true;
                 this.StartButton.Enabled = true;

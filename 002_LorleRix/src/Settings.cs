@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.Drawing;
 
 using System.Threading;
+using CodeIndex = Legend_Operator_Mode.Hubs_Satellites;
 
 static class Settings {
 
@@ -30,11 +31,36 @@ static class Settings {
     public static string cnsDataFolder;
 
     public static DeviceSession deviceSession = new DeviceSession();
-    public static List<CodeIndex.CatalogEntry> sectionList = new List<CodeIndex.CatalogEntry>();
-    public static List<CodeIndex.CatalogEntry> lstRs232 = new List<CodeIndex.CatalogEntry>();
-    public static CodeIndex.CatalogDetail [] detailValues = new CodeIndex.CatalogDetail [9];
+    public static ref List<CodeIndex.t_Hub> sectionList => ref Legend_Operator_Mode.Global.Hubs;
+    public static List<CodeIndex.t_Hub> lstRs232 = new List<CodeIndex.t_Hub>();
+    public static CodeIndex.t_Satellite [] detailValues = new CodeIndex.t_Satellite [9];
 
     public static bool boolCpu05 = false;
+
+    // the short names that the call sites use for the members above
+    public static ref DeviceSession fg => ref deviceSession;
+    public static ref List<CodeIndex.t_Hub> fh => ref sectionList;
+    public static ref bool fm => ref cnsNoConsumption;
+    public static ref string fn => ref cnsPcName;
+    public static ref bool fo => ref cnsConnDatabase;
+    public static ref string fp => ref cnsAutoName;
+    public static ref bool fq => ref cnsAutoSection;
+    public static ref bool fr => ref cnsAutoSaving;
+    public static ref bool fs => ref cnsDebugging;
+    public static ref string ft => ref cnsDbAddress;
+    public static ref int fu => ref cnsDbPort;
+    public static ref bool fv => ref cnsTestMode;
+    public static ref string fw => ref cnsTestFile;
+    public static ref bool fx => ref cnsDealerSection;
+    public static ref bool fy => ref cnsCostSheet;
+    public static ref bool fz => ref cnsTEMPfilter;
+    public static ref string ga => ref cnsDataFolder;
+    public static ref bool gb => ref boolCpu05;
+    public static bool gc() => ReadConfig();
+    public static bool gd() => WriteConfig();
+    public static bool ge(string folder) => LoadSections(folder);
+    public static void gc(Control.ControlCollection controls) => ApplyColors(controls);
+    public static int lq(string text) => ParseDigits(text);
 
     // end of public variables, section #1
 
@@ -280,14 +306,14 @@ static class Settings {
             using (StreamWriter StreamWrite = new StreamWriter(Path.Combine(folder, StringTable.cu(-154173645)))) {
 
                 for (entryIndex = 0; entryIndex < sectionList.Count; entryIndex++) {
-                    if (sectionList[entryIndex].eu.Count > 0) {
-                        for (detailIndex = 0; detailIndex < sectionList[entryIndex].eu.Count; detailIndex++) {
+                    if (sectionList[entryIndex].Satellites.Count > 0) {
+                        for (detailIndex = 0; detailIndex < sectionList[entryIndex].Satellites.Count; detailIndex++) {
                             StreamWrite.WriteLine(StringTable.cu(-154173659));
-                            StreamWrite.WriteLine(StringTable.cu(-154173481) + sectionList[entryIndex].et);
-                            StreamWrite.WriteLine(StringTable.cu(-154173502) + sectionList[entryIndex].es);
-                            StreamWrite.WriteLine(StringTable.cu(-154173455) + sectionList[entryIndex].eu[detailIndex].ep);
-                            StreamWrite.WriteLine(StringTable.cu(-154173459) + sectionList[entryIndex].eu[detailIndex].eq);
-                            StreamWrite.WriteLine(StringTable.cu(-154173538) + sectionList[entryIndex].eu[detailIndex].er);
+                            StreamWrite.WriteLine(StringTable.cu(-154173481) + sectionList[entryIndex].SN);
+                            StreamWrite.WriteLine(StringTable.cu(-154173502) + sectionList[entryIndex].port);
+                            StreamWrite.WriteLine(StringTable.cu(-154173455) + sectionList[entryIndex].Satellites[detailIndex].port);
+                            StreamWrite.WriteLine(StringTable.cu(-154173459) + sectionList[entryIndex].Satellites[detailIndex].nFibers);
+                            StreamWrite.WriteLine(StringTable.cu(-154173538) + sectionList[entryIndex].Satellites[detailIndex].SerialNumber);
                             StreamWrite.WriteLine(StringTable.cu(-154174558));
                         }
                     }
@@ -324,7 +350,7 @@ static class Settings {
         byte type = 0;
         string name = string.Empty;
 
-        CodeIndex.CatalogEntry entry;
+        CodeIndex.t_Hub entry;
         CodeIndex codeIndex = new CodeIndex();
 
         string filePath = Path.Combine(folder, StringTable.cu(-154173645));
@@ -354,7 +380,7 @@ static class Settings {
                             state = 0;
                             // Number, type and name are not reset between blocks. A block missing
                             // one of them reuses the value from the previous block.
-                            codeIndex.en(entryIndex, number, type, name);
+                            codeIndex.Satellite_Add(entryIndex, number, type, name);
 
                         }
                         else {
@@ -362,24 +388,24 @@ static class Settings {
                             if (key == StringTable.cu(-154173560)) { // section name
                                 // -1 means the section is not in the list yet, so a new entry is
                                 // appended and its index is used.
-                                entryIndex = codeIndex.eo(GetPart(line, 1).Trim());
+                                entryIndex = codeIndex.Hubs_FindBySN(GetPart(line, 1).Trim());
                                 if (entryIndex == -1) { // section not found
                                     // CatalogEntry is a struct, which is why every field must be
                                     // assigned before it is added.
-                                    entry.et = GetPart(line, 1).Trim();
-                                    entry.es = string.Empty;
-                                    entry.eu = new List<CodeIndex.CatalogDetail>();
+                                    entry.SN = GetPart(line, 1).Trim();
+                                    entry.port = string.Empty;
+                                    entry.Satellites = new List<CodeIndex.t_Satellite>();
                                     sectionList.Add(entry);
                                     entryIndex = sectionList.Count - 1;
                                 }
                             }
                             else if (key == StringTable.cu(-154173566)) { // destiny
                                 // Only the first non-empty destiny seen for a section is kept.
-                                if (sectionList[entryIndex].es == string.Empty) {
+                                if (sectionList[entryIndex].port == string.Empty) {
                                     // The list indexer returns a copy of the struct, so the change
                                     // must be written back through the indexer.
                                     entry = sectionList[entryIndex];
-                                    entry.es = GetPart(line, 1);
+                                    entry.port = GetPart(line, 1);
                                     sectionList[entryIndex] = entry;
                                 }
                             }
