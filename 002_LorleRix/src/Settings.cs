@@ -293,7 +293,7 @@ static class Settings {
     }
 
     /// <summary>
-    /// Overwrites the file. Each detail becomes its own block that repeats the entry's et and es,
+    /// Overwrites the file. Each detail becomes its own block that repeats the entry's SN and port,
     /// so entries with no details write only the separating blank line.
     /// </summary>
     public static bool SaveSections(string folder) {
@@ -390,7 +390,7 @@ static class Settings {
                                 // appended and its index is used.
                                 entryIndex = codeIndex.Hubs_FindBySN(GetPart(line, 1).Trim());
                                 if (entryIndex == -1) { // section not found
-                                    // CatalogEntry is a struct, which is why every field must be
+                                    // t_Hub is a struct, which is why every field must be
                                     // assigned before it is added.
                                     entry.SN = GetPart(line, 1).Trim();
                                     entry.port = string.Empty;
