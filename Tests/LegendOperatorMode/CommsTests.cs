@@ -1,5 +1,6 @@
+extern alias legend;
 using System.Collections.Generic;
-using Legend_Operator_Mode;
+using legend::Legend_Operator_Mode;
 using Xunit;
 
 namespace Tests.LegendOperatorMode

@@ -1,6 +1,7 @@
+extern alias legend;
 using System;
 using System.Linq;
-using Legend_Operator_Mode;
+using legend::Legend_Operator_Mode;
 
 namespace Tests.LegendOperatorMode
 {

@@ -1,9 +1,10 @@
+extern alias legend;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using Legend_Operator_Mode;
+using legend::Legend_Operator_Mode;
 using Xunit;
 
 namespace Tests.LegendOperatorMode

@@ -1,7 +1,8 @@
+extern alias legend;
 using System;
 using System.IO;
 using System.Windows.Forms;
-using Legend_Operator_Mode;
+using legend::Legend_Operator_Mode;
 using Xunit;
 
 namespace Tests.LegendOperatorMode

@@ -1,8 +1,9 @@
+extern alias legend;
 using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using Legend_Operator_Mode;
+using legend::Legend_Operator_Mode;
 using Xunit;
 
 namespace Tests.LegendOperatorMode
