@@ -46,6 +46,8 @@ internal static class AppState
     public static bool nb = true;
     public static bool RemoteMode;
     public static string Terminator = string.Empty;
+    // No line of the code names the instrument's rate; 9600 8N1 is used.
+    public static int BaudRate = 9600;
 
     // Channels and per-channel records
     public static int ChannelCount = 8;
@@ -231,14 +233,15 @@ internal static class AppState
         Verify
     }
 
-    // CHECK (MainForm.2) is the tick-box column that MainForm.cs adds as Selected: one value.
+    // CHECK (MainForm.2) is the tick-box column that MainForm.cs adds as Selected, and CHECK_STATUS
+    // (the pipe's status text) its status column Status1, and Identifier (the import's first
+    // field, offered under the Comment column's header text) the Comment column: one value each.
     public enum ColumnKey
     {
         Amplitude,
         Blink1,
         Blink2,
         Blink3,
-        CHECK_STATUS,
         ChangePointCheck,
         Channel,
         CoeffA,
@@ -248,6 +251,7 @@ internal static class AppState
         ColorValue2,
         ColorValue3,
         Comment,
+        Identifier = Comment,
         CorrectionCheck,
         Count,
         Data_BackupAuto,
@@ -297,7 +301,6 @@ internal static class AppState
         IMAGE_LENGTH_SBL,
         IMAGE_LENGTH_TZ,
         Icon,
-        Identifier,
         Input,
         InputGain,
         InputOffset,
@@ -405,6 +408,7 @@ internal static class AppState
         StateIcon,
         Status,
         Status1,
+        CHECK_STATUS = Status1,
         Status2,
         Status3,
         StatusA,
@@ -655,19 +659,56 @@ internal static class AppState
 
     // ---- Saved form state ----
 
-    /// <summary>Loads the saved form state. None is kept between runs, so the defaults apply.</summary>
-    public static bool ob(MainForm form)
+    /// <summary>The form state kept between runs, a "key=value" text file in the settings folder (ly).</summary>
+    static string FormStateFile
     {
-        return false;
+        get { return System.IO.Path.Combine(ly ?? string.Empty, "MainForm.settings"); }
     }
 
-    /// <summary>Saves the form state (on close) or sets the defaults (when loading failed).</summary>
+    /// <summary>Loads the form state saved at the last close; false when there is none (or it is unreadable).</summary>
+    public static bool ob(MainForm form)
+    {
+        try
+        {
+            if (!System.IO.File.Exists(FormStateFile)) { return false; }
+            foreach (string line in System.IO.File.ReadAllLines(FormStateFile))
+            {
+                string value = GetField(line, 1);
+                switch (GetField(line, 0))
+                {
+                    case "SourceIndex": SourceIndex = int.Parse(value); break;
+                    case "OptionChecked": OptionChecked = bool.Parse(value); break;
+                    case "AutoListen": AutoListen = bool.Parse(value); break;
+                    case "AskToSave": AskToSave = bool.Parse(value); break;
+                    case "ExtendedMode": ExtendedMode = bool.Parse(value); break;
+                    case "Count": mk = int.Parse(value); break;
+                    case "Ticks": for (int i = 0; i < value.Length && i < nq.Length; i++) { nq[i] = value[i] == '1'; } break;
+                }
+            }
+            return true;
+        }
+        catch (Exception ex)
+        {
+            Log(ex.Message);
+            return false;
+        }
+    }
+
+    /// <summary>Saves the form state (on close, or the defaults when loading found none).</summary>
     public static void oa(MainForm form)
     {
+        StringBuilder ticks = new StringBuilder();
+        for (int i = 0; i < ChannelCount; i++) { ticks.Append(form.IsRowChecked(i) ? '1' : '0'); }
+        try
+        {
+            System.IO.File.WriteAllLines(FormStateFile, new[] { "SourceIndex=" + SourceIndex, "OptionChecked=" + OptionChecked, "AutoListen=" + AutoListen, "AskToSave=" + AskToSave, "ExtendedMode=" + ExtendedMode, "Count=" + mk, "Ticks=" + ticks });
+        }
+        catch (Exception ex) { Log(ex.Message); }
     }
 
     public static void oa(MainForm form, bool flag)
     {
+        oa(form);
     }
 
     /// <summary>Writes the channel settings (gain, trim, scale per line) to a file.</summary>
@@ -700,6 +741,20 @@ internal static class AppState
         if (reply.Elapsed >= timeoutMs || reply.Failed) { return false; }
         response = reply.Text;
         return true;
+    }
+
+    /// <summary>
+    /// The start-up probe: opens the link on the port given on the command line (lz) when it is
+    /// closed, then sends the command as SendCommand does. Without a port name nothing is opened.
+    /// </summary>
+    public static bool TryQueryDevice(ref DataSource conn, string command, ref string response, int timeoutMs)
+    {
+        if (!conn.IsOpen && !string.IsNullOrEmpty(lz))
+        {
+            try { conn.Open(lz, BaudRate); }
+            catch (Exception ex) { Log(lz + ": " + ex.Message); }
+        }
+        return SendCommand(ref conn, command, ref response, timeoutMs);
     }
 
     // The steps below need instrument commands that no caller names (their texts are hidden):

@@ -164,15 +164,6 @@ public class SettingsDialog : DialogFrame
     }
 }
 
-/// <summary>The program's options.</summary>
-public class OptionsForm : DialogFrame
-{
-    public OptionsForm() : base(260, "Options")
-    {
-        AddButton("OK", DialogResult.OK);
-    }
-}
-
 /// <summary>Asks before a calibration; Cancel leaves it out.</summary>
 public class ConfirmDialog : DialogFrame
 {

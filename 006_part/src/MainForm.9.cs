@@ -524,7 +524,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
         }
 	        void OpenOptions(object sender, System.EventArgs e) {
             // Shown modally with this form as owner.
-            OptionsForm options=new OptionsForm();
+            LevelPickerForm options=new LevelPickerForm();
             options.ShowDialog(this);
         }
 }

@@ -527,7 +527,7 @@ partial class MainForm
         this.sourceCombo.Size = new System.Drawing.Size(204, 21);
         this.connectionGroup.Controls.Add(this.sourceCombo);
         this.sourceCombo.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-        this.sourceCombo.SelectedIndexChanged += new System.EventHandler(this.SourceComboChanged);
+        this.sourceCombo.SelectionChangeCommitted += new System.EventHandler(this.SourceComboChanged);
         this.sourceCombo.SelectedIndexChanged += new System.EventHandler(this.CheckNameWarning);
         this.confirmCheckBox.Location = new System.Drawing.Point(8, 62);
         this.confirmCheckBox.Name = "confirmCheckBox";

@@ -304,7 +304,7 @@ public sealed partial class MainForm : Form
         string response = string.Empty;
         // DevicePort is passed by reference, so the query may change it. When the query fails, the
         // device identifier is not shown and reloading stays disabled.
-        if (AppState.SendCommand(ref AppState.Device, StringTable.Get(218834212), ref response, 80))
+        if (AppState.TryQueryDevice(ref AppState.Device, StringTable.Get(218834212), ref response, 80))
         {
             reloadMenuItem.Enabled = true;
             secondaryRightLabel.Text = StringTable.Get(218853729) + AppState.DeviceId.ToString();

@@ -26,6 +26,11 @@ public sealed class OptionsDialog : Form
 	}
 	public void LoadLevel(object sender, EventArgs e)
 	{
+		// An unknown level (-1) would give track value 17 and throw: level 1 stands in, as in LevelPickerForm.
+		if (AppState.FirmwareVersion < 1)
+		{
+			AppState.FirmwareVersion = 1;
+		}
 		levelTrackBar.Value = 16 - AppState.FirmwareVersion;
 		if (!AppState.IsModernStyle)
 		{

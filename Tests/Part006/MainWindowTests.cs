@@ -10,10 +10,8 @@ namespace Tests.Part006
         [Fact]
         public void MainWindowOpensWithGridMenusAndButtons()
         {
-            using (var form = new MainForm())
+            using (var form = Ui.Open())
             {
-                form.Show();
-                Application.DoEvents();
                 var grid = Find<DataGridView>(form, "dataGrid");
                 // The default edition (Options) has Number, Selected, RawValue, Offset, Status1, Comment and Icon.
                 Assert.Equal(new[] { "STRING.218827188", "STRING.218827152", "STRING.218827270", "STRING.218827360", "STRING.218827356", "STRING.218827439", "STRING.218827401" },

@@ -1,0 +1,56 @@
+using System.IO.Pipes;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Tests.Part006
+{
+    // The main window's named-pipe server, driven by a local client with the program's own texts.
+    public class PipeServerTests
+    {
+        static string Receive(NamedPipeClientStream pipe)
+        {
+            var buffer = new byte[1024];
+            var read = pipe.BeginRead(buffer, 0, buffer.Length, null, null);
+            while (!read.IsCompleted)
+                Application.DoEvents();
+            return Encoding.UTF8.GetString(buffer, 0, pipe.EndRead(read));
+        }
+
+        static string Ask(NamedPipeClientStream pipe, string text)
+        {
+            var bytes = Encoding.UTF8.GetBytes(text + StringTable.ahu(218833316));
+            pipe.Write(bytes, 0, bytes.Length);
+            return Receive(pipe);
+        }
+
+        [Fact]
+        public void ClientGetsGreetingAcksAndTheNamedCellChanges()
+        {
+            var form = Ui.Open();
+            var grid = Ui.Grid(form);
+            using (var pipe = new NamedPipeClientStream(".", StringTable.ahu(218853714), PipeDirection.InOut))
+            {
+                pipe.Connect(5000);
+                Assert.Equal(StringTable.ahu(218853787) + Application.ProductVersion, Receive(pipe));
+                // The status command names row 1; its text is upper-cased on the way.
+                Assert.Equal(StringTable.ahu(218854107), Ask(pipe, StringTable.ahu(218853974) + ":1,passed"));
+                Assert.Equal("PASSED", grid.Rows[1].Cells["STRING.218827356"].Value);
+                // A row outside the grid, or an unknown command, is refused.
+                Assert.Equal(StringTable.ahu(218854102), Ask(pipe, StringTable.ahu(218853974) + ":99,x"));
+                Assert.Equal(StringTable.ahu(218854102), Ask(pipe, "NOSUCH:1"));
+                // This edition has no image columns: the image command is refused.
+                Assert.Equal(StringTable.ahu(218854102), Ask(pipe, StringTable.ahu(218854074) + ":0,1,2"));
+                Assert.Equal(StringTable.ahu(218838722), Ask(pipe, StringTable.ahu(218853869)));
+            }
+            var thread = Ui.Field<Thread>(form, "pipeListenerThread");
+            // A fresh session waits for the next client.
+            for (int wait = 0; wait < 100 && Ui.Field<NamedPipeServerStream>(form, "pipeServer") == null; wait++)
+                Thread.Sleep(50);
+            Assert.True(thread.IsAlive);
+            form.Close();
+            Assert.True(thread.Join(5000));
+        }
+    }
+}
