@@ -101,7 +101,8 @@ internal class DataSource
     /// <summary>Whatever has arrived and not been read yet.</summary>
     public string ReadPending()
     {
-        if (!IsOpen || listening) { return string.Empty; }
+        // ReadExisting waits for a byte under Mono when none is there.
+        if (!IsOpen || listening || port.BytesToRead == 0) { return string.Empty; }
         return port.ReadExisting();
     }
 
