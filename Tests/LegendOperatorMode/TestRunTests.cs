@@ -155,19 +155,25 @@ namespace Tests.LegendOperatorMode
         [Fact]
         public void PassAndFailArePrintedToTheSerialPrinter()
         {
+            // The stand-in records what reaches it a moment after the program has written it.
+            string Received(HubDevice printer, string end)
+            {
+                for (int i = 0; i < 50 && !printer.Recorded.Contains(end); i++) Thread.Sleep(100);
+                return printer.Recorded;
+            }
             string Setup(Devices d) => Program.Setup("Global.AutoPrinting=1", "SerialPrinter=1", "SerialPrinter_Port=" + d[1].PortName,
                 "SerialPrinter_Baudrate=9600", "Global.AutoPrinting_PASS=1", "Global.AutoPrinting_FAIL=1");
             WithHubs(new[] { Devices.Hub("--capture", "fail"), Devices.Hub("--hw", "PRINTER") }, Setup, (ui, form, devices) =>
             {
                 form.cmdTest1_Click(form, EventArgs.Empty);
                 Assert.Empty(ui.Messages);
-                Assert.Matches("Date/Time: [^\r]+(\r\n)+PORT 1 SN SAT0001 FIBERS 12: FAIL\r\n", devices[1].Recorded);
+                Assert.Matches("Date/Time: [^\r]+(\r\n)+PORT 1 SN SAT0001 FIBERS 12: FAIL\r\n", Received(devices[1], "FAIL\r\n"));
             });
             WithHubs(new[] { Devices.Hub(), Devices.Hub("--hw", "PRINTER") }, Setup, (ui, form, devices) =>
             {
                 form.cmdTest1_Click(form, EventArgs.Empty);
                 Assert.Empty(ui.Messages);
-                Assert.Matches("Date/Time: [^\r]+PASS\r\n", devices[1].Recorded);
+                Assert.Matches("Date/Time: [^\r]+PASS\r\n", Received(devices[1], "PASS\r\n"));
             });
         }
     }
