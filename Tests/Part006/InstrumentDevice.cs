@@ -21,16 +21,22 @@ namespace Tests.Part006
                 string link = "/dev/ttyUSB" + n;
                 if (Directory.GetFileSystemEntries("/dev", "ttyUSB" + n).Length > 0)
                     continue;
-                var start = new ProcessStartInfo("python3", $"\"{Path.Combine(Repo.Stubs, "instrument.py")}\" {link} --reply \"{reply}\" --record \"{RecordFile}\"") { UseShellExecute = false };
+                var start = new ProcessStartInfo("python3", $"\"{Path.Combine(Repo.Stubs, "instrument.py")}\" {link} --reply \"{reply}\" --record \"{RecordFile}\"")
+                {
+                    UseShellExecute = false,
+                    RedirectStandardError = true,
+                };
                 start.EnvironmentVariables.Remove("LD_PRELOAD");
                 var p = Process.Start(start);
-                for (int wait = 0; wait < 100 && !p.HasExited && !File.Exists(link); wait++)
-                    Thread.Sleep(50);
-                if (File.Exists(link) && !p.HasExited)
+                // Its first line says which link it made; another run may have taken the number meanwhile.
+                var ready = p.StandardError.ReadLineAsync();
+                if (ready.Wait(5000) && ready.Result != null && ready.Result.StartsWith("instrument.py: " + link + " "))
                 {
                     process = p;
                     PortName = link;
                 }
+                else if (!p.HasExited)
+                    p.Kill();
             }
             if (process == null)
                 throw new InvalidOperationException("instrument.py did not start on any /dev/ttyUSB60..99");

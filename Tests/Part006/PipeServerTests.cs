@@ -30,6 +30,7 @@ namespace Tests.Part006
         {
             var form = Ui.Open();
             var grid = Ui.Grid(form);
+            NamedPipeServerStream session;
             using (var pipe = new NamedPipeClientStream(".", StringTable.ahu(218853714), PipeDirection.InOut))
             {
                 pipe.Connect(5000);
@@ -42,11 +43,12 @@ namespace Tests.Part006
                 Assert.Equal(StringTable.ahu(218854102), Ask(pipe, "NOSUCH:1"));
                 // This edition has no image columns: the image command is refused.
                 Assert.Equal(StringTable.ahu(218854102), Ask(pipe, StringTable.ahu(218854074) + ":0,1,2"));
+                session = Ui.Field<NamedPipeServerStream>(form, "pipeServer");
                 Assert.Equal(StringTable.ahu(218838722), Ask(pipe, StringTable.ahu(218853869)));
             }
             var thread = Ui.Field<Thread>(form, "pipeListenerThread");
             // A fresh session waits for the next client.
-            for (int wait = 0; wait < 100 && Ui.Field<NamedPipeServerStream>(form, "pipeServer") == null; wait++)
+            for (int wait = 0; wait < 100 && (Ui.Field<NamedPipeServerStream>(form, "pipeServer") ?? session) == session; wait++)
                 Thread.Sleep(50);
             Assert.True(thread.IsAlive);
             form.Close();

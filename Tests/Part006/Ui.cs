@@ -12,6 +12,7 @@ namespace Tests.Part006
         readonly Timer timer = new Timer { Interval = 100 };
         readonly Queue<Action<Form>> answers;
         readonly HashSet<Form> known;
+        readonly Dictionary<Form, DateTime> answered = new Dictionary<Form, DateTime>();
 
         // "Type:title" of each window that opened.
         public readonly List<string> Seen = new List<string>();
@@ -24,8 +25,15 @@ namespace Tests.Part006
             {
                 foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
                 {
+                    if (form.Visible && answered.ContainsKey(form) && (DateTime.Now - answered[form]).TotalSeconds > 3)
+                    {
+                        // An answer that got lost (the window still stands): close it as OK would.
+                        answered[form] = DateTime.Now;
+                        form.BeginInvoke((Action)(() => Press("OK")(form)));
+                    }
                     if (known.Contains(form) || !form.Visible)
                         continue;
+                    answered[form] = DateTime.Now;
                     known.Add(form);
                     Seen.Add(form.GetType().Name + ":" + form.Text);
                     var answer = this.answers.Count > 0 ? this.answers.Dequeue() : Press("OK");
@@ -101,11 +109,16 @@ namespace Tests.Part006
 
         // The main window, shown, with its settings folder in a fresh temporary folder; the start-up
         // probe gets a port name that is not there, so no port of the machine is opened.
-        public static MainForm Open()
+        public static MainForm Open(string port = "/dev/ttyUSB-none")
         {
             AppState.ly = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "006-" + Guid.NewGuid().ToString("N"));
             System.IO.Directory.CreateDirectory(AppState.ly);
-            AppState.lz = "/dev/ttyUSB-none";
+            AppState.lz = port;
+            // What an earlier test left in the program's static state.
+            AppState.SourceIndex = 0;
+            AppState.OptionChecked = AppState.AutoListen = false;
+            AppState.FirmwareVersion = -1;
+            AppState.nq = Enumerable.Repeat(true, AppState.MaxChannels).ToArray();
             var form = new MainForm();
             form.Show();
             Application.DoEvents();
