@@ -41,7 +41,8 @@ namespace Legend_Operator_Mode
             BackupHubs.Clear();
             if (Global.Hubs.Count > 0)
             {   //  New Satellites list
-                BackupHubs = new List<Hubs_Satellites.t_Hub>(Global.Hubs);
+                //  Each hub's satellite list is copied too: Delete and Add All change those lists in place
+                BackupHubs = Global.Hubs.ConvertAll(h => { h.Satellites = new List<Hubs_Satellites.t_Satellite>(h.Satellites); return h; });
             }
 
             //  Fills the treeview
@@ -305,10 +306,13 @@ namespace Legend_Operator_Mode
             commands.DetectHubs(ref Global.Comm);
 
             //  Gets HubIndex for the satellite to replace
-            HubIndex = GetHubIndexFromtreeIndex(treeSatellites.SelectedNode.Index - 1, ref SatelliteIndex);
+            //  Replace is offered on hub nodes only, whose Index is the hub's position in Global.Hubs
+            HubIndex = treeSatellites.SelectedNode.Index;
             hubsn = Global.Hubs[HubIndex].SN;
 
             frmHubsList f = new frmHubsList(hubsn);
+            //  The list's own Form_Load detects the hubs and lists the others; nothing else starts it
+            f.Load += (s, a) => f.Form_Load();
             this.Cursor = Cursors.Default;
             f.ShowDialog();
 
@@ -324,7 +328,10 @@ namespace Legend_Operator_Mode
                 return;
             }
 
-            Global.Hubs[HubIndex] = Global.Hubs[i];
+            //  The chosen hub takes the replaced hub's place with its satellites
+            Hubs_Satellites.t_Hub NewHub = Global.Hubs[i];
+            NewHub.Satellites = Global.Hubs[HubIndex].Satellites;
+            Global.Hubs[HubIndex] = NewHub;
             SatTmp.Hub_Remove(i);
 
             //  Refills the tree
@@ -488,7 +495,8 @@ namespace Legend_Operator_Mode
                 else
                 {
                     i = treeSatellites.SelectedNode.Index;
-                    j = GetHubIndexFromtreeIndex(i, ref SatelliteIndex);
+                    //  A hub node's Index is its position among the hubs, which is its index in Global.Hubs
+                    j = i;
                     if (treeSatellites.SelectedNode.Parent == null)
                     {   //  Selected node is a HUB
                         Hubs_Satellites SatellitesClass = new Hubs_Satellites();
