@@ -45,6 +45,8 @@ namespace Tests.IctConfig
             Assert.StartsWith("ICT CONFIGURATION TOOL ", window.Text);
             Assert.Equal(10, ((TabControl)mainForm.GetField("MainTabs").GetValue(window)).TabPages.Count);
 
+            // A control of the first window's thread, to end that thread's message loop below.
+            Control firstThread = (Control)window.Invoke(new Func<Control>(() => { var c = new Control(); c.CreateControl(); return c; }));
             Thread second = Start();
             Form message = WaitFor(f => f.Text == "Program already running");
             Assert.NotNull(message);
@@ -52,8 +54,10 @@ namespace Tests.IctConfig
             message.Invoke(new Action(message.Close));
             Assert.True(second.Join(10000));
 
-            // The second start ends with Application.Exit, which in one process closes the first window too.
+            // The second start ends with Application.Exit, which in one process closes the first window
+            // too, from the second thread: the first thread's loop is ended on that thread.
             if (!window.IsDisposed) window.Invoke(new Action(window.Close));
+            firstThread.BeginInvoke(new Action(() => { firstThread.Dispose(); Application.ExitThread(); }));
             Assert.True(first.Join(10000));
         }
     }

@@ -40,42 +40,48 @@ namespace Tests.Part006
                 {
                     AppState.lz = null;
                 }
-                form.Show();
-                // The start-up probe opened the named port and the instrument answered.
-                Assert.True(AppState.Device.IsOpen);
-                Assert.Equal(StringTable.Get(218853729) + AppState.DeviceId, Ui.Field<ToolStripStatusLabel>(form, "secondaryRightLabel").Text);
-                string output = null, recalled = null;
-                bool printed = false;
-                using (var answers = new Answers(f =>
+                try
                 {
-                    var terminal = (TerminalForm)f;
-                    var box = Ui.Field<RichTextBox>(terminal, "outputBox");
-                    Type(terminal, "ABC1");
-                    Until(() => box.Text.Contains(marker));
-                    output = box.Text;
-                    Ui.Call(terminal, "KeyDown", null, new KeyEventArgs(Keys.Up));
-                    recalled = Ui.Field<TextBox>(terminal, "inputBox").Text;
-                    terminal.PrintOutput(null, EventArgs.Empty);
-                    printed = true;
-                    // Save stops at its file filter, a hidden text without '|'.
-                    Assert.Throws<ArgumentException>(() => Ui.Click(terminal, "SaveOutput"));
-                    terminal.Enabled = true; // the throw left the terminal disabled
-                    Ui.Click(terminal, "RemoveDisplay");
-                    Assert.Equal(string.Empty, box.Text);
-                    terminal.PrintOutput(null, EventArgs.Empty); // nothing to print: a notice
-                    terminal.Close();
-                }, Answers.Press("OK"), Answers.Press("Yes")))
-                {
-                    Ui.Call(form, "OnKeyDown", form, new KeyEventArgs(Keys.F4));
-                    Ui.Call(form, "OnKeyUp", form, new KeyEventArgs(Keys.F4));
-                    Assert.Equal(new[] { "TerminalForm", "DialogForm", "MessageBoxForm", "MessageBoxForm" }, answers.Seen.Select(s => s.Split(':')[0]).ToArray());
+                    form.Show();
+                    // The start-up probe opened the named port and the instrument answered.
+                    Assert.True(AppState.Device.IsOpen);
+                    Assert.Equal(StringTable.Get(218853729) + AppState.DeviceId, Ui.Field<ToolStripStatusLabel>(form, "secondaryRightLabel").Text);
+                    string output = null, recalled = null;
+                    bool printed = false;
+                    using (var answers = new Answers(f =>
+                    {
+                        var terminal = (TerminalForm)f;
+                        var box = Ui.Field<RichTextBox>(terminal, "outputBox");
+                        Type(terminal, "ABC1");
+                        Until(() => box.Text.Contains(marker));
+                        output = box.Text;
+                        Ui.Call(terminal, "KeyDown", null, new KeyEventArgs(Keys.Up));
+                        recalled = Ui.Field<TextBox>(terminal, "inputBox").Text;
+                        terminal.PrintOutput(null, EventArgs.Empty);
+                        printed = true;
+                        // Save stops at its file filter, a hidden text without '|'.
+                        Assert.Throws<ArgumentException>(() => Ui.Click(terminal, "SaveOutput"));
+                        terminal.Enabled = true; // the throw left the terminal disabled
+                        Ui.Click(terminal, "RemoveDisplay");
+                        Assert.Equal(string.Empty, box.Text);
+                        terminal.PrintOutput(null, EventArgs.Empty); // nothing to print: a notice
+                        terminal.Close();
+                    }, Answers.Press("OK"), Answers.Press("Yes")))
+                    {
+                        Ui.Call(form, "OnKeyDown", form, new KeyEventArgs(Keys.F4));
+                        Ui.Call(form, "OnKeyUp", form, new KeyEventArgs(Keys.F4));
+                        Assert.Equal(new[] { "TerminalForm", "DialogForm", "MessageBoxForm", "MessageBoxForm" }, answers.Seen.Select(s => s.Split(':')[0]).ToArray());
+                    }
+                    Assert.Equal("ABC1" + StringTable.Get(218833316) + marker, output);
+                    Assert.Equal("ABC1", recalled);
+                    Assert.True(printed);
+                    Assert.Equal(StringTable.Get(218834212) + "ABC1", device.Recorded);
                 }
-                Assert.Equal("ABC1" + StringTable.Get(218833316) + marker, output);
-                Assert.Equal("ABC1", recalled);
-                Assert.True(printed);
-                Assert.Equal(StringTable.Get(218834212) + "ABC1", device.Recorded);
-                form.Close();
-                AppState.Device.Close();
+                finally
+                {
+                    form.Close();
+                    AppState.Device.Close();
+                }
             }
         }
     }

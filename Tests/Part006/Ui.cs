@@ -115,6 +115,8 @@ namespace Tests.Part006
             System.IO.Directory.CreateDirectory(AppState.ly);
             AppState.lz = port;
             // What an earlier test left in the program's static state.
+            if (AppState.Device != null && AppState.Device.IsOpen)
+                AppState.Device.Close();
             AppState.SourceIndex = 0;
             AppState.OptionChecked = AppState.AutoListen = false;
             AppState.FirmwareVersion = -1;
