@@ -6,7 +6,7 @@ using System.Threading;
 
 namespace Tests
 {
-    // Test helper: runs the serial device stand-in stubs/hub.py on a free /dev/ttyUSB<n> (n from 60)
+    // Test helper: runs the serial device stand-in stubs/hub.py (or instrument.py) on a free /dev/ttyUSB<n> (n from 60)
     // with the given hub.py options, recording every byte the program sends. The test runner must
     // have stubs/ptyshim.so in LD_PRELOAD (Tests/run.sh sets it) for SerialPort to open the port.
     sealed class HubDevice : IDisposable
@@ -22,7 +22,12 @@ namespace Tests
         // What the program has written to the port so far.
         public string Recorded => File.ReadAllText(RecordFile);
 
-        public HubDevice(params string[] args)
+        public HubDevice(params string[] args) : this("hub.py", args) { }
+
+        // 006's instrument stand-in, stubs/instrument.py, answering every command with reply.
+        public static HubDevice Instrument(string reply) => new HubDevice("instrument.py", new[] { "--reply", reply });
+
+        HubDevice(string script, string[] args)
         {
             for (int n = 60; n < 100 && process == null; n++)
             {
@@ -30,30 +35,30 @@ namespace Tests
                 if (Directory.GetFileSystemEntries("/dev", "ttyUSB" + n).Length > 0)
                     continue;
                 var start = new ProcessStartInfo("python3", string.Join(" ",
-                    new[] { Path.Combine(Repo.Stubs, "hub.py"), link, "--record", RecordFile }.Concat(args).Select(Quote)))
+                    new[] { Path.Combine(Repo.Stubs, script), link, "--record", RecordFile }.Concat(args).Select(Quote)))
                 {
                     UseShellExecute = false,
                     RedirectStandardError = true,
                 };
                 start.EnvironmentVariables.Remove("LD_PRELOAD");
                 var p = Process.Start(start);
-                // hub.py names its link once it has made it; another run's link on the same n makes it fail.
+                // The stand-in names its link once it has made it; another run's link on the same n makes it fail.
                 string made = p.StandardError.ReadLine();
-                if (made != null && made.StartsWith("hub.py: " + link + " -> ") && !p.HasExited)
+                if (made != null && made.StartsWith(script + ": " + link + " -> ") && !p.HasExited)
                 {
                     process = p;
                     PortName = link;
                 }
             }
             if (process == null)
-                throw new InvalidOperationException("hub.py did not start on any /dev/ttyUSB60..99");
+                throw new InvalidOperationException(script + " did not start on any /dev/ttyUSB60..99");
         }
 
         static string Quote(string arg) => "\"" + arg.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
 
         public void Dispose()
         {
-            // SIGTERM lets hub.py remove its link; a kill is the fallback.
+            // SIGTERM lets the stand-in remove its link; a kill is the fallback.
             Process.Start("kill", "-TERM " + process.Id).WaitForExit();
             if (!process.WaitForExit(3000))
             {

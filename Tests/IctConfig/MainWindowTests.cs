@@ -51,14 +51,13 @@ namespace Tests.IctConfig
             Form message = WaitFor(f => f.Text == "Program already running");
             Assert.NotNull(message);
             Assert.Single(Application.OpenForms.Cast<Form>().Where(f => f.GetType() == mainForm));
-            message.Invoke(new Action(message.Close));
-            Assert.True(second.Join(10000));
-
-            // The second start ends with Application.Exit, which in one process closes the first window
-            // too, from the second thread: the first thread's loop is ended on that thread.
-            if (!window.IsDisposed) window.Invoke(new Action(window.Close));
+            // The first window and its loop end on their own thread before the second start's
+            // Application.Exit, which would otherwise close the window from the other thread.
+            window.Invoke(new Action(window.Close));
             firstThread.BeginInvoke(new Action(() => { firstThread.Dispose(); Application.ExitThread(); }));
             Assert.True(first.Join(10000));
+            message.Invoke(new Action(message.Close));
+            Assert.True(second.Join(10000));
         }
     }
 }

@@ -10,7 +10,7 @@ namespace Tests.Part006
     // reply marker: each goes as far as the commands the code names.
     public class DeviceWorkflowTests : IDisposable
     {
-        readonly InstrumentDevice device = new InstrumentDevice(StringTable.Get(218838722));
+        readonly HubDevice device = HubDevice.Instrument(StringTable.Get(218838722));
         readonly MainForm form;
 
         public DeviceWorkflowTests()

@@ -27,7 +27,7 @@ namespace Tests.Part006
         public void TerminalSendsReceivesKeepsHistoryClearsAndPrints()
         {
             string marker = StringTable.Get(218838722);
-            using (var device = new InstrumentDevice(marker))
+            using (var device = HubDevice.Instrument(marker))
             {
                 AppState.lz = device.PortName;
                 MainForm form;
