@@ -149,50 +149,63 @@ class Device:
         return None
 
 
-def main(argv):
-    a = parse_args(argv)
+def serve(link, name, record, on_read, on_idle=None, idle=lambda: 0.2):
+    """Makes a raw pty pair, links the program's end as `link` and serves it until SIGTERM, SIGINT or
+    the end of the process that started it: on_read(master, slave, data) for each chunk received,
+    on_idle(master) after idle() seconds of silence. Every byte received is appended to `record`."""
     master, slave = os.openpty()
     tty.setraw(slave)
     # The slave stays open here too, so that the link survives the program closing its end.
     try:
-        os.symlink(os.ttyname(slave), a.link)
+        os.symlink(os.ttyname(slave), link)
     except FileExistsError:
-        sys.exit("hub.py: %s exists" % a.link)
+        sys.exit("%s: %s exists" % (name, link))
     stop = []
     signal.signal(signal.SIGTERM, lambda *_: stop.append(1))
     signal.signal(signal.SIGINT, lambda *_: stop.append(1))
-    record = open(a.record, "ab", buffering=0) if a.record else None
-    dev = Device(a)
-    want = getattr(termios, "B%d" % a.baud) if a.baud else None
-    sys.stderr.write("hub.py: %s -> %s (%s mode)\n" % (a.link, os.ttyname(slave), a.mode))
+    record = open(record, "ab", buffering=0) if record else None
+    sys.stderr.write("%s: %s -> %s\n" % (name, link, os.ttyname(slave)))
     sys.stderr.flush()
-    buf = b""
     parent = os.getppid()
     try:
         while not stop and os.getppid() == parent:
             try:
-                ready = select.select([master], [], [], 0.2)[0]
+                ready = select.select([master], [], [], idle())[0]
             except InterruptedError:
                 continue
             if not ready:
+                if on_idle:
+                    on_idle(master)
                 continue
             data = os.read(master, 4096)
             if record:
                 record.write(data)
-            if want is not None and termios.tcgetattr(slave)[5] != want:
-                buf = b""  # a wrong rate reads as noise: nothing understood
-                continue
-            buf += data
-            while b"\n" in buf:
-                raw, buf = buf.split(b"\n", 1)
-                reply = dev.answer(raw.decode("latin-1").rstrip("\r"))
-                if reply is not None:
-                    os.write(master, reply.encode("latin-1"))
+            on_read(master, slave, data)
     finally:
-        if os.path.islink(a.link) and os.readlink(a.link) == os.ttyname(slave):
-            os.unlink(a.link)
+        if os.path.islink(link) and os.readlink(link) == os.ttyname(slave):
+            os.unlink(link)
         if record:
             record.close()
+
+
+def main(argv):
+    a = parse_args(argv)
+    dev = Device(a)
+    want = getattr(termios, "B%d" % a.baud) if a.baud else None
+    buf = [b""]
+
+    def on_read(master, slave, data):
+        if want is not None and termios.tcgetattr(slave)[5] != want:
+            buf[0] = b""  # a wrong rate reads as noise: nothing understood
+            return
+        buf[0] += data
+        while b"\n" in buf[0]:
+            raw, buf[0] = buf[0].split(b"\n", 1)
+            reply = dev.answer(raw.decode("latin-1").rstrip("\r"))
+            if reply is not None:
+                os.write(master, reply.encode("latin-1"))
+
+    serve(a.link, "hub.py", a.record, on_read)
 
 
 if __name__ == "__main__":

@@ -10,10 +10,10 @@ Mono needs stubs/ptyshim.so in LD_PRELOAD to open the link (see README, "Serial 
 """
 import argparse
 import os
-import select
-import signal
 import sys
-import tty
+
+sys.path.insert(0, os.path.dirname(os.path.abspath(__file__)))
+from hub import serve
 
 
 def main(argv):
@@ -23,37 +23,17 @@ def main(argv):
     p.add_argument("--record", metavar="FILE", help="append every byte received to FILE")
     p.add_argument("--gap", type=float, default=0.01, help="seconds of silence that end a command")
     a = p.parse_args(argv)
-    master, slave = os.openpty()
-    tty.setraw(slave)
-    # The slave stays open here too, so that the link survives the program closing its end.
-    os.symlink(os.ttyname(slave), a.link)
-    stop = []
-    signal.signal(signal.SIGTERM, lambda *_: stop.append(1))
-    signal.signal(signal.SIGINT, lambda *_: stop.append(1))
-    record = open(a.record, "ab", buffering=0) if a.record else None
-    sys.stderr.write("instrument.py: %s -> %s\n" % (a.link, os.ttyname(slave)))
-    sys.stderr.flush()
-    pending = False
-    try:
-        while not stop:
-            try:
-                ready = select.select([master], [], [], a.gap if pending else 0.2)[0]
-            except InterruptedError:
-                continue
-            if ready:
-                data = os.read(master, 4096)
-                if record:
-                    record.write(data)
-                pending = True
-            elif pending:
-                pending = False
-                if a.reply:
-                    os.write(master, a.reply.encode("latin-1"))
-    finally:
-        if os.path.islink(a.link) and os.readlink(a.link) == os.ttyname(slave):
-            os.unlink(a.link)
-        if record:
-            record.close()
+    pending = [False]
+
+    def on_read(master, slave, data):
+        pending[0] = True
+
+    def on_idle(master):
+        if pending[0] and a.reply:
+            os.write(master, a.reply.encode("latin-1"))
+        pending[0] = False
+
+    serve(a.link, "instrument.py", a.record, on_read, on_idle, lambda: a.gap if pending[0] else 0.2)
 
 
 if __name__ == "__main__":
