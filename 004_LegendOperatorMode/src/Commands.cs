@@ -173,14 +173,13 @@ namespace Legend_Operator_Mode
                                 if (Global.CheckValidHub(sHwType))  //GetHardwareType returned a valid Hub type version..
                                 {
                                     string SerialNumber = GetHubSN(ref Comm);
-                                    if (SerialNumber.Length > 1)
+                                    // Only the stored serial number (in any case, as Hubs_FindBySN) confirms the port.
+                                    if (SerialNumber.Length > 1 && SerialNumber.ToLower() == Global.Hubs[i].SN.ToLower())
                                     {
-                                        // Any readable serial counts as confirmation here. It is
-                                        // not compared with the stored serial number.
                                         nHubsToFind--;
                                         PortsDetected.Add(Global.Hubs[i].port);
                                     }
-                                    else // no serial number could be read from the Hub
+                                    else // no serial number could be read from the Hub, or another hub's
                                     {tmpHub = Global.Hubs[i]; tmpHub.port = ""; Global.Hubs[i] = tmpHub; }
                                 }
                                 else // Invalid HUB version

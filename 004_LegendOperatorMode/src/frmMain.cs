@@ -88,11 +88,11 @@ namespace Legend_Operator_Mode
             Global.AppData = Global.isWindows ? Path.Combine(Global.AppData, "Altelix", "LorleRix") : Path.Combine(Global.AppData, "altelix", "LorleRix".ToLower());
             //restore the modified configuration if it exists
             Global.ConfigRead();
-            //detection of Hubs and fibers in the fixture connected to the computer
             Global.Hubs.Clear();
-            commands.GetHubPorts(ref Global.Comm, true);
             //loading current test configuration
             Global.Project_Load(Global.AppData);
+            //detection of Hubs and fibers in the fixture connected to the computer
+            commands.GetHubPorts(ref Global.Comm, true);
             if (Global.Serialize)
             {
                 txtSN.Visible = true;
@@ -470,7 +470,7 @@ namespace Legend_Operator_Mode
                         commands.Satellites_Detect(ref Global.Comm);
                         lblStatus.Text = "Status: Testing...";
                         Global.Comm.SendCommand("CAPTURETEST");
-                        r = Global.Comm.ReceiveData(50000, 0, "\r\n\u0004", true);
+                        r = Global.Comm.ReceiveData(50000, 0, "\r\n\u0004", false);
 
                         if ((r.Elapsed >= 50000) || (r.SyntaxError))
                             throw new InvalidOperationException("Timeout detected or command not supported!");

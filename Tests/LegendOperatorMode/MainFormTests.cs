@@ -10,11 +10,13 @@ namespace Tests.LegendOperatorMode
     // Jobs of the main window that need no hub: start-up, hotkeys, engineering mode, help, exit.
     public class MainFormTests
     {
+        // A project's hub is on this port, which is not there; start-up looks for it on the ports that a Devices shows: none.
         const string Port = "/dev/ttyUSB-none";
 
         [Fact]
         public void StartUpReadsSetupAndProjectFromTheDataFolder()
         {
+            using (new Devices())
             using (var data = new DataFolder(Program.Setup("AutoLogging=1", "LoggingFile=/tmp/x.log", "EMP=" + Program.Password("pw")), Program.Project(Port)))
                 Ui.Run(ui =>
                 {
@@ -24,7 +26,7 @@ namespace Tests.LegendOperatorMode
                     Assert.Equal("/tmp/x.log", Global.LoggingFile);
                     Assert.Equal("pw", Global.EngineeringMode_Pass);
                     Assert.Equal("HUB100", Assert.Single(Global.Hubs).SN);
-                    Assert.Equal(Port, Global.Hubs[0].port);
+                    Assert.Equal("", Global.Hubs[0].port);   // the hub is not connected: start-up finds no port for it
                     Assert.Equal(8, new Hubs_Satellites().Hubs_GetTotalNumFibers());
                     Assert.True(form.cmdTest1.Enabled);
                     Assert.False(form.cmdConfig.Visible);   // locked behind the password
@@ -109,6 +111,7 @@ namespace Tests.LegendOperatorMode
         [Fact]
         public void ResetClearsTheCountersAndTheSerialNumber()
         {
+            using (new Devices())
             using (new DataFolder(null, Program.Project(Port)))
                 Ui.Run(ui =>
                 {
@@ -125,6 +128,7 @@ namespace Tests.LegendOperatorMode
         [Fact]
         public void EngineeringModeAsksForThePasswordWhenOneIsSet()
         {
+            using (new Devices())
             using (new DataFolder(Program.Setup("EMP=" + Program.Password("Secret1")), Program.Project(Port)))
                 Ui.Run(ui =>
                 {
@@ -153,6 +157,7 @@ namespace Tests.LegendOperatorMode
         [Fact]
         public void EngineeringModeWithoutPasswordNeedsNoBox()
         {
+            using (new Devices())
             using (new DataFolder(null, Program.Project(Port)))
                 Ui.Run(ui =>
                 {
@@ -169,6 +174,7 @@ namespace Tests.LegendOperatorMode
         [Fact]
         public void HardwareSettingsStayClosedOutsideEngineeringMode()
         {
+            using (new Devices())
             using (new DataFolder(Program.Setup("EMP=" + Program.Password("pw")), Program.Project(Port)))
                 Ui.Run(ui =>
                 {
@@ -223,6 +229,7 @@ namespace Tests.LegendOperatorMode
         [Fact]
         public void StartStopsAtWhatItCannotReach()
         {
+            using (new Devices())
             using (var data = new DataFolder(Program.Setup("Global.AutoPrinting=1", "DefaultPrinter=", "AutoLogging=1", "LoggingFile="), Program.Project(Port)))
                 Ui.Run(ui =>
                 {
@@ -246,6 +253,7 @@ namespace Tests.LegendOperatorMode
         [Fact]
         public void StartWithSerialisingAndNoSerialNumberIsRefused()
         {
+            using (new Devices())
             using (new DataFolder(Program.Setup("Serialize=1"), Program.Project(Port)))
                 Ui.Run(ui =>
                 {

@@ -79,6 +79,23 @@ namespace Tests.LegendOperatorMode
                 });
         }
 
+        // Slip mended: start-up checked the stored hubs before it had loaded them, so a hub on another port kept the old one.
+        [Fact]
+        public void StartUpFindsStoredHubsAgainBySerialNumber()
+        {
+            using (var devices = new Devices(Devices.Hub(), Devices.Hub("--serial", "HUB0002", "--capture", "fail")))
+            using (new DataFolder("", Program.Project(devices[1].PortName, "HUB0001") + Program.Project(devices[0].PortName, "HUB0002")))
+                Ui.Run(ui =>
+                {
+                    var form = Program.Start();
+                    Assert.Equal(new[] { devices[0].PortName, devices[1].PortName }, Global.Hubs.Select(h => h.port).ToArray());
+                    form.cmdTest1_Click(form, EventArgs.Empty);
+                    Assert.Matches("-- HUB HUB0002 -+\\s+PORT 1 SN SAT0001 FIBERS 12: FAIL", form.txtLog().Text);
+                    Assert.Empty(ui.Messages);
+                    Program.Stop(form);
+                });
+        }
+
         [Fact]
         public void CaptureErrorIsReportedAndNotCounted()
         {
@@ -99,6 +116,7 @@ namespace Tests.LegendOperatorMode
                 form.cmdTest1_Click(form, EventArgs.Empty);
                 Assert.Equal("PASS", form.txtResult().Text);
                 Assert.Matches("SETPORT0\r\nCAPTURETEST\r\nDETECT\r\nCAPTURETEST\r\n$", devices[0].Recorded);
+                Assert.Contains("FIBERS 12: PASS\r\nPORT 2 SN SAT0002", form.txtLog().Text);   // the repeated capture keeps its lines apart
             });
         }
 

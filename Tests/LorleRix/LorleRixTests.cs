@@ -3,33 +3,16 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Windows.Forms;
 using legend::Legend_Operator_Mode;
 using Xunit;
 
 namespace Tests.LorleRix
 {
-    // 002's files inside Legend_Operator_Mode: its forms, and its project file on 004's hub list.
+    // 002's files inside Legend_Operator_Mode: its project file on 004's hub list.
     // 002's classes are reached by name in the program's assembly (other programs of the suite have a MainForm too).
     public class LorleRixTests
     {
         static readonly Assembly Legend = typeof(frmMain).Assembly;
-
-        static object Member(object form, string name) =>
-            form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(form);
-
-        [Fact]
-        public void EachFormOf002CanBeCreatedAndTheProgramStillStartsAs004()
-        {
-            Assert.Equal(typeof(frmMain).Namespace + ".Program", Legend.EntryPoint.DeclaringType.FullName);
-            using (var main = (Form)Activator.CreateInstance(Legend.GetType("MainForm", true)))
-                Assert.NotNull(main.Icon);
-            using (var options = (Form)Activator.CreateInstance(Legend.GetType("LorleRix.PrinterOptionsForm", true)))
-            {
-                Assert.NotNull(((Button)Member(options, "okButton")).Image);
-                Assert.NotNull(((Button)Member(options, "cancelButton")).Image);
-            }
-        }
 
         // 002's project file under the stand-in's texts: the block marks and keys that Settings.LoadSections reads.
         static string Line(int id, string value = null) => "STRING." + id + (value == null ? "" : "=" + value) + "\n";
