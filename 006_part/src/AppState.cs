@@ -235,7 +235,9 @@ internal static class AppState
 
     // CHECK (MainForm.2) is the tick-box column that MainForm.cs adds as Selected, and CHECK_STATUS
     // (the pipe's status text) its status column Status1, and Identifier (the import's first
-    // field, offered under the Comment column's header text) the Comment column: one value each.
+    // field, offered under the Comment column's header text) and Description (the one column whose
+    // edits are free text) the Comment column, and StateIcon and StatusIcon (where the pass and
+    // fail icons go) the image column Icon, the only one an edition adds: one value each.
     public enum ColumnKey
     {
         Amplitude,
@@ -252,6 +254,7 @@ internal static class AppState
         ColorValue3,
         Comment,
         Identifier = Comment,
+        Description = Comment,
         CorrectionCheck,
         Count,
         Data_BackupAuto,
@@ -271,7 +274,6 @@ internal static class AppState
         Data_RestoreAuto,
         Data_RestoreAutoFileName,
         Data_RestoreManualFileName,
-        Description,
         Deviation,
         DeviationA,
         DeviationB,
@@ -301,6 +303,8 @@ internal static class AppState
         IMAGE_LENGTH_SBL,
         IMAGE_LENGTH_TZ,
         Icon,
+        StateIcon = Icon,
+        StatusIcon = Icon,
         Input,
         InputGain,
         InputOffset,
@@ -405,7 +409,6 @@ internal static class AppState
         Slope1,
         Slope2,
         Slope3,
-        StateIcon,
         Status,
         Status1,
         CHECK_STATUS = Status1,
@@ -414,7 +417,6 @@ internal static class AppState
         StatusA,
         StatusB,
         StatusC,
-        StatusIcon,
         TTest1,
         TTest2,
         TTest3,

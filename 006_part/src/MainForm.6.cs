@@ -501,8 +501,7 @@ public sealed partial class MainForm : Form
                 MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
         }
-        // The same gate as RunSelected: an unknown level (-1) or SkipVersionCheck lets the reload run.
-        if (!AppState.SkipVersionCheck && AppState.FirmwareVersion != -1 && AppState.FirmwareVersion < AppState.MinimumFirmwareVersion)
+        if (AppState.FirmwareVersion < AppState.MinimumFirmwareVersion)
         {
             MessageBox.Show(this, StringTable.Get(218856041) + Environment.NewLine + StringTable.Get(218856112), StringTable.Get(218856186),
                 MessageBoxButtons.OK, MessageBoxIcon.Asterisk);

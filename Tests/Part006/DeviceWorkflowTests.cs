@@ -65,7 +65,7 @@ namespace Tests.Part006
                 ["ApplyRangeCorrectionClick"] = "|ResultA",                // range correction
                 ["ClearResultsClick"] = "STRING.218856205|Status",         // per-channel clear (sends its reset first)
                 ["RunSelected"] = "STRING.218856205|Status",
-                ["RunUpdateQuery"] = "STRING.218846029,STRING.218845451|", // per-channel reload: sent, then AppState.Reload sends nothing
+                ["RunUpdateQuery"] = "STRING.218856186|",                  // per-channel reload: refused below the minimum level
                 ["ClearMarkedRows"] = "STRING.218856186|",                 // device count gate
                 ["ExportResults"] = "STRING.218856186|",                   // point count gate
                 ["RunCalculation"] = "STRING.218856186|",                  // factor calibration: point count gate
@@ -89,8 +89,17 @@ namespace Tests.Part006
                     Assert.Equal(job.Value, string.Join(",", answers.Seen.Select(s => s.Split(':')[1])) + "|" + stop);
                 }
             }
-            // The per-channel clear sent its channel-1 reset before it stopped, the reload one command per channel.
+            // The per-channel clear sent its channel-1 reset before it stopped.
             Assert.Contains(StringTable.Get(218852882), device.Recorded);
+            // Once Options… has sent a level and stored it, the reload sends one command per channel, then
+            // AppState.Reload sends nothing and the closing notice shows.
+            using (var answers = new Answers(Answers.Press("button_OK"), Answers.Press("Yes"), Answers.Press("OK")))
+            {
+                Ui.Click(form, "OpenOptions");
+                Ui.Click(form, "RunUpdateQuery");
+                Assert.Equal(new[] { "LevelPickerForm", "STRING.218846029", "STRING.218845451" }, answers.Seen.Select(s => s.Split(':')[s.StartsWith("Level") ? 0 : 1]).ToArray());
+            }
+            Assert.Equal(1, AppState.FirmwareVersion);
             Assert.Equal(AppState.ChannelCount, device.Recorded.Split(new[] { StringTable.Get(218846112) }, StringSplitOptions.None).Length - 1);
         }
     }

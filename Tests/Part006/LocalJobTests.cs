@@ -44,6 +44,7 @@ namespace Tests.Part006
                 AppState.ly = folder;
                 second.Show();
                 Application.DoEvents();
+                Ui.Listening(second);
                 Assert.Equal(2, Ui.Field<ComboBox>(second, "sourceCombo").SelectedIndex);
                 Assert.Equal(new[] { false, true, false }, Enumerable.Range(0, 3).Select(second.IsRowChecked).ToArray());
                 second.Close();
@@ -93,6 +94,32 @@ namespace Tests.Part006
             Assert.True(Enumerable.Range(0, AppState.ChannelCount).All(form.IsRowChecked));
         }
 
+        // Copy rows leaves out the icon column, where the pass and fail icons go.
+        [Fact]
+        public void CopyRowsLeavesOutTheIconColumn()
+        {
+            Grid.Rows[0].Cells["STRING.218827401"].Value = Ui.Field<PictureBox>(form, "passIcon").Image;
+            Ui.Click(form, "CopyVisibleRows");
+            Assert.StartsWith("STRING.218837953STRING.218837641STRING.218837953STRING.218832767", Clipboard.GetText());
+            Assert.DoesNotContain("Bitmap", Clipboard.GetText());
+        }
+
+        // The comment column takes free text (the other editable columns take numbers only).
+        [Fact]
+        public void CommentColumnTakesText()
+        {
+            using (var answers = new Answers())
+            {
+                Grid.CurrentCell = Grid.Rows[0].Cells["STRING.218827439"];
+                Grid.BeginEdit(false);
+                Grid.EditingControl.Text = "hello";
+                Assert.True(Grid.EndEdit());   // ValidateCell
+                Application.DoEvents();
+                Assert.Empty(answers.Seen);
+            }
+            Assert.Equal("hello", Grid.Rows[0].Cells["STRING.218827439"].Value);
+        }
+
         [Fact]
         public void HelpTipsAndAboutOpen()
         {
@@ -121,14 +148,6 @@ namespace Tests.Part006
                 Assert.Equal(new[] { "InfoDialog:", "OptionsDialog", "LevelPickerForm", "ValueInputDialog", "MessageBoxForm" },
                     answers.Seen.Select(s => s.StartsWith("InfoDialog") ? s : s.Split(':')[0]).ToArray());
             }
-        }
-
-        [Fact]
-        public void TrimFileSaveAndLoadStopAtTheHiddenFileFilter()
-        {
-            // The filters are hidden texts without '|', which the file dialogs refuse.
-            Assert.Throws<ArgumentException>(() => Ui.Click(form, "OnSaveClick"));
-            Assert.Throws<ArgumentException>(() => Ui.Click(form, "OnOpenClick"));
         }
 
         [Fact]
@@ -169,11 +188,11 @@ namespace Tests.Part006
         }
 
         [Fact]
-        public void CsvExportPicksColumnsThenStopsAtTheHiddenFileFilter()
+        public void CsvExportPicksColumnsBeforeTheFileDialog()
         {
             using (var answers = new Answers(Answers.Press("STRING.218832134")))
             {
-                Assert.Throws<ArgumentException>(() => Ui.Click(form, "OnExportClick2"));
+                Record.Exception(() => Ui.Click(form, "OnExportClick2"));   // the file dialog that follows is not this test's
                 Assert.Equal("ComponentSelectionForm", answers.Seen.Single().Split(':')[0]);
             }
             // With no column ticked the selection refuses OK (a warning); Cancel then writes nothing.

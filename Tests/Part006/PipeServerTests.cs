@@ -13,8 +13,9 @@ namespace Tests.Part006
         {
             var buffer = new byte[1024];
             var read = pipe.BeginRead(buffer, 0, buffer.Length, null, null);
-            while (!read.IsCompleted)
-                Application.DoEvents();
+            for (var clock = System.Diagnostics.Stopwatch.StartNew(); !read.IsCompleted; Application.DoEvents())
+                if (clock.ElapsedMilliseconds > 10000)
+                    throw new System.TimeoutException("no reply on the pipe");
             return Encoding.UTF8.GetString(buffer, 0, pipe.EndRead(read));
         }
 
@@ -23,6 +24,13 @@ namespace Tests.Part006
             var bytes = Encoding.UTF8.GetBytes(text + StringTable.ahu(218833316));
             pipe.Write(bytes, 0, bytes.Length);
             return Receive(pipe);
+        }
+
+        // Waits for the fresh pipe that the server makes once a session has ended.
+        static void NextSession(MainForm form, NamedPipeServerStream session)
+        {
+            for (int wait = 0; wait < 100 && (Ui.Field<NamedPipeServerStream>(form, "pipeServer") ?? session) == session; wait++)
+                Thread.Sleep(50);
         }
 
         [Fact]
@@ -47,12 +55,41 @@ namespace Tests.Part006
                 Assert.Equal(StringTable.ahu(218838722), Ask(pipe, StringTable.ahu(218853869)));
             }
             var thread = Ui.Field<Thread>(form, "pipeListenerThread");
-            // A fresh session waits for the next client.
-            for (int wait = 0; wait < 100 && (Ui.Field<NamedPipeServerStream>(form, "pipeServer") ?? session) == session; wait++)
-                Thread.Sleep(50);
+            NextSession(form, session);   // a fresh session waits for the next client
             Assert.True(thread.IsAlive);
             form.Close();
             Assert.True(thread.Join(5000));
+        }
+
+        // A client that leaves without a word ends its session; the next client is served.
+        [Fact]
+        public void ClientThatJustDisconnectsEndsItsSession()
+        {
+            var form = Ui.Open();
+            try
+            {
+                NamedPipeServerStream session;
+                using (var pipe = new NamedPipeClientStream(".", StringTable.ahu(218853714), PipeDirection.InOut))
+                {
+                    pipe.Connect(5000);
+                    Receive(pipe);
+                    session = Ui.Field<NamedPipeServerStream>(form, "pipeServer");
+                }
+                NextSession(form, session);
+                using (var pipe = new NamedPipeClientStream(".", StringTable.ahu(218853714), PipeDirection.InOut))
+                {
+                    pipe.Connect(5000);
+                    Assert.Equal(StringTable.ahu(218853787) + Application.ProductVersion, Receive(pipe));
+                    Assert.Equal(StringTable.ahu(218854107), Ask(pipe, StringTable.ahu(218853974) + ":1,passed"));
+                    form.Close();   // while the session lasts, as between sessions there is no pipe to stop
+                }
+            }
+            finally
+            {
+                if (!form.IsDisposed)
+                    form.Close();
+            }
+            Assert.True(Ui.Field<Thread>(form, "pipeListenerThread").Join(5000));
         }
     }
 }

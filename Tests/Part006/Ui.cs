@@ -124,7 +124,15 @@ namespace Tests.Part006
             var form = new MainForm();
             form.Show();
             Application.DoEvents();
+            Listening(form);
             return form;
+        }
+
+        // Waits for the pipe listener's first pipe, which the window's close (StopPipeServer) needs.
+        public static void Listening(MainForm form)
+        {
+            for (int wait = 0; wait < 500 && Field<System.IO.Pipes.NamedPipeServerStream>(form, "pipeServer") == null; wait++)
+                System.Threading.Thread.Sleep(10);
         }
 
         public static DataGridView Grid(MainForm form)
