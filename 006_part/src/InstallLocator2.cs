@@ -81,6 +81,10 @@ public sealed class InstallLocator2
 				}
 				indexKey.Close();
 			}
+			else if (indexKey != null)
+			{
+				indexKey.Close();
+			}
 			rootKey.Close();
 		}
 		// An empty string, never null, means an unsupported platform or no match.

@@ -73,8 +73,9 @@ public sealed class LevelPickerForm : Form
         }
         catch
         {
+            MessageBox.Show(this, "Cannot write to selected directory:\r\nRestoring to last saved configuration ", "Preferences", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
         }
-        // Restores the form after both success and a swallowed exception.
+        // Restores the form after both success and an exception.
         this.Enabled = true;
         this.Cursor = Cursors.Default;
         KeyPreview = true;

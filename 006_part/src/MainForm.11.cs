@@ -224,6 +224,7 @@ public sealed partial class MainForm : Form
                 }
             }
         }
+        input.Dispose();
 
         // This cleanup runs whether the dialog was confirmed or cancelled. It restores the
         // controls, the overlay, the cursor and the progress bar.

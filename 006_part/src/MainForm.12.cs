@@ -82,7 +82,7 @@ public sealed partial class MainForm : Form
                 {
                     sensorList += name == sensors[sensor] ? Environment.NewLine + StringTable.Get(218841892) + name + StringTable.Get(218841865) : Environment.NewLine + StringTable.Get(218841892) + name + StringTable.Get(218841917);
                 }
-                result = MessageBox.Show(this, StringTable.Get(218847451) + sensors[sensor] + StringTable.Get(218841860) + Environment.NewLine + StringTable.Get(218841876) + sensorList, sensors[sensor] + StringTable.Get(218841924) + Environment.NewLine + StringTable.Get(218841936), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                result = MessageBox.Show(this, StringTable.Get(218847451) + sensors[sensor] + StringTable.Get(218841860) + Environment.NewLine + StringTable.Get(218841876) + sensorList, sensors[sensor] + StringTable.Get(218841924) + Environment.NewLine + StringTable.Get(218841936), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk);
                 if (result == DialogResult.Cancel)
                 {
                     iconPrimary.Image = ResourceBitmaps.Bitmap07();

@@ -162,7 +162,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                             foreach (string name in phaseNames) {
                                 phaseList+=(name==phaseNames[phase] ? System.Environment.NewLine+StringTable.Get(218841892)+name+StringTable.Get(218841865) : System.Environment.NewLine+StringTable.Get(218841892)+name+StringTable.Get(218841917));
                             }
-                            if (System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218847451)+phaseNames[phase]+StringTable.Get(218841860)+System.Environment.NewLine+StringTable.Get(218841876)+phaseList, phaseNames[phase]+StringTable.Get(218841924)+System.Environment.NewLine+StringTable.Get(218841936), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk)==System.Windows.Forms.DialogResult.Cancel) {
+                            if (System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218847451)+phaseNames[phase]+StringTable.Get(218841860)+System.Environment.NewLine+StringTable.Get(218841876)+phaseList, phaseNames[phase]+StringTable.Get(218841924)+System.Environment.NewLine+StringTable.Get(218841936), System.Windows.Forms.MessageBoxButtons.OKCancel, System.Windows.Forms.MessageBoxIcon.Asterisk)==System.Windows.Forms.DialogResult.Cancel) {
                                 iconProgress.Image = ResourceBitmaps.Bitmap07();
                                 return;
                             }
@@ -233,7 +233,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                     // Listening is stopped here in remote mode because the write commands below go
                     // to the device directly. The finally block starts it again.
                     if (AppState.RemoteMode) StopListening();
-                    if (System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842099), StringTable.Get(218842159), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation)==System.Windows.Forms.DialogResult.Cancel) {
+                    if (System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842099), StringTable.Get(218842159), System.Windows.Forms.MessageBoxButtons.OKCancel, System.Windows.Forms.MessageBoxIcon.Exclamation)==System.Windows.Forms.DialogResult.Cancel) {
                         iconProgress.Image=ResourceBitmaps.Bitmap07();
                     }
                      else  {

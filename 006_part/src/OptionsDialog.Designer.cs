@@ -67,6 +67,7 @@ public sealed class OptionsDialog : Form
 		}
 		catch
 		{
+			MessageBox.Show(this, $"STRING.{218825072}", $"STRING.{218837858}", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 		}
 		Enabled = true;
 		Cursor = Cursors.Default;

@@ -36,15 +36,16 @@ static class SingleInstanceLauncher
                 string param = args[i].ToLower();
                 var val = string.Empty;
                 if (i < (args.Count() - 1)) {
-                    // The next argument is taken as a value only if it does not start with '-'.
-                    if (args[i + 1][0] != '-') {
+                    // The next argument is taken as a value only if it is not empty and does not start with '-'.
+                    if (args[i + 1].Length > 0 && args[i + 1][0] != '-') {
                         val = args[i + 1];
                     }
                 }
                 if (param == StringTable.ahu(218836199)) {
-                    if (val.Length > 0)
+                    if (val.Length > 0) {
                         AppState.lz = val;
-                    i++;
+                        i++;
+                    }
                 } else if (param == StringTable.ahu(218836211)) {
                     AppState.ma = false;
                 }

@@ -158,7 +158,9 @@ public sealed class RoundedPanel : Panel
 			// With radius 8 the caption sits 3 pixels in from the padding corner; small radii
 			// still give at least 1.
 			int num5 = Math.Max(this.cornerRadius / 2, 2);
-			graphics.DrawString(this.caption, this.Font, new SolidBrush(this.ForeColor), (float)(base.Padding.Left + num5 - 1), (float)(base.Padding.Top + num5 - 1));
+			Brush brush3 = new SolidBrush(this.ForeColor);
+			graphics.DrawString(this.caption, this.Font, brush3, (float)(base.Padding.Left + num5 - 1), (float)(base.Padding.Top + num5 - 1));
+			brush3.Dispose();
 			// Without a caption the fill starts just below the border; with one it also clears the
 			// text height plus 2.
 			num4 += (int)sizeF.Height + 2;
@@ -178,6 +180,7 @@ public sealed class RoundedPanel : Panel
 		graphics.FillEllipse(brush, left + i, num3 - num - 1 - i, num, num);
 		graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.Default;
 		brush.Dispose();
+		brush2.Dispose();
 		graphics.Dispose();
 		this.BackgroundImage = this.bitmap;
 	}

@@ -165,8 +165,8 @@ public sealed class TerminalForm : Form
       return;
     }
 
-    // The form stays disabled during the print dialog. The outer catch restores it if anything
-    // throws.
+    // The form stays disabled during the print dialog. The outer catch shows the error and restores
+    // it if anything throws.
     Enabled = false;
     Cursor = Cursors.WaitCursor;
     try
@@ -199,8 +199,9 @@ public sealed class TerminalForm : Form
       Cursor = Cursors.Default;
       inputBox.Focus();
     }
-    catch
+    catch (Exception err)
     {
+      MessageBox.Show(err.Message, StringTable.Get(218837858), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
       Enabled = true;
       Cursor = Cursors.Default;
       inputBox.Focus();
@@ -543,8 +544,6 @@ public sealed class TerminalForm : Form
       outputBox.SelectionColor = Color.Blue;
       outputBox.SelectedText = s;
       outputBox.ScrollToCaret();
-
-      inputBox.Clear();
 
       activityIcon.Image = receiveIcon.Image;
       indicatorTicks = 100;

@@ -137,6 +137,7 @@ public sealed class TipDialog : Form
 			SizeF size = graphics.MeasureString(text, tipLabel.Font, tipLabel.Width);
 			maxHeight = Math.Max(maxHeight, Convert.ToInt32(Math.Ceiling(size.Height)));
 		}
+		graphics.Dispose();
 		maxHeight += 4;
 		if (maxHeight > tipLabel.Height)
 		{
@@ -171,6 +172,7 @@ public sealed class TipDialog : Form
 	}
 	private void ShowTip(int index)
 	{
+		tipPictureBox.Image?.Dispose();
 		tipPictureBox.Image = ResourceBitmaps.ResourceManager().GetObject(tipImageKeys[index]) as Image;
 		tipLabel.Text = tipTexts[index];
 	}
