@@ -545,6 +545,8 @@ public sealed class TerminalForm : Form
       outputBox.SelectedText = s;
       outputBox.ScrollToCaret();
 
+      inputBox.Clear();
+
       activityIcon.Image = receiveIcon.Image;
       indicatorTicks = 100;
       indicatorTimer.Enabled = true;
