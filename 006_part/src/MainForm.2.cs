@@ -96,94 +96,99 @@ public sealed partial class MainForm : Form {
                             buffer = string.Empty;
                             continue;
                         }
-                        if (command == StringTable.ahu(218853974))
+                        // The grid belongs to the window's thread: the commands that write to it
+                        // run there, and the reply below waits until they have.
+                        Invoke((MethodInvoker)delegate
                         {
-                            // Row arguments are 0-based grid row indexes and are checked against
-                            // RowCount. A missing column still counts as handled, so the sender
-                            // gets an ack even though nothing was written.
-                            if (args.Count() == 2 && int.TryParse(args[0],out row) && IsRowIndex(row))
+                            if (command == StringTable.ahu(218853974))
                             {
-                                if (columnIndexes.ContainsKey(AppState.ColumnKey.CHECK_STATUS))
-                                    dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.CHECK_STATUS]].Value = args[1];
-                                handled = true;
+                                // Row arguments are 0-based grid row indexes and are checked against
+                                // RowCount. A missing column still counts as handled, so the sender
+                                // gets an ack even though nothing was written.
+                                if (args.Count() == 2 && int.TryParse(args[0],out row) && IsRowIndex(row))
+                                {
+                                    if (columnIndexes.ContainsKey(AppState.ColumnKey.CHECK_STATUS))
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.CHECK_STATUS]].Value = args[1];
+                                    handled = true;
+                                }
                             }
-                        }
-                        else if (command == StringTable.ahu(218854074))
-                        {
-                            // With 3 arguments, the fields are row, CRC and length for the main
-                            // image. With 4, the fields are row, a selector, CRC and length, and
-                            // the selector picks the main, SBL or TZ columns. An unknown selector
-                            // writes nothing but is still acked.
-                            if ((args.Count() == 3 || args.Count() == 4) && int.TryParse(args[0], out row) && IsRowIndex(row) && columnIndexes.ContainsKey(AppState.ColumnKey.IMAGE_CRC))
+                            else if (command == StringTable.ahu(218854074))
                             {
-                                if (args.Count() == 3)
+                                // With 3 arguments, the fields are row, CRC and length for the main
+                                // image. With 4, the fields are row, a selector, CRC and length, and
+                                // the selector picks the main, SBL or TZ columns. An unknown selector
+                                // writes nothing but is still acked.
+                                if ((args.Count() == 3 || args.Count() == 4) && int.TryParse(args[0], out row) && IsRowIndex(row) && columnIndexes.ContainsKey(AppState.ColumnKey.IMAGE_CRC))
                                 {
-                                    dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_CRC]].Value = AppState.atc(args[1]);
-                                    dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_LENGTH]].Value = AppState.atc(args[2]);
-                                }
-                                else if (args[1] == StringTable.ahu(218854070))
-                                {
-                                    dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_CRC]].Value = AppState.atc(args[2]);
-                                    dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_LENGTH]].Value = AppState.atc(args[3]);
-                                }
-                                else if (args[1] == StringTable.ahu(218854028))
-                                {
-                                    dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_CRC_SBL]].Value = AppState.atc(args[2]);
-                                    dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_LENGTH_SBL]].Value = AppState.atc(args[3]);
-                                }
-                                else if (args[1] == StringTable.ahu(218854040))
-                                {
-                                    dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_CRC_TZ]].Value = AppState.atc(args[2]);
-                                    dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_LENGTH_TZ]].Value = AppState.atc(args[3]);
-                                }
-                                handled = true;
-                            }
-                        }
-                        else if (command == StringTable.ahu(218854039))
-                        {
-                            // The fields are row, received CRC, expected CRC and expected length,
-                            // in that order.
-                            if (args.Count() == 4 && int.TryParse(args[0], out row) && IsRowIndex(row))
-                            {
-                                if (columnIndexes.ContainsKey(AppState.ColumnKey.RECEIVED_CRC))
-                                {
-                                    dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_CRC]].Value = AppState.atc(args[1]);
-                                    dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.EXPECTED_CRC]].Value = AppState.atc(args[2]);
-                                    dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.EXPECTED_LENGTH]].Value = AppState.atc(args[3]);
-                                }
-                                handled = true;
-                            }
-                        }
-                        else if (command == StringTable.ahu(218854112))
-                        {
-                            // With 2 arguments the main received length is written. With 3, the
-                            // second argument selects the main, SBL or TZ column, as in the CRC
-                            // command.
-                            if ((args.Count() == 2 || args.Count() == 3) && int.TryParse(args[0],out row) && IsRowIndex(row))
-                            {
-                                if (columnIndexes.ContainsKey(AppState.ColumnKey.RECEIVED_LENGTH))
-                                {
-                                    if (args.Count() == 2)
-                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_LENGTH]].Value = AppState.atc(args[1]);
-                                    else
+                                    if (args.Count() == 3)
                                     {
-                                        if (args[1] == StringTable.ahu(218854070))
-                                            dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_LENGTH]].Value = AppState.atc(args[2]);
-                                        else if (args[1] == StringTable.ahu(218854028))
-                                            dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_LENGTH_SBL]].Value = AppState.atc(args[2]);
-                                        else if (args[1] == StringTable.ahu(218854040))
-                                            dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_LENGTH_TZ]].Value = AppState.atc(args[2]);
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_CRC]].Value = AppState.atc(args[1]);
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_LENGTH]].Value = AppState.atc(args[2]);
                                     }
+                                    else if (args[1] == StringTable.ahu(218854070))
+                                    {
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_CRC]].Value = AppState.atc(args[2]);
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_LENGTH]].Value = AppState.atc(args[3]);
+                                    }
+                                    else if (args[1] == StringTable.ahu(218854028))
+                                    {
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_CRC_SBL]].Value = AppState.atc(args[2]);
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_LENGTH_SBL]].Value = AppState.atc(args[3]);
+                                    }
+                                    else if (args[1] == StringTable.ahu(218854040))
+                                    {
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_CRC_TZ]].Value = AppState.atc(args[2]);
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_LENGTH_TZ]].Value = AppState.atc(args[3]);
+                                    }
+                                    handled = true;
                                 }
+                            }
+                            else if (command == StringTable.ahu(218854039))
+                            {
+                                // The fields are row, received CRC, expected CRC and expected length,
+                                // in that order.
+                                if (args.Count() == 4 && int.TryParse(args[0], out row) && IsRowIndex(row))
+                                {
+                                    if (columnIndexes.ContainsKey(AppState.ColumnKey.RECEIVED_CRC))
+                                    {
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_CRC]].Value = AppState.atc(args[1]);
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.EXPECTED_CRC]].Value = AppState.atc(args[2]);
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.EXPECTED_LENGTH]].Value = AppState.atc(args[3]);
+                                    }
+                                    handled = true;
+                                }
+                            }
+                            else if (command == StringTable.ahu(218854112))
+                            {
+                                // With 2 arguments the main received length is written. With 3, the
+                                // second argument selects the main, SBL or TZ column, as in the CRC
+                                // command.
+                                if ((args.Count() == 2 || args.Count() == 3) && int.TryParse(args[0],out row) && IsRowIndex(row))
+                                {
+                                    if (columnIndexes.ContainsKey(AppState.ColumnKey.RECEIVED_LENGTH))
+                                    {
+                                        if (args.Count() == 2)
+                                            dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_LENGTH]].Value = AppState.atc(args[1]);
+                                        else
+                                        {
+                                            if (args[1] == StringTable.ahu(218854070))
+                                                dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_LENGTH]].Value = AppState.atc(args[2]);
+                                            else if (args[1] == StringTable.ahu(218854028))
+                                                dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_LENGTH_SBL]].Value = AppState.atc(args[2]);
+                                            else if (args[1] == StringTable.ahu(218854040))
+                                                dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_LENGTH_TZ]].Value = AppState.atc(args[2]);
+                                        }
+                                    }
+                                    handled = true;
+                                }
+                            }
+                            else if (command == StringTable.ahu(218854135) && args.Count() == 2 && int.TryParse(args[0],out row) && IsRowIndex(row))
+                            {
+                                if (columnIndexes.ContainsKey(AppState.ColumnKey.RECEIVED_ADDR))
+                                    dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_ADDR]].Value = AppState.atc(args[1]);
                                 handled = true;
                             }
-                        }
-                        else if (command == StringTable.ahu(218854135) && args.Count() == 2 && int.TryParse(args[0],out row) && IsRowIndex(row))
-                        {
-                            if (columnIndexes.ContainsKey(AppState.ColumnKey.RECEIVED_ADDR))
-                                dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_ADDR]].Value = AppState.atc(args[1]);
-                            handled = true;
-                        }
+                        });
                         // Every command that reaches this point gets exactly one reply: ack when
                         // handled, nack otherwise. This includes unknown commands.
                         if (handled)
@@ -210,20 +215,27 @@ public sealed partial class MainForm : Form {
     /// the stop request and leaves its loops.
     /// </summary>
     private void StopPipeServer() {
+        NamedPipeServerStream pipe;
         stopRequested.Set();
+        // Right after a session the thread has set pipeServer to null: it then either sees the
+        // stop request and ends, or makes its next pipe, which is released below.
+        while ((pipe = pipeServer) == null && !pipeListenerThread.Join(10)) {
+        }
         // While a client is connected, Disconnect ends the session. Otherwise the thread is
         // blocked in WaitForConnection, and only a client connection on the same pipe name
         // releases it.
-        if (pipeServer.IsConnected) {
-            pipeServer.Disconnect();
-        } else {
+        if (pipe != null && pipe.IsConnected) {
+            pipe.Disconnect();
+        } else if (pipe != null) {
             using (NamedPipeClientStream client = new NamedPipeClientStream(StringTable.ahu(218853714))) {
                 client.Connect();
             }
         }
-        // Waits for the thread to finish its cleanup. If the thread set pipeServer to null, there
-        // is nothing left to close.
-        pipeListenerThread.Join();
+        // Waits for the thread to finish its cleanup, meanwhile running the grid writes it hands
+        // to this thread. If the thread set pipeServer to null, there is nothing left to close.
+        while (!pipeListenerThread.Join(10)) {
+            Application.DoEvents();
+        }
         if (pipeServer != null)
             pipeServer.Close();
     }

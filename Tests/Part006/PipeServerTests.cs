@@ -38,6 +38,8 @@ namespace Tests.Part006
         {
             var form = Ui.Open();
             var grid = Ui.Grid(form);
+            int writer = 0;
+            grid.CellValueChanged += (s, e) => writer = Thread.CurrentThread.ManagedThreadId;
             NamedPipeServerStream session;
             using (var pipe = new NamedPipeClientStream(".", StringTable.ahu(218853714), PipeDirection.InOut))
             {
@@ -46,6 +48,7 @@ namespace Tests.Part006
                 // The status command names row 1; its text is upper-cased on the way.
                 Assert.Equal(StringTable.ahu(218854107), Ask(pipe, StringTable.ahu(218853974) + ":1,passed"));
                 Assert.Equal("PASSED", grid.Rows[1].Cells["STRING.218827356"].Value);
+                Assert.Equal(Thread.CurrentThread.ManagedThreadId, writer);   // written on the window's thread
                 // A row outside the grid, or an unknown command, is refused.
                 Assert.Equal(StringTable.ahu(218854102), Ask(pipe, StringTable.ahu(218853974) + ":99,x"));
                 Assert.Equal(StringTable.ahu(218854102), Ask(pipe, "NOSUCH:1"));
@@ -81,7 +84,7 @@ namespace Tests.Part006
                     pipe.Connect(5000);
                     Assert.Equal(StringTable.ahu(218853787) + Application.ProductVersion, Receive(pipe));
                     Assert.Equal(StringTable.ahu(218854107), Ask(pipe, StringTable.ahu(218853974) + ":1,passed"));
-                    form.Close();   // while the session lasts, as between sessions there is no pipe to stop
+                    form.Close();   // while the session lasts
                 }
             }
             finally
@@ -90,6 +93,35 @@ namespace Tests.Part006
                     form.Close();
             }
             Assert.True(Ui.Field<Thread>(form, "pipeListenerThread").Join(5000));
+        }
+
+        // Stopping the server just after a session ended, while the listener has no pipe yet.
+        [Fact]
+        public void StopRightAfterASessionEndsTheListener()
+        {
+            var form = Ui.Open();
+            var thread = Ui.Field<Thread>(form, "pipeListenerThread");
+            var stop = typeof(MainForm).GetMethod("StopPipeServer", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            System.Runtime.CompilerServices.RuntimeHelpers.PrepareMethod(stop.MethodHandle);
+            try
+            {
+                using (var pipe = new NamedPipeClientStream(".", StringTable.ahu(218853714), PipeDirection.InOut))
+                {
+                    pipe.Connect(5000);
+                    Receive(pipe);
+                    Assert.Equal(StringTable.ahu(218838722), Ask(pipe, StringTable.ahu(218853869)));
+                }
+                // The listener has closed the session's pipe and waits 10 ms before it makes the next.
+                for (var clock = System.Diagnostics.Stopwatch.StartNew(); Ui.Field<NamedPipeServerStream>(form, "pipeServer") != null && clock.ElapsedMilliseconds < 5000; )
+                {
+                }
+                Assert.Null(Record.Exception(() => Ui.Call(form, "StopPipeServer")));
+                Assert.True(thread.Join(5000));
+            }
+            finally
+            {
+                form.Close();
+            }
         }
     }
 }
