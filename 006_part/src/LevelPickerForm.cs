@@ -37,6 +37,8 @@ public sealed class LevelPickerForm : Form
             AppState.FirmwareVersion = 1;
         } // default crunch
         levelTrack.Value = 16 - AppState.FirmwareVersion;
+        // Level 1 is the track's default value of 15, which raises no ValueChanged.
+        UpdateValueDisplay(sender, e);
     } // LoadLevel()
 
     public void UpdateValueDisplay(object sender, EventArgs e)

@@ -522,17 +522,20 @@ public sealed partial class MainForm : Form
 
                         if (parts[column].Length > 0)
                         {
-                            isNumber = double.TryParse(AppState.NormalizeDecimal(parts[column]), out number);
+                            // A numeric column that no field has yet feeds the first free field.
+                            isNumber = double.TryParse(AppState.NormalizeDecimal(parts[column]), out number) && Array.IndexOf(fir, column) == -1;
                             stopScan = true;
 
                             for (slot = 0; slot < fir.Length; slot++)
                             {
                                 if (fir[slot] == -1)
                                 {
-                                    if (!isNumber)
+                                    if (isNumber)
                                     {
                                         fir[slot] = column;
-                                        break;
+                                        // A field still free after this one keeps the scan going.
+                                        isNumber = false;
+                                        continue;
                                     }
                                     stopScan = false;
                                 }
@@ -640,9 +643,9 @@ public sealed partial class MainForm : Form
 
                 for (int field = 0; field < fir.Length; field++)
                 {
-                    // A target column of -1, or a field with no source column, leaves the grid
-                    // cell untouched.
-                    if (targetColumns[field] != -1 && fir[field] != -1)
+                    // A target column of -1, a field with no source column, or a line too short
+                    // for it leaves the grid cell untouched.
+                    if (targetColumns[field] != -1 && fir[field] != -1 && fir[field] < parts.Length)
                     {
                         dataGrid.Rows[rowIndex].Cells[targetColumns[field]].Value = parts[fir[field]];
                     }
@@ -687,7 +690,7 @@ public sealed partial class MainForm : Form
 
                 for (int field = 0; field < fir.Length; field++)
                 {
-                    if (targetColumns[field] != -1 && fir[field] != -1 && (bool)dataGrid.Rows[rowIndex].Cells[1].Value)
+                    if (targetColumns[field] != -1 && fir[field] != -1 && fir[field] < parts.Length && (bool)dataGrid.Rows[rowIndex].Cells[1].Value)
                     {
                         dataGrid.Rows[rowIndex].Cells[targetColumns[field]].Value = parts[fir[field]];
                     }

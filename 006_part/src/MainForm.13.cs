@@ -547,7 +547,7 @@ public sealed partial class MainForm : Form
 						{
 							if (rows.Contains(i + 1))
 							{
-								if (!double.TryParse(dataGrid.Rows[i].Cells[columnIndexes[ColumnKey.JointScale]].Value.ToString(), out value))
+								if (!double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[i].Cells[columnIndexes[ColumnKey.JointScale]].Value.ToString()), out value))
 									value = 0;
 								// Shown as the absolute relative difference in percent, rounded to
 								// 2 places. For example, a new scale of 1.05 against an entered
@@ -565,7 +565,7 @@ public sealed partial class MainForm : Form
 								else
 									ResetRowText(i, ColumnKey.JointScaleDiff);
 
-								if (!double.TryParse(dataGrid.Rows[i].Cells[columnIndexes[ColumnKey.JointChangePoint]].Value.ToString(), out value))
+								if (!double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[i].Cells[columnIndexes[ColumnKey.JointChangePoint]].Value.ToString()), out value))
 									value = 0;
 								// The format shows one decimal, while the tolerance below is 0.01.
 								// A difference of 0.03 therefore displays as "+0.0 ［mm］" but is
@@ -581,7 +581,7 @@ public sealed partial class MainForm : Form
 								else
 									ResetRowText(i, ColumnKey.JointChangePointDiff);
 
-								if (!double.TryParse(dataGrid.Rows[i].Cells[columnIndexes[ColumnKey.JointCorrection]].Value.ToString(), out value))
+								if (!double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[i].Cells[columnIndexes[ColumnKey.JointCorrection]].Value.ToString()), out value))
 									value = 0;
 								dataGrid.Rows[i].Cells[columnIndexes[ColumnKey.JointCorrectionDiff]].Value = (records[i].Correction - value).ToString("+0.0 '［mm］';-0.0 '［mm］';+0.0 '［mm］'");
 								if (Math.Abs(records[i].Correction - value) > 0.01)
@@ -607,7 +607,7 @@ public sealed partial class MainForm : Form
 						{
 							if (rows.Contains(j + 1))
 							{
-								if (!double.TryParse(dataGrid.Rows[j].Cells[columnIndexes[ColumnKey.XyzScale]].Value.ToString(), out value))
+								if (!double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[j].Cells[columnIndexes[ColumnKey.XyzScale]].Value.ToString()), out value))
 									value = 0;
 								dataGrid.Rows[j].Cells[columnIndexes[ColumnKey.XyzScaleDiff]].Value = Math.Round(Math.Abs(100 * (records[j].Scale - value) / value), 2).ToString("0.###") + " ％";
 								if (Math.Abs((records[j].Scale - value) / value) > 0.1)
@@ -619,7 +619,7 @@ public sealed partial class MainForm : Form
 								else
 									ResetRowText(j, ColumnKey.XyzScaleDiff);
 
-								if (!double.TryParse(dataGrid.Rows[j].Cells[columnIndexes[ColumnKey.XyzChangePoint]].Value.ToString(), out value))
+								if (!double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[j].Cells[columnIndexes[ColumnKey.XyzChangePoint]].Value.ToString()), out value))
 									value = 0;
 								dataGrid.Rows[j].Cells[columnIndexes[ColumnKey.XyzChangePointDiff]].Value = (records[j].ChangePoint - value).ToString("+0.0 '［mm］';-0.0 '［mm］';+0.0 '［mm］'");
 								if (Math.Abs(records[j].ChangePoint - value) > 0.01)
@@ -631,7 +631,7 @@ public sealed partial class MainForm : Form
 								else
 									ResetRowText(j, ColumnKey.XyzChangePointDiff);
 
-								if (!double.TryParse(dataGrid.Rows[j].Cells[columnIndexes[ColumnKey.XyzCorrection]].Value.ToString(), out value))
+								if (!double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[j].Cells[columnIndexes[ColumnKey.XyzCorrection]].Value.ToString()), out value))
 									value = 0;
 								dataGrid.Rows[j].Cells[columnIndexes[ColumnKey.XyzCorrectionDiff]].Value = (records[j].Correction - value).ToString("+0.0 '［mm］';-0.0 '［mm］';+0.0 '［mm］'");
 								if (Math.Abs(records[j].Correction - value) > 0.01)
@@ -657,7 +657,7 @@ public sealed partial class MainForm : Form
 						{
 							if (rows.Contains(m + 1))
 							{
-								if (!double.TryParse(dataGrid.Rows[m].Cells[columnIndexes[ColumnKey.XyzPowerScale]].Value.ToString(), out value))
+								if (!double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[m].Cells[columnIndexes[ColumnKey.XyzPowerScale]].Value.ToString()), out value))
 									value = 0;
 								dataGrid.Rows[m].Cells[columnIndexes[ColumnKey.XyzPowerScaleDiff]].Value = Math.Round(Math.Abs(100 * (records[m].Scale - value) / value), 2).ToString("0.###") + " ％";
 								if (Math.Abs((records[m].Scale - value) / value) > 0.1)
@@ -669,7 +669,7 @@ public sealed partial class MainForm : Form
 								else
 									ResetRowText(m, ColumnKey.XyzPowerScaleDiff);
 
-								if (!double.TryParse(dataGrid.Rows[m].Cells[columnIndexes[ColumnKey.XyzPowerChangePoint]].Value.ToString(), out value))
+								if (!double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[m].Cells[columnIndexes[ColumnKey.XyzPowerChangePoint]].Value.ToString()), out value))
 									value = 0;
 								dataGrid.Rows[m].Cells[columnIndexes[ColumnKey.XyzPowerChangePointDiff]].Value = (records[m].ChangePoint - value).ToString("+0.0 '［mm］';-0.0 '［mm］';+0.0 '［mm］'");
 								if (Math.Abs(records[m].ChangePoint - value) > 0.01)
@@ -681,7 +681,7 @@ public sealed partial class MainForm : Form
 								else
 									ResetRowText(m, ColumnKey.XyzPowerChangePointDiff);
 
-								if (!double.TryParse(dataGrid.Rows[m].Cells[columnIndexes[ColumnKey.XyzPowerCorrection]].Value.ToString(), out value))
+								if (!double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[m].Cells[columnIndexes[ColumnKey.XyzPowerCorrection]].Value.ToString()), out value))
 									value = 0;
 								dataGrid.Rows[m].Cells[columnIndexes[ColumnKey.XyzPowerCorrectionDiff]].Value = (records[m].Correction - value).ToString("+0.0 '［mm］';-0.0 '［mm］';+0.0 '［mm］'");
 								if (Math.Abs(records[m].Correction - value) > 0.01)

@@ -476,7 +476,7 @@ public sealed partial class MainForm : Form
 						if (checkedRows[index])
 						{
 							double reference;
-							if (!double.TryParse(this.dataGrid.Rows[index].Cells[this.columnIndexes[AppState.ColumnKey.Factor]].Value.ToString(), out reference))
+							if (!double.TryParse(AppState.NormalizeDecimal(this.dataGrid.Rows[index].Cells[this.columnIndexes[AppState.ColumnKey.Factor]].Value.ToString()), out reference))
 							{
 								reference = 0.0;
 							}

@@ -784,10 +784,11 @@ public sealed partial class MainForm : Form {
         bool valid = true;
 
         // Every checked trim must lie between 1 and 255 inclusive. The first failure shows a
-        // single warning and nothing is written.
+        // single warning and nothing is written. Text that is no whole number counts as 0.
         for (check = 0; check < AppState.ChannelCount; check++) {
             if (selected[check]) {
-                int trim = Convert.ToInt32(dataGrid.Rows[check].Cells[columnIndexes[AppState.ColumnKey.Trim]].Value);
+                int trim;
+                Int32.TryParse(Convert.ToString(dataGrid.Rows[check].Cells[columnIndexes[AppState.ColumnKey.Trim]].Value), out trim);
 
                 if (trim < 1 || trim > 255) {
                     MessageBox.Show(this, StringTable.Get(218856447), StringTable.Get(218856499), MessageBoxButtons.OK, MessageBoxIcon.Warning);

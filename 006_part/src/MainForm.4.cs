@@ -78,7 +78,7 @@ public sealed partial class MainForm : Form
             {
                 if (AppState.MultiDevice)
                 {
-                    int currentRatio = AppState.Devices[AppState.GetDeviceIndex(0)].CalRatio;
+                    int currentRatio = AppState.Devices[AppState.GetDeviceIndex(row)].CalRatio;
                     if (currentRatio != calRatio)
                     {
                         ratioMismatch = true;

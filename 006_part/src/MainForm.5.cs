@@ -58,8 +58,9 @@ public sealed partial class MainForm : Form
             {
                 double value = 0.0;
                 // TryParse leaves value at 0.0 when the text does not parse, so unparseable
-                // entries are shaded and rejected the same way as a zero reference.
-                double.TryParse(AppState.NormalizeDecimal(this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceLevel]].Value.ToString()), out value);
+                // entries and empty cells are shaded and rejected the same way as a zero
+                // reference.
+                double.TryParse(AppState.NormalizeDecimal(System.Convert.ToString(this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceLevel]].Value)), out value);
                 if (value == 0.0)
                 {
                     flag = true;

@@ -187,7 +187,8 @@ public sealed partial class MainForm : Form
             }
         }
 
-        if (HasColumn(AppState.ColumnKey.Channel))
+        if (HasColumn(AppState.ColumnKey.Channel) && columnIndexes[AppState.ColumnKey.Channel] ==
+            dataGrid.CurrentCell.ColumnIndex)
         {
             // Characters up to 27 are control keys such as backspace and always pass; anything
             // else that is not a digit is rejected.

@@ -18,9 +18,9 @@ public sealed partial class MainForm : Form
     {
         string response = string.Empty;
         var selectedRows = new bool[AppState.ChannelCount];
-        // Placeholders only. The real values are captured just before the device is changed, and
-        // the restore step is only reached after that capture.
-        var savedAverage = 1; var savedFilter = 1;
+        // The values as they stand; they are captured again just before the device is changed.
+        // The finally block sends back whichever of them the run changed and did not restore.
+        var savedAverage = AppState.AverageCount; var savedFilter = AppState.FilterLevel;
         // Commits a pending cell edit, so the limit and factor values read below include what the
         // operator just typed.
         if (dataGrid.IsCurrentCellInEditMode) { dataGrid.EndEdit(); }
@@ -268,14 +268,17 @@ public sealed partial class MainForm : Form
                                 this.ShowBusyOverlay(true, StringTable.Get(218850329), false);
                                 // Restores the captured averaging, then the filter. A failure in
                                 // either one skips the state save and the completion flags, but
-                                // still falls through to the finally block.
+                                // still falls through to the finally block, which sends the
+                                // settings not yet restored once more.
                                 if (!AppState.SendCommand(ref AppState.Device, StringTable.Get(218848125) + savedAverage.ToString(StringTable.Get(218837633)), ref response, 300)) { _ = MessageBox.Show(this, StringTable.Get(218846583), StringTable.Get(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation); }
                                 else
                                 {
+                                    AppState.AverageCount = savedAverage;
                                     this.progressBar.PerformStep();
                                     if (!AppState.SendCommand(ref AppState.Device, StringTable.Get(218835502) + savedFilter.ToString(StringTable.Get(218837633)), ref response, 300)) { _ = MessageBox.Show(this, StringTable.Get(218846640), StringTable.Get(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation); }
                                     else
                                     {
+                                        AppState.FilterLevel = savedFilter;
                                         this.progressBar.PerformStep();
                                         // The device state is saved only after both settings were
                                         // restored.
@@ -295,7 +298,10 @@ public sealed partial class MainForm : Form
         finally
         {
             // Runs on every return inside the try block, including failed commands and cancel. It
+            // sends back the averaging and filter that a run ended early left at 5 and 1, and
             // brings back the listener and the controls disabled at the start.
+            if (AppState.AverageCount != savedAverage && AppState.SendCommand(ref AppState.Device, StringTable.Get(218848125) + savedAverage.ToString(StringTable.Get(218837633)), ref response, 300)) { AppState.AverageCount = savedAverage; }
+            if (AppState.FilterLevel != savedFilter && AppState.SendCommand(ref AppState.Device, StringTable.Get(218835502) + savedFilter.ToString(StringTable.Get(218837633)), ref response, 300)) { AppState.FilterLevel = savedFilter; }
             if (AppState.AutoListen) { this.StartListening(); }
             this.SetControlsEnabled(true);
             this.ShowBusyOverlay(false, string.Empty, false);

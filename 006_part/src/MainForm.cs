@@ -50,8 +50,8 @@ public sealed partial class MainForm : Form
         InitializeComponent();
         float parsedVersion = 0;
         // Any parse failure or any value other than exactly 3.21 clears IsTargetVersion.
-        // float.TryParse reads the text with the current culture's number format.
-        if (float.TryParse(StringTable.Get(218827193), out parsedVersion))
+        // The version text is read with a dot as its decimal separator, whatever the culture.
+        if (float.TryParse(StringTable.Get(218827193), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out parsedVersion))
         {
             // The exact float comparison holds for text that parses to the same float as the
             // literal, such as "3.21" or "3.210".

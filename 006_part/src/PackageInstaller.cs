@@ -249,9 +249,9 @@ internal sealed class PackageInstaller
         if (isNewOs) {
             // get version number of the source file
             System.Diagnostics.FileVersionInfo sourceFvi = System.Diagnostics.FileVersionInfo.GetVersionInfo(sourceFile);
-            // new Version throws when FileVersion is null or not purely numeric, such as "1.2
-            // beta". The source must therefore carry a plain numeric file version on this layout.
-            Version sourceVersionNum = new Version(sourceFvi.FileVersion);
+            // The numeric parts are compared, not the FileVersion text, which may carry a suffix
+            // such as "1.2 beta".
+            Version sourceVersionNum = new Version(sourceFvi.FileMajorPart, sourceFvi.FileMinorPart, sourceFvi.FileBuildPart, sourceFvi.FilePrivatePart);
             // fileVersion is set only on the newer layout. On the older one WriteInfoFile writes
             // whatever value it already holds.
             fileVersion = sourceFvi.FileVersion;
@@ -264,7 +264,7 @@ internal sealed class PackageInstaller
                 // versions also skip both prompts and are overwritten.
                 if (destFvi.FileVersion != null) {
                     // get version number of the destination file
-                    Version destVersionNum = new Version(destFvi.FileVersion);
+                    Version destVersionNum = new Version(destFvi.FileMajorPart, destFvi.FileMinorPart, destFvi.FileBuildPart, destFvi.FilePrivatePart);
 
                     // compare version number of destination to version of the source
                     if (destVersionNum.CompareTo(sourceVersionNum) == 1) {

@@ -66,6 +66,7 @@ static class SingleInstanceLauncher
             AppState.nz = false;
 
             // get the path where the app can store runtime settings
+            bool fallback = false;
             try {
                 if (AppState.ny) {
                     // Shared, machine-wide data is tried first. Any failure while creating these
@@ -89,6 +90,7 @@ static class SingleInstanceLauncher
             } catch {
                 // The fallback uses the per-user ApplicationData folder with the same two-level
                 // layout as the newer-OS branch.
+                fallback = true;
                 AppState.ly = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
                 if (!Directory.Exists(Path.GetFullPath(Path.Combine(AppState.ly, StringTable.ahu(218837135))))) {
                     Directory.CreateDirectory(Path.GetFullPath(Path.Combine(AppState.ly, StringTable.ahu(218837135))));
@@ -98,8 +100,8 @@ static class SingleInstanceLauncher
                 }
             }
 
-            // point the settings path at the settings folder
-            AppState.ly = AppState.ny ? Path.Combine(AppState.ly, StringTable.ahu(218837135), StringTable.ahu(218838144)) : Path.Combine(AppState.ly, StringTable.ahu(218836187), StringTable.ahu(218838144).ToLower());
+            // point the settings path at the settings folder, in the layout made above
+            AppState.ly = AppState.ny || fallback ? Path.Combine(AppState.ly, StringTable.ahu(218837135), StringTable.ahu(218838144)) : Path.Combine(AppState.ly, StringTable.ahu(218836187), StringTable.ahu(218838144).ToLower());
         }
 
         // Both calls must come before any window is created. SetCompatibleTextRenderingDefault

@@ -121,7 +121,7 @@ public sealed class ReportForm : Form
     }
     private void nextButton_Click(object sender, EventArgs e)
     {
-        if (this.currentRow <= AppState.ChannelCount)
+        if (this.currentRow < AppState.ChannelCount)
         {
             this.currentRow++;
             this.rowLabel.Text = this.currentRow.ToString();

@@ -129,6 +129,11 @@ public sealed class RoundedPanel : Panel
 		{
 			return;
 		}
+		// The previous background is released; the new one takes its place below.
+		if (this.bitmap != null)
+		{
+			this.bitmap.Dispose();
+		}
 		this.bitmap = new Bitmap(base.ClientSize.Width, base.ClientSize.Height);
 		Graphics graphics = Graphics.FromImage(this.bitmap);
 		graphics.Clear(base.BackColor);

@@ -139,7 +139,9 @@ namespace Tests.Part006
         public void DialogsOpenFromTheirHandlers()
         {
             // Without the instrument the dialogs that send their value report the failure.
-            using (var answers = new Answers(Answers.Press("Cancel"), Answers.Press("Cancel"), Answers.Press("Cancel"), Answers.Press("OK"), Answers.Press("OK")))
+            string level = null;
+            using (var answers = new Answers(Answers.Press("Cancel"), Answers.Press("Cancel"),
+                Answers.Then(f => level = ((LevelPickerForm)f).valueDisplay.Text, "Cancel"), Answers.Press("OK"), Answers.Press("OK")))
             {
                 Ui.Click(form, "ShowModeDialog");
                 Ui.Click(form, "ShowCountDialog");
@@ -148,6 +150,7 @@ namespace Tests.Part006
                 Assert.Equal(new[] { "InfoDialog:", "OptionsDialog", "LevelPickerForm", "ValueInputDialog", "MessageBoxForm" },
                     answers.Seen.Select(s => s.StartsWith("InfoDialog") ? s : s.Split(':')[0]).ToArray());
             }
+            Assert.Equal("1", level);   // no level known yet: the picker starts at 1 and shows it
         }
 
         [Fact]
