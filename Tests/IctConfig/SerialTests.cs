@@ -49,7 +49,8 @@ namespace Tests.IctConfig
         public void LACommandsAgainstTheHub()
         {
             using (var hub = new HubDevice("--version", "2.7", "--serial", "HUB0360", "--ports", "8",
-                "--sat", "1:12:S1", "--sat", "3:0:S3", "--sat", "4:8:S4", "--error", "GETSERIAL"))
+                "--sat", "1:12:S1", "--sat", "3:0:S3", "--sat", "4:8:S4", "--sat", " 5:6:S5", "--sat", "6:x:S6", "--sat", "7::S7",
+                "--error", "GETSERIAL"))
             {
                 var la = new LACommands();
                 int slot = 0;
@@ -58,6 +59,10 @@ namespace Tests.IctConfig
                 Assert.Equal(1, MessageBoxes(() =>
                 {
                     slot = Open(Global.comm, hub);
+                    Global.comm.UpdatePortsList();                   // a refresh keeps the open port's slot open
+                    int baud = 0;
+                    Assert.True(Global.comm.PortsAvailable[slot].Opened);
+                    Assert.False(Global.comm.OpenPort(slot, ref baud));
                     Assert.Equal("2.7", la.GetFirmwareVersion());
                     Assert.True(la.Satellites_Detect());
                     Assert.True(la.Satellites_SetPort(0));
@@ -65,8 +70,8 @@ namespace Tests.IctConfig
 
                     Global.Satellites_Count = 0;
                     Assert.True(la.Satellites_Enumrate());
-                    Assert.Equal(2, Global.Satellites_Count);        // port 3 has no fibres
-                    Assert.Equal(new[] { 1, 12, 4, 8 }, Global.Satellites.Take(2).SelectMany(s => new[] { s.port, s.nFibers }));
+                    Assert.Equal(3, Global.Satellites_Count);        // port 3 has no fibres; "6 x" and "7 " are no satellites
+                    Assert.Equal(new[] { 1, 12, 4, 8, 5, 6 }, Global.Satellites.Take(3).SelectMany(s => new[] { s.port, s.nFibers }));
 
                     Global.comm.SendCommand("GETHW");
                     string hw = Global.comm.ReceiveData(300, 0, Global.LAResponseFormat, true).Response;

@@ -99,11 +99,10 @@ namespace ICT_Config
                 if (RLine[i].Trim().Length > 0 && RLine[i] != "[END]" && RLine[i] != Convert.ToString('\x04'))
                 {
                     Rpar = RLine[i].Trim().Split(' ');
-                    // Reads the fibre count as the second space-separated field. A line with one
-                    // field, or text that is not a number, throws before the Rpar.Length check
-                    // runs.
-                    int fibres = Convert.ToInt32(RLine[i].Split(' ')[1]);
-                    if (fibres > 0 && Rpar.Length >= 2)
+                    // Reads the fibre count as the second space-separated field of the trimmed line.
+                    // A line with one field, or text that is not a number, is skipped.
+                    int fibres;
+                    if (Rpar.Length >= 2 && int.TryParse(Rpar[1], out fibres) && fibres > 0)
                     {
                         Global.Satellites[Global.Satellites_Count].port = Convert.ToInt32(Rpar[0].Trim());
                         Global.Satellites[Global.Satellites_Count].nFibers = fibres;

@@ -49,10 +49,10 @@ namespace ICT_Config
 
             int i;
             // Every slot is reset before the scan, so a port that has gone away keeps no old name
-            // and reads as unavailable to OpenPort.
+            // and reads as unavailable to OpenPort. The slot of the port still open stays open.
             for (i = 0; i < PortsAvailable.Length; i++) {
                 PortsAvailable[i].Name = "";
-                PortsAvailable[i].Opened = false;
+                PortsAvailable[i].Opened = PortsAvailable[i].Opened && ComPort != null && ComPort.IsOpen;
             }
             for (i = 0; i < ports.Length; i++)
             {
@@ -88,14 +88,14 @@ namespace ICT_Config
 			
 		/// <summary>
 		/// A Baudrate of 0 asks for detection; on success the rate found is written back through
-		/// the ref parameter and into this.Baudrate. The return is false if the slot is already
-		/// open, has no name, or nothing answered.
+		/// the ref parameter and into this.Baudrate. The return is false if the slot or another port
+		/// is already open, the slot has no name, or nothing answered.
 		/// </summary>
 		public bool OpenPort(int PortNumber, ref int Baudrate){
             // Rates are tried in this order and the first one that answers wins, so the most
             // likely rates should stay near the front.
             int[] BaudRates = {460800, 57600, 115200, 38400, 9600, 230400, 19200, 921600};
-            if (PortsAvailable[PortNumber].Opened) return false;
+            if (PortsAvailable[PortNumber].Opened || ComPort != null && ComPort.IsOpen) return false;
 			if(PortsAvailable[PortNumber].Name=="")return false;
 			int i;
 			int Timeout;
