@@ -154,13 +154,13 @@ namespace WebRadioButton
         protected override void OnPaint(PaintEventArgs e)
         {
             Graphics g = e.Graphics;
-            Pen borderPen = new Pen(FlatAppearance.BorderColor, FlatAppearance.BorderSize);
-            Pen antiAliasingPen = new Pen(BackColor, 5);
-            SolidBrush filler = new SolidBrush(varCheckedColor);
+            using Pen borderPen = new Pen(FlatAppearance.BorderColor, FlatAppearance.BorderSize);
+            using Pen antiAliasingPen = new Pen(BackColor, 5);
+            using SolidBrush filler = new SolidBrush(varCheckedColor);
             // Inset by one pixel on each side; for a 104x24 client this gives 102x22 starting at
             // (1,1).
             Rectangle flatRectangle = new Rectangle(1, 1, this.ClientRectangle.Width - 2, this.ClientRectangle.Height - 2);
-            GraphicsPath path = new GraphicsPath();
+            using GraphicsPath path = new GraphicsPath();
 
             //Painting the whole area in the backcolor provided.
             g.Clear(this.BackColor);
@@ -168,19 +168,19 @@ namespace WebRadioButton
             //Fill controls according to the current state.
             if (!Enabled)
             {
-                filler = new SolidBrush(varDisabledColor);
+                filler.Color = varDisabledColor;
             }
             else if (base.Checked)
             {
-                filler = new SolidBrush(varCheckedColor);
+                filler.Color = varCheckedColor;
             }
             else if (isOnMouseOver)
             {
-                filler = new SolidBrush(varHoverColor);
+                filler.Color = varHoverColor;
             }
             else
             {
-                filler = new SolidBrush(varDefaultColor);
+                filler.Color = varDefaultColor;
             }
 
             //Assign smoothing-mode
@@ -194,7 +194,7 @@ namespace WebRadioButton
             path.AddArc(flatRectangle.Width - Radius * 2 - 1, flatRectangle.Height - Radius * 2 - 1, Radius * 2, Radius * 2, 0, 90);      //Bttm.RightCorner
             path.AddArc(2, flatRectangle.Height - Radius * 2 - 1, Radius * 2, Radius * 2, 90, 90);              //Bttm.LeftCorner
             path.AddArc(2, 2, Radius * 2, Radius * 2, 180, 90);                     //TopLeftCorner
-            Region buttonRegion = new Region(path);
+            using Region buttonRegion = new Region(path);
 
             //Fill the button
             g.FillRegion(filler, buttonRegion);
@@ -206,7 +206,8 @@ namespace WebRadioButton
             SizeF len = g.MeasureString(this.Text, this.Font);
             // Centres the measured text; when checked it moves 2 pixels right and down, e.g. a
             // 40-wide caption on a 104-wide control starts at x 34 instead of 32.
-            g.DrawString(this.Text, this.Font, new SolidBrush(this.ForeColor), new PointF(this.Width / 2 - len.Width / 2 + shift, this.Height / 2 - len.Height / 2 + shift));
+            using SolidBrush textBrush = new SolidBrush(this.ForeColor);
+            g.DrawString(this.Text, this.Font, textBrush, new PointF(this.Width / 2 - len.Width / 2 + shift, this.Height / 2 - len.Height / 2 + shift));
 
             //Drawing the border-pen.
             g.DrawRectangle(antiAliasingPen, flatRectangle);
