@@ -498,12 +498,18 @@ namespace LorleRix
 			{
 				this.saveFileDialog.Title = "保存位置";
 				this.saveFileDialog.Filter = "圖片類型(*.*)|*.*";
-				this.saveFileDialog.ShowDialog();
+				string path = this.resultPathTextBox.Text;
+				// Cancelling the dialog leaves the path box as it was.
+				if (this.saveFileDialog.ShowDialog() != DialogResult.OK)
+				{
+					return;
+				}
 
-				// The overwrite prompt appears only for an existing file. Answering No leaves the
-				// path box as it was.
+				// The overwrite prompt appears only for an existing file. Answering No puts back the
+				// path that the box held before the dialog, whose FileOk handler has already changed it.
 				if (File.Exists(this.saveFileDialog.FileName) && MessageBox.Show("要檢" + Environment.NewLine + "覆蓋", "確定", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
 				{
+					this.resultPathTextBox.Text = path;
 					return;
 				}
 
