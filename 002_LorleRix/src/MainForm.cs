@@ -144,13 +144,16 @@ public sealed class MainForm : Form
             catch
             {
                 Settings.ga = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-                if (!Directory.Exists(Path.GetFullPath(Path.Combine(Settings.ga, StringTable.cu(-154175905)))))
+                // Created under the segments that the line after this block combines: those of the
+                // non-gb branch when Settings.gb is false.
+                string folder = Settings.gb ? StringTable.cu(-154175905) : StringTable.cu(-154175892), subfolder = Settings.gb ? StringTable.cu(-154175925) : StringTable.cu(-154175925).ToLower();
+                if (!Directory.Exists(Path.GetFullPath(Path.Combine(Settings.ga, folder))))
                 {
-                    Directory.CreateDirectory(Path.GetFullPath(Path.Combine(Settings.ga, StringTable.cu(-154175905))));
+                    Directory.CreateDirectory(Path.GetFullPath(Path.Combine(Settings.ga, folder)));
                 }
-                if (!Directory.Exists(Path.GetFullPath(Path.Combine(Settings.ga, StringTable.cu(-154175905), StringTable.cu(-154175925)))))
+                if (!Directory.Exists(Path.GetFullPath(Path.Combine(Settings.ga, folder, subfolder))))
                 {
-                    Directory.CreateDirectory(Path.GetFullPath(Path.Combine(Settings.ga, StringTable.cu(-154175905), StringTable.cu(-154175925))));
+                    Directory.CreateDirectory(Path.GetFullPath(Path.Combine(Settings.ga, folder, subfolder)));
                 }
             }
             // Settings.ga is narrowed to the innermost folder. The segments, including the ToLower

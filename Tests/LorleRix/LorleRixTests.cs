@@ -16,6 +16,40 @@ namespace Tests.LorleRix
     {
         static readonly Assembly Legend = typeof(frmMain).Assembly;
 
+        // MainForm's start when its data folder cannot be made (a file stands where it goes): the fallback under the
+        // user's data folder is made where the program then reads and writes its files.
+        [Fact]
+        public void StartFallsBackToADataFolderItMakes()
+        {
+            string scratch = Path.Combine(Path.GetTempPath(), "lorlerix-" + Guid.NewGuid().ToString("N"));
+            string cwd = Environment.CurrentDirectory, config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            Directory.CreateDirectory(scratch);
+            File.WriteAllText(Path.Combine(scratch, "STRING.-154175878"), "");   // the data folder's first segment, relative
+            try
+            {
+                Environment.CurrentDirectory = scratch;
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(scratch, "config"));   // the user's data folder
+                Ui.Run(ui =>
+                {
+                    using (var main = (Form)Activator.CreateInstance(Legend.GetType("MainForm", true)))
+                    {
+                        Ui.Call(main, "MainForm_Load", main, EventArgs.Empty);
+                        string folder = (string)Legend.GetType("Settings", true).GetField("cnsDataFolder").GetValue(null);
+                        Assert.StartsWith(Path.Combine(scratch, "config") + "/", folder);
+                        Assert.True(Directory.Exists(folder));
+                        Assert.Empty(ui.Messages);
+                    }
+                });
+            }
+            finally
+            {
+                Environment.CurrentDirectory = cwd;
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+                Global.Hubs.Clear();
+                Directory.Delete(scratch, true);
+            }
+        }
+
         // PrinterOptionsForm's browse button (`...`) with a result path shown: Cancel in the save dialog, and No to the
         // form's overwrite question for an existing file, keep that path; Yes takes the file.
         [Fact]
