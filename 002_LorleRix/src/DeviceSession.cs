@@ -447,7 +447,7 @@ sealed class DeviceSession
                 {
                     if (port.BytesToRead > 0)
                     {
-                        read = port.Read(buffer, count, port.BytesToRead);
+                        read = port.Read(buffer, count, Math.Min(port.BytesToRead, buffer.Length - count));
 
                         if (read > 0)
                         {

@@ -320,7 +320,9 @@ public sealed class MainForm : Form
             }
             else if (e.KeyCode == Keys.F5)
             {
-                RunTransmission(sender, e);
+                // Like Enter in the input box, F5 starts a run only while Start is enabled.
+                if (StartButton.Enabled)
+                    RunTransmission(sender, e);
             }
             else if (e.KeyCode == Keys.F7)
             {
@@ -699,6 +701,7 @@ public sealed class MainForm : Form
             PrinterOptionsForm printerOptionsForm = new PrinterOptionsForm();
             if (Settings.fm == false)
             {
+                printerOptionsForm.Dispose();
                 MessageBox.Show(StringTable.cu(-154179250), StringTable.cu(-154179231), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
             }
@@ -710,6 +713,7 @@ public sealed class MainForm : Form
             Application.DoEvents();
             Thread.Sleep(10);
             printerOptionsForm.ShowDialog();
+            printerOptionsForm.Dispose();
             Enabled = true;
             Cursor = Cursors.Default;
 
@@ -796,6 +800,7 @@ public sealed class MainForm : Form
             SelectionDialog selectionDialog = new SelectionDialog();
             if (Settings.fm == false)
             {
+                selectionDialog.Dispose();
                 MessageBox.Show(StringTable.cu(-154175780), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
             }
@@ -803,6 +808,7 @@ public sealed class MainForm : Form
             Application.DoEvents();
             System.Threading.Thread.Sleep(10);
             selectionDialog.ShowDialog();
+            selectionDialog.Dispose();
             // Unlike startup, this re-enables Start using codeIndex.Hubs_GetTotalNumFibers() alone, without checking
             // Settings.fh.Count.
             if (codeIndex.Hubs_GetTotalNumFibers() > 0)

@@ -506,12 +506,12 @@ static class Settings {
 
     /// <summary>
     /// Recolours only controls still on the default SystemColors.Control, so colours set elsewhere
-    /// are kept. Types are compared exactly, so derived control types and derived forms are not
-    /// matched.
+    /// are kept. Control types are compared exactly, so derived control types are not matched;
+    /// the owning form, usually of a derived form class, is matched as any Form.
     /// </summary>
     public static void ApplyColors(Control.ControlCollection controls) {
 
-        if (controls.Owner.GetType() == typeof(System.Windows.Forms.Form))
+        if (controls.Owner is System.Windows.Forms.Form)
             (controls.Owner as Form).BackColor = Color.FromArgb(240, 240, 240);
 
         foreach (Control control in controls) {
