@@ -128,10 +128,10 @@ for (index = 0; index < lines.Length; index++)
 // The status lines "OK" and the character with code 4 are not entries.
 if (lines[index].Trim().Length > 0 && lines[index] != "OK" && lines[index] != Convert.ToString('\x4'))
 {
-parts = lines[index].Trim().Split(' ');
+parts = lines[index].Trim().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 fields = lines[index].Split(' ');
 // A line "7 2" gives number 7 and quantity 2; only lines with a quantity above zero are stored.
-if (fields.Length < 2 || !int.TryParse(fields[1], out quantity))
+if (parts.Length < 2 || !int.TryParse(parts[1], out quantity))
 {
 continue;
 }
