@@ -313,7 +313,7 @@ namespace Legend_Operator_Mode
                                             int OldPosition = hub.Hubs_FindBySN(SerialNumber);
                                             if (OldPosition >= 0)  //if the Hub was detected in a different port -> update it
                                             {
-                                                tmpHub = Global.Hubs[OldPosition]; tmpHub.port = Global.Hubs[OldPosition].port; Global.Hubs[OldPosition] = tmpHub;
+                                                tmpHub = Global.Hubs[OldPosition]; tmpHub.port = Global.Hubs[i].port; Global.Hubs[OldPosition] = tmpHub;
                                                 PortsDetected.Add(Global.Hubs[OldPosition].port);
                                             }                                           
                                             // Another hub answers on this port, so the stored
@@ -353,6 +353,7 @@ namespace Legend_Operator_Mode
                 {
                     Hubs_Satellites hub = new Hubs_Satellites();                    
                     hub.Hub_Remove(i);
+                    i--;    // the next entry has moved into this place
                 }
             }
             
@@ -458,7 +459,7 @@ namespace Legend_Operator_Mode
                                             int OldPosition = hub.Hubs_FindBySN(SerialNumber);
                                             if (OldPosition >= 0)  //if the Hub was detected in a different port -> update it
                                             {
-                                                tmpHub = Global.Hubs[OldPosition]; tmpHub.port = Global.Hubs[OldPosition].port; Global.Hubs[OldPosition] = tmpHub;
+                                                tmpHub = Global.Hubs[OldPosition]; tmpHub.port = Global.Hubs[i].port; Global.Hubs[OldPosition] = tmpHub;
                                                 PortsDetected.Add(Global.Hubs[OldPosition].port);
                                             }
 

@@ -227,7 +227,8 @@ namespace Legend_Operator_Mode
                         }
                         else if (caux == "EMP")
                         {
-                            Global.EngineeringMode_Pass = GetParameter(aux, 1).Trim();
+                            // Untrimmed: the encrypted text may start or end with white space; its line breaks were written as control pictures
+                            Global.EngineeringMode_Pass = GetParameter(aux, 1).Replace('\u240D', '\r').Replace('\u240A', '\n');
                             if (Global.EngineeringMode_Pass.Length > 0)
                             {
                                 Global.EngineeringMode_Pass = StrCrypt(Global.EngineeringMode_Pass, 10031980, false);
@@ -341,7 +342,8 @@ namespace Legend_Operator_Mode
                     }
                     sw.WriteLine("Serialize_ClearPass=" + aux);
 
-                    aux = Global.StrCrypt(Global.EngineeringMode_Pass, 10031980, true);
+                    // A line break in the encrypted text would end the line: it is written as its control picture (read back by ConfigRead)
+                    aux = Global.StrCrypt(Global.EngineeringMode_Pass, 10031980, true).Replace('\r', '\u240D').Replace('\n', '\u240A');
                     sw.WriteLine("EMP=" + aux);
 
                     sw.Close();
@@ -556,7 +558,7 @@ namespace Legend_Operator_Mode
         {
             // colorize our screen
 
-            if (Controls.Owner.GetType() == typeof(Form))
+            if (Controls.Owner is Form)
             {
                 (Controls.Owner as Form).BackColor = Color.FromArgb(240, 240, 240);
             }

@@ -5,6 +5,9 @@ namespace Legend_Operator_Mode
 {
     static class Program
     {
+        // Held for the whole run: a local one may be collected and its mutex closed while the program still runs
+        static System.Threading.Mutex mutex1;
+
         /// <summary>
         /// Punto de entrada principal para la aplicación.
         /// </summary>
@@ -38,7 +41,7 @@ namespace Legend_Operator_Mode
             catch
             {
                 // si no existe lo registramos
-                System.Threading.Mutex mutex1 = new System.Threading.Mutex(true, "AltelixLorleRix");
+                mutex1 = new System.Threading.Mutex(true, "AltelixLorleRix");
             }
             Application.Run(new frmMain());
         }

@@ -155,6 +155,9 @@ namespace Legend_Operator_Mode
 			if (Baudrate == 0)
 			{
 				ComPort = new SerialPort(PortsAvailable[PortIndex].Name);
+				// Auto reception, when on, follows to each new port object
+				if (AutoRX)
+					ComPort.DataReceived += ReceiverHandler.Invoke;
 				try
 				{
 					ComPort.ReadTimeout = -1;
@@ -245,6 +248,8 @@ namespace Legend_Operator_Mode
 				try
 				{
 					ComPort = new SerialPort(PortsAvailable[PortIndex].Name, Baudrate, Parity.None, 8, StopBits.One);
+					if (AutoRX)
+						ComPort.DataReceived += ReceiverHandler.Invoke;
 				}
 				catch
 				{

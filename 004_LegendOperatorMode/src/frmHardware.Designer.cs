@@ -65,6 +65,8 @@ namespace Legend_Operator_Mode
         {
             if (e.KeyCode == Keys.Escape)
             {
+                //  Escape cancels as the Cancel button does
+                cmdClose_Click(sender, e);
                 Close();
             }
         }

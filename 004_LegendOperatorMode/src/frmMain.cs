@@ -608,6 +608,7 @@ namespace Legend_Operator_Mode
             if (!Global.EngineeringMode)
             {
                 MessageBox.Show("Enter Engineering Mode first", "-", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                frmSett.Dispose();
                 return;
             }
             // Disabling the form makes FormClosing refuse to close while the dialog is open.
@@ -616,6 +617,7 @@ namespace Legend_Operator_Mode
             Application.DoEvents();
             System.Threading.Thread.Sleep(10);
             frmSett.ShowDialog();
+            frmSett.Dispose();
             Enabled = true;
             Cursor = Cursors.Default;
             //-----
@@ -708,12 +710,14 @@ namespace Legend_Operator_Mode
             if (!Global.EngineeringMode)
             {
                 MessageBox.Show("Enter Engineering Mode First", "", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                frmHardware.Dispose();
                 return;
             }
             Enabled = false;
             Application.DoEvents();
             System.Threading.Thread.Sleep(10);
             frmHardware.ShowDialog();
+            frmHardware.Dispose();
             //-----
             if (hubs_satellites.Hubs_GetTotalNumFibers() > 0)
             {

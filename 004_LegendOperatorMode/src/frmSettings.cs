@@ -420,7 +420,9 @@ namespace Legend_Operator_Mode
             {
                 saveResults.Title = "Select Logging file...";
                 saveResults.Filter = "*.*|*.*";
-                saveResults.ShowDialog();
+                // Cancel keeps the current path.
+                if (saveResults.ShowDialog() != DialogResult.OK)
+                    return;
                 // An existing file will be appended to. Answering No keeps the previous path in
                 // the box.
                 if (File.Exists(saveResults.FileName))

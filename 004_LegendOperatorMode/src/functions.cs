@@ -21,7 +21,7 @@ namespace Legend_Operator_Mode
             // An empty description is rejected before any prefix comparison.
             if (hwdesc.Length == 0) return false;
 
-            if (hwdesc.Length >= 10 && hwdesc.Substring(0, 10) == "Altelix Hub-") return true;   // Satellites
+            if (hwdesc.Length >= 12 && hwdesc.Substring(0, 12) == "Altelix Hub-") return true;   // Satellites
 
             // Special LorleRix check below
 
@@ -191,7 +191,9 @@ namespace Legend_Operator_Mode
                         // The unread remainder replaces the buffer, so the next page event starts
                         // where this page stopped.
                         PritingBuffer = LinesBuffer.ReadToEnd();
-                        ev.HasMorePages = true;
+                        ev.HasMorePages = PritingBuffer.Length > 0;
+                        PrintFont.Dispose();
+                        PrintBrush.Dispose();
                         return;
                     }
                 }
@@ -201,9 +203,9 @@ namespace Legend_Operator_Mode
                 }
             }
 
-            // A non-null last line means the quota was filled before the text ran out, so another
-            // page is requested.
-            if (Line != null)
+            // A non-null last line means the quota was filled; another page is requested when text
+            // remains.
+            if (Line != null && LinesBuffer.Peek() != -1)
             {
                 ev.HasMorePages = true;
                 try
@@ -219,6 +221,7 @@ namespace Legend_Operator_Mode
                 ev.HasMorePages = false;
             }
 
+            PrintFont.Dispose();
             PrintBrush.Dispose();
         }
 
@@ -274,7 +277,7 @@ namespace Legend_Operator_Mode
                 // of 0 throws here and is reported by the catch below.
                 SerialPortDelay = Convert.ToInt32(10 * (1000 / pPrinterBaud));
 
-                strarrText = txtToPrint.Split(new Char[] { '\r', '\n' });
+                strarrText = txtToPrint.Split(new string[] { "\r\n", "\r", "\n" }, StringSplitOptions.None);
 
                 clsComm Comm = new clsComm();
                 Comm.UpdatePortsList();                               //  Updates ports

@@ -66,6 +66,7 @@ namespace Tests.LegendOperatorMode
                     {
                         new Hubs_Satellites.t_Hub { SN = "HUB0003", port = devices[0].PortName, Satellites = sat },   // moved
                         new Hubs_Satellites.t_Hub { SN = "HUB0009", port = "", Satellites = new List<Hubs_Satellites.t_Satellite>() },  // gone
+                        new Hubs_Satellites.t_Hub { SN = "HUB0008", port = "", Satellites = new List<Hubs_Satellites.t_Satellite>() },  // gone (slip mended: one right after another stayed)
                     };
                     new Commands().DetectHubs(ref Global.Comm);
                     Assert.Equal(new[] { "HUB0003 " + devices[2].PortName, "HUB0001 " + devices[0].PortName },

@@ -126,5 +126,44 @@ namespace Tests.LegendOperatorMode
                     Assert.False(File.Exists(Path.Combine(Global.AppData, "project.dat")));
                 });
         }
+
+        // Slip mended: Escape closed the dialog but kept the changes that Cancel undoes.
+        [Fact]
+        public void EscapeUndoesTheChangesAsCancelDoes()
+        {
+            using (var devices = new Devices())
+                WithDialog(devices, new[] { Hub("HUB0001", "", 12, 24), Hub("HUB0002", "", 8) }, (ui, form) =>
+                {
+                    ui.Answer = DialogResult.Yes;
+                    form.treeSatellites.SelectedNode = form.treeSatellites.Nodes[1];
+                    Ui.Call(form, "cmdDel_Click", form, EventArgs.Empty);
+                    Assert.Equal("HUB0001:12,24", Describe());
+                    Ui.Key(form, Keys.Escape, "frmHardware_KeyUp");
+                    Assert.Equal("HUB0001:12,24 HUB0002:8", Describe());
+                });
+        }
+
+        // Slip mended: a known hub that answered on another stored hub's port kept its old port, and that
+        // port was taken as checked; Add All (DetectHubs) and Add Hub (DetectHubsTmp) alike.
+        [Fact]
+        public void AddAllAndAddHubMoveSwappedHubsToTheirPorts()
+        {
+            using (var devices = new Devices(Devices.Hub(), HubB))
+            {
+                Func<Hubs_Satellites.t_Hub[]> swapped = () => new[] { Hub("HUB0001", devices[1].PortName, 12, 24), Hub("HUB0002", devices[0].PortName, 8) };
+                string[] ports = { devices[0].PortName, devices[1].PortName };
+                WithDialog(devices, swapped(), (ui, form) =>
+                {
+                    Ui.Call(form, "cmdAddAll_Click", form, EventArgs.Empty);
+                    Assert.Equal(ports, Global.Hubs.Select(h => h.port));
+                });
+                WithDialog(devices, swapped(), (ui, form) =>
+                {
+                    Ui.Call(form, "cmdAddHub_Click", form, EventArgs.Empty);
+                    Assert.Equal(new[] { "No more Hubs found!" }, ui.Messages);
+                    Assert.Equal(ports, Global.Hubs.Select(h => h.port));
+                });
+            }
+        }
     }
 }

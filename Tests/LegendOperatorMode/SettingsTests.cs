@@ -1,4 +1,5 @@
 extern alias legend;
+using System;
 using System.Windows.Forms;
 using legend::Legend_Operator_Mode;
 using Xunit;
@@ -20,6 +21,11 @@ namespace Tests.LegendOperatorMode
                     string port = null;
                     ui.OnForm = f =>
                     {
+                        if (f.Name != "frmSettings")
+                        {
+                            f.Close();   // the logging file's picker: cancelled
+                            return;
+                        }
                         C<RadioButton>(f, "rbtnONPrintResults").Checked = true;
                         C<ComboBox>(f, "lstPrinters").SelectedIndex = 0;   // [SERIAL PRINTER]
                         var ports = C<ComboBox>(f, "lstSerialPrinterPort");
@@ -29,13 +35,16 @@ namespace Tests.LegendOperatorMode
                         C<CheckBox>(f, "chkPrintPass").Checked = true;
                         C<RadioButton>(f, "rbtnONSaveResults").Checked = true;
                         C<TextBox>(f, "txtLoggingFile").Text = "/tmp/results.log";
+                        Ui.Call(f, "cdmSelectLoggingFile_Click", f, EventArgs.Empty);   // "..." then Cancel keeps the file
                         C<RadioButton>(f, "rbtnONSerialize").Checked = true;
                         C<CheckBox>(f, "chkSerialClearPass").Checked = true;
                         C<TextBox>(f, "txtEMPass").Text = "Pw";
                         C<Button>(f, "cmdOK").PerformClick();
+                        if (ui.Messages.Count > 0)
+                            C<Button>(f, "cmdCancel").PerformClick();   // OK refused: the asserts below tell why
                     };
                     Ui.Key(form, Keys.F9, "frmMain_KeyUp");
-                    Assert.Equal(new[] { "frmSettings" }, ui.Forms);
+                    Assert.Equal(new[] { "frmSettings", "" }, ui.Forms);   // the file picker's form has no name
                     Assert.Empty(ui.Messages);
                     string setup = data.Read("setup.ini");
                     foreach (string line in new[] { "Global.AutoPrinting=1", "SerialPrinter=1", "SerialPrinter_Port=" + port,
@@ -51,6 +60,28 @@ namespace Tests.LegendOperatorMode
                     Assert.Equal(port, Global.SerialPrinter_Port);
                     Assert.Equal(19200, Global.SerialPrinter_Baudrate);
                     Assert.Equal("Pw", Global.EngineeringMode_Pass);
+
+                    // Slip mended: a password whose encrypted text holds a line break (Legend3) or ends in a
+                    // space (Admin68) was read back cut or trimmed, and no longer opened engineering mode.
+                    string current = "Pw";
+                    foreach (string next in new[] { "Legend3", "Admin68" })
+                    {
+                        ui.OnForm = f =>
+                        {
+                            if (f.Name == "frmInputBox")
+                                C<TextBox>(f, "txtPassword").Text = current;
+                            else
+                                C<TextBox>(f, "txtEMPass").Text = next;
+                            C<Button>(f, "cmdOK").PerformClick();
+                        };
+                        Ui.Key(form, Keys.F12, "frmMain_KeyUp");
+                        Assert.True(Global.EngineeringMode);
+                        Ui.Key(form, Keys.F9, "frmMain_KeyUp");
+                        Program.Stop(form);
+                        form = Program.Start();
+                        Assert.Equal(next, Global.EngineeringMode_Pass);
+                        current = next;
+                    }
                     Program.Stop(form);
                 });
         }
