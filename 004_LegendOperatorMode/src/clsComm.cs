@@ -458,10 +458,9 @@ namespace Legend_Operator_Mode
 					{
 						if (ComPort.BytesToRead > 0)
 						{
-							// The buffer holds LengthToWait + 1 chars but each read asks for all
-							// pending bytes, so a burst larger than the remaining space throws and
-							// is swallowed by the catch.
-							Received = ComPort.Read(Buffer, TReceived, ComPort.BytesToRead);
+							// The buffer holds LengthToWait + 1 chars; a read takes no more than the
+							// space left, and the rest of a longer burst stays pending.
+							Received = ComPort.Read(Buffer, TReceived, Math.Min(ComPort.BytesToRead, Buffer.Length - TReceived));
 							if (Received > 0)
 							{
 								TReceived += Received;
