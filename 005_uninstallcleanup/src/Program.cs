@@ -25,13 +25,13 @@ namespace uninstall_cleanup
                 return;
             }
 
-            string useless = Path.GetDirectoryName(dir);
-            string parentDirectory = Directory.GetParent(useless).FullName;
+            string installDirectory = Path.GetDirectoryName(dir);
+            string parentDirectory = Directory.GetParent(installDirectory).FullName;
 
             // Gives the uninstaller time to exit and release its files.
             System.Threading.Thread.Sleep(2000);
 
-            DirectoryInfo directory = new DirectoryInfo(useless);
+            DirectoryInfo directory = new DirectoryInfo(installDirectory);
             foreach (FileInfo file in directory.GetFiles())
             {
                 // This executable is still running and cannot delete itself here.
@@ -47,7 +47,7 @@ namespace uninstall_cleanup
 
             // A percent sign would be expanded by cmd as a variable, changing the paths, so the
             // shell step is skipped.
-            if (useless.Contains("%") || parentDirectory.Contains("%"))
+            if (installDirectory.Contains("%") || parentDirectory.Contains("%"))
             {
                 return;
             }
@@ -57,7 +57,7 @@ namespace uninstall_cleanup
                 // The choice command with /D Y /T 1 serves as a one-second wait so this process
                 // can exit before Del removes its executable; cd moves the shell out of the folder
                 // so rmdir can delete it.
-                Info.Arguments = "/C choice /C Y /N /D Y /T 1 & cd \"" + parentDirectory + "\" & Del \"" + Path.Combine(useless, "uninstall_cleanup.exe") + "\" /q /f & rmdir \"" + useless + "\" /s /q";
+                Info.Arguments = "/C choice /C Y /N /D Y /T 1 & cd \"" + parentDirectory + "\" & Del \"" + Path.Combine(installDirectory, "uninstall_cleanup.exe") + "\" /q /f & rmdir \"" + installDirectory + "\" /s /q";
                 Info.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
                 Info.CreateNoWindow = true;
                 Info.FileName = "cmd.exe";
