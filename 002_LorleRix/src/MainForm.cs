@@ -361,8 +361,8 @@ public sealed class MainForm : Form
                     {
                         passwordDialog.ShowDialog();
                         // This is an exact, case-sensitive string comparison. A dialog closed
-                        // without entry compares whatever passwordDialog.paswword holds.
-                        if (Settings.fn == passwordDialog.paswword)
+                        // without entry compares whatever passwordDialog.password holds.
+                        if (Settings.fn == passwordDialog.password)
                         {
                             Settings.fm = true;
                         }

@@ -5,11 +5,11 @@ using System.Windows.Forms;
 namespace Legend_Operator_Mode
 {
     /// <summary>
-    /// Asks for the engineering password; what was typed is left in paswword when OK closes the box.
+    /// Asks for the engineering password; what was typed is left in password when OK closes the box.
     /// </summary>
     public class frmInputBox : Form
     {
-        public string paswword = "";
+        public string password = "";
 
         private TextBox txtPassword;
         private Button cmdOK;
@@ -22,7 +22,7 @@ namespace Legend_Operator_Mode
 
         private void cmdOK_Click(object sender, EventArgs e)
         {
-            paswword = txtPassword.Text;
+            password = txtPassword.Text;
             Close();
         }
 

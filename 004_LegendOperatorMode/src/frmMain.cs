@@ -12,7 +12,7 @@ namespace Legend_Operator_Mode
         private functions Functions = new functions();
         private Commands commands = new Commands();
         private Hubs_Satellites hubs_satellites = new Hubs_Satellites();
-        private bool f9Control;
+        private bool f12Pressed;
         private bool fBusy;
         private bool fExit;
         public string status;
@@ -269,9 +269,9 @@ namespace Legend_Operator_Mode
             }
             else if (e.KeyCode == Keys.F10)
             {
-                // f9Control becomes true after the first F12 press of any kind, even when the
+                // f12Pressed becomes true after the first F12 press of any kind, even when the
                 // password was wrong.
-                if (f9Control)
+                if (f12Pressed)
                 {
                     cmdHwSettings_Click(sender, e);
                 }
@@ -295,7 +295,7 @@ namespace Legend_Operator_Mode
                         frm.ShowDialog();
                         // The password needs an exact, case-sensitive match. Closing the box
                         // without a matching value leaves engineering mode off.
-                        Global.EngineeringMode = Global.EngineeringMode_Pass == frm.paswword;
+                        Global.EngineeringMode = Global.EngineeringMode_Pass == frm.password;
                     }
                 }
                 else
@@ -306,7 +306,7 @@ namespace Legend_Operator_Mode
                 // EngineeringMode itself.
                 cmdHwSettings.Visible = Global.EngineeringMode;
                 cmdConfig.Visible = Global.EngineeringMode;
-                f9Control = true;
+                f12Pressed = true;
             }
         }
 

@@ -313,7 +313,7 @@ namespace Legend_Operator_Mode
             this.cmdSelectLoggingFile.TabIndex = 15;
             this.cmdSelectLoggingFile.Text = "...";
             this.cmdSelectLoggingFile.UseVisualStyleBackColor = true;
-            this.cmdSelectLoggingFile.Click += new System.EventHandler(this.cdmSelectLoggingFile_Click);
+            this.cmdSelectLoggingFile.Click += new System.EventHandler(this.cmdSelectLoggingFile_Click);
             // 
             // txtLoggingFile
             // 

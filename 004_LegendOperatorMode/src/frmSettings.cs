@@ -52,14 +52,14 @@ namespace Legend_Operator_Mode
             lstSerialPrinterPort.Items.Clear();
             // Ports whose name is empty are skipped. The stored port is selected only if it is
             // still present.
-            for (int porcId = 0; porcId < Global.Comm.PortsAvailable.Count; porcId++)
+            for (int portId = 0; portId < Global.Comm.PortsAvailable.Count; portId++)
             {
                 // ignore Fax devices
-                if (Global.Comm.PortsAvailable[porcId].Name != "")
+                if (Global.Comm.PortsAvailable[portId].Name != "")
                 {
-                    lstSerialPrinterPort.Items.Add(Global.Comm.PortsAvailable[porcId].Name);
+                    lstSerialPrinterPort.Items.Add(Global.Comm.PortsAvailable[portId].Name);
                     // is the port previously selected
-                    if (Global.Comm.PortsAvailable[porcId].Name == Global.SerialPrinter_Port)
+                    if (Global.Comm.PortsAvailable[portId].Name == Global.SerialPrinter_Port)
                         lstSerialPrinterPort.SelectedIndex = lstSerialPrinterPort.Items.Count - 1;
                 }
             }
@@ -412,7 +412,7 @@ namespace Legend_Operator_Mode
         }
 
         // More button on the Settings >> Logging
-        private void cdmSelectLoggingFile_Click(object sender, EventArgs e)
+        private void cmdSelectLoggingFile_Click(object sender, EventArgs e)
         {
             // Any exception from the file dialog is swallowed, and the current path is left
             // unchanged.

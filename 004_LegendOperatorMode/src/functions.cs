@@ -153,12 +153,12 @@ namespace Legend_Operator_Mode
             return RetVal;
         }
 
-        private string PritingBuffer;
+        private string PrintingBuffer;
 
         public void PrintData_event(object sender, PrintPageEventArgs ev)
         {
             //  Reads data
-            StringReader LinesBuffer = new StringReader(PritingBuffer);
+            StringReader LinesBuffer = new StringReader(PrintingBuffer);
 
             float LinesPerPage = 0;
             float YPos = 0;
@@ -190,8 +190,8 @@ namespace Legend_Operator_Mode
                     {
                         // The unread remainder replaces the buffer, so the next page event starts
                         // where this page stopped.
-                        PritingBuffer = LinesBuffer.ReadToEnd();
-                        ev.HasMorePages = PritingBuffer.Length > 0;
+                        PrintingBuffer = LinesBuffer.ReadToEnd();
+                        ev.HasMorePages = PrintingBuffer.Length > 0;
                         PrintFont.Dispose();
                         PrintBrush.Dispose();
                         return;
@@ -210,7 +210,7 @@ namespace Legend_Operator_Mode
                 ev.HasMorePages = true;
                 try
                 {
-                    PritingBuffer = LinesBuffer.ReadToEnd();
+                    PrintingBuffer = LinesBuffer.ReadToEnd();
                 }
                 catch
                 {
@@ -242,7 +242,7 @@ namespace Legend_Operator_Mode
                         fprnt.PrintPage += new PrintPageEventHandler(PrintData_event);
                         // The page handler reads this field rather than a parameter, so it must be
                         // set before Print starts raising pages.
-                        PritingBuffer = txtToPrint;
+                        PrintingBuffer = txtToPrint;
                         // Pending window messages are processed before printing blocks the calling
                         // thread.
                         System.Windows.Forms.Application.DoEvents();

@@ -35,7 +35,7 @@ namespace Tests.LegendOperatorMode
                         C<CheckBox>(f, "chkPrintPass").Checked = true;
                         C<RadioButton>(f, "rbtnONSaveResults").Checked = true;
                         C<TextBox>(f, "txtLoggingFile").Text = "/tmp/results.log";
-                        Ui.Call(f, "cdmSelectLoggingFile_Click", f, EventArgs.Empty);   // "..." then Cancel keeps the file
+                        Ui.Call(f, "cmdSelectLoggingFile_Click", f, EventArgs.Empty);   // "..." then Cancel keeps the file
                         C<RadioButton>(f, "rbtnONSerialize").Checked = true;
                         C<CheckBox>(f, "chkSerialClearPass").Checked = true;
                         C<TextBox>(f, "txtEMPass").Text = "Pw";
