@@ -111,7 +111,7 @@ namespace Legend_Operator_Mode
                     while (!sr.EndOfStream)
                     {
                         aux = sr.ReadLine();
-                        caux = System.Convert.ToString(GetParameter(aux, 0));
+                        caux = GetParameter(aux, 0);
 
                         if (caux == "Global.AutoPrinting")
                         {
@@ -307,7 +307,7 @@ namespace Legend_Operator_Mode
                         aux = "0";
                     }
                     sw.WriteLine("SerialPrinter=" + aux);
-                    sw.WriteLine("SerialPrinter_Port=" + System.Convert.ToString(SerialPrinter_Port));
+                    sw.WriteLine("SerialPrinter_Port=" + SerialPrinter_Port);
                     sw.WriteLine("SerialPrinter_Baudrate=" + System.Convert.ToString(SerialPrinter_Baudrate));
 
                     sw.WriteLine("LoggingFile=" + LoggingFile);
@@ -499,7 +499,7 @@ namespace Legend_Operator_Mode
                                 }
                                 else if (command == "sn")
                                 {
-                                    sn = System.Convert.ToString(GetParameter(buffer, 1));
+                                    sn = GetParameter(buffer, 1);
                                 }
                             }
                         }

@@ -204,7 +204,7 @@ namespace Legend_Operator_Mode
 						SendCommand("\r\n");
 						// Roughly 1200 bit times at this rate, e.g. 1200 / 57600 * 1000 = 20.8,
 						// rounded up to 21 ms.
-						int timeout = Convert.ToInt32(Math.Ceiling((double)(1200f / Convert.ToSingle(baudrates[i]) * 1000f)));
+						int timeout = Convert.ToInt32(Math.Ceiling(1200f / Convert.ToSingle(baudrates[i]) * 1000f));
 						sCommResponse Response = ReceiveData(timeout, 100, "", false);
 						if (Response.Response.Length > 0)
 						{
@@ -216,7 +216,7 @@ namespace Legend_Operator_Mode
 						{
 							// About 24 bit times plus 10% and 20 ms, e.g. at 9600 ceil(2.75) + 20
 							// = 23 ms, to catch the closing 0x04 terminator.
-							timeout = Convert.ToInt32(Math.Ceiling((double)(24f / Convert.ToSingle(baudrates[i]) * 1000f * 1.1f))) + 20;
+							timeout = Convert.ToInt32(Math.Ceiling(24f / Convert.ToSingle(baudrates[i]) * 1000f * 1.1f)) + 20;
 							Response = ReceiveData(timeout, 0, "\u0004", false);
 							this.Baudrate = (Baudrate = baudrates[i]);
 							return true;
@@ -225,13 +225,13 @@ namespace Legend_Operator_Mode
 						{
 							// About 192 bit times plus 10% and 20 ms, e.g. at 115200 ceil(1.83) +
 							// 20 = 22 ms.
-							timeout = Convert.ToInt32(Math.Ceiling((double)(192f / Convert.ToSingle(baudrates[i]) * 1000f * 1.1f))) + 20;
+							timeout = Convert.ToInt32(Math.Ceiling(192f / Convert.ToSingle(baudrates[i]) * 1000f * 1.1f)) + 20;
 							Response = ReceiveData(timeout, 0, "\r\n", false);
 							// A reply that only echoes "GETHW" back means the rate is wrong or the
 							// line loops back, so it is not accepted.
 							if (Response.Response.Length > 4 && Response.Response.IndexOf("GETHW\r\n") == -1)
 							{
-								timeout = Convert.ToInt32(Math.Ceiling((double)(24f / Convert.ToSingle(baudrates[i]) * 1000f * 1.1f))) + 20;
+								timeout = Convert.ToInt32(Math.Ceiling(24f / Convert.ToSingle(baudrates[i]) * 1000f * 1.1f)) + 20;
 								Response = ReceiveData(timeout, 0, "\u0004", false);
 								this.Baudrate = (Baudrate = baudrates[i]);
 								return true;
@@ -281,7 +281,7 @@ namespace Legend_Operator_Mode
 					{
 					}
 					SendCommand("\r\n");
-					int timeout2 = Convert.ToInt32(Math.Ceiling((double)(1200f / Convert.ToSingle(Baudrate) * 1000f)));
+					int timeout2 = Convert.ToInt32(Math.Ceiling(1200f / Convert.ToSingle(Baudrate) * 1000f));
 					sCommResponse Response2 = ReceiveData(timeout2, 100, "", false);
 					if (Response2.Response.Length > 0)
 					{
@@ -289,18 +289,18 @@ namespace Legend_Operator_Mode
 					}
 					if (Response2.Response.IndexOf("SYNTAX ERROR") != -1 || Response2.Response.IndexOf("ERROR:") != -1)
 					{
-						timeout2 = Convert.ToInt32(Math.Ceiling((double)(24f / Convert.ToSingle(Baudrate) * 1000f * 1.1f))) + 20;
+						timeout2 = Convert.ToInt32(Math.Ceiling(24f / Convert.ToSingle(Baudrate) * 1000f * 1.1f)) + 20;
 						Response2 = ReceiveData(timeout2, 0, "\u0004", false);
 						this.Baudrate = Baudrate;
 						return true;
 					}
 					if (SendCommand("GETHW"))
 					{
-						timeout2 = Convert.ToInt32(Math.Ceiling((double)(192f / Convert.ToSingle(Baudrate) * 1000f * 1.1f))) + 20;
+						timeout2 = Convert.ToInt32(Math.Ceiling(192f / Convert.ToSingle(Baudrate) * 1000f * 1.1f)) + 20;
 						Response2 = ReceiveData(timeout2, 0, "\r\n", false);
 						if (Response2.Response.Length > 4 && Response2.Response.IndexOf("GETHW\r\n") == -1)
 						{
-							timeout2 = Convert.ToInt32(Math.Ceiling((double)(24f / Convert.ToSingle(Baudrate) * 1000f * 1.1f))) + 20;
+							timeout2 = Convert.ToInt32(Math.Ceiling(24f / Convert.ToSingle(Baudrate) * 1000f * 1.1f)) + 20;
 							Response2 = ReceiveData(timeout2, 0, "\u0004", false);
 							this.Baudrate = Baudrate;
 							return true;
@@ -451,7 +451,7 @@ namespace Legend_Operator_Mode
 				Buffer = new char[LengthToWait + 1];
 				Start = DateTime.Now;
 				Elapsed = DateTime.Now.Subtract(Start);
-				while (Elapsed.TotalMilliseconds < (double)Timeout && TReceived < LengthToWait)
+				while (Elapsed.TotalMilliseconds < Timeout && TReceived < LengthToWait)
 				{
 					Application.DoEvents();
 					try
@@ -529,7 +529,7 @@ namespace Legend_Operator_Mode
 					}
 					Elapsed = DateTime.Now.Subtract(Start);
 				}
-				while (Elapsed.TotalMilliseconds < (double)Timeout && PSCommand.IndexOf(StringToWait) == -1);
+				while (Elapsed.TotalMilliseconds < Timeout && PSCommand.IndexOf(StringToWait) == -1);
 			}
 			CommResponse.Elapsed = Convert.ToInt32(Elapsed.TotalMilliseconds);
 			if (TReceived > 0)

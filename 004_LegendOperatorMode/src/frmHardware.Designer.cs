@@ -148,7 +148,7 @@ namespace Legend_Operator_Mode
 
             for (i = 0; i < Global.HubsTmp.Count; i++)
             {
-                f.lstHubs.Items.Add(Global.HubsTmp[i].SN + " (" + Convert.ToString(Global.HubsTmp[i].port) + ")");
+                f.lstHubs.Items.Add(Global.HubsTmp[i].SN + " (" + Global.HubsTmp[i].port + ")");
             }
 
             this.Cursor = Cursors.Default;
@@ -208,7 +208,7 @@ namespace Legend_Operator_Mode
 
                             for (int j = 0; j < Global.SatellitesTmp_Count; j++)
                             {   //  Add satellites to general structure
-                                SatTmp.Satellite_Add(Global.Hubs.Count - 1, Global.SatellitesTmp[j].port, Convert.ToByte(Global.SatellitesTmp[j].nFibers), Convert.ToString(Global.SatellitesTmp[j].SerialNumber));
+                                SatTmp.Satellite_Add(Global.Hubs.Count - 1, Global.SatellitesTmp[j].port, Convert.ToByte(Global.SatellitesTmp[j].nFibers), Global.SatellitesTmp[j].SerialNumber);
                                 this.HardwareChanged = true;
                             }
                         }
@@ -442,7 +442,7 @@ namespace Legend_Operator_Mode
                                         //  Checks if this satellite has been already added
                                         if (SatTmp.Satellites_FindByPort(i, Global.SatellitesTmp[j].port) == -1)
                                         {
-                                            SatTmp.Satellite_Add(i, Global.SatellitesTmp[j].port, Convert.ToByte(Global.SatellitesTmp[j].nFibers), Convert.ToString(Global.SatellitesTmp[j].SerialNumber));
+                                            SatTmp.Satellite_Add(i, Global.SatellitesTmp[j].port, Convert.ToByte(Global.SatellitesTmp[j].nFibers), Global.SatellitesTmp[j].SerialNumber);
                                             this.HardwareChanged = true;
                                         }
                                     }
@@ -582,7 +582,7 @@ namespace Legend_Operator_Mode
                 }
                 else
                 {
-                    h = new TreeNode(Global.Hubs[i].SN + " (" + Convert.ToString(Global.Hubs[i].port) + ")", s);
+                    h = new TreeNode(Global.Hubs[i].SN + " (" + Global.Hubs[i].port + ")", s);
                     treeSatellites.Nodes.Add(h);
                 }
             }

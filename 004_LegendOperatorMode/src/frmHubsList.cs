@@ -40,7 +40,7 @@ namespace Legend_Operator_Mode
 				if (Global.Hubs[i].SN != CurrentSN) {
 					// Entry text starts with the serial number followed by a space; the
 					// double-click handler splits on that space, so the format must keep it.
-					lstHubs.Items.Add(Global.Hubs[i].SN + " (COM " + Convert.ToString(Global.Hubs[i].port) + ")");
+					lstHubs.Items.Add(Global.Hubs[i].SN + " (COM " + Global.Hubs[i].port + ")");
 				}
 			}
 			Cursor = Cursors.Default;
@@ -87,7 +87,7 @@ namespace Legend_Operator_Mode
 		}
 
 		public void lstHubs_Click() {
-			Global.FormResponse = Convert.ToString((object)lstHubs.SelectedItems).Split(' ')[0].Trim();
+			Global.FormResponse = Convert.ToString(lstHubs.SelectedItems).Split(' ')[0].Trim();
 			Close();
 		}
 

@@ -339,7 +339,7 @@ namespace Legend_Operator_Mode
                     // knows.
                     if (Global.Comm.GetPortIDByName(Global.SerialPrinter_Port) == -1)
                     {
-                        MessageBox.Show("The Port for the serial printer (COM" + Convert.ToString(Global.SerialPrinter_Port) + ") is not valid", "No valid port!", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                        MessageBox.Show("The Port for the serial printer (COM" + Global.SerialPrinter_Port + ") is not valid", "No valid port!", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         fBusy = false;
                         return;
                     }

@@ -275,7 +275,7 @@ namespace Legend_Operator_Mode
                 // The integer division happens first: at 100 baud the delay is 10 * 10 = 100 ms
                 // per character, but at any baud above 1000 it is 0 and no pause is made. A baud
                 // of 0 throws here and is reported by the catch below.
-                SerialPortDelay = Convert.ToInt32(10 * (1000 / pPrinterBaud));
+                SerialPortDelay = 10 * (1000 / pPrinterBaud);
 
                 strarrText = txtToPrint.Split(new string[] { "\r\n", "\r", "\n" }, StringSplitOptions.None);
 
