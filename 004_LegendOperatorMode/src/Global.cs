@@ -516,7 +516,7 @@ namespace Legend_Operator_Mode
 
         public static string StrCrypt(string sStr, int Key, bool Encrypt)
         {
-            int i, j, L, M, N, P, Q;
+            int i, L, M, N, P, Q;
             char[] OutStr = new char[sStr.Length];
             int[] C;
 

@@ -353,31 +353,27 @@ namespace Legend_Operator_Mode
 		public bool OpenPort(string PortName, int Baudrate = 0)
 		{
 			int PortID = GetPortIDByName(PortName);
-			bool result;
 			if (PortID == -1)
 			{
-				result = false;
+				return false;
 			}
 			else
 			{
-				result = OpenPort(PortID, ref Baudrate);
+				return OpenPort(PortID, ref Baudrate);
 			}
-			return result;
 		}
 
 		public bool OpenPort(string PortName, ref int Baudrate)
 		{
 			int PortID = GetPortIDByName(PortName);
-			bool result;
 			if (PortID == -1)
 			{
-				result = false;
+				return false;
 			}
 			else
 			{
-				result = OpenPort(PortID, ref Baudrate);
+				return OpenPort(PortID, ref Baudrate);
 			}
-			return result;
 		}
 
 		public bool isOpen()

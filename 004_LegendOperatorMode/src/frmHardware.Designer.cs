@@ -298,7 +298,7 @@ namespace Legend_Operator_Mode
         /// </summary>
         private void mnuReplace_Click(object sender, EventArgs e)
         {
-            int i, SatelliteIndex = 0;
+            int i;
             int HubIndex = -1;
             string hubsn;
             Hubs_Satellites SatTmp = new Hubs_Satellites();
@@ -485,7 +485,6 @@ namespace Legend_Operator_Mode
         private void cmdDel_Click(object sender, EventArgs e)
         {
             int i, j;
-            int SatelliteIndex = 0;
 
             if (treeSatellites.SelectedNode != null)
             {

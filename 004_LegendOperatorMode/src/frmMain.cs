@@ -312,7 +312,6 @@ namespace Legend_Operator_Mode
 
         public void cmdTest1_Click(System.Object sender, System.EventArgs e)
         {
-            SerialPort sp = new SerialPort();
             fBusy = true;
             // fBusy is set before these checks, so every early return has to clear it. Otherwise
             // the window can no longer be closed.
