@@ -12,7 +12,7 @@ namespace Legend_Operator_Mode
         private functions Functions = new functions();
         private Commands commands = new Commands();
         private Hubs_Satellites hubs_satellites = new Hubs_Satellites();
-        private bool f9Control;
+        private bool f12Pressed;
         private bool fBusy;
         private bool fExit;
         public string status;
@@ -269,9 +269,9 @@ namespace Legend_Operator_Mode
             }
             else if (e.KeyCode == Keys.F10)
             {
-                // f9Control becomes true after the first F12 press of any kind, even when the
+                // f12Pressed becomes true after the first F12 press of any kind, even when the
                 // password was wrong.
-                if (f9Control)
+                if (f12Pressed)
                 {
                     cmdHwSettings_Click(sender, e);
                 }
@@ -295,7 +295,7 @@ namespace Legend_Operator_Mode
                         frm.ShowDialog();
                         // The password needs an exact, case-sensitive match. Closing the box
                         // without a matching value leaves engineering mode off.
-                        Global.EngineeringMode = Global.EngineeringMode_Pass == frm.paswword;
+                        Global.EngineeringMode = Global.EngineeringMode_Pass == frm.password;
                     }
                 }
                 else
@@ -306,13 +306,12 @@ namespace Legend_Operator_Mode
                 // EngineeringMode itself.
                 cmdHwSettings.Visible = Global.EngineeringMode;
                 cmdConfig.Visible = Global.EngineeringMode;
-                f9Control = true;
+                f12Pressed = true;
             }
         }
 
         public void cmdTest1_Click(System.Object sender, System.EventArgs e)
         {
-            SerialPort sp = new SerialPort();
             fBusy = true;
             // fBusy is set before these checks, so every early return has to clear it. Otherwise
             // the window can no longer be closed.
@@ -339,7 +338,7 @@ namespace Legend_Operator_Mode
                     // knows.
                     if (Global.Comm.GetPortIDByName(Global.SerialPrinter_Port) == -1)
                     {
-                        MessageBox.Show("The Port for the serial printer (COM" + Convert.ToString(Global.SerialPrinter_Port) + ") is not valid", "No valid port!", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                        MessageBox.Show("The Port for the serial printer (COM" + Global.SerialPrinter_Port + ") is not valid", "No valid port!", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         fBusy = false;
                         return;
                     }
