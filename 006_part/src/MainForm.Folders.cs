@@ -285,7 +285,7 @@ public sealed partial class MainForm : Form
 		}
 	}
 
-	private void OpenPrimaryFileClick(object sender, EventArgs e)
+	private void OpenCcrefFolderClick(object sender, EventArgs e)
 	{
 		// Admin runs pass a path with the product folder in front. Non-admin runs pass only the
 		// option subfolder. An empty pattern makes FindExistingPath return the folder itself.
@@ -296,7 +296,7 @@ public sealed partial class MainForm : Form
 		}
 	}
 
-	private void OpenSecondaryFileClick(object sender, EventArgs e)
+	private void OpenCcrefToolFolderClick(object sender, EventArgs e)
 	{
 		string dir = FindExistingPath(AppState.IsAdmin ? Path.Combine("Program Files (x86)", "EPSON RC+ 5.0", @"Options\CCREFTOOL") : @"Options\CCREFTOOL", string.Empty);
 		if (dir.Length > 0)
@@ -305,7 +305,7 @@ public sealed partial class MainForm : Form
 		}
 	}
 
-	private void OpenTertiaryFileClick(object sender, EventArgs e)
+	private void OpenScaraCalibFolderClick(object sender, EventArgs e)
 	{
 		string dir = FindExistingPath(AppState.IsAdmin ? Path.Combine("Program Files (x86)", "EPSON RC+ 5.0", @"Options\SCARACALIB") : @"Options\SCARACALIB", string.Empty);
 		if (dir.Length > 0)
@@ -314,7 +314,7 @@ public sealed partial class MainForm : Form
 		}
 	}
 
-	private void OpenQuaternaryFileClick(object sender, EventArgs e)
+	private void OpenRefToolFolderClick(object sender, EventArgs e)
 	{
 		string dir = FindExistingPath(AppState.IsAdmin ? Path.Combine("Program Files (x86)", "EPSON RC+ 5.0", @"Options\REFTOOL") : @"Options\REFTOOL", string.Empty);
 		if (dir.Length > 0)
@@ -332,7 +332,7 @@ public sealed partial class MainForm : Form
 		}
 	}
 
-	private void OpenToolsFolderClick(object sender, EventArgs e)
+	private void OpenArmParaCardFolderClick(object sender, EventArgs e)
 	{
 		string dir = FindExistingPath(AppState.IsAdmin ? Path.Combine("Program Files (x86)", "EPSON RC+ 5.0", "MELFA-Works", "Arm_Para_card") : Path.Combine(@"MELFA-Works", @"Arm_Para_card"), string.Empty);
 		if (dir.Length > 0)
@@ -341,7 +341,7 @@ public sealed partial class MainForm : Form
 		}
 	}
 
-	private void OpenLicenseFileClick(object sender, EventArgs e)
+	private void OpenPrefFolderClick(object sender, EventArgs e)
 	{
 		string dir = FindExistingPath(AppState.IsAdmin ? Path.Combine("Program Files (x86)", "YAMAHA Motor Robot AS Language", @"YrcManager\PREF") : @"YrcManager\PREF", string.Empty);
 		if (dir.Length > 0)
@@ -350,7 +350,7 @@ public sealed partial class MainForm : Form
 		}
 	}
 
-	private void ComparePricesClick(object sender, EventArgs e)
+	private void CompareCalibrationClick(object sender, EventArgs e)
 	{
 		int[] rows;
 		double value;

@@ -400,7 +400,7 @@ public sealed partial class MainForm : Form
         }
     }
 
-    private void RunCalculation(object sender, EventArgs e)
+    private void RunFactorCalibration(object sender, EventArgs e)
     {
         var isSelectedRows = new bool[AppState.ChannelCount];
 

@@ -8,7 +8,7 @@ using System.Management;
 
 public sealed partial class MainForm : Form
 {
-    void RunCalculation2(object sender, EventArgs e)
+    void ShowReportForm(object sender, EventArgs e)
     {
         // There is no early return, so the cursor, the Enabled state, the restart of listening and
         // AppConfig.asi always run at the end.
@@ -908,7 +908,7 @@ public sealed partial class MainForm : Form
         isBusy2 = true;
     }
 
-    void OnExportClick2(object sender, EventArgs e)
+    void OnExportToFileClick(object sender, EventArgs e)
     {
         ExportToFile();
     }

@@ -439,7 +439,7 @@ public sealed partial class MainForm : Form {
         }
     }
 
-    void OnCalculateClick(object sender, EventArgs e) {
+    void OnMeasureClick(object sender, EventArgs e) {
         bool[] selected = new bool[AppState.ChannelCount];
 
         // Commits a pending edit so that a check box just toggled is counted.
@@ -612,7 +612,7 @@ public sealed partial class MainForm : Form {
         }
     }
 
-    void OnApproveClick(object sender, EventArgs e) {
+    void OnResetTrimsClick(object sender, EventArgs e) {
         int row;
         bool[] selected = new bool[AppState.ChannelCount];
 
@@ -721,7 +721,7 @@ public sealed partial class MainForm : Form {
         }
     }
 
-    void OnConfirmClick(object sender, EventArgs e) {
+    void OnReadTrimsClick(object sender, EventArgs e) {
         bool[] selected = new bool[AppState.ChannelCount];
         SetControlsEnabled(false);
         Cursor = Cursors.WaitCursor;
@@ -764,7 +764,7 @@ public sealed partial class MainForm : Form {
         MessageBox.Show(this, StringTable.Get(218856330), StringTable.Get(218856416), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
     }
 
-    void OnApplyClick(object sender, EventArgs e) {
+    void OnWriteTrimsClick(object sender, EventArgs e) {
         int row;
         int check;
         int rest;
@@ -852,7 +852,7 @@ public sealed partial class MainForm : Form {
     /// is asked whether to go on. Answering No stops, but settings read before that line stay
     /// applied.
     /// </summary>
-    void OnOpenClick(object sender, EventArgs e) {
+    void OnLoadSettingsClick(object sender, EventArgs e) {
         string line;
         OpenFileDialog dialog = new OpenFileDialog();
         dialog.Filter = StringTable.Get(218856517);
@@ -934,7 +934,7 @@ public sealed partial class MainForm : Form {
     /// Writes the version, source index, target level, reference count and channel count, then one
     /// trim per row in grid order.
     /// </summary>
-    void OnSaveClick(object sender, EventArgs e) {
+    void OnSaveSettingsClick(object sender, EventArgs e) {
         SaveFileDialog dialog = new SaveFileDialog();
         dialog.Filter = StringTable.Get(218856922);
         dialog.Title = StringTable.Get(218857008);

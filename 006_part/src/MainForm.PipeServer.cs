@@ -511,7 +511,7 @@ public sealed partial class MainForm : Form {
                     StartListening();
                 }
             } else if (e.KeyCode == Keys.F5 && Enabled) {
-                OnCalculateClick(sender, e);
+                OnMeasureClick(sender, e);
             }
         }
         isListening = false;

@@ -14,7 +14,7 @@ public sealed partial class MainForm : Form
     /// the earlier averaging and filter. Returns before the try block leave the controls untouched,
     /// so they need no cleanup.
     /// </summary>
-    private void OnExportClick(object sender, EventArgs e)
+    private void OnCalibrationClick(object sender, EventArgs e)
     {
         string response = string.Empty;
         var selectedRows = new bool[AppState.ChannelCount];
@@ -310,7 +310,7 @@ public sealed partial class MainForm : Form
             this.progressBar.Visible = false;
         }
     }
-    private void OnOpenFolderClick(object sender, EventArgs e) { Process.Start(Path.GetFullPath(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), StringTable.Get(218847306)))); }
+    private void OnStartHelperClick(object sender, EventArgs e) { Process.Start(Path.GetFullPath(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), StringTable.Get(218847306)))); }
     private void OnPrimaryActionClick(object sender, EventArgs e)
     {
         if (dataGrid.IsCurrentCellInEditMode) { dataGrid.EndEdit(); }

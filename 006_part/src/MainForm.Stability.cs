@@ -521,7 +521,7 @@ public sealed partial class MainForm : Form
         {
             if (connectButton.InvokeRequired)
             {
-                Invoke(new InvokeHandler(OnCalculateClick), sender, new EventArgs());
+                Invoke(new InvokeHandler(OnMeasureClick), sender, new EventArgs());
             }
             else
             {
@@ -603,11 +603,11 @@ public sealed partial class MainForm : Form
         cancelRequested = true;
         stopEvent.Set();
     }
-    private void OnPanelMouseEnter(object sender, System.Windows.Forms.MouseEventArgs e)
+    private void OnPanelMouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
     {
         isAutoRefresh = true;
     }
-    private void OnPanelMouseLeave(object sender, System.Windows.Forms.MouseEventArgs e)
+    private void OnPanelMouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
     {
         isAutoRefresh = false;
     }

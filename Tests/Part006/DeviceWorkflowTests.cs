@@ -54,10 +54,10 @@ namespace Tests.Part006
             // handler -> the windows it showed, then the missing column it stopped at (if any)
             var expected = new Dictionary<string, string>
             {
-                ["OnCalculateClick"] = "|",                                // measure: AppState.oa (measurement step) fails
-                ["OnApproveClick"] = "STRING.218856205|Trim",              // trims reset
-                ["OnConfirmClick"] = "STRING.218856416|",                  // trims read: ReadTrims fails, the closing notice
-                ["OnApplyClick"] = "|Trim",                                // trims write
+                ["OnMeasureClick"] = "|",                                  // measure: AppState.oa (measurement step) fails
+                ["OnResetTrimsClick"] = "STRING.218856205|Trim",           // trims reset
+                ["OnReadTrimsClick"] = "STRING.218856416|",                // trims read: ReadTrims fails, the closing notice
+                ["OnWriteTrimsClick"] = "|Trim",                           // trims write
                 ["HandleRunClick"] = "|Result",                            // gain
                 ["CalculateClick"] = "|ResultA",                           // gain ratio
                 ["ApplyOffsetClick"] = "|ResultA",                         // offsets
@@ -68,13 +68,13 @@ namespace Tests.Part006
                 ["RunUpdateQuery"] = "STRING.218856186|",                  // per-channel reload: refused below the minimum level
                 ["ClearMarkedRows"] = "STRING.218856186|",                 // device count gate
                 ["ExportResults"] = "STRING.218856186|",                   // point count gate
-                ["RunCalculation"] = "STRING.218856186|",                  // factor calibration: point count gate
+                ["RunFactorCalibration"] = "STRING.218856186|",            // factor calibration: point count gate
                 ["ValidateAndCompareTriple"] = "|ValueA",                  // verification
                 ["ValidateRangeColumn"] = "|RangeValue",
                 ["ValidatePositiveColumn"] = "|Factor",
                 ["ValidateZeroAndCompare"] = "|ZeroA",
                 ["RunMeasurement"] = "STRING.218841311|",                  // stability: needs the option box ticked
-                ["RunCalculation2"] = "STRING.218837858|",                 // ReportForm: AppConfig.dr() finds nothing
+                ["ShowReportForm"] = "STRING.218837858|",                  // ReportForm: AppConfig.dr() finds nothing
             };
             foreach (var job in expected)
             {

@@ -195,7 +195,7 @@ namespace Tests.Part006
         {
             using (var answers = new Answers(Answers.Press("STRING.218832134")))
             {
-                Record.Exception(() => Ui.Click(form, "OnExportClick2"));   // the file dialog that follows is not this test's
+                Record.Exception(() => Ui.Click(form, "OnExportToFileClick"));   // the file dialog that follows is not this test's
                 Assert.Equal("ComponentSelectionForm", answers.Seen.Single().Split(':')[0]);
             }
             // With no column ticked the selection refuses OK (a warning); Cancel then writes nothing.
