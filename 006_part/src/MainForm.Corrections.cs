@@ -268,7 +268,7 @@ public sealed partial class MainForm : Form
                             else
                             {
                                 this.isCompleted = true;
-                                this.isBusy2 = false;
+                                this.hasUnwrittenChanges = false;
                                 this.iconImageFour.Image = ResourceBitmaps.Bitmap14();
                                 this.ShowBusyOverlay(false, string.Empty, false);
                                 MessageBox.Show(this, StringTable.ahu(218850996), StringTable.ahu(218851052), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -316,8 +316,8 @@ public sealed partial class MainForm : Form
         }
         if (this.IsFormOpen(StringTable.ahu(218853107)))
         {
-            this.currentProfile.Close();
-            this.currentProfile.Dispose();
+            this.tipDialog.Close();
+            this.tipDialog.Dispose();
         }
     }
 
@@ -526,7 +526,7 @@ public sealed partial class MainForm : Form
                             AppState.atg(ref AppState.Device, AppState.mt);
                             this.progressBar.PerformStep();
                             this.isCompleted = true;
-                            this.isBusy2 = false;
+                            this.hasUnwrittenChanges = false;
                             this.iconImageTen.Image = ResourceBitmaps.Bitmap14();
                             this.ShowBusyOverlay(false, string.Empty, false);
                             MessageBox.Show(this, StringTable.ahu(218850996), StringTable.ahu(218851052), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -782,7 +782,7 @@ public sealed partial class MainForm : Form
                             AppState.atg(ref AppState.Device, AppState.mt);
                             this.progressBar.PerformStep();
                             this.isCompleted = true;
-                            this.isBusy2 = false;
+                            this.hasUnwrittenChanges = false;
                             this.iconImageSeven.Image = ResourceBitmaps.Bitmap14();
                             this.ShowBusyOverlay(false, string.Empty, false);
                             MessageBox.Show(this, StringTable.ahu(218850996), StringTable.ahu(218851052), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);

@@ -8,14 +8,14 @@ public sealed partial class MainForm
     private bool cancelRequested = false;
     private bool dataLoaded = false;
     private bool isAutoRefresh = false;
-    private bool isBusy = false;
-    private bool isBusy2 = false;
+    private bool stabilityChecked = false;
+    private bool hasUnwrittenChanges = false;
     private bool isCompleted = false;
     private bool isDirty = false;
-    private bool isListening = false;
+    private bool keyDownSeen = false;
     // The pipe server of the primary instance and its thread.
     private Thread pipeListenerThread;
     private NamedPipeServerStream pipeServer;
     // The help tips window while it is open.
-    private TipDialog currentProfile;
+    private TipDialog tipDialog;
 }

@@ -474,7 +474,7 @@ public sealed partial class MainForm : Form
             else
             {
                 this.isCompleted = true;
-                this.isBusy2 = false;
+                this.hasUnwrittenChanges = false;
                 bool stopped = false;
                 if (!AppState.AutoListen)
                 {

@@ -449,15 +449,15 @@ public sealed partial class MainForm : Form
     {
         // The text before editing is kept so that MarkChangedCell can tell whether the edit
         // changed anything.
-        filterText = dataGrid.Rows[e.RowIndex].Cells[e.ColumnIndex].Value.ToString();
+        cellTextBeforeEdit = dataGrid.Rows[e.RowIndex].Cells[e.ColumnIndex].Value.ToString();
     }
 
     private void MarkChangedCell(object sender, DataGridViewCellEventArgs e)
     {
         // Only a real change in the cell's text marks the form dirty and restyles the cell.
-        if (filterText != dataGrid.Rows[e.RowIndex].Cells[e.ColumnIndex].Value.ToString())
+        if (cellTextBeforeEdit != dataGrid.Rows[e.RowIndex].Cells[e.ColumnIndex].Value.ToString())
         {
-            isBusy2 = true;
+            hasUnwrittenChanges = true;
             isDirty = true;
             ApplyCellStyle(e.RowIndex, e.ColumnIndex);
         }
@@ -466,12 +466,12 @@ public sealed partial class MainForm : Form
     private void CheckNameWarning(object sender, EventArgs e)
     {
         dataLoaded = false;
-        // The warning is shown at most once, because canRefresh is cleared after it.
-        if (sourceCombo.Text.Contains(StringTable.Get(218855624)) && canRefresh)
+        // The warning is shown at most once, because nameWarningPending is cleared after it.
+        if (sourceCombo.Text.Contains(StringTable.Get(218855624)) && nameWarningPending)
         {
             MessageBox.Show(this, StringTable.Get(218845799), StringTable.Get(218845906), MessageBoxButtons.OK,
                 MessageBoxIcon.Asterisk);
-            canRefresh = false;
+            nameWarningPending = false;
         }
     }
     private void OnOptionToggled(object sender, EventArgs e)

@@ -90,8 +90,8 @@ public sealed partial class MainForm : Form
             }
         }
 
-        // isBusy2 makes ConfirmClose ask before closing, and isDirty makes it offer to save.
-        isBusy2 = true;
+        // hasUnwrittenChanges makes ConfirmClose ask before closing, and isDirty makes it offer to save.
+        hasUnwrittenChanges = true;
         isDirty = true;
     }
 
@@ -160,7 +160,7 @@ public sealed partial class MainForm : Form
             }
         }
 
-        isBusy2 = true;
+        hasUnwrittenChanges = true;
         isDirty = true;
     }
 
@@ -260,7 +260,7 @@ public sealed partial class MainForm : Form
             }
         }
 
-        isBusy2 = true;
+        hasUnwrittenChanges = true;
         isDirty = true;
     }
 
@@ -631,9 +631,9 @@ public sealed partial class MainForm : Form
                             // succeeds, so a failed write never stores anything.
                             AppState.StoreToDevice(ref AppState.Device, AppState.StoreAddress);
                             isCompleted = true;
-                            // Clearing isBusy2 here is what lets the form close without the
+                            // Clearing hasUnwrittenChanges here is what lets the form close without the
                             // unsaved-work question after a completed calculation.
-                            isBusy2 = false;
+                            hasUnwrittenChanges = false;
                             iconImageThirteen.Image = ResourceBitmaps.Bitmap14();
                             ShowBusyOverlay(false, string.Empty, false);
                             MessageBox.Show(this, StringTable.Get(218850996), StringTable.Get(218848179), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -810,7 +810,7 @@ public sealed partial class MainForm : Form
     private void ConfirmClose(object sender, EventArgs e)
     {
         // No is the default button, so pressing Enter keeps the form open.
-        if (isBusy2 && MessageBox.Show(this, StringTable.Get(218844333) + Environment.NewLine + StringTable.Get(218856713), StringTable.Get(218844401), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2) == DialogResult.No)
+        if (hasUnwrittenChanges && MessageBox.Show(this, StringTable.Get(218844333) + Environment.NewLine + StringTable.Get(218856713), StringTable.Get(218844401), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2) == DialogResult.No)
             return;
 
         if (isDirty && AppState.AskToSave)

@@ -706,10 +706,10 @@ public sealed partial class MainForm : Form
             }
         }
 
-        // isBusy2 is set only when the import reaches this point. Every early return leaves it as
+        // hasUnwrittenChanges is set only when the import reaches this point. Every early return leaves it as
         // it was.
         AppState.ng.Clear();
-        isBusy2 = true;
+        hasUnwrittenChanges = true;
     }
 
     void ShowAboutDialog(object sender, EventArgs e)
@@ -891,7 +891,7 @@ public sealed partial class MainForm : Form
         using (ColumnPickerForm picker = new ColumnPickerForm(path, fieldCount, separator, headerLine, options, columns, column, dataStart))
         {
             // Cancelling the picker clears the stored lines and returns before the summary dialog,
-            // so isBusy2 is not set.
+            // so hasUnwrittenChanges is not set.
             if (picker.ShowDialog(this) == DialogResult.Cancel)
             {
                 AppState.ng.Clear();
@@ -905,7 +905,7 @@ public sealed partial class MainForm : Form
         }
 
         AppState.ng.Clear();
-        isBusy2 = true;
+        hasUnwrittenChanges = true;
     }
 
     void OnExportToFileClick(object sender, EventArgs e)

@@ -680,7 +680,7 @@ public sealed partial class MainForm : Form {
         progressBar.PerformStep();
         dataLoaded = false;
         isDirty = false;
-        isBusy2 = false;
+        hasUnwrittenChanges = false;
         MessageBox.Show(this, StringTable.Get(218856313), StringTable.Get(218856274), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 
         if (AppState.AutoListen) {
@@ -757,7 +757,7 @@ public sealed partial class MainForm : Form {
         }
 
         progressBar.PerformStep();
-        isBusy2 = false;
+        hasUnwrittenChanges = false;
         isDirty = false;
         SetControlsEnabled(true);
         Cursor = Cursors.Default;
@@ -833,7 +833,7 @@ public sealed partial class MainForm : Form {
             AppState.WriteTrims(this, ref progressBar, selected);
             AppState.SaveSettings(ref AppState.Settings, AppState.SettingsPath);
             MessageBox.Show(this, StringTable.Get(218856552), StringTable.Get(218856416), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-            isBusy2 = false;
+            hasUnwrittenChanges = false;
         }
 
         if (AppState.AutoListen) {

@@ -412,7 +412,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                         // These flags and the success icon are set only on this path. Every device
                         // or status failure above sets Bitmap07 instead.
                         isCompleted=true;
-                        isBusy2=false;
+                        hasUnwrittenChanges=false;
                         AppState.Log(StringTable.Get(218842921));
                         iconProgress.Image=ResourceBitmaps.Bitmap14();
                         ShowBusyOverlay(false, string.Empty, false);

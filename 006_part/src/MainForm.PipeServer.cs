@@ -486,11 +486,11 @@ public sealed partial class MainForm : Form {
     private void OnKeyDown(object sender, KeyEventArgs e) {
         // Key-up is acted on only after this form saw the matching key-down. A key released after
         // closing another window therefore does nothing here.
-        isListening = true;
+        keyDownSeen = true;
     }
 
     private void OnKeyUp(object sender, KeyEventArgs e) {
-        if (isListening) {
+        if (keyDownSeen) {
             // Shortcuts fire only without Alt or Ctrl.
             if (e.Alt || e.Control) {
                 return;
@@ -514,7 +514,7 @@ public sealed partial class MainForm : Form {
                 OnMeasureClick(sender, e);
             }
         }
-        isListening = false;
+        keyDownSeen = false;
     }
 
     private void ShowActionWarning(AppState.RunStatus status) {

@@ -284,7 +284,7 @@ public sealed partial class MainForm : Form
                                         // restored.
                                         AppState.SaveDeviceState(ref AppState.Device, AppState.StateSlot);
                                         this.isCompleted = true;
-                                        this.isBusy2 = false;
+                                        this.hasUnwrittenChanges = false;
                                         this.ShowBusyOverlay(false, string.Empty, false);
                                         _ = MessageBox.Show(this, StringTable.Get(218848066), StringTable.Get(218848179), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                                     }

@@ -21,7 +21,7 @@ public sealed partial class MainForm : Form
         AppState.RunStatus status;
         int row;
         // Set true only when the run reaches the final report, whether pass or fail.
-        isBusy = false;
+        stabilityChecked = false;
         // Commits a pending checkbox edit, so the checked rows read below match what the operator
         // sees.
         if (dataGrid.IsCurrentCellInEditMode)
@@ -344,7 +344,7 @@ public sealed partial class MainForm : Form
                     iconPrimary.Image = ResourceBitmaps.Bitmap14();
                     MessageBox.Show(this, StringTable.Get(218872548), StringTable.Get(218848179), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
-                isBusy = true;
+                stabilityChecked = true;
             }
         }
         finally
@@ -366,20 +366,20 @@ public sealed partial class MainForm : Form
     private void OpenReport(object sender, EventArgs e)
     {
         string path = string.Empty;
-        // An empty pendingMessage means there is no report to open. The same test hides the print
+        // An empty documentName means there is no report to open. The same test hides the print
         // and load menu items.
-        if (pendingMessage.Length == 0)
+        if (documentName.Length == 0)
         {
             return;
         }
-        path = AppState.IsStandalone ? Path.Combine(Application.StartupPath, StringTable.Get(218872535), pendingMessage) : Path.Combine(StringTable.Get(218837219), StringTable.Get(218835670), StringTable.Get(218870413), StringTable.Get(218837243), StringTable.Get(218836187), StringTable.Get(218837233), StringTable.Get(218838144).ToLower(), StringTable.Get(218872535), pendingMessage);
+        path = AppState.IsStandalone ? Path.Combine(Application.StartupPath, StringTable.Get(218872535), documentName) : Path.Combine(StringTable.Get(218837219), StringTable.Get(218835670), StringTable.Get(218870413), StringTable.Get(218837243), StringTable.Get(218836187), StringTable.Get(218837233), StringTable.Get(218838144).ToLower(), StringTable.Get(218872535), documentName);
         if (File.Exists(path))
         {
             AppState.OpenDocument(this, path);
         }
         else
         {
-            MessageBox.Show(this, StringTable.Get(218872615) + pendingMessage + StringTable.Get(218872585), StringTable.Get(218872678), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+            MessageBox.Show(this, StringTable.Get(218872615) + documentName + StringTable.Get(218872585), StringTable.Get(218872678), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
         }
     }
     private void ShowAbout(object sender, EventArgs e)
@@ -388,8 +388,8 @@ public sealed partial class MainForm : Form
     }
     private void UpdateMenuVisibility(object sender, EventArgs e)
     {
-        footerPrintItem.Visible = pendingMessage.Length > 0;
-        footerLoadItem.Visible = pendingMessage.Length > 0;
+        footerPrintItem.Visible = documentName.Length > 0;
+        footerLoadItem.Visible = documentName.Length > 0;
         calibrationMenuItem.Visible = allowEdits;
         diagnosticsMenuItem.Visible = allowEdits;
     }

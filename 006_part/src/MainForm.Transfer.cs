@@ -18,8 +18,8 @@ public sealed partial class MainForm : Form
         {
             this.dataGrid.EndEdit();
         }
-        // The run goes ahead only while isBusy is true.
-        if (!this.isBusy)
+        // The run goes ahead only while stabilityChecked is true.
+        if (!this.stabilityChecked)
         {
             MessageBox.Show(this, StringTable.DecodeConstString(218848130), StringTable.DecodeConstString(218848192), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
@@ -402,7 +402,7 @@ public sealed partial class MainForm : Form
         AppState.writeLog(ref AppState.Device, AppState.sessionInfo);
         // The log and these flags are set only once every checked row has been written.
         this.isCompleted = true;
-        this.isBusy2 = false;
+        this.hasUnwrittenChanges = false;
         this.iconProgress.Image = ResourceBitmaps.Bitmap14();
         MessageBox.Show(this, StringTable.DecodeConstString(218848066), StringTable.DecodeConstString(218848179), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         return true;

@@ -714,16 +714,16 @@ public sealed partial class MainForm : Form
 	private void ShowHelp(object sender, LinkLabelLinkClickedEventArgs e)
 	{
 		// Closes and disposes the previous tip dialog first, so only one stays open. This relies
-		// on currentProfile being the form found by name.
+		// on tipDialog being the form found by name.
 		if (this.IsFormOpen(StringTable.Get(218853107)))
 		{
-			this.currentProfile.Close();
-			this.currentProfile.Dispose();
+			this.tipDialog.Close();
+			this.tipDialog.Dispose();
 		}
-		this.currentProfile = new TipDialog(StringTable.Get(218866012));
+		this.tipDialog = new TipDialog(StringTable.Get(218866012));
 		// TopMost keeps the tip visible while the user goes on working in the main form.
-		this.currentProfile.TopMost = true;
-		this.currentProfile.Show(this);
+		this.tipDialog.TopMost = true;
+		this.tipDialog.Show(this);
 	}
 
 	private void OpenMenuAtButton(object sender, EventArgs e)

@@ -14,7 +14,7 @@ public sealed partial class MainForm : Form
     /// </summary>
     private AppState.ChannelRow[] records = new AppState.ChannelRow[AppState.ChannelCount];
     private bool[] flaggedRows = new bool[AppState.ChannelCount];
-    private bool canRefresh = true;
+    private bool nameWarningPending = true;
     private bool canSearch = true;
     /// <summary>
     /// The value -1 is outside any valid column or row index.
@@ -23,8 +23,8 @@ public sealed partial class MainForm : Form
     private int lastRow = -1;
     private Dictionary<string, int> columnIndexByName = new Dictionary<string, int>();
     private Dictionary<AppState.ColumnKey, int> columnIndexes = new Dictionary<AppState.ColumnKey, int>();
-    private string pendingMessage = string.Empty;
-    private string filterText = string.Empty;
+    private string documentName = string.Empty;
+    private string cellTextBeforeEdit = string.Empty;
     private string receiveBuffer = string.Empty;
     private System.Windows.Forms.Timer pollTimer = new System.Windows.Forms.Timer();
     private ManualResetEvent stopEvent = new ManualResetEvent(false);
@@ -76,7 +76,7 @@ public sealed partial class MainForm : Form
         allowEdits = false;
         progressPanel.Visible = false;
         hintText = string.Empty;
-        pendingMessage = string.Empty;
+        documentName = string.Empty;
         if (AppState.Edition == AppState.EditionKind.Options)
         {
             AddColumn(AppState.ColumnKind.Text, typeof(int), 50, true, StringTable.Get(218827321), StringTable.Get(218827270), AppState.ColumnKey.RawValue, Color.White, true, false);
@@ -111,7 +111,7 @@ public sealed partial class MainForm : Form
             filterGroup.Location = new Point(connectionGroup.Location.X, dataGrid.Location.Y + dataGrid.Height - filterGroup.Size.Height);
             runMenuItem.Enabled = true;
             hintText = StringTable.Get(218827556);
-            pendingMessage = StringTable.Get(218827619);
+            documentName = StringTable.Get(218827619);
         }
         else if (AppState.Edition == AppState.EditionKind.Limits)
         {
@@ -132,7 +132,7 @@ public sealed partial class MainForm : Form
             limitsGroup.Location = new Point(connectionGroup.Location.X, dataGrid.Location.Y + dataGrid.Height - limitsGroup.Size.Height);
             runMenuItem.Enabled = true;
             hintText = StringTable.Get(218827820);
-            pendingMessage = StringTable.Get(218827796);
+            documentName = StringTable.Get(218827796);
         }
         else if (AppState.Edition == AppState.EditionKind.Basic)
         {
@@ -157,7 +157,7 @@ public sealed partial class MainForm : Form
             confirmCheckBox.Enabled = false;
             countCombo.Enabled = false;
             sourceCombo.Enabled = false;
-            pendingMessage = StringTable.Get(218828037);
+            documentName = StringTable.Get(218828037);
         }
         else if (AppState.Edition == AppState.EditionKind.Output)
         {
@@ -170,7 +170,7 @@ public sealed partial class MainForm : Form
             outputGroup.Location = new Point(connectionGroup.Location.X, dataGrid.Location.Y + dataGrid.Height - outputGroup.Size.Height);
             runMenuItem.Enabled = true;
             hintText = StringTable.Get(218828190);
-            pendingMessage = StringTable.Get(218828246);
+            documentName = StringTable.Get(218828246);
         }
         else if (AppState.Edition == AppState.EditionKind.Actions)
         {
@@ -227,7 +227,7 @@ public sealed partial class MainForm : Form
             // In ReadOnly mode allowEdits keeps the false set before the branches.
             if (AppState.Mode != AppState.RunMode.ReadOnly) { allowEdits = true; }
             confirmCheckBox.Checked = true;
-            pendingMessage = StringTable.Get(218853686);
+            documentName = StringTable.Get(218853686);
         }
         else if (AppState.Edition == AppState.EditionKind.Detailed)
         {
@@ -278,7 +278,7 @@ public sealed partial class MainForm : Form
             confirmCheckBox.Enabled = false;
             countCombo.Enabled = true;
             sourceCombo.Enabled = true;
-            pendingMessage = StringTable.Get(218828037);
+            documentName = StringTable.Get(218828037);
         }
         // Rows are filled only after every column for the edition has been added.
         FillDefaultRows();

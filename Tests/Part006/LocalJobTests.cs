@@ -17,7 +17,7 @@ namespace Tests.Part006
             if (!form.IsDisposed)
             {
                 Ui.SetField(form, "isDirty", false);
-                Ui.SetField(form, "isBusy2", false);
+                Ui.SetField(form, "hasUnwrittenChanges", false);
                 form.Close();
                 form.Dispose();
             }
@@ -165,7 +165,7 @@ namespace Tests.Part006
             }
             // The file's lines were taken (the store is emptied at the end) and the import marks the window busy.
             Assert.Empty(AppState.ng);
-            Assert.True(Ui.Field<bool>(form, "isBusy2"));
+            Assert.True(Ui.Field<bool>(form, "hasUnwrittenChanges"));
             using (var answers = new Answers())
             {
                 Ui.Call(form, "ImportDelimitedFile", path + ".missing");
@@ -187,7 +187,7 @@ namespace Tests.Part006
             // The picker kept the file's lines that have the mapped field, for the identifier (comment) column.
             Assert.Equal(3, AppState.nh.Count);
             Assert.Equal(new[] { Grid.Columns["STRING.218827439"].Index }, AppState.nk.ToArray());
-            Assert.True(Ui.Field<bool>(form, "isBusy2"));
+            Assert.True(Ui.Field<bool>(form, "hasUnwrittenChanges"));
         }
 
         [Fact]
