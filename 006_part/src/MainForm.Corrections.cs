@@ -37,8 +37,8 @@ public sealed partial class MainForm : Form
             MessageBox.Show(this, StringTable.ahu(218856041) + Environment.NewLine + StringTable.ahu(218856112), StringTable.ahu(218856186), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
         }
-        this.iconImageFour.Image = ResourceBitmaps.Bitmap16();
-        this.iconImageThree.Image = ResourceBitmaps.Bitmap15();
+        this.gainRatioIcon.Image = ResourceBitmaps.Bitmap16();
+        this.verifyFactorIcon.Image = ResourceBitmaps.Bitmap15();
         this.dataGrid.Columns[this.columnIndexes[AppState.ColumnKey.ResultA]].Visible = false;
         this.dataGrid.ClearSelection();
         this.SetControlsEnabled(false);
@@ -71,7 +71,7 @@ public sealed partial class MainForm : Form
         // Any shaded reference stops the run before any command is sent.
         if (flag)
         {
-            this.iconImageFour.Image = ResourceBitmaps.Bitmap07();
+            this.gainRatioIcon.Image = ResourceBitmaps.Bitmap07();
             MessageBox.Show(this, StringTable.ahu(218852785) + Environment.NewLine + StringTable.ahu(218852855), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
         }
         else
@@ -82,7 +82,7 @@ public sealed partial class MainForm : Form
                 // only for the wait below and at the end.
                 this.StopListening();
             }
-            this.statusLabel2.Text = StringTable.ahu(218852927);
+            this.statusLabel.Text = StringTable.ahu(218852927);
             this.ShowBusyOverlay(true, StringTable.ahu(218849368), false);
             for (i = 0; i < AppState.ChannelCount; i++)
             {
@@ -101,7 +101,7 @@ public sealed partial class MainForm : Form
                     // to the cleanup.
                     if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 300))
                     {
-                        this.iconImageFour.Image = ResourceBitmaps.Bitmap07();
+                        this.gainRatioIcon.Image = ResourceBitmaps.Bitmap07();
                         MessageBox.Show(this, StringTable.ahu(218852980), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         aborted = true;
                         break;
@@ -125,12 +125,12 @@ public sealed partial class MainForm : Form
                 {
                     if (MessageBox.Show(this, StringTable.ahu(218849435), StringTable.ahu(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
                     {
-                        this.iconImageFour.Image = ResourceBitmaps.Bitmap07();
+                        this.gainRatioIcon.Image = ResourceBitmaps.Bitmap07();
                         aborted = true;
                     }
                     else
                     {
-                        this.statusLabel2.Text = StringTable.ahu(218855620);
+                        this.statusLabel.Text = StringTable.ahu(218855620);
                         this.ShowBusyOverlay(true, StringTable.ahu(218855620), false);
                         // Blocks the UI thread for two seconds before RunStep. The form processes
                         // no messages during the pause.
@@ -144,7 +144,7 @@ public sealed partial class MainForm : Form
                     // listening starts.
                     this.ackPending = true;
                     this.ShowBusyOverlay(true, StringTable.ahu(218850715), true);
-                    this.statusLabel2.Text = StringTable.ahu(218849696);
+                    this.statusLabel.Text = StringTable.ahu(218849696);
                     this.StartListening();
                     this.cancelRequested = false;
                     // Clear the event and the cancel flag first, so a signal or cancel left over
@@ -159,7 +159,7 @@ public sealed partial class MainForm : Form
                     }
                     if (this.cancelRequested)
                     {
-                        this.iconImageFour.Image = ResourceBitmaps.Bitmap07();
+                        this.gainRatioIcon.Image = ResourceBitmaps.Bitmap07();
                         aborted = true;
                     }
                     else
@@ -175,7 +175,7 @@ public sealed partial class MainForm : Form
                 {
                     this.RefreshRowStates();
                     this.ShowActionWarning(result);
-                    this.iconImageFour.Image = ResourceBitmaps.Bitmap07();
+                    this.gainRatioIcon.Image = ResourceBitmaps.Bitmap07();
                 }
                 else
                 {
@@ -183,7 +183,7 @@ public sealed partial class MainForm : Form
                     // Only an answer of No stops here; any other result continues to the write.
                     if (this.ShowRangeWarning(AppState.ExtendedMode, true) == DialogResult.No)
                     {
-                        this.iconImageFour.Image = ResourceBitmaps.Bitmap07();
+                        this.gainRatioIcon.Image = ResourceBitmaps.Bitmap07();
                     }
                     else
                     {
@@ -192,7 +192,7 @@ public sealed partial class MainForm : Form
                         {
                             this.StopListening();
                         }
-                        this.statusLabel2.Text = StringTable.ahu(218853048);
+                        this.statusLabel.Text = StringTable.ahu(218853048);
                         this.ShowBusyOverlay(true, StringTable.ahu(218850266), false);
                         // Progress steps once per ticked channel, whether it was written or
                         // skipped.
@@ -223,7 +223,7 @@ public sealed partial class MainForm : Form
                                     command += num2.ToString(StringTable.ahu(218840946)).Replace(',', '.');
                                     if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 300))
                                     {
-                                        this.iconImageFour.Image = ResourceBitmaps.Bitmap07();
+                                        this.gainRatioIcon.Image = ResourceBitmaps.Bitmap07();
                                         MessageBox.Show(this, StringTable.ahu(218853005), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                                         aborted = true;
                                         break;
@@ -252,7 +252,7 @@ public sealed partial class MainForm : Form
                             this.progressBar.PerformStep();
                             if (skippedRows.Length > 0)
                             {
-                                this.iconImageFour.Image = ResourceBitmaps.Bitmap07();
+                                this.gainRatioIcon.Image = ResourceBitmaps.Bitmap07();
                                 // Row numbers hold only digits, so a comma can appear only after a
                                 // separator was added. That is what picks the message for several
                                 // channels.
@@ -269,7 +269,7 @@ public sealed partial class MainForm : Form
                             {
                                 this.isCompleted = true;
                                 this.hasUnwrittenChanges = false;
-                                this.iconImageFour.Image = ResourceBitmaps.Bitmap14();
+                                this.gainRatioIcon.Image = ResourceBitmaps.Bitmap14();
                                 this.ShowBusyOverlay(false, string.Empty, false);
                                 MessageBox.Show(this, StringTable.ahu(218850996), StringTable.ahu(218851052), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                             }
@@ -355,8 +355,8 @@ public sealed partial class MainForm : Form
             MessageBox.Show(this, StringTable.ahu(218856041) + Environment.NewLine + StringTable.ahu(218856112), StringTable.ahu(218856186), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
         }
-        this.iconImageTen.Image = ResourceBitmaps.Bitmap16();
-        this.iconImageNine.Image = ResourceBitmaps.Bitmap15();
+        this.offsetIcon.Image = ResourceBitmaps.Bitmap16();
+        this.verifyZeroIcon.Image = ResourceBitmaps.Bitmap15();
         this.dataGrid.ClearSelection();
         this.SetControlsEnabled(false);
         this.Cursor = Cursors.WaitCursor;
@@ -389,7 +389,7 @@ public sealed partial class MainForm : Form
         }
         if (flag)
         {
-            this.iconImageTen.Image = ResourceBitmaps.Bitmap07();
+            this.offsetIcon.Image = ResourceBitmaps.Bitmap07();
             MessageBox.Show(this, StringTable.ahu(218853230) + Environment.NewLine + StringTable.ahu(218852855), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
         }
         else
@@ -398,7 +398,7 @@ public sealed partial class MainForm : Form
             {
                 this.StopListening();
             }
-            this.statusLabel2.Text = StringTable.ahu(218853191);
+            this.statusLabel.Text = StringTable.ahu(218853191);
             this.ShowBusyOverlay(true, StringTable.ahu(218849368), false);
             for (i = 0; i < AppState.ChannelCount; i++)
             {
@@ -420,7 +420,7 @@ public sealed partial class MainForm : Form
             // stay zero.
             if (!AppState.oc(this, ref this.progressBar, array))
             {
-                this.iconImageTen.Image = ResourceBitmaps.Bitmap07();
+                this.offsetIcon.Image = ResourceBitmaps.Bitmap07();
             }
             else
             {
@@ -429,12 +429,12 @@ public sealed partial class MainForm : Form
                 {
                     if (MessageBox.Show(this, StringTable.ahu(218849435), StringTable.ahu(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
                     {
-                        this.iconImageTen.Image = ResourceBitmaps.Bitmap07();
+                        this.offsetIcon.Image = ResourceBitmaps.Bitmap07();
                         aborted = true;
                     }
                     else
                     {
-                        this.statusLabel2.Text = StringTable.ahu(218855620);
+                        this.statusLabel.Text = StringTable.ahu(218855620);
                         this.ShowBusyOverlay(true, StringTable.ahu(218855620), false);
                         Thread.Sleep(2000);
                         result = this.RunStep(ref this.progressBar);
@@ -444,7 +444,7 @@ public sealed partial class MainForm : Form
                 {
                     this.ackPending = true;
                     this.ShowBusyOverlay(true, StringTable.ahu(218850715), true);
-                    this.statusLabel2.Text = StringTable.ahu(218849696);
+                    this.statusLabel.Text = StringTable.ahu(218849696);
                     this.StartListening();
                     this.cancelRequested = false;
                     this.stopEvent.Reset();
@@ -454,7 +454,7 @@ public sealed partial class MainForm : Form
                     }
                     if (this.cancelRequested)
                     {
-                        this.iconImageTen.Image = ResourceBitmaps.Bitmap07();
+                        this.offsetIcon.Image = ResourceBitmaps.Bitmap07();
                         aborted = true;
                     }
                     else
@@ -469,15 +469,15 @@ public sealed partial class MainForm : Form
                     {
                         this.RefreshRowStates();
                         this.ShowActionWarning(result);
-                        this.iconImageTen.Image = ResourceBitmaps.Bitmap07();
+                        this.offsetIcon.Image = ResourceBitmaps.Bitmap07();
                     }
                     else if (this.ShowRangeWarning(AppState.ExtendedMode, true) == DialogResult.No)
                     {
-                        this.iconImageTen.Image = ResourceBitmaps.Bitmap07();
+                        this.offsetIcon.Image = ResourceBitmaps.Bitmap07();
                     }
                     else
                     {
-                        this.statusLabel2.Text = StringTable.ahu(218853282);
+                        this.statusLabel.Text = StringTable.ahu(218853282);
                         this.ShowBusyOverlay(true, StringTable.ahu(218850266), false);
                         for (i = 0; i < AppState.ChannelCount; i++)
                         {
@@ -519,7 +519,7 @@ public sealed partial class MainForm : Form
                         // succeeds.
                         if (!AppState.oc(this, ref this.progressBar, array))
                         {
-                            this.iconImageTen.Image = ResourceBitmaps.Bitmap07();
+                            this.offsetIcon.Image = ResourceBitmaps.Bitmap07();
                         }
                         else
                         {
@@ -527,7 +527,7 @@ public sealed partial class MainForm : Form
                             this.progressBar.PerformStep();
                             this.isCompleted = true;
                             this.hasUnwrittenChanges = false;
-                            this.iconImageTen.Image = ResourceBitmaps.Bitmap14();
+                            this.offsetIcon.Image = ResourceBitmaps.Bitmap14();
                             this.ShowBusyOverlay(false, string.Empty, false);
                             MessageBox.Show(this, StringTable.ahu(218850996), StringTable.ahu(218851052), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         }
@@ -616,8 +616,8 @@ public sealed partial class MainForm : Form
             MessageBox.Show(this, StringTable.ahu(218856041) + Environment.NewLine + StringTable.ahu(218856112), StringTable.ahu(218856186), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
         }
-        this.iconImageSeven.Image = ResourceBitmaps.Bitmap16();
-        this.busyPicture.Image = ResourceBitmaps.Bitmap15();
+        this.rangeIcon.Image = ResourceBitmaps.Bitmap16();
+        this.verifyRangeIcon.Image = ResourceBitmaps.Bitmap15();
         this.dataGrid.ClearSelection();
         this.SetControlsEnabled(false);
         this.Cursor = Cursors.WaitCursor;
@@ -651,7 +651,7 @@ public sealed partial class MainForm : Form
         // The message depends on run mode, matching the range checked above.
         if (flag)
         {
-            this.iconImageSeven.Image = ResourceBitmaps.Bitmap07();
+            this.rangeIcon.Image = ResourceBitmaps.Bitmap07();
             if (AppState.Mode == AppState.RunMode.Extended)
             {
                 MessageBox.Show(this, StringTable.ahu(218853252) + Environment.NewLine + StringTable.ahu(218853336), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -667,7 +667,7 @@ public sealed partial class MainForm : Form
             {
                 this.StopListening();
             }
-            this.statusLabel2.Text = StringTable.ahu(218853191);
+            this.statusLabel.Text = StringTable.ahu(218853191);
             this.ShowBusyOverlay(true, StringTable.ahu(218849368), false);
             for (num = 0; num < AppState.ChannelCount; num++)
             {
@@ -684,7 +684,7 @@ public sealed partial class MainForm : Form
             this.progressBar.PerformStep();
             if (!AppState.oe(this, ref this.progressBar, array))
             {
-                this.iconImageSeven.Image = ResourceBitmaps.Bitmap07();
+                this.rangeIcon.Image = ResourceBitmaps.Bitmap07();
             }
             else
             {
@@ -695,12 +695,12 @@ public sealed partial class MainForm : Form
                 {
                     if (MessageBox.Show(this, StringTable.ahu(218849435), StringTable.ahu(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
                     {
-                        this.iconImageSeven.Image = ResourceBitmaps.Bitmap07();
+                        this.rangeIcon.Image = ResourceBitmaps.Bitmap07();
                         aborted = true;
                     }
                     else
                     {
-                        this.statusLabel2.Text = StringTable.ahu(218855620);
+                        this.statusLabel.Text = StringTable.ahu(218855620);
                         this.ShowBusyOverlay(true, StringTable.ahu(218855620), false);
                         Thread.Sleep(2000);
                         result = this.RunStep(ref this.progressBar);
@@ -710,7 +710,7 @@ public sealed partial class MainForm : Form
                 {
                     this.ackPending = true;
                     this.ShowBusyOverlay(true, StringTable.ahu(218850715), true);
-                    this.statusLabel2.Text = StringTable.ahu(218849696);
+                    this.statusLabel.Text = StringTable.ahu(218849696);
                     this.StartListening();
                     this.cancelRequested = false;
                     this.stopEvent.Reset();
@@ -720,7 +720,7 @@ public sealed partial class MainForm : Form
                     }
                     if (this.cancelRequested)
                     {
-                        this.iconImageSeven.Image = ResourceBitmaps.Bitmap07();
+                        this.rangeIcon.Image = ResourceBitmaps.Bitmap07();
                         aborted = true;
                     }
                     else
@@ -735,16 +735,16 @@ public sealed partial class MainForm : Form
                     {
                         this.RefreshRowStates();
                         this.ShowActionWarning(result);
-                        this.iconImageSeven.Image = ResourceBitmaps.Bitmap07();
+                        this.rangeIcon.Image = ResourceBitmaps.Bitmap07();
                     }
                     else if (this.ShowRangeWarning(AppState.ExtendedMode, true) == DialogResult.No)
                     {
-                        this.iconImageSeven.Image = ResourceBitmaps.Bitmap07();
+                        this.rangeIcon.Image = ResourceBitmaps.Bitmap07();
                     }
                     else
                     {
                         this.progressBar.PerformStep();
-                        this.statusLabel2.Text = StringTable.ahu(218853282);
+                        this.statusLabel.Text = StringTable.ahu(218853282);
                         this.ShowBusyOverlay(true, StringTable.ahu(218850266), false);
                         for (num = 0; num < AppState.ChannelCount; num++)
                         {
@@ -775,7 +775,7 @@ public sealed partial class MainForm : Form
                         }
                         if (!AppState.oe(this, ref this.progressBar, array))
                         {
-                            this.iconImageSeven.Image = ResourceBitmaps.Bitmap07();
+                            this.rangeIcon.Image = ResourceBitmaps.Bitmap07();
                         }
                         else
                         {
@@ -783,7 +783,7 @@ public sealed partial class MainForm : Form
                             this.progressBar.PerformStep();
                             this.isCompleted = true;
                             this.hasUnwrittenChanges = false;
-                            this.iconImageSeven.Image = ResourceBitmaps.Bitmap14();
+                            this.rangeIcon.Image = ResourceBitmaps.Bitmap14();
                             this.ShowBusyOverlay(false, string.Empty, false);
                             MessageBox.Show(this, StringTable.ahu(218850996), StringTable.ahu(218851052), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         }
@@ -837,9 +837,9 @@ public sealed partial class MainForm : Form
         }
         this.SetControlsEnabled(false);
         this.Cursor = Cursors.WaitCursor;
-        this.iconImageTwo.Image = ResourceBitmaps.Bitmap16();
-        this.iconImageFour.Image = ResourceBitmaps.Bitmap15();
-        this.iconImageThree.Image = ResourceBitmaps.Bitmap15();
+        this.clearResultsIcon.Image = ResourceBitmaps.Bitmap16();
+        this.gainRatioIcon.Image = ResourceBitmaps.Bitmap15();
+        this.verifyFactorIcon.Image = ResourceBitmaps.Bitmap15();
         int num2 = this.CollectCheckedRows(ref array);
         this.progressBar.Value = 0;
         this.progressBar.Step = 1;
@@ -849,7 +849,7 @@ public sealed partial class MainForm : Form
         {
             this.StopListening();
         }
-        this.statusLabel2.Text = StringTable.ahu(218845412);
+        this.statusLabel.Text = StringTable.ahu(218845412);
         bool aborted = false;
         for (num = 0; num < AppState.ChannelCount; num++)
         {
@@ -862,7 +862,7 @@ public sealed partial class MainForm : Form
                 // then skipped.
                 if (!AppState.SendCommand(ref AppState.Device, str, ref reply, 300))
                 {
-                    this.iconImageTwo.Image = ResourceBitmaps.Bitmap07();
+                    this.clearResultsIcon.Image = ResourceBitmaps.Bitmap07();
                     MessageBox.Show(this, StringTable.ahu(218852980), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     aborted = true;
                     break;
@@ -882,7 +882,7 @@ public sealed partial class MainForm : Form
             this.ResetRowFlags();
             this.UpdateRowValues(true);
             this.progressBar.PerformStep();
-            this.iconImageTwo.Image = ResourceBitmaps.Bitmap14();
+            this.clearResultsIcon.Image = ResourceBitmaps.Bitmap14();
             MessageBox.Show(this, StringTable.ahu(218845378), StringTable.ahu(218845451), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         }
         if (AppState.AutoListen)
@@ -924,15 +924,15 @@ public sealed partial class MainForm : Form
         }
         this.SetControlsEnabled(false);
         this.Cursor = Cursors.WaitCursor;
-        this.iconImageEight.Image = ResourceBitmaps.Bitmap16();
-        this.iconImageTen.Image = ResourceBitmaps.Bitmap15();
-        this.iconImageNine.Image = ResourceBitmaps.Bitmap15();
+        this.resetOffsetsIcon.Image = ResourceBitmaps.Bitmap16();
+        this.offsetIcon.Image = ResourceBitmaps.Bitmap15();
+        this.verifyZeroIcon.Image = ResourceBitmaps.Bitmap15();
         int count = this.CollectCheckedRows(ref array);
         this.progressBar.Value = 0;
         this.progressBar.Step = 1;
         this.progressBar.Maximum = 2 + count;
         this.progressBar.Visible = true;
-        this.statusLabel2.Text = StringTable.ahu(218853191);
+        this.statusLabel.Text = StringTable.ahu(218853191);
         for (i = 0; i < AppState.ChannelCount; i++)
         {
             if (array[i])
@@ -957,7 +957,7 @@ public sealed partial class MainForm : Form
         }
         if (!AppState.oc(this, ref this.progressBar, array))
         {
-            this.iconImageEight.Image = ResourceBitmaps.Bitmap07();
+            this.resetOffsetsIcon.Image = ResourceBitmaps.Bitmap07();
         }
         else
         {
@@ -968,7 +968,7 @@ public sealed partial class MainForm : Form
             this.ResetRowFlags();
             this.UpdateRowValues(true);
             this.progressBar.PerformStep();
-            this.iconImageEight.Image = ResourceBitmaps.Bitmap14();
+            this.resetOffsetsIcon.Image = ResourceBitmaps.Bitmap14();
             MessageBox.Show(this, StringTable.ahu(218845378), StringTable.ahu(218845451), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         }
         if (AppState.AutoListen)

@@ -391,7 +391,7 @@ public sealed partial class MainForm : Form
 			return;
 		}
 
-		firstIconPicture.Image = ResourceBitmaps.Bitmap16();
+		compareIcon.Image = ResourceBitmaps.Bitmap16();
 		dataGrid.ClearSelection();
 		SetControlsEnabled(false);
 		this.Cursor = Cursors.WaitCursor;
@@ -482,13 +482,13 @@ public sealed partial class MainForm : Form
 						ackPending = true;
 						ShowBusyOverlay(false, "ファイル " + files[l] + " の保存中です。しばらくお待ち下さい。", true);
 
-						statusLabel2.Text = "キャリブレーション用PCソフトで保存中です。";
+						statusLabel.Text = "キャリブレーション用PCソフトで保存中です。";
 					}
 
 					RunStatus status;
 					if (!AppState.RemoteMode)
 					{
-						statusLabel2.Text = "USERCALフォルダを確認しています。";
+						statusLabel.Text = "USERCALフォルダを確認しています。";
 						ShowBusyOverlay(true, "USERCALフォルダを確認しています。", false);
 						// Backup, calculation and comparison run in this order. The results go to
 						// the records field, which is indexed by 0-based grid row below. It is
@@ -707,22 +707,22 @@ public sealed partial class MainForm : Form
 					// later branches each cover only one kind.
 					if (ratioOutOfRange && offsetOutOfRange)
 					{
-						firstIconPicture.Image = ResourceBitmaps.Bitmap17();
+						compareIcon.Image = ResourceBitmaps.Bitmap17();
 						_ = MessageBox.Show(this, "変化点の割合、変化点、補正値が基準外です。\r\n先ページ下の白黒の画面を確認する必要があります。\r\nよろしければ『キャリブレーション用PCソフトへ』を押し、\r\nキャリブレーション用PCソフトで作成してください。", "計算結果", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					}
 					else if (ratioOutOfRange)
 					{
-						firstIconPicture.Image = ResourceBitmaps.Bitmap17();
+						compareIcon.Image = ResourceBitmaps.Bitmap17();
 						_ = MessageBox.Show(this, "変化点の割合が基準外です。\r\n先ページ下の白黒の画面を確認する必要があります。\r\nよろしければ『キャリブレーション用PCソフトへ』を押し、\r\nキャリブレーション用PCソフトで作成してください。", "計算結果", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					}
 					else if (offsetOutOfRange)
 					{
-						firstIconPicture.Image = ResourceBitmaps.Bitmap17();
+						compareIcon.Image = ResourceBitmaps.Bitmap17();
 						_ = MessageBox.Show(this, "変化点変化及び補正値が基準外です。\r\n先ページ下の白黒の画面を確認する必要があります。\r\nよろしければ『キャリブレーション用PCソフトへ』を押し、\r\nキャリブレーション用PCソフトで作成してください。", "計算結果", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					}
 					else
 					{
-						firstIconPicture.Image = ResourceBitmaps.Bitmap14();
+						compareIcon.Image = ResourceBitmaps.Bitmap14();
 						_ = MessageBox.Show(this, "指標されている値は新しい値と殆ど変わっていません。\r\nキャリブレーション用PCソフトの使用は推奨されません。\r\n先ページ下の白黒の画面は値の比較を行っています。", "計算結果", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 					}
 				}

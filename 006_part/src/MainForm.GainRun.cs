@@ -165,8 +165,8 @@ public sealed partial class MainForm : Form
             {
                 this.StopListening();
             }
-            this.statusLabel2.Text = StringTable.Get(218849368);
-            this.statusLabel2.Text = StringTable.Get(218856208);
+            this.statusLabel.Text = StringTable.Get(218849368);
+            this.statusLabel.Text = StringTable.Get(218856208);
             for (row = 0; row < AppState.ChannelCount; row++)
             {
                 if (selected[row])
@@ -194,7 +194,7 @@ public sealed partial class MainForm : Form
                 this.ResetRowFlags();
                 if (AppState.ExtendedMode)
                 {
-                    this.statusLabel2.Text = StringTable.Get(218849466);
+                    this.statusLabel.Text = StringTable.Get(218849466);
                     AppState.SetConversion(this, false);
                     // In extended mode the target is passed through ConvertValue. The verification
                     // after the final step converts each record count the same way before
@@ -221,7 +221,7 @@ public sealed partial class MainForm : Form
                         if (!AppState.AutoListen)
                         {
                             string passText = StringTable.Get(218849555) + (pass + 1).ToString() + StringTable.Get(218849633) + AppState.PassCount.ToString() + StringTable.Get(218849660);
-                            this.statusLabel2.Text = passText;
+                            this.statusLabel.Text = passText;
                             this.ShowBusyOverlay(true, passText, false);
                             Thread.Sleep(2000);
                             status = this.RunStep(ref this.progressBar);
@@ -230,7 +230,7 @@ public sealed partial class MainForm : Form
                         {
                             this.ackPending = true;
                             this.ShowBusyOverlay(true, StringTable.Get(218849611) + (pass + 1).ToString() + StringTable.Get(218837219) + AppState.PassCount.ToString() + StringTable.Get(218849660), true);
-                            this.statusLabel2.Text = StringTable.Get(218849696);
+                            this.statusLabel.Text = StringTable.Get(218849696);
                             this.StartListening();
                             this.cancelRequested = false;
                             this.stopEvent.Reset();
@@ -279,7 +279,7 @@ public sealed partial class MainForm : Form
                         {
                             if (AppState.ExtendedMode)
                             {
-                                this.statusLabel2.Text = StringTable.Get(218849466);
+                                this.statusLabel.Text = StringTable.Get(218849466);
                                 AppState.SetConversion(this, true);
                                 this.ExecuteActions(ref this.progressBar);
                             }
@@ -288,7 +288,7 @@ public sealed partial class MainForm : Form
                                 failed = true;
                                 break;
                             }
-                            this.statusLabel2.Text = StringTable.Get(218849466);
+                            this.statusLabel.Text = StringTable.Get(218849466);
                             AppState.SetConversion(this, false);
                         }
                     }
@@ -348,7 +348,7 @@ public sealed partial class MainForm : Form
                             }
                         }
                         this.progressBar.PerformStep();
-                        this.statusLabel2.Text = StringTable.Get(218850303);
+                        this.statusLabel.Text = StringTable.Get(218850303);
                         this.ShowBusyOverlay(true, StringTable.Get(218850266), false);
                         for (row = 0; row < AppState.ChannelCount; row++)
                         {
@@ -428,7 +428,7 @@ public sealed partial class MainForm : Form
                         {
                             this.StopListening();
                         }
-                        this.statusLabel2.Text = StringTable.Get(218850355);
+                        this.statusLabel.Text = StringTable.Get(218850355);
                         // This second send writes the computed gains; the first one wrote the
                         // neutral 100s.
                         if (!AppState.SendGains(this, ref this.progressBar, selected))
@@ -451,7 +451,7 @@ public sealed partial class MainForm : Form
         // outcome, including failures.
         if (AppState.ExtendedMode)
         {
-            this.statusLabel2.Text = StringTable.Get(218849466);
+            this.statusLabel.Text = StringTable.Get(218849466);
             AppState.SetConversion(this, true);
         }
         this.progressBar.PerformStep();
@@ -484,7 +484,7 @@ public sealed partial class MainForm : Form
                     }
                     else
                     {
-                        this.statusLabel2.Text = StringTable.Get(218855620);
+                        this.statusLabel.Text = StringTable.Get(218855620);
                         this.ShowBusyOverlay(true, StringTable.Get(218855620), false);
                         status = this.RunStep(ref this.progressBar);
                     }
@@ -493,7 +493,7 @@ public sealed partial class MainForm : Form
                 {
                     this.ackPending = true;
                     this.ShowBusyOverlay(true, StringTable.Get(218850715), true);
-                    this.statusLabel2.Text = StringTable.Get(218849696);
+                    this.statusLabel.Text = StringTable.Get(218849696);
                     this.StartListening();
                     this.cancelRequested = false;
                     this.stopEvent.Reset();

@@ -49,9 +49,9 @@ public sealed partial class MainForm : Form
 
             Cursor = Cursors.WaitCursor;
 
-            iconImageFive.Image = ResourceBitmaps.Bitmap16();
-            iconImageSeven.Image = ResourceBitmaps.Bitmap15();
-            busyPicture.Image = ResourceBitmaps.Bitmap15();
+            runSelectedIcon.Image = ResourceBitmaps.Bitmap16();
+            rangeIcon.Image = ResourceBitmaps.Bitmap15();
+            verifyRangeIcon.Image = ResourceBitmaps.Bitmap15();
 
             cz = CollectCheckedRows(ref bools);
             progressBar.Value = 0;
@@ -60,7 +60,7 @@ public sealed partial class MainForm : Form
             // RunRows, which receives the bar.
             progressBar.Maximum = 2 + cz;
             progressBar.Visible = true;
-            statusLabel2.Text = StringTable.Get(218853191);
+            statusLabel.Text = StringTable.Get(218853191);
 
             // Only checked rows are reset to state 0 with the pass icon and a fresh result text;
             // unchecked rows keep their previous status.
@@ -83,7 +83,7 @@ public sealed partial class MainForm : Form
             // On failure the reload and the grid refresh are skipped and only the status icon
             // changes.
             if (!AppState.RunRows(this, ref progressBar, bools))
-                iconImageFive.Image = ResourceBitmaps.Bitmap07();
+                runSelectedIcon.Image = ResourceBitmaps.Bitmap07();
             else
             {
                 AppState.Reload(ref AppState.Device, AppState.ReloadMode);
@@ -92,7 +92,7 @@ public sealed partial class MainForm : Form
                 UpdateFormWidth(); ClearRowData(); ResetRowFlags(); UpdateRowValues(true);
 
                 progressBar.PerformStep();
-                iconImageFive.Image = ResourceBitmaps.Bitmap14();
+                runSelectedIcon.Image = ResourceBitmaps.Bitmap14();
 
                 MessageBox.Show(this, StringTable.Get(218845378), StringTable.Get(218845451),
                     MessageBoxButtons.OK, MessageBoxIcon.Asterisk);

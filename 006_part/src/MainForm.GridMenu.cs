@@ -428,8 +428,8 @@ public sealed partial class MainForm : Form
             return;
         }
 
-        iconImageThirteen.Image = ResourceBitmaps.Bitmap16();
-        iconImageTwelve.Image = ResourceBitmaps.Bitmap15();
+        factorIcon.Image = ResourceBitmaps.Bitmap16();
+        verifyTripleIcon.Image = ResourceBitmaps.Bitmap15();
         dataGrid.ClearSelection();
         SetControlsEnabled(false);
         this.Cursor = Cursors.WaitCursor;
@@ -473,12 +473,12 @@ public sealed partial class MainForm : Form
 
         if (hasZeroTarget)
         {
-            iconImageThirteen.Image = ResourceBitmaps.Bitmap07();
+            factorIcon.Image = ResourceBitmaps.Bitmap07();
             MessageBox.Show(this, StringTable.Get(218844076) + Environment.NewLine + StringTable.Get(218844056), StringTable.Get(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
         }
         else
         {
-            statusLabel2.Text = StringTable.Get(218849368);
+            statusLabel.Text = StringTable.Get(218849368);
             for (int r = 0; r < AppState.ChannelCount; r++)
             {
                 if (!isSelectedRows[r])
@@ -508,7 +508,7 @@ public sealed partial class MainForm : Form
 
             if (!AppState.ApplyFactors(this, ref progressBar, isSelectedRows))
             {
-                iconImageThirteen.Image = ResourceBitmaps.Bitmap07();
+                factorIcon.Image = ResourceBitmaps.Bitmap07();
             }
             else
             {
@@ -520,12 +520,12 @@ public sealed partial class MainForm : Form
                 {
                     if (MessageBox.Show(this, StringTable.Get(218849435), StringTable.Get(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
                     {
-                        iconImageThirteen.Image = ResourceBitmaps.Bitmap07();
+                        factorIcon.Image = ResourceBitmaps.Bitmap07();
                         aborted = true;
                     }
                     else
                     {
-                        statusLabel2.Text = StringTable.Get(218855620);
+                        statusLabel.Text = StringTable.Get(218855620);
                         ShowBusyOverlay(true, StringTable.Get(218855620), false);
                         // This pause blocks the UI thread for two seconds before RunStep.
                         Thread.Sleep(2000);
@@ -536,7 +536,7 @@ public sealed partial class MainForm : Form
                 {
                     ackPending = true;
                     ShowBusyOverlay(true, StringTable.Get(218850715), true);
-                    statusLabel2.Text = StringTable.Get(218849696);
+                    statusLabel.Text = StringTable.Get(218849696);
                     StartListening();
                     cancelRequested = false;
                     // The event is cleared before waiting, so a signal left over from an earlier
@@ -550,7 +550,7 @@ public sealed partial class MainForm : Form
 
                     if (cancelRequested)
                     {
-                        iconImageThirteen.Image = ResourceBitmaps.Bitmap07();
+                        factorIcon.Image = ResourceBitmaps.Bitmap07();
                         aborted = true;
                     }
                     else
@@ -566,15 +566,15 @@ public sealed partial class MainForm : Form
                     {
                         RefreshRowStates();
                         ShowActionWarning(status);
-                        iconImageThirteen.Image = ResourceBitmaps.Bitmap07();
+                        factorIcon.Image = ResourceBitmaps.Bitmap07();
                     }
                     else if (ShowRangeWarning(AppState.ExtendedMode, true) == DialogResult.No)
                     {
-                        iconImageThirteen.Image = ResourceBitmaps.Bitmap07();
+                        factorIcon.Image = ResourceBitmaps.Bitmap07();
                     }
                     else
                     {
-                        statusLabel2.Text = StringTable.Get(218844202);
+                        statusLabel.Text = StringTable.Get(218844202);
                         ShowBusyOverlay(true, StringTable.Get(218850266), false);
 
                         for (int r = 0; r < AppState.ChannelCount; r++)
@@ -623,7 +623,7 @@ public sealed partial class MainForm : Form
 
                         if (!AppState.ApplyFactors(this, ref progressBar, isSelectedRows))
                         {
-                            iconImageThirteen.Image = ResourceBitmaps.Bitmap07();
+                            factorIcon.Image = ResourceBitmaps.Bitmap07();
                         }
                         else
                         {
@@ -634,7 +634,7 @@ public sealed partial class MainForm : Form
                             // Clearing hasUnwrittenChanges here is what lets the form close without the
                             // unsaved-work question after a completed calculation.
                             hasUnwrittenChanges = false;
-                            iconImageThirteen.Image = ResourceBitmaps.Bitmap14();
+                            factorIcon.Image = ResourceBitmaps.Bitmap14();
                             ShowBusyOverlay(false, string.Empty, false);
                             MessageBox.Show(this, StringTable.Get(218850996), StringTable.Get(218848179), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         }
@@ -680,8 +680,8 @@ public sealed partial class MainForm : Form
             SetControlsEnabled(false);
             this.Cursor = Cursors.WaitCursor;
             exportIcon.Image = ResourceBitmaps.Bitmap16();
-            iconImageThirteen.Image = ResourceBitmaps.Bitmap15();
-            iconImageTwelve.Image = ResourceBitmaps.Bitmap15();
+            factorIcon.Image = ResourceBitmaps.Bitmap15();
+            verifyTripleIcon.Image = ResourceBitmaps.Bitmap15();
 
             int count = CollectCheckedRows(ref isSelectedRows);
             progressBar.Value = 0;

@@ -475,10 +475,10 @@ public sealed partial class MainForm : Form {
 
             // The status text depends on whether the stop event is signalled after StopListening.
             if (stopEvent.WaitOne(0)) {
-                statusLabel2.Text = StringTable.Get(218855994);
+                statusLabel.Text = StringTable.Get(218855994);
                 ShowBusyOverlay(true, StringTable.Get(218855994), false);
             } else {
-                statusLabel2.Text = StringTable.Get(218855620);
+                statusLabel.Text = StringTable.Get(218855620);
                 ShowBusyOverlay(true, StringTable.Get(218855620), false);
             }
 
@@ -494,7 +494,7 @@ public sealed partial class MainForm : Form {
                 ShowBusyOverlay(false, string.Empty, false);
 
                 if (ShowRangeWarning(AppState.ExtendedMode, false) != DialogResult.Cancel) {
-                    statusLabel2.Text = StringTable.Get(218855939);
+                    statusLabel.Text = StringTable.Get(218855939);
                 }
             }
         }
@@ -608,7 +608,7 @@ public sealed partial class MainForm : Form {
         }
 
         if (enabled) {
-            statusLabel2.Text = StringTable.Get(218855939);
+            statusLabel.Text = StringTable.Get(218855939);
         }
     }
 
@@ -644,7 +644,7 @@ public sealed partial class MainForm : Form {
         progressBar.Step = 1;
         progressBar.Maximum = 1 + count;
         progressBar.Visible = true;
-        statusLabel2.Text = StringTable.Get(218856208);
+        statusLabel.Text = StringTable.Get(218856208);
 
         // Selected rows are reset to a trim of 100 in both the grid and Channels before writing. A
         // trim of 100 is what earns the pass icon here and in Confirm and Apply.
@@ -735,7 +735,7 @@ public sealed partial class MainForm : Form {
         progressBar.Step = 1;
         progressBar.Maximum = 1 + count;
         progressBar.Visible = true;
-        statusLabel2.Text = StringTable.Get(218856355);
+        statusLabel.Text = StringTable.Get(218856355);
 
         // The grid is updated only when ReadTrims reports success. The closing message is shown
         // either way.
@@ -813,7 +813,7 @@ public sealed partial class MainForm : Form {
                 StopListening();
             }
 
-            statusLabel2.Text = StringTable.Get(218856454);
+            statusLabel.Text = StringTable.Get(218856454);
 
             for (row = 0; row < AppState.ChannelCount; row++) {
                 if (selected[row]) {

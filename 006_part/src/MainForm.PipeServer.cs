@@ -473,13 +473,13 @@ public sealed partial class MainForm : Form {
         // The cache option is offered only outside boot mode. Listening starts on load only when
         // AppState.AutoListen is set.
         if (AppState.nb && !bootMode) {
-            cacheCheckBox.Enabled = true;
+            continuousCheckBox.Enabled = true;
             if (AppState.AutoListen) {
                 StartListening();
-                cacheCheckBox.Checked = true;
+                continuousCheckBox.Checked = true;
             }
         } else
-            cacheCheckBox.Enabled = false;
+            continuousCheckBox.Enabled = false;
         AppState.CurrentProcessMode = AppState.ProcessMode.CANCEL_CHECK;
     }
 
@@ -590,7 +590,7 @@ public sealed partial class MainForm : Form {
         // sets the flag.
         if (sourceCombo.SelectedIndex > 0)
             matchesOption = sourceCombo.Items[sourceCombo.SelectedIndex].ToString().Contains(StringTable.ahu(218855624));
-        statusLabel2.Text = StringTable.ahu(218855620);
+        statusLabel.Text = StringTable.ahu(218855620);
         // If the stop event is already set, the step reports success without calling AppState.oa.
         // The cancel mode then depends on AppState.nd: 0 selects the USB COM variant.
         if (stopEvent.WaitOne(5)) {
@@ -652,7 +652,7 @@ public sealed partial class MainForm : Form {
         }
         if (AppState.mz)
             steps.Add(AppState.ActionStep.CMD_GFH_PACK_SIGN);
-        statusLabel2.Text = StringTable.ahu(218855723);
+        statusLabel.Text = StringTable.ahu(218855723);
         int i, j;
         // The returned values are 1-based row numbers. For example, row number 1 maps to
         // flaggedRows[0] and records[0].

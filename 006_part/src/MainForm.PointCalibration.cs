@@ -77,7 +77,7 @@ public sealed partial class MainForm : Form
                 // on every exit from the try block.
                 if (AppState.AutoListen) { StopListening(); }
                 this.ShowBusyOverlay(true, StringTable.Get(218849368), false);
-                this.statusLabel2.Text = StringTable.Get(218849368);
+                this.statusLabel.Text = StringTable.Get(218849368);
                 for (channel = 0; channel < AppState.ChannelCount; channel++)
                 {
                     if (selectedRows[channel])
@@ -93,7 +93,7 @@ public sealed partial class MainForm : Form
                 // Captured before lines below overwrite them, so the restore at the end sends the
                 // operator's own settings back.
                 savedAverage = AppState.AverageCount; savedFilter = AppState.FilterLevel;
-                this.statusLabel2.Text = StringTable.Get(218846476);
+                this.statusLabel.Text = StringTable.Get(218846476);
                 this.ShowBusyOverlay(true, StringTable.Get(218846476), false);
                 // A failure here or on the filter command skips everything nested below without
                 // returning. Control falls through to the finally block, and the stored values are
@@ -108,7 +108,7 @@ public sealed partial class MainForm : Form
                     {
                         AppState.FilterLevel = 1;
                         this.progressBar.PerformStep();
-                        this.statusLabel2.Text = StringTable.Get(218846702);
+                        this.statusLabel.Text = StringTable.Get(218846702);
                         this.ShowBusyOverlay(true, StringTable.Get(218846702), false);
                         // The progress bar moves once after this loop, not once per channel, which
                         // matches the 5 fixed steps counted above.
@@ -134,7 +134,7 @@ public sealed partial class MainForm : Form
                                 // zeroed on its own with its number appended. Both get 15 seconds.
                                 if (selectedCount == AppState.ChannelCount)
                                 {
-                                    this.statusLabel2.Text = StringTable.Get(218847007);
+                                    this.statusLabel.Text = StringTable.Get(218847007);
                                     this.ShowBusyOverlay(true, StringTable.Get(218847072), false);
                                     if (!AppState.SendCommand(ref AppState.Device, StringTable.Get(218830836), ref response, 15000)) { _ = MessageBox.Show(this, StringTable.Get(218847049), StringTable.Get(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation); return; }
                                     this.progressBar.PerformStep();
@@ -147,7 +147,7 @@ public sealed partial class MainForm : Form
                                     {
                                         if (selectedRows[channel - 1])
                                         {
-                                            this.statusLabel2.Text = StringTable.Get(218847139) + channel.ToString() + StringTable.Get(218830810);
+                                            this.statusLabel.Text = StringTable.Get(218847139) + channel.ToString() + StringTable.Get(218830810);
                                             this.ShowBusyOverlay(true, StringTable.Get(218847106) + channel.ToString() + StringTable.Get(218830810), false);
                                             if (!AppState.SendCommand(ref AppState.Device, StringTable.Get(218830836) + channel.ToString(StringTable.Get(218837633)), ref response, 15000)) { _ = MessageBox.Show(this, StringTable.Get(218847201) + channel.ToString(StringTable.Get(218837633)), StringTable.Get(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation); return; }
                                             this.progressBar.PerformStep();
@@ -179,7 +179,7 @@ public sealed partial class MainForm : Form
                                     if (!AppState.AutoListen)
                                     {
                                         this.ShowBusyOverlay(true, StringTable.Get(218847469) + pointNames[pointIndex] + StringTable.Get(218830810), false);
-                                        this.statusLabel2.Text = StringTable.Get(218847469) + pointNames[pointIndex] + StringTable.Get(218830810);
+                                        this.statusLabel.Text = StringTable.Get(218847469) + pointNames[pointIndex] + StringTable.Get(218830810);
                                         // Waits 2 seconds before the read. The read timeout scales
                                         // with averaging and filter; with 5 and 1 set above it is
                                         // 25 seconds.
@@ -191,7 +191,7 @@ public sealed partial class MainForm : Form
                                     {
                                         this.ackPending = true;
                                         this.ShowBusyOverlay(true, StringTable.Get(218847451) + pointNames[pointIndex] + StringTable.Get(218847520), true);
-                                        this.statusLabel2.Text = StringTable.Get(218849696);
+                                        this.statusLabel.Text = StringTable.Get(218849696);
                                         // Pumps messages every 5 ms so the listener and the cancel
                                         // action can run on this thread. The loop ends when
                                         // stopEvent is set or cancel is requested. Resetting the
@@ -226,12 +226,12 @@ public sealed partial class MainForm : Form
                                             // Each stored response must hold at least three
                                             // space-separated fields. Fields 0, 1 and 2 are sent
                                             // with three different command parts.
-                                            string[] parts = readings[(AppState.ChannelCount * point) + channel - 1].Split(' '); this.statusLabel2.Text = StringTable.Get(218847667) + pointNames[point] + StringTable.Get(218830810);
+                                            string[] parts = readings[(AppState.ChannelCount * point) + channel - 1].Split(' '); this.statusLabel.Text = StringTable.Get(218847667) + pointNames[point] + StringTable.Get(218830810);
                                             if (!AppState.SendCommand(ref AppState.Device, StringTable.Get(218847638) + pointNames[point] + StringTable.Get(218847724) + channel.ToString(StringTable.Get(218837633)) + parts[0], ref response, 5000 * AppState.AverageCount * AppState.FilterLevel)) { _ = MessageBox.Show(this, StringTable.Get(218847474) + pointNames[point], StringTable.Get(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation); return; }
                                             if (!AppState.SendCommand(ref AppState.Device, StringTable.Get(218847638) + pointNames[point] + StringTable.Get(218847716) + channel.ToString(StringTable.Get(218837633)) + parts[1], ref response, 5000 * AppState.AverageCount * AppState.FilterLevel)) { _ = MessageBox.Show(this, StringTable.Get(218847474) + pointNames[point], StringTable.Get(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation); return; }
                                             if (!AppState.SendCommand(ref AppState.Device, StringTable.Get(218847638) + pointNames[point] + StringTable.Get(218838390) + channel.ToString(StringTable.Get(218837633)) + parts[2], ref response, 5000 * AppState.AverageCount * AppState.FilterLevel)) { _ = MessageBox.Show(this, StringTable.Get(218847474) + pointNames[point], StringTable.Get(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation); return; }
                                             this.progressBar.PerformStep();
-                                            this.statusLabel2.Text = StringTable.Get(218847740) + channel.ToString() + StringTable.Get(218830810);
+                                            this.statusLabel.Text = StringTable.Get(218847740) + channel.ToString() + StringTable.Get(218830810);
                                             var value = 0.0;
                                             // A cell that fails to parse sends 0. Parsing uses the
                                             // current culture.
@@ -251,7 +251,7 @@ public sealed partial class MainForm : Form
                                             if (!AppState.SendCommand(ref AppState.Device, command, ref response, 10000)) { _ = MessageBox.Show(this, StringTable.Get(218847839) + pointNames[point] + StringTable.Get(218847772) + channel.ToString(StringTable.Get(218837633)), StringTable.Get(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation); return; }
                                             this.progressBar.PerformStep();
                                         }
-                                        this.statusLabel2.Text = StringTable.Get(218847875) + channel.ToString() + StringTable.Get(218830810);
+                                        this.statusLabel.Text = StringTable.Get(218847875) + channel.ToString() + StringTable.Get(218830810);
                                         // Sends the two preparation commands again in the reverse
                                         // order, first without and then with the suffix, each with
                                         // 5 seconds.

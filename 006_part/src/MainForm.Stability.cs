@@ -44,9 +44,9 @@ public sealed partial class MainForm : Form
             MessageBox.Show(this, StringTable.Get(218841381) + Environment.NewLine + StringTable.Get(218841230), StringTable.Get(218841311), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
         }
-        iconPrimary.Image = ResourceBitmaps.Bitmap16();
-        iconProgress.Image = ResourceBitmaps.Bitmap15();
-        firstIconPicture.Image = ResourceBitmaps.Bitmap15();
+        stabilityIcon.Image = ResourceBitmaps.Bitmap16();
+        primaryActionIcon.Image = ResourceBitmaps.Bitmap15();
+        compareIcon.Image = ResourceBitmaps.Bitmap15();
         dataGrid.ClearSelection();
         SetControlsEnabled(false);
         this.Cursor = Cursors.WaitCursor;
@@ -67,7 +67,7 @@ public sealed partial class MainForm : Form
 
             if (result == DialogResult.Cancel)
             {
-                iconPrimary.Image = ResourceBitmaps.Bitmap07();
+                stabilityIcon.Image = ResourceBitmaps.Bitmap07();
                 return;
             }
 
@@ -85,7 +85,7 @@ public sealed partial class MainForm : Form
                 result = MessageBox.Show(this, StringTable.Get(218847451) + sensors[sensor] + StringTable.Get(218841860) + Environment.NewLine + StringTable.Get(218841876) + sensorList, sensors[sensor] + StringTable.Get(218841924) + Environment.NewLine + StringTable.Get(218841936), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk);
                 if (result == DialogResult.Cancel)
                 {
-                    iconPrimary.Image = ResourceBitmaps.Bitmap07();
+                    stabilityIcon.Image = ResourceBitmaps.Bitmap07();
                     return;
                 }
                 // Blocks the UI thread for two seconds after the sensor prompt, and the window
@@ -113,24 +113,24 @@ public sealed partial class MainForm : Form
                 // Four rounds per sensor. The min and max over these rounds feed the checks below.
                 for (int round = 0; round < 4; round++)
                 {
-                    statusLabel2.Text = sensors[sensor] + StringTable.Get(218871649) + (round + 1).ToString() + StringTable.Get(218849633) + 4.ToString() + StringTable.Get(218838398);
+                    statusLabel.Text = sensors[sensor] + StringTable.Get(218871649) + (round + 1).ToString() + StringTable.Get(218849633) + 4.ToString() + StringTable.Get(218838398);
                     AppState.CurrentProcessMode = AppState.ProcessMode.Normal;
                     ResetRowFlags();
                     if (!AppState.AutoListen)
                     {
                         string prompt = StringTable.Get(218871667) + sensors[sensor] + StringTable.Get(218838376) + (round + 1).ToString() + StringTable.Get(218837219) + 4.ToString() + StringTable.Get(218849660);
                         ShowBusyOverlay(true, prompt, false);
-                        statusLabel2.Text = prompt;
+                        statusLabel.Text = prompt;
                         status = RunStep(ref progressBar);
                     }
                     else
                     {
                         // Marks the next terminator as the answer to this round. The data handler
                         // then only sets stopEvent and does not start a calculation through
-                        // connectButton.
+                        // measureButton.
                         ackPending = true;
                         ShowBusyOverlay(true, StringTable.Get(218849611) + (round + 1).ToString() + StringTable.Get(218837219) + 4.ToString() + StringTable.Get(218849660), true);
-                        statusLabel2.Text = StringTable.Get(218849696);
+                        statusLabel.Text = StringTable.Get(218849696);
 
                         StartListening();
 
@@ -147,7 +147,7 @@ public sealed partial class MainForm : Form
                         }
                         if (cancelRequested)
                         {
-                            iconPrimary.Image = ResourceBitmaps.Bitmap07();
+                            stabilityIcon.Image = ResourceBitmaps.Bitmap07();
                             return;
                         }
                         ShowBusyOverlay(false, string.Empty, false);
@@ -161,7 +161,7 @@ public sealed partial class MainForm : Form
                     {
                         RefreshRowStates();
                         ShowActionWarning(status);
-                        iconPrimary.Image = ResourceBitmaps.Bitmap07();
+                        stabilityIcon.Image = ResourceBitmaps.Bitmap07();
                         return;
                     }
 
@@ -232,7 +232,7 @@ public sealed partial class MainForm : Form
                         DialogResult rangeResult = ShowRangeWarning(AppState.ExtendedMode, true);
                         if (rangeResult == DialogResult.No)
                         {
-                            iconPrimary.Image = ResourceBitmaps.Bitmap07();
+                            stabilityIcon.Image = ResourceBitmaps.Bitmap07();
                             return;
                         }
                         if (rangeResult == DialogResult.Yes)
@@ -261,7 +261,7 @@ public sealed partial class MainForm : Form
                             // Cancel stops the whole run, and the highlight stays in the grid.
                             if (MessageBox.Show(this, text, StringTable.Get(218871802), MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) == DialogResult.Cancel)
                             {
-                                iconPrimary.Image = ResourceBitmaps.Bitmap07();
+                                stabilityIcon.Image = ResourceBitmaps.Bitmap07();
                                 return;
                             }
                         }
@@ -274,7 +274,7 @@ public sealed partial class MainForm : Form
                                 : StringTable.Get(218871945) + Environment.NewLine + StringTable.Get(218871691) + Environment.NewLine + StringTable.Get(218871822);
                             if (MessageBox.Show(this, text, StringTable.Get(218871802), MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) == DialogResult.Cancel)
                             {
-                                iconPrimary.Image = ResourceBitmaps.Bitmap07();
+                                stabilityIcon.Image = ResourceBitmaps.Bitmap07();
                                 return;
                             }
                         }
@@ -286,7 +286,7 @@ public sealed partial class MainForm : Form
                             dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.ReadingA]].Style.BackColor = highlightColor;
                             if (MessageBox.Show(this, StringTable.Get(218872054) + Environment.NewLine + StringTable.Get(218872120), StringTable.Get(218872161), MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) == DialogResult.Cancel)
                             {
-                                iconPrimary.Image = ResourceBitmaps.Bitmap07();
+                                stabilityIcon.Image = ResourceBitmaps.Bitmap07();
                                 return;
                             }
                         }
@@ -295,7 +295,7 @@ public sealed partial class MainForm : Form
                             dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.ReadingB]].Style.BackColor = highlightColor;
                             if (MessageBox.Show(this, StringTable.Get(218872141) + Environment.NewLine + StringTable.Get(218872120), StringTable.Get(218872247), MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) == DialogResult.Cancel)
                             {
-                                iconPrimary.Image = ResourceBitmaps.Bitmap07();
+                                stabilityIcon.Image = ResourceBitmaps.Bitmap07();
                                 return;
                             }
                         }
@@ -308,7 +308,7 @@ public sealed partial class MainForm : Form
                             dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.Amplitude]].Style.BackColor = highlightColor;
                             if (MessageBox.Show(this, StringTable.Get(218872211) + Environment.NewLine + StringTable.Get(218872120), StringTable.Get(218872283), MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) == DialogResult.Cancel)
                             {
-                                iconPrimary.Image = ResourceBitmaps.Bitmap07();
+                                stabilityIcon.Image = ResourceBitmaps.Bitmap07();
                                 return;
                             }
                         }
@@ -320,7 +320,7 @@ public sealed partial class MainForm : Form
                             dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.Signal]].Style.BackColor = highlightColor;
                             if (MessageBox.Show(this, StringTable.Get(218872383) + (row + 1).ToString() + StringTable.Get(218872349) + Environment.NewLine + StringTable.Get(218872120), StringTable.Get(218872283), MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) == DialogResult.Cancel)
                             {
-                                iconPrimary.Image = ResourceBitmaps.Bitmap07();
+                                stabilityIcon.Image = ResourceBitmaps.Bitmap07();
                                 return;
                             }
                         }
@@ -330,18 +330,18 @@ public sealed partial class MainForm : Form
             }
             if (MessageBox.Show(this, StringTable.Get(218842099), StringTable.Get(218842159), MessageBoxButtons.OK, MessageBoxIcon.Exclamation) == DialogResult.Cancel)
             {
-                iconPrimary.Image = ResourceBitmaps.Bitmap07();
+                stabilityIcon.Image = ResourceBitmaps.Bitmap07();
             }
             else
             {
                 if (!allInRange)
                 {
-                    iconPrimary.Image = ResourceBitmaps.Bitmap07();
+                    stabilityIcon.Image = ResourceBitmaps.Bitmap07();
                     MessageBox.Show(this, StringTable.Get(218872432) + Environment.NewLine + StringTable.Get(218872459), StringTable.Get(218872468), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
                 else
                 {
-                    iconPrimary.Image = ResourceBitmaps.Bitmap14();
+                    stabilityIcon.Image = ResourceBitmaps.Bitmap14();
                     MessageBox.Show(this, StringTable.Get(218872548), StringTable.Get(218848179), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
                 stabilityChecked = true;
@@ -396,7 +396,7 @@ public sealed partial class MainForm : Form
     private void OnSerialModeChanged(object sender, EventArgs e)
     {
         // Only a real difference between the checkbox and the current mode talks to the device.
-        if (cacheCheckBox.Checked == AppState.AutoListen)
+        if (continuousCheckBox.Checked == AppState.AutoListen)
         {
             return;
         }
@@ -437,7 +437,7 @@ public sealed partial class MainForm : Form
             channel = sourceCombo.SelectedIndex == 0 ? StringTable.Get(218873057) : sourceCombo.SelectedIndex.ToString(StringTable.Get(218837633));
         }
 
-        if (cacheCheckBox.Checked)
+        if (continuousCheckBox.Checked)
         {
             AppState.Device.Write(StringTable.Get(218873086) + channel);
         }
@@ -467,7 +467,7 @@ public sealed partial class MainForm : Form
         }
         // The mode changes only after a successful, non-empty reply. On the early returns above,
         // it stays as it was.
-        AppState.AutoListen = cacheCheckBox.Checked;
+        AppState.AutoListen = continuousCheckBox.Checked;
         if (AppState.AutoListen)
         {
             if (AppState.IsStandalone)
@@ -515,17 +515,17 @@ public sealed partial class MainForm : Form
         // and earlier complete replies in the same buffer are dropped with it.
         receiveBuffer = receiveBuffer.Substring(end + 2 + AppState.Terminator.Length);
         stopEvent.Set();
-        // Outside a measurement wait, a complete reply starts a calculation as if connectButton
+        // Outside a measurement wait, a complete reply starts a calculation as if measureButton
         // were clicked.
         if (!ackPending)
         {
-            if (connectButton.InvokeRequired)
+            if (measureButton.InvokeRequired)
             {
                 Invoke(new InvokeHandler(OnMeasureClick), sender, new EventArgs());
             }
             else
             {
-                connectButton.PerformClick();
+                measureButton.PerformClick();
             }
         }
         // Cleared after every terminator, so only the first reply after a round prompt counts as
@@ -582,11 +582,11 @@ public sealed partial class MainForm : Form
             busyPanel.BringToFront();
             busyPanel.Visible = true;
             // The Stop button is shown only for the continuous-mode wait.
-            cancelButton2.Visible = showStop;
+            busyStopButton.Visible = showStop;
             if (showStop)
             {
-                cancelButton2.BringToFront();
-                cancelButton2.Refresh();
+                busyStopButton.BringToFront();
+                busyStopButton.Refresh();
             }
             busyLabel.Text = message;
             busyLabel.Refresh();

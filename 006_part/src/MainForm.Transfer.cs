@@ -44,8 +44,8 @@ public sealed partial class MainForm : Form
         this.dataGrid.Columns[this.columnIndexes[ColumnKey.Data_CalibrationManualReadingsFileName]].Visible = false;
         this.dataGrid.Columns[this.columnIndexes[ColumnKey.Data_CalibrationAutoReadingsFileName]].Visible = false;
         this.dataGrid.Columns[this.columnIndexes[ColumnKey.Data_BackupAutoFileName]].Visible = false;
-        this.iconProgress.Image = ResourceBitmaps.Bitmap16();
-        this.firstIconPicture.Image = ResourceBitmaps.Bitmap15();
+        this.primaryActionIcon.Image = ResourceBitmaps.Bitmap16();
+        this.compareIcon.Image = ResourceBitmaps.Bitmap15();
         this.dataGrid.ClearSelection();
         // Controls stay disabled for the whole transfer. The lines after it enable them again
         // whether it succeeded or failed.
@@ -72,7 +72,7 @@ public sealed partial class MainForm : Form
         // A failure only swaps the icon; the cleanup below runs in both cases.
         if (!this.TransferSelectedRows(flagArray))
         {
-            this.iconProgress.Image = ResourceBitmaps.Bitmap07();
+            this.primaryActionIcon.Image = ResourceBitmaps.Bitmap07();
         }
         // In this mode listening is stopped after each channel's measurement, so it is started
         // again here.
@@ -156,7 +156,7 @@ public sealed partial class MainForm : Form
         {
             if (flagArray[index])
             {
-                this.statusLabel2.Text = StringTable.DecodeConstString(218848577) + (index + 1).ToString();
+                this.statusLabel.Text = StringTable.DecodeConstString(218848577) + (index + 1).ToString();
                 if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218835691) + (index + 1).ToString(StringTable.DecodeConstString(218837633)), ref str, 3000))
                 {
                     MessageBox.Show(this, StringTable.DecodeConstString(218848699), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -166,7 +166,7 @@ public sealed partial class MainForm : Form
             }
             index++;
         }
-        this.statusLabel2.Text = StringTable.DecodeConstString(218848668);
+        this.statusLabel.Text = StringTable.DecodeConstString(218848668);
         index = 0;
         // This second command per row adds no step per row; the progress bar advances once for the
         // whole loop, after it.
@@ -201,7 +201,7 @@ public sealed partial class MainForm : Form
                 Process.Start(Path.GetFullPath(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), StringTable.DecodeConstString(218847306))), StringTable.DecodeConstString(218847314) + textArray14[channel]);
                 Thread.Sleep(400);
             }
-            this.statusLabel2.Text = StringTable.DecodeConstString(218847469) + strArray2[channel] + StringTable.DecodeConstString(218830810);
+            this.statusLabel.Text = StringTable.DecodeConstString(218847469) + strArray2[channel] + StringTable.DecodeConstString(218830810);
             if (!AppState.skipColorimeter)
             {
                 // When the output box is checked the user is not asked. Only the unchecked path
@@ -210,7 +210,7 @@ public sealed partial class MainForm : Form
                 {
                     return false;
                 }
-                this.statusLabel2.Text = StringTable.DecodeConstString(218855620);
+                this.statusLabel.Text = StringTable.DecodeConstString(218855620);
                 this.ShowBusyOverlay(true, StringTable.DecodeConstString(218855620), false);
                 continueWithColorimeter = this.RunStep(ref this.progressBar);
             }
@@ -218,7 +218,7 @@ public sealed partial class MainForm : Form
             {
                 this.ackPending = true;
                 this.ShowBusyOverlay(true, StringTable.DecodeConstString(218847419) + strArray2[channel] + StringTable.DecodeConstString(218848707), true);
-                this.statusLabel2.Text = StringTable.DecodeConstString(218849696);
+                this.statusLabel.Text = StringTable.DecodeConstString(218849696);
                 this.StartListening();
                 this.cancelRequested = false;
                 this.stopEvent.Reset();
@@ -319,7 +319,7 @@ public sealed partial class MainForm : Form
                     // fields 0, 1 and 2 feed the three commands below. A double space gives an
                     // empty field, which is sent as it is.
                     strArray = strArray4[(AppState.ChannelCount * num24) + (index - 1)].Split(new char[] { ' ' });
-                    this.statusLabel2.Text = StringTable.DecodeConstString(218847667) + strArray2[num24] + StringTable.DecodeConstString(218830810);
+                    this.statusLabel.Text = StringTable.DecodeConstString(218847667) + strArray2[num24] + StringTable.DecodeConstString(218830810);
                     if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218849125) + strArray2[num24] + StringTable.DecodeConstString(218847724) + index.ToString(StringTable.DecodeConstString(218837633)) + strArray[0], ref str, 5000))
                     {
                         MessageBox.Show(this, StringTable.DecodeConstString(218849139) + strArray2[num24] + StringTable.DecodeConstString(218849108), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -346,7 +346,7 @@ public sealed partial class MainForm : Form
                 int index3 = 0;
                 while (index3 < strArray2.Length)
                 {
-                    this.statusLabel2.Text = StringTable.DecodeConstString(218847740) + index.ToString() + StringTable.DecodeConstString(218830810);
+                    this.statusLabel.Text = StringTable.DecodeConstString(218847740) + index.ToString() + StringTable.DecodeConstString(218830810);
                     double result = 0d;
                     // If the cell text does not parse, result stays 0 and 0 is sent. Every comma
                     // is replaced by a dot, so a decimal comma from the current culture reaches
@@ -380,7 +380,7 @@ public sealed partial class MainForm : Form
                     this.progressBar.PerformStep();
                     index3++;
                 }
-                this.statusLabel2.Text = StringTable.DecodeConstString(218849273) + index.ToString() + StringTable.DecodeConstString(218830810);
+                this.statusLabel.Text = StringTable.DecodeConstString(218849273) + index.ToString() + StringTable.DecodeConstString(218830810);
                 if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218849238) + index.ToString(StringTable.DecodeConstString(218837633)), ref str, 5000))
                 {
                     MessageBox.Show(this, StringTable.DecodeConstString(218841120) + index.ToString(StringTable.DecodeConstString(218837633)), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -403,7 +403,7 @@ public sealed partial class MainForm : Form
         // The log and these flags are set only once every checked row has been written.
         this.isCompleted = true;
         this.hasUnwrittenChanges = false;
-        this.iconProgress.Image = ResourceBitmaps.Bitmap14();
+        this.primaryActionIcon.Image = ResourceBitmaps.Bitmap14();
         MessageBox.Show(this, StringTable.DecodeConstString(218848066), StringTable.DecodeConstString(218848179), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         return true;
     }

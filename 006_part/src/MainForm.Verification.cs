@@ -29,7 +29,7 @@ public sealed partial class MainForm : Form
 		}
 		try
 		{
-			this.iconImageTwelve.Image = ResourceBitmaps.Bitmap16();
+			this.verifyTripleIcon.Image = ResourceBitmaps.Bitmap16();
 			this.dataGrid.ClearSelection();
 			this.SetControlsEnabled(false);
 			this.Cursor = Cursors.WaitCursor;
@@ -49,7 +49,7 @@ public sealed partial class MainForm : Form
 					// divisor in the relative deviation.
 					if (Convert.ToDouble(this.dataGrid.Rows[index].Cells[this.columnIndexes[AppState.ColumnKey.ValueA]].Value) == 0.0 || Convert.ToDouble(this.dataGrid.Rows[index].Cells[this.columnIndexes[AppState.ColumnKey.ValueB]].Value) == 0.0 || Convert.ToDouble(this.dataGrid.Rows[index].Cells[this.columnIndexes[AppState.ColumnKey.ValueC]].Value) == 0.0)
 					{
-						this.iconImageTwelve.Image = ResourceBitmaps.Bitmap07();
+						this.verifyTripleIcon.Image = ResourceBitmaps.Bitmap07();
 						MessageBox.Show(this, StringTable.Get(218844076) + Environment.NewLine + StringTable.Get(218844056), StringTable.Get(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 						return;
 					}
@@ -61,10 +61,10 @@ public sealed partial class MainForm : Form
 			{
 				if (MessageBox.Show(this, StringTable.Get(218849435), StringTable.Get(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
 				{
-					this.iconImageTwelve.Image = ResourceBitmaps.Bitmap07();
+					this.verifyTripleIcon.Image = ResourceBitmaps.Bitmap07();
 					return;
 				}
-				this.statusLabel2.Text = StringTable.Get(218855620);
+				this.statusLabel.Text = StringTable.Get(218855620);
 				this.ShowBusyOverlay(true, StringTable.Get(218855620), false);
 				status = this.RunStep(ref this.progressBar);
 			}
@@ -72,7 +72,7 @@ public sealed partial class MainForm : Form
 			{
 				this.ackPending = true;
 				this.ShowBusyOverlay(true, StringTable.Get(218850715), true);
-				this.statusLabel2.Text = StringTable.Get(218849696);
+				this.statusLabel.Text = StringTable.Get(218849696);
 				this.StartListening();
 				this.cancelRequested = false;
 				// Clears any earlier signal, so the wait below does not end at once on a stale
@@ -86,7 +86,7 @@ public sealed partial class MainForm : Form
 				}
 				if (this.cancelRequested)
 				{
-					this.iconImageTwelve.Image = ResourceBitmaps.Bitmap07();
+					this.verifyTripleIcon.Image = ResourceBitmaps.Bitmap07();
 					return;
 				}
 				this.ShowBusyOverlay(false, string.Empty, false);
@@ -96,7 +96,7 @@ public sealed partial class MainForm : Form
 			{
 				this.RefreshRowStates();
 				this.ShowActionWarning(status);
-				this.iconImageTwelve.Image = ResourceBitmaps.Bitmap07();
+				this.verifyTripleIcon.Image = ResourceBitmaps.Bitmap07();
 			}
 			else
 			{
@@ -176,12 +176,12 @@ public sealed partial class MainForm : Form
 				}
 				if (hasDeviation)
 				{
-					this.iconImageTwelve.Image = ResourceBitmaps.Bitmap17();
+					this.verifyTripleIcon.Image = ResourceBitmaps.Bitmap17();
 					MessageBox.Show(this, StringTable.Get(218850756), StringTable.Get(218850834), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				}
 				else
 				{
-					this.iconImageTwelve.Image = ResourceBitmaps.Bitmap14();
+					this.verifyTripleIcon.Image = ResourceBitmaps.Bitmap14();
 					MessageBox.Show(this, StringTable.Get(218866022), StringTable.Get(218848179), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				}
 			}
@@ -222,7 +222,7 @@ public sealed partial class MainForm : Form
 		}
 		try
 		{
-			this.busyPicture.Image = ResourceBitmaps.Bitmap16();
+			this.verifyRangeIcon.Image = ResourceBitmaps.Bitmap16();
 			this.dataGrid.ClearSelection();
 			this.SetControlsEnabled(false);
 			this.Cursor = Cursors.WaitCursor;
@@ -259,7 +259,7 @@ public sealed partial class MainForm : Form
 			}
 			if (outOfRange)
 			{
-				this.busyPicture.Image = ResourceBitmaps.Bitmap07();
+				this.verifyRangeIcon.Image = ResourceBitmaps.Bitmap07();
 				if (AppState.Mode == AppState.RunMode.HighRange)
 				{
 					MessageBox.Show(this, StringTable.Get(218853252) + Environment.NewLine + StringTable.Get(218853336), StringTable.Get(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -276,10 +276,10 @@ public sealed partial class MainForm : Form
 				{
 					if (MessageBox.Show(this, StringTable.Get(218849435), StringTable.Get(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
 					{
-						this.busyPicture.Image = ResourceBitmaps.Bitmap07();
+						this.verifyRangeIcon.Image = ResourceBitmaps.Bitmap07();
 						return;
 					}
-					this.statusLabel2.Text = StringTable.Get(218855620);
+					this.statusLabel.Text = StringTable.Get(218855620);
 					this.ShowBusyOverlay(true, StringTable.Get(218855620), false);
 					status = this.RunStep(ref this.progressBar);
 				}
@@ -287,7 +287,7 @@ public sealed partial class MainForm : Form
 				{
 					this.ackPending = true;
 					this.ShowBusyOverlay(true, StringTable.Get(218850715), true);
-					this.statusLabel2.Text = StringTable.Get(218849696);
+					this.statusLabel.Text = StringTable.Get(218849696);
 					this.StartListening();
 					this.cancelRequested = false;
 					this.stopEvent.Reset();
@@ -297,7 +297,7 @@ public sealed partial class MainForm : Form
 					}
 					if (this.cancelRequested)
 					{
-						this.busyPicture.Image = ResourceBitmaps.Bitmap07();
+						this.verifyRangeIcon.Image = ResourceBitmaps.Bitmap07();
 						return;
 					}
 					this.ShowBusyOverlay(false, string.Empty, false);
@@ -307,7 +307,7 @@ public sealed partial class MainForm : Form
 				{
 					this.RefreshRowStates();
 					this.ShowActionWarning(status);
-					this.busyPicture.Image = ResourceBitmaps.Bitmap07();
+					this.verifyRangeIcon.Image = ResourceBitmaps.Bitmap07();
 				}
 				else
 				{
@@ -344,12 +344,12 @@ public sealed partial class MainForm : Form
 					}
 					if (hasDeviation)
 					{
-						this.busyPicture.Image = ResourceBitmaps.Bitmap17();
+						this.verifyRangeIcon.Image = ResourceBitmaps.Bitmap17();
 						MessageBox.Show(this, StringTable.Get(218850756), StringTable.Get(218850834), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					}
 					else
 					{
-						this.busyPicture.Image = ResourceBitmaps.Bitmap14();
+						this.verifyRangeIcon.Image = ResourceBitmaps.Bitmap14();
 						MessageBox.Show(this, StringTable.Get(218866022), StringTable.Get(218848179), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 					}
 				}
@@ -394,7 +394,7 @@ public sealed partial class MainForm : Form
 			this.dataGrid.ClearSelection();
 			this.SetControlsEnabled(false);
 			this.Cursor = Cursors.WaitCursor;
-			this.iconImageThree.Image = ResourceBitmaps.Bitmap16();
+			this.verifyFactorIcon.Image = ResourceBitmaps.Bitmap16();
 			int count = this.CollectCheckedRows(ref checkedRows);
 			this.progressBar.Value = 0;
 			this.progressBar.Step = 1;
@@ -420,7 +420,7 @@ public sealed partial class MainForm : Form
 			}
 			if (hasZero)
 			{
-				this.iconImageThree.Image = ResourceBitmaps.Bitmap07();
+				this.verifyFactorIcon.Image = ResourceBitmaps.Bitmap07();
 				MessageBox.Show(this, StringTable.Get(218852785) + Environment.NewLine + StringTable.Get(218852855), StringTable.Get(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			}
 			else
@@ -430,10 +430,10 @@ public sealed partial class MainForm : Form
 				{
 					if (MessageBox.Show(this, StringTable.Get(218849435), StringTable.Get(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
 					{
-						this.iconImageThree.Image = ResourceBitmaps.Bitmap07();
+						this.verifyFactorIcon.Image = ResourceBitmaps.Bitmap07();
 						return;
 					}
-					this.statusLabel2.Text = StringTable.Get(218855620);
+					this.statusLabel.Text = StringTable.Get(218855620);
 					this.ShowBusyOverlay(true, StringTable.Get(218855620), false);
 					status = this.RunStep(ref this.progressBar);
 				}
@@ -441,7 +441,7 @@ public sealed partial class MainForm : Form
 				{
 					this.ackPending = true;
 					this.ShowBusyOverlay(true, StringTable.Get(218850715), true);
-					this.statusLabel2.Text = StringTable.Get(218849696);
+					this.statusLabel.Text = StringTable.Get(218849696);
 					this.StartListening();
 					this.cancelRequested = false;
 					this.stopEvent.Reset();
@@ -451,7 +451,7 @@ public sealed partial class MainForm : Form
 					}
 					if (this.cancelRequested)
 					{
-						this.iconImageThree.Image = ResourceBitmaps.Bitmap07();
+						this.verifyFactorIcon.Image = ResourceBitmaps.Bitmap07();
 						return;
 					}
 					this.ShowBusyOverlay(false, string.Empty, false);
@@ -461,7 +461,7 @@ public sealed partial class MainForm : Form
 				{
 					this.RefreshRowStates();
 					this.ShowActionWarning(status);
-					this.iconImageThree.Image = ResourceBitmaps.Bitmap07();
+					this.verifyFactorIcon.Image = ResourceBitmaps.Bitmap07();
 				}
 				else
 				{
@@ -498,12 +498,12 @@ public sealed partial class MainForm : Form
 					}
 					if (hasDeviation)
 					{
-						this.iconImageThree.Image = ResourceBitmaps.Bitmap17();
+						this.verifyFactorIcon.Image = ResourceBitmaps.Bitmap17();
 						MessageBox.Show(this, StringTable.Get(218850756), StringTable.Get(218850834), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					}
 					else
 					{
-						this.iconImageThree.Image = ResourceBitmaps.Bitmap14();
+						this.verifyFactorIcon.Image = ResourceBitmaps.Bitmap14();
 						MessageBox.Show(this, StringTable.Get(218866022), StringTable.Get(218848179), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 					}
 				}
@@ -545,7 +545,7 @@ public sealed partial class MainForm : Form
 		}
 		try
 		{
-			this.iconImageNine.Image = ResourceBitmaps.Bitmap16();
+			this.verifyZeroIcon.Image = ResourceBitmaps.Bitmap16();
 			// This first collection only fills the flags for the zero check. Controls stay enabled
 			// until the check passes.
 			this.CollectCheckedRows(ref checkedRows);
@@ -571,7 +571,7 @@ public sealed partial class MainForm : Form
 			}
 			if (hasZero)
 			{
-				this.iconImageNine.Image = ResourceBitmaps.Bitmap07();
+				this.verifyZeroIcon.Image = ResourceBitmaps.Bitmap07();
 				MessageBox.Show(this, StringTable.Get(218853230) + Environment.NewLine + StringTable.Get(218852855), StringTable.Get(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			}
 			else
@@ -592,10 +592,10 @@ public sealed partial class MainForm : Form
 				{
 					if (MessageBox.Show(this, StringTable.Get(218849435), StringTable.Get(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
 					{
-						this.iconImageNine.Image = ResourceBitmaps.Bitmap07();
+						this.verifyZeroIcon.Image = ResourceBitmaps.Bitmap07();
 						return;
 					}
-					this.statusLabel2.Text = StringTable.Get(218855620);
+					this.statusLabel.Text = StringTable.Get(218855620);
 					this.ShowBusyOverlay(true, StringTable.Get(218855620), false);
 					status = this.RunStep(ref this.progressBar);
 				}
@@ -603,7 +603,7 @@ public sealed partial class MainForm : Form
 				{
 					this.ackPending = true;
 					this.ShowBusyOverlay(true, StringTable.Get(218850715), true);
-					this.statusLabel2.Text = StringTable.Get(218849696);
+					this.statusLabel.Text = StringTable.Get(218849696);
 					this.StartListening();
 					this.cancelRequested = false;
 					this.stopEvent.Reset();
@@ -613,7 +613,7 @@ public sealed partial class MainForm : Form
 					}
 					if (this.cancelRequested)
 					{
-						this.iconImageNine.Image = ResourceBitmaps.Bitmap07();
+						this.verifyZeroIcon.Image = ResourceBitmaps.Bitmap07();
 						return;
 					}
 					this.ShowBusyOverlay(false, string.Empty, false);
@@ -623,7 +623,7 @@ public sealed partial class MainForm : Form
 				{
 					this.RefreshRowStates();
 					this.ShowActionWarning(status);
-					this.iconImageNine.Image = ResourceBitmaps.Bitmap07();
+					this.verifyZeroIcon.Image = ResourceBitmaps.Bitmap07();
 				}
 				else
 				{
@@ -675,12 +675,12 @@ public sealed partial class MainForm : Form
 					}
 					if (hasDeviation)
 					{
-						this.iconImageNine.Image = ResourceBitmaps.Bitmap17();
+						this.verifyZeroIcon.Image = ResourceBitmaps.Bitmap17();
 						MessageBox.Show(this, StringTable.Get(218850756), StringTable.Get(218850834), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					}
 					else
 					{
-						this.iconImageNine.Image = ResourceBitmaps.Bitmap14();
+						this.verifyZeroIcon.Image = ResourceBitmaps.Bitmap14();
 						MessageBox.Show(this, StringTable.Get(218866022), StringTable.Get(218848179), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 					}
 				}
@@ -730,8 +730,8 @@ public sealed partial class MainForm : Form
 	{
 		// The button's location is used in advancedGroup's coordinates. Adding its height opens
 		// the menu just below its bottom edge.
-		Point point = this.closeButton.Location;
-		point.Y += this.closeButton.Height;
+		Point point = this.moreButton.Location;
+		point.Y += this.moreButton.Height;
 		this.contextMenu.Show(this.advancedGroup.PointToScreen(point));
 	}
 

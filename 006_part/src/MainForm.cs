@@ -307,13 +307,13 @@ public sealed partial class MainForm : Form
         if (AppState.TryQueryDevice(ref AppState.Device, StringTable.Get(218834212), ref response, 80))
         {
             reloadMenuItem.Enabled = true;
-            secondaryRightLabel.Text = StringTable.Get(218853729) + AppState.DeviceId.ToString();
-            secondaryRightLabel.Enabled = true;
+            deviceIdLabel.Text = StringTable.Get(218853729) + AppState.DeviceId.ToString();
+            deviceIdLabel.Enabled = true;
         }
         else
         {
-            reloadMenuItem.Enabled = false; secondaryRightLabel.Text = StringTable.Get(218853750);
-            secondaryRightLabel.Enabled = false;
+            reloadMenuItem.Enabled = false; deviceIdLabel.Text = StringTable.Get(218853750);
+            deviceIdLabel.Enabled = false;
         }
         // This hides countCombo regardless of the Enabled value a branch set above. In Detailed,
         // for example, it is enabled at construction but still hidden in ReadOnly mode.

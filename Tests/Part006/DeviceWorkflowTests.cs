@@ -31,7 +31,7 @@ namespace Tests.Part006
         public void ProbeListeningModeAndDeviceValueReachTheInstrument()
         {
             Assert.True(AppState.Device.IsOpen);
-            var listen = Ui.Field<CheckBox>(form, "cacheCheckBox");
+            var listen = Ui.Field<CheckBox>(form, "continuousCheckBox");
             using (var answers = new Answers())
             {
                 listen.Checked = true; // OnSerialModeChanged

@@ -22,7 +22,7 @@ namespace Tests.Part006
                 var menu = Find<MenuStrip>(form, "mainMenu");
                 Assert.Equal(4, menu.Items.Count);
                 Assert.True(Find<GroupBox>(form, "optionsGroup").Visible);
-                Assert.True(Find<Button>(form, "connectButton").Visible);
+                Assert.True(Find<Button>(form, "measureButton").Visible);
                 form.Close();
             }
         }
