@@ -18,7 +18,7 @@ public sealed partial class MainForm : Form
         string skippedRows = string.Empty;
         // One entry per channel, filled by CollectCheckedRows. Grid rows beyond mj are never
         // considered.
-        bool[] on = new bool[AppState.ChannelCount];
+        bool[] selected = new bool[AppState.ChannelCount];
         AppState.RunStatus result = AppState.RunStatus.Ok;
         bool aborted = false;
         // Commit the cell being edited so the value just typed is the one read below.
@@ -43,18 +43,18 @@ public sealed partial class MainForm : Form
         this.dataGrid.ClearSelection();
         this.SetControlsEnabled(false);
         this.Cursor = Cursors.WaitCursor;
-        int num = this.CollectCheckedRows(ref on);
+        int count = this.CollectCheckedRows(ref selected);
         this.progressBar.Value = 0;
         this.progressBar.Step = 1;
         // The progress budget grows by three steps per ticked channel. For example, 4 channels
         // give 6 + 3·4 = 18.
-        this.progressBar.Maximum = 6 + 3 * num;
+        this.progressBar.Maximum = 6 + 3 * count;
         this.progressBar.Visible = true;
         this.ResetRowFlags();
-        bool flag = false;
+        bool hasZero = false;
         for (i = 0; i < AppState.ChannelCount; i++)
         {
-            if (on[i])
+            if (selected[i])
             {
                 double value = 0.0;
                 // TryParse leaves value at 0.0 when the text does not parse, so unparseable
@@ -63,13 +63,13 @@ public sealed partial class MainForm : Form
                 double.TryParse(AppState.NormalizeDecimal(System.Convert.ToString(this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceLevel]].Value)), out value);
                 if (value == 0.0)
                 {
-                    flag = true;
+                    hasZero = true;
                     this.ShadeRow(i, AppState.ColumnKey.ReferenceLevel);
                 }
             }
         }
         // Any shaded reference stops the run before any command is sent.
-        if (flag)
+        if (hasZero)
         {
             this.gainRatioIcon.Image = ResourceBitmaps.Bitmap07();
             MessageBox.Show(this, StringTable.ahu(218852785) + Environment.NewLine + StringTable.ahu(218852855), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -86,7 +86,7 @@ public sealed partial class MainForm : Form
             this.ShowBusyOverlay(true, StringTable.ahu(218849368), false);
             for (i = 0; i < AppState.ChannelCount; i++)
             {
-                if (on[i])
+                if (selected[i])
                 {
                     if (AppState.mi)
                     {
@@ -198,7 +198,7 @@ public sealed partial class MainForm : Form
                         // skipped.
                         for (i = 0; i < AppState.ChannelCount; i++)
                         {
-                            if (on[i])
+                            if (selected[i])
                             {
                                 // A measured value of zero cannot be divided into. That channel is
                                 // left unwritten, and its 1-based number is added to skippedRows
@@ -217,10 +217,10 @@ public sealed partial class MainForm : Form
                                     // records[i].pg. For example, a reference of 10.0 over a
                                     // measured 8.0 gives 1.25. The same cell text passed the
                                     // TryParse check above, and pg is non-zero on this branch.
-                                    double num2 = double.Parse(AppState.NormalizeDecimal(this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceLevel]].Value.ToString())) / this.records[i].pg;
+                                    double ratio = double.Parse(AppState.NormalizeDecimal(this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceLevel]].Value.ToString())) / this.records[i].pg;
                                     // Adds the ratio with a dot as the decimal separator whatever
                                     // the current culture, so "1,25" is sent as "1.25".
-                                    command += num2.ToString(StringTable.ahu(218840946)).Replace(',', '.');
+                                    command += ratio.ToString(StringTable.ahu(218840946)).Replace(',', '.');
                                     if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 300))
                                     {
                                         this.gainRatioIcon.Image = ResourceBitmaps.Bitmap07();
@@ -228,7 +228,7 @@ public sealed partial class MainForm : Form
                                         aborted = true;
                                         break;
                                     }
-                                    AppState.mv[i].om = num2;
+                                    AppState.mv[i].om = ratio;
                                     // Exact comparison: any ratio other than 1.0 shows the fail
                                     // icon, marking a channel that needed correction.
                                     this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = (AppState.mv[i].om != 1.0) ? this.failIcon.Image : this.passIcon.Image;
@@ -328,7 +328,7 @@ public sealed partial class MainForm : Form
     private void ApplyOffsetClick(object sender, EventArgs e)
     {
         int i;
-        bool[] array = new bool[AppState.ChannelCount];
+        bool[] selected = new bool[AppState.ChannelCount];
         AppState.RunStatus result = AppState.RunStatus.Ok;
         bool aborted = false;
         if (this.dataGrid.IsCurrentCellInEditMode)
@@ -360,34 +360,34 @@ public sealed partial class MainForm : Form
         this.dataGrid.ClearSelection();
         this.SetControlsEnabled(false);
         this.Cursor = Cursors.WaitCursor;
-        int num = this.CollectCheckedRows(ref array);
+        int count = this.CollectCheckedRows(ref selected);
         this.progressBar.Value = 0;
         this.progressBar.Step = 1;
         // Four steps per ticked channel. For example, 3 channels give 5 + 4·3 = 17.
-        this.progressBar.Maximum = 5 + 4 * num;
+        this.progressBar.Maximum = 5 + 4 * count;
         this.progressBar.Visible = true;
         this.ResetRowFlags();
-        bool flag = false;
+        bool hasZero = false;
         for (i = 0; i < AppState.ChannelCount; i++)
         {
-            if (array[i])
+            if (selected[i])
             {
                 // Convert.ToDecimal turns a null cell into 0, so an empty reference is shaded like
                 // a literal zero. Both references are checked, so every offending cell is shaded
                 // before the message appears.
                 if (System.Convert.ToDecimal(this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceA]].Value) == 0m)
                 {
-                    flag = true;
+                    hasZero = true;
                     this.ShadeRow(i, AppState.ColumnKey.ReferenceA);
                 }
                 if (System.Convert.ToDecimal(this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceB]].Value) == 0m)
                 {
-                    flag = true;
+                    hasZero = true;
                     this.ShadeRow(i, AppState.ColumnKey.ReferenceB);
                 }
             }
         }
-        if (flag)
+        if (hasZero)
         {
             this.offsetIcon.Image = ResourceBitmaps.Bitmap07();
             MessageBox.Show(this, StringTable.ahu(218853230) + Environment.NewLine + StringTable.ahu(218852855), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -402,7 +402,7 @@ public sealed partial class MainForm : Form
             this.ShowBusyOverlay(true, StringTable.ahu(218849368), false);
             for (i = 0; i < AppState.ChannelCount; i++)
             {
-                if (array[i])
+                if (selected[i])
                 {
                     // Offsets are zeroed in mv and in the grid before oc runs, so the readings
                     // taken next carry no offset correction.
@@ -418,7 +418,7 @@ public sealed partial class MainForm : Form
             this.progressBar.PerformStep();
             // A false result from oc ends the run with the error icon. The values already zeroed
             // stay zero.
-            if (!AppState.oc(this, ref this.progressBar, array))
+            if (!AppState.oc(this, ref this.progressBar, selected))
             {
                 this.offsetIcon.Image = ResourceBitmaps.Bitmap07();
             }
@@ -481,7 +481,7 @@ public sealed partial class MainForm : Form
                         this.ShowBusyOverlay(true, StringTable.ahu(218850266), false);
                         for (i = 0; i < AppState.ChannelCount; i++)
                         {
-                            if (array[i])
+                            if (selected[i])
                             {
                                 // Offset is reference minus measured, capped to ±0.3. For example,
                                 // reference 5.0 with pj 4.6 gives 0.4, stored as 0.3. With pj 5.5
@@ -517,7 +517,7 @@ public sealed partial class MainForm : Form
                         }
                         // This second oc call carries the computed offsets. atg follows only if it
                         // succeeds.
-                        if (!AppState.oc(this, ref this.progressBar, array))
+                        if (!AppState.oc(this, ref this.progressBar, selected))
                         {
                             this.offsetIcon.Image = ResourceBitmaps.Bitmap07();
                         }
@@ -552,20 +552,20 @@ public sealed partial class MainForm : Form
     /// </summary>
     private int CollectCheckedRows(ref bool[] selected)
     {
-        int num = 0;
+        int count = 0;
         for (int i = 0; i < AppState.ChannelCount; i++)
         {
             if ((bool)this.dataGrid.Rows[i].Cells[1].Value)
             {
                 selected[i] = true;
-                num++;
+                count++;
             }
             else
             {
                 selected[i] = false;
             }
         }
-        return num;
+        return count;
     }
 
     /// <summary>
@@ -591,9 +591,9 @@ public sealed partial class MainForm : Form
     /// </summary>
     private void ApplyRangeCorrectionClick(object sender, EventArgs e)
     {
-        int num;
-        int num2;
-        bool[] array = new bool[AppState.ChannelCount];
+        int row;
+        int correction;
+        bool[] selected = new bool[AppState.ChannelCount];
         AppState.RunStatus result = AppState.RunStatus.Ok;
         bool aborted = false;
         if (this.dataGrid.IsCurrentCellInEditMode)
@@ -621,35 +621,35 @@ public sealed partial class MainForm : Form
         this.dataGrid.ClearSelection();
         this.SetControlsEnabled(false);
         this.Cursor = Cursors.WaitCursor;
-        int num3 = this.CollectCheckedRows(ref array);
+        int count = this.CollectCheckedRows(ref selected);
         this.progressBar.Value = 0;
         this.progressBar.Step = 1;
         // Four steps per ticked channel. For example, 3 channels give 6 + 4·3 = 18.
-        this.progressBar.Maximum = 6 + 4 * num3;
+        this.progressBar.Maximum = 6 + 4 * count;
         this.progressBar.Visible = true;
         this.ResetRowFlags();
-        bool flag = false;
-        for (num = 0; num < AppState.ChannelCount; num++)
+        bool outOfRange = false;
+        for (row = 0; row < AppState.ChannelCount; row++)
         {
-            if (array[num])
+            if (selected[row])
             {
                 if (AppState.Mode == AppState.RunMode.Extended)
                 {
-                    if (System.Convert.ToDouble(this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceRange]].Value) < 680.0 || System.Convert.ToDouble(this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceRange]].Value) > 950.0)
+                    if (System.Convert.ToDouble(this.dataGrid.Rows[row].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceRange]].Value) < 680.0 || System.Convert.ToDouble(this.dataGrid.Rows[row].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceRange]].Value) > 950.0)
                     {
-                        flag = true;
-                        this.ShadeRow(num, AppState.ColumnKey.ReferenceRange);
+                        outOfRange = true;
+                        this.ShadeRow(row, AppState.ColumnKey.ReferenceRange);
                     }
                 }
-                else if (System.Convert.ToDouble(this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceRange]].Value) < 430.0 || System.Convert.ToDouble(this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceRange]].Value) > 690.0)
+                else if (System.Convert.ToDouble(this.dataGrid.Rows[row].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceRange]].Value) < 430.0 || System.Convert.ToDouble(this.dataGrid.Rows[row].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceRange]].Value) > 690.0)
                 {
-                    flag = true;
-                    this.ShadeRow(num, AppState.ColumnKey.ReferenceRange);
+                    outOfRange = true;
+                    this.ShadeRow(row, AppState.ColumnKey.ReferenceRange);
                 }
             }
         }
         // The message depends on run mode, matching the range checked above.
-        if (flag)
+        if (outOfRange)
         {
             this.rangeIcon.Image = ResourceBitmaps.Bitmap07();
             if (AppState.Mode == AppState.RunMode.Extended)
@@ -669,20 +669,20 @@ public sealed partial class MainForm : Form
             }
             this.statusLabel.Text = StringTable.ahu(218853191);
             this.ShowBusyOverlay(true, StringTable.ahu(218849368), false);
-            for (num = 0; num < AppState.ChannelCount; num++)
+            for (row = 0; row < AppState.ChannelCount; row++)
             {
-                if (array[num])
+                if (selected[row])
                 {
                     // The range correction is zeroed before oe runs, so the next readings are
                     // uncorrected.
-                    AppState.mv[num].ou = 0;
-                    this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.RangeOffset]].Value = StringTable.ahu(218837641);
-                    this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.ResultA]].Value = StringTable.ahu(218837641);
-                    this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = this.passIcon.Image;
+                    AppState.mv[row].ou = 0;
+                    this.dataGrid.Rows[row].Cells[this.columnIndexes[AppState.ColumnKey.RangeOffset]].Value = StringTable.ahu(218837641);
+                    this.dataGrid.Rows[row].Cells[this.columnIndexes[AppState.ColumnKey.ResultA]].Value = StringTable.ahu(218837641);
+                    this.dataGrid.Rows[row].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = this.passIcon.Image;
                 }
             }
             this.progressBar.PerformStep();
-            if (!AppState.oe(this, ref this.progressBar, array))
+            if (!AppState.oe(this, ref this.progressBar, selected))
             {
                 this.rangeIcon.Image = ResourceBitmaps.Bitmap07();
             }
@@ -746,26 +746,26 @@ public sealed partial class MainForm : Form
                         this.progressBar.PerformStep();
                         this.statusLabel.Text = StringTable.ahu(218853282);
                         this.ShowBusyOverlay(true, StringTable.ahu(218850266), false);
-                        for (num = 0; num < AppState.ChannelCount; num++)
+                        for (row = 0; row < AppState.ChannelCount; row++)
                         {
-                            if (array[num])
+                            if (selected[row])
                             {
                                 // Rounded difference between the reference range and
-                                // records[num].po, capped to ±99. Math.Round rounds halves to
+                                // records[row].po, capped to ±99. Math.Round rounds halves to
                                 // even, so 2.5 becomes 2 and 3.5 becomes 4. For example, 700 -
                                 // 612.4 = 87.6 gives 88, and 950 - 800 = 150 is stored as 99.
-                                num2 = (int)Math.Round(System.Convert.ToDouble(AppState.NormalizeDecimal(this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceRange]].Value.ToString())) - this.records[num].po);
-                                if (num2 > 99)
+                                correction = (int)Math.Round(System.Convert.ToDouble(AppState.NormalizeDecimal(this.dataGrid.Rows[row].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceRange]].Value.ToString())) - this.records[row].po);
+                                if (correction > 99)
                                 {
-                                    num2 = 99;
+                                    correction = 99;
                                 }
-                                if (num2 < -99)
+                                if (correction < -99)
                                 {
-                                    num2 = -99;
+                                    correction = -99;
                                 }
-                                AppState.mv[num].ou = num2;
+                                AppState.mv[row].ou = correction;
                                 // Fail icon when a range correction other than zero was stored.
-                                this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = ((AppState.mv[num].ou != 0) ? this.failIcon.Image : this.passIcon.Image);
+                                this.dataGrid.Rows[row].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = ((AppState.mv[row].ou != 0) ? this.failIcon.Image : this.passIcon.Image);
                             }
                         }
                         this.progressBar.PerformStep();
@@ -773,7 +773,7 @@ public sealed partial class MainForm : Form
                         {
                             this.StopListening();
                         }
-                        if (!AppState.oe(this, ref this.progressBar, array))
+                        if (!AppState.oe(this, ref this.progressBar, selected))
                         {
                             this.rangeIcon.Image = ResourceBitmaps.Bitmap07();
                         }
@@ -813,9 +813,9 @@ public sealed partial class MainForm : Form
     /// </summary>
     private void ClearResultsClick(object sender, EventArgs e)
     {
-        int num;
+        int row;
         string reply = string.Empty;
-        bool[] array = new bool[AppState.ChannelCount];
+        bool[] selected = new bool[AppState.ChannelCount];
         if (this.dataGrid.IsCurrentCellInEditMode)
         {
             this.dataGrid.EndEdit();
@@ -840,10 +840,10 @@ public sealed partial class MainForm : Form
         this.clearResultsIcon.Image = ResourceBitmaps.Bitmap16();
         this.gainRatioIcon.Image = ResourceBitmaps.Bitmap15();
         this.verifyFactorIcon.Image = ResourceBitmaps.Bitmap15();
-        int num2 = this.CollectCheckedRows(ref array);
+        int count = this.CollectCheckedRows(ref selected);
         this.progressBar.Value = 0;
         this.progressBar.Step = 1;
-        this.progressBar.Maximum = 1 + num2;
+        this.progressBar.Maximum = 1 + count;
         this.progressBar.Visible = true;
         if (AppState.AutoListen)
         {
@@ -851,24 +851,24 @@ public sealed partial class MainForm : Form
         }
         this.statusLabel.Text = StringTable.ahu(218845412);
         bool aborted = false;
-        for (num = 0; num < AppState.ChannelCount; num++)
+        for (row = 0; row < AppState.ChannelCount; row++)
         {
-            if (array[num])
+            if (selected[row])
             {
                 // Same per-channel command text as the reset in CalculateClick. The number format
                 // depends on mi.
-                string str = ((!AppState.mi) ? $"{StringTable.ahu(218852882)}{(num + 1).ToString(StringTable.ahu(218837633))}{StringTable.ahu(218852966)}" : $"{StringTable.ahu(218852882)}{(num + 1).ToString(StringTable.ahu(218840271))}{StringTable.ahu(218852966)}");
+                string command = ((!AppState.mi) ? $"{StringTable.ahu(218852882)}{(row + 1).ToString(StringTable.ahu(218837633))}{StringTable.ahu(218852966)}" : $"{StringTable.ahu(218852882)}{(row + 1).ToString(StringTable.ahu(218840271))}{StringTable.ahu(218852966)}");
                 // The first failing channel stops the loop. atg and the grid refresh below are
                 // then skipped.
-                if (!AppState.SendCommand(ref AppState.Device, str, ref reply, 300))
+                if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 300))
                 {
                     this.clearResultsIcon.Image = ResourceBitmaps.Bitmap07();
                     MessageBox.Show(this, StringTable.ahu(218852980), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     aborted = true;
                     break;
                 }
-                this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = this.passIcon.Image;
-                this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.ResultA]].Value = StringTable.ahu(218837641);
+                this.dataGrid.Rows[row].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = this.passIcon.Image;
+                this.dataGrid.Rows[row].Cells[this.columnIndexes[AppState.ColumnKey.ResultA]].Value = StringTable.ahu(218837641);
                 this.progressBar.PerformStep();
             }
         }
@@ -902,7 +902,7 @@ public sealed partial class MainForm : Form
     private void ConfirmResetOffsetsClick(object sender, EventArgs e)
     {
         int i;
-        bool[] array = new bool[AppState.ChannelCount];
+        bool[] selected = new bool[AppState.ChannelCount];
         if (this.dataGrid.IsCurrentCellInEditMode)
         {
             this.dataGrid.EndEdit();
@@ -927,7 +927,7 @@ public sealed partial class MainForm : Form
         this.resetOffsetsIcon.Image = ResourceBitmaps.Bitmap16();
         this.offsetIcon.Image = ResourceBitmaps.Bitmap15();
         this.verifyZeroIcon.Image = ResourceBitmaps.Bitmap15();
-        int count = this.CollectCheckedRows(ref array);
+        int count = this.CollectCheckedRows(ref selected);
         this.progressBar.Value = 0;
         this.progressBar.Step = 1;
         this.progressBar.Maximum = 2 + count;
@@ -935,7 +935,7 @@ public sealed partial class MainForm : Form
         this.statusLabel.Text = StringTable.ahu(218853191);
         for (i = 0; i < AppState.ChannelCount; i++)
         {
-            if (array[i])
+            if (selected[i])
             {
                 // Offsets are zeroed in mv and the grid first, then passed through oc. If oc
                 // fails, the grid already shows the reset values.
@@ -955,7 +955,7 @@ public sealed partial class MainForm : Form
         {
             this.StopListening();
         }
-        if (!AppState.oc(this, ref this.progressBar, array))
+        if (!AppState.oc(this, ref this.progressBar, selected))
         {
             this.resetOffsetsIcon.Image = ResourceBitmaps.Bitmap07();
         }

@@ -23,30 +23,30 @@ public sealed partial class MainForm : Form
 	/// </summary>
 	private string ResolveFolder(string subPath)
 	{
-		string temp = string.Empty;
+		string folder = string.Empty;
 
 		if (AppState.Mode == RunMode.RcPlus70)
 		{
 			if (AppState.Is64BitOs)    // 64-bit os
 			{
 				if (AppState.IsAdmin)    // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", "EPSON RC+ 7.0", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", "EPSON RC+ 7.0", subPath);
 				else
-					temp = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", "EPSON RC+ 7.0", subPath }));
+					folder = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", "EPSON RC+ 7.0", subPath }));
 			}
 			else
 			{
 				if (AppState.IsAdmin)    // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", "EPSON RC+ 7.0", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", "EPSON RC+ 7.0", subPath);
 				else
-					temp = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", "EPSON RC+ 7.0", subPath });
+					folder = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", "EPSON RC+ 7.0", subPath });
 			}
 
 			InstallLocator2 locator = new InstallLocator2();
 			// Search for the install only when the expected location is missing.
-			if (!Directory.Exists(temp))
+			if (!Directory.Exists(folder))
 			{
-				temp = locator.FindInstallPath("RCPLUS.exe", Path.Combine("Program Files", @"EPSON RC+ 7.0", subPath));
+				folder = locator.FindInstallPath("RCPLUS.exe", Path.Combine("Program Files", @"EPSON RC+ 7.0", subPath));
 			}
 		}
 		else if (AppState.Mode == RunMode.MelfaWorks3dCad)
@@ -54,22 +54,22 @@ public sealed partial class MainForm : Form
 			if (AppState.Is64BitOs)    // 64-bit os
 			{
 				if (AppState.IsAdmin)   // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", @"MELFA-Works\3DCAD", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", @"MELFA-Works\3DCAD", subPath);
 				else
-					temp = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", @"MELFA-Works", @"3DCAD", subPath }));
+					folder = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", @"MELFA-Works", @"3DCAD", subPath }));
 			}
 			else
 			{
 				if (AppState.IsAdmin)   // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", @"MELFA-Works\3DCAD", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", @"MELFA-Works\3DCAD", subPath);
 				else
-					temp = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"MELFA-Works", @"3DCAD", subPath });
+					folder = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"MELFA-Works", @"3DCAD", subPath });
 			}
 
 			InstallLocator2 locator = new InstallLocator2();
-			if (!Directory.Exists(temp))
+			if (!Directory.Exists(folder))
 			{
-				temp = locator.FindInstallPath("MELFAWorks3DCAD.exe", Path.Combine("Program Files", @"MELFA-Works\3DCAD", subPath));
+				folder = locator.FindInstallPath("MELFAWorks3DCAD.exe", Path.Combine("Program Files", @"MELFA-Works\3DCAD", subPath));
 			}
 		}
 		else if (AppState.Mode == RunMode.RcPlus50)
@@ -77,22 +77,22 @@ public sealed partial class MainForm : Form
 			if (AppState.Is64BitOs)   // 64-bit os
 			{
 				if (AppState.IsAdmin)   // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", "EPSON RC+ 5.0", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", "EPSON RC+ 5.0", subPath);
 				else
-					temp = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", "EPSON RC+ 5.0", subPath }));
+					folder = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", "EPSON RC+ 5.0", subPath }));
 			}
 			else
 			{
 				if (AppState.IsAdmin)   // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", "EPSON RC+ 5.0", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", "EPSON RC+ 5.0", subPath);
 				else
-					temp = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", "EPSON RC+ 5.0", subPath });
+					folder = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", "EPSON RC+ 5.0", subPath });
 			}
 
 			InstallLocator2 locator = new InstallLocator2();
-			if (!Directory.Exists(temp))
+			if (!Directory.Exists(folder))
 			{
-				temp = locator.FindInstallPath("RCPLUSX.exe", Path.Combine("Program Files", @"EPSON RC+ 5.0", subPath));
+				folder = locator.FindInstallPath("RCPLUSX.exe", Path.Combine("Program Files", @"EPSON RC+ 5.0", subPath));
 			}
 		}
 		else if (AppState.Mode == RunMode.MelfaR3Cad)
@@ -100,22 +100,22 @@ public sealed partial class MainForm : Form
 			if (AppState.Is64BitOs)    // 64-bit os
 			{
 				if (AppState.IsAdmin)   // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", @"MELFA-Works\3D One-Body CAD R3S ver.1.0", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", @"MELFA-Works\3D One-Body CAD R3S ver.1.0", subPath);
 				else
-					temp = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", @"MELFA-Works\3D One-Body CAD R3S ver.1.0", subPath }));
+					folder = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", @"MELFA-Works\3D One-Body CAD R3S ver.1.0", subPath }));
 			}
 			else
 			{
 				if (AppState.IsAdmin)   // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", @"MELFA-Works\3D One-Body CAD R3S ver.1.0", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", @"MELFA-Works\3D One-Body CAD R3S ver.1.0", subPath);
 				else
-					temp = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"MELFA-Works\3D One-Body CAD R3S ver.1.0", subPath });
+					folder = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"MELFA-Works\3D One-Body CAD R3S ver.1.0", subPath });
 			}
 
 			InstallLocator2 locator = new InstallLocator2();
-			if (!Directory.Exists(temp))
+			if (!Directory.Exists(folder))
 			{
-				temp = locator.FindInstallPath("MELFA3D.exe", Path.Combine("Program Files", @"MELFA-Works\3D One-Body CAD R3S ver.1.0", subPath));
+				folder = locator.FindInstallPath("MELFA3D.exe", Path.Combine("Program Files", @"MELFA-Works\3D One-Body CAD R3S ver.1.0", subPath));
 			}
 		}
 		else if (AppState.Mode == RunMode.Rc2008)
@@ -123,22 +123,22 @@ public sealed partial class MainForm : Form
 			if (AppState.Is64BitOs)    // 64-bit os
 			{
 				if (AppState.IsAdmin)    // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", @"EPSON RC", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", @"EPSON RC", subPath);
 				else
-					temp = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", @"EPSON RC", subPath }));
+					folder = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", @"EPSON RC", subPath }));
 			}
 			else
 			{
 				if (AppState.IsAdmin)    // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", @"EPSON RC", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", @"EPSON RC", subPath);
 				else
-					temp = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"EPSON RC", subPath });
+					folder = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"EPSON RC", subPath });
 			}
 
 			InstallLocator2 locator = new InstallLocator2();
-			if (!Directory.Exists(temp))
+			if (!Directory.Exists(folder))
 			{
-				temp = locator.FindInstallPath("EPROBO.exe", Path.Combine("Program Files", @"EPSON RC", subPath));
+				folder = locator.FindInstallPath("EPROBO.exe", Path.Combine("Program Files", @"EPSON RC", subPath));
 			}
 		}
 		else if (AppState.Mode == RunMode.RcPlus1)
@@ -146,22 +146,22 @@ public sealed partial class MainForm : Form
 			if (AppState.Is64BitOs)    // 64-bit os
 			{
 				if (AppState.IsAdmin)   // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", @"EPSON RC+", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", @"EPSON RC+", subPath);
 				else
-					temp = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", @"EPSON RC+", subPath }));
+					folder = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", @"EPSON RC+", subPath }));
 			}
 			else
 			{
 				if (AppState.IsAdmin)   // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", @"EPSON RC+", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", @"EPSON RC+", subPath);
 				else
-					temp = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"EPSON RC+", subPath });
+					folder = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"EPSON RC+", subPath });
 			}
 
 			InstallLocator2 locator = new InstallLocator2();
-			if (!Directory.Exists(temp))
+			if (!Directory.Exists(folder))
 			{
-				temp = locator.FindInstallPath("eprc.exe", Path.Combine("Program Files", @"EPSON RC+", subPath));
+				folder = locator.FindInstallPath("eprc.exe", Path.Combine("Program Files", @"EPSON RC+", subPath));
 			}
 		}
 		else if (AppState.Mode == RunMode.MelfaWorksR2)
@@ -169,22 +169,22 @@ public sealed partial class MainForm : Form
 			if (AppState.Is64BitOs)    // 64-bit os
 			{
 				if (AppState.IsAdmin)   // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", @"MELFA-Works\R2Software", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", @"MELFA-Works\R2Software", subPath);
 				else
-					temp = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", @"MELFA-Works\R2Software", subPath }));
+					folder = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", @"MELFA-Works\R2Software", subPath }));
 			}
 			else
 			{
 				if (AppState.IsAdmin)   // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", @"MELFA-Works\R2Software", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", @"MELFA-Works\R2Software", subPath);
 				else
-					temp = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"MELFA-Works\R2Software", subPath });
+					folder = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"MELFA-Works\R2Software", subPath });
 			}
 
 			InstallLocator2 locator = new InstallLocator2();
-			if (!Directory.Exists(temp))
+			if (!Directory.Exists(folder))
 			{
-				temp = locator.FindInstallPath("MELFAWorksR2Software.exe", Path.Combine("Program Files", @"MELFA-Works\R2Software", subPath));
+				folder = locator.FindInstallPath("MELFAWorksR2Software.exe", Path.Combine("Program Files", @"MELFA-Works\R2Software", subPath));
 			}
 		}
 		else if (AppState.Mode == RunMode.R3Simulator)
@@ -192,26 +192,26 @@ public sealed partial class MainForm : Form
 			if (AppState.Is64BitOs)    // 64-bit os
 			{
 				if (AppState.IsAdmin)    // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", @"Mitsubishi Electric\R3Simulator", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", @"Mitsubishi Electric\R3Simulator", subPath);
 				else
-					temp = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", @"Mitsubishi Electric\R3Simulator", subPath }));
+					folder = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", @"Mitsubishi Electric\R3Simulator", subPath }));
 			}
 			else
 			{
 				if (AppState.IsAdmin)    // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", @"Mitsubishi Electric\R3Simulator", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", @"Mitsubishi Electric\R3Simulator", subPath);
 				else
-					temp = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"Mitsubishi Electric\R3Simulator", subPath });
+					folder = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"Mitsubishi Electric\R3Simulator", subPath });
 			}
 
 			InstallLocator2 locator = new InstallLocator2();
-			if (!Directory.Exists(temp))
+			if (!Directory.Exists(folder))
 			{
-				temp = locator.FindInstallPath("R3Simulator.exe", Path.Combine("Program Files", @"Mitsubishi Electric\R3Simulator", subPath));
+				folder = locator.FindInstallPath("R3Simulator.exe", Path.Combine("Program Files", @"Mitsubishi Electric\R3Simulator", subPath));
 			}
 		}
 
-		return temp;
+		return folder;
 	}
 
 	/// <summary>
@@ -248,7 +248,7 @@ public sealed partial class MainForm : Form
 						// The pattern holds '|'-separated wildcards, tried in order. The first
 						// file found is returned. With no match, the method falls through to
 						// string.Empty.
-						foreach (string s in pattern.Split('|').SelectMany(s0 => Directory.GetFiles(Path.GetFullPath(folder), s0)))
+						foreach (string s in pattern.Split('|').SelectMany(wildcard => Directory.GetFiles(Path.GetFullPath(folder), wildcard)))
 						{
 							return Path.GetFullPath(s);
 						}

@@ -20,11 +20,11 @@ public sealed partial class MainForm : Form
     private void RunSelected(object sender, EventArgs e)
     {
         int i;
-        bool[] bools;
+        bool[] selected;
 
         // Any open cell edit is committed first, so the checked rows and values read below include
         // it.
-        bools = new bool[AppState.ChannelCount]; if (dataGrid.IsCurrentCellInEditMode)
+        selected = new bool[AppState.ChannelCount]; if (dataGrid.IsCurrentCellInEditMode)
             dataGrid.EndEdit();
         if (!HasSelectedRows())
         {
@@ -43,7 +43,7 @@ public sealed partial class MainForm : Form
         if (MessageBox.Show(this, StringTable.Get(218845524), StringTable.Get(218856205), 
             MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
         {
-            int cz;
+            int count;
 
             SetControlsEnabled(false);
 
@@ -53,19 +53,19 @@ public sealed partial class MainForm : Form
             rangeIcon.Image = ResourceBitmaps.Bitmap15();
             verifyRangeIcon.Image = ResourceBitmaps.Bitmap15();
 
-            cz = CollectCheckedRows(ref bools);
+            count = CollectCheckedRows(ref selected);
             progressBar.Value = 0;
             progressBar.Step = 1;
             // The bar gets one step for preparing the rows, one for the reload, and the rest from
             // RunRows, which receives the bar.
-            progressBar.Maximum = 2 + cz;
+            progressBar.Maximum = 2 + count;
             progressBar.Visible = true;
             statusLabel.Text = StringTable.Get(218853191);
 
             // Only checked rows are reset to state 0 with the pass icon and a fresh result text;
             // unchecked rows keep their previous status.
             for (i = 0; i < AppState.ChannelCount; i++)
-                if (bools[i])
+                if (selected[i])
                 {
                     AppState.RowInfos[i].State = 0;
                     dataGrid.Rows[i].Cells[columnIndexes[AppState.ColumnKey.Status]].Value = passIcon.Image;
@@ -82,7 +82,7 @@ public sealed partial class MainForm : Form
 
             // On failure the reload and the grid refresh are skipped and only the status icon
             // changes.
-            if (!AppState.RunRows(this, ref progressBar, bools))
+            if (!AppState.RunRows(this, ref progressBar, selected))
                 runSelectedIcon.Image = ResourceBitmaps.Bitmap07();
             else
             {
@@ -132,13 +132,13 @@ public sealed partial class MainForm : Form
     {
         System.Windows.Forms.TextBox tb;
 
-        int cx = dataGrid.CurrentCell.ColumnIndex;
+        int column = dataGrid.CurrentCell.ColumnIndex;
 
         // Only the twelve value columns have their decimal separator rewritten.
         if (!new int[] { GetColumnIndex(AppState.ColumnKey.Value1), GetColumnIndex(AppState.ColumnKey.Value2), GetColumnIndex(AppState.ColumnKey.Value3),
             GetColumnIndex(AppState.ColumnKey.Value4), GetColumnIndex(AppState.ColumnKey.Value5), GetColumnIndex(AppState.ColumnKey.Value6), GetColumnIndex(AppState.ColumnKey.Value7),
             GetColumnIndex(AppState.ColumnKey.Value8), GetColumnIndex(AppState.ColumnKey.Value9), GetColumnIndex(AppState.ColumnKey.Value10), GetColumnIndex(AppState.ColumnKey.Value11),
-            GetColumnIndex(AppState.ColumnKey.Value12)}.Contains(cx))
+            GetColumnIndex(AppState.ColumnKey.Value12)}.Contains(column))
             return;
 
         tb = (TextBox)sender;
@@ -349,33 +349,33 @@ public sealed partial class MainForm : Form
 
             tb.Text = tb.Text.Trim();
 
-            int cart;
-            cart = tb.Text.Length;
+            int length;
+            length = tb.Text.Length;
 
-            if (cart == 0)
+            if (length == 0)
                 return;
             // A trailing separator gets a table string appended.
-            if (tb.Text[cart - 1] == separator[0])
+            if (tb.Text[length - 1] == separator[0])
             {
                 tb.Text += StringTable.Get(218837045);
-                cart++;
+                length++;
             }
             // Each pass of this loop collapses one doubled separator.
             while (tb.Text.Contains(separator + separator))
             {
                 tb.Text = tb.Text.Replace(separator + separator, separator);
-                cart--;
+                length--;
             }
 
             while (tb.Text.Contains(StringTable.Get(218845693)))
             {
                 tb.Text = tb.Text.Replace(StringTable.Get(218845693), StringTable.Get(218840641));
-                cart--;
+                length--;
             }
             while (tb.Text.Contains(StringTable.Get(218845642)))
             {
                 tb.Text = tb.Text.Replace(StringTable.Get(218845642), StringTable.Get(218837641));
-                cart--;
+                length--;
             }
 
             // Splitting on the separator gives one more part than there are separators, so two
@@ -387,7 +387,7 @@ public sealed partial class MainForm : Form
                 return;
             }
 
-            cart = tb.Text.Length;
+            length = tb.Text.Length;
 
             int j;
             // Only a lowercase 'e' is treated as the exponent marker.
@@ -395,15 +395,15 @@ public sealed partial class MainForm : Form
 
             if (j != -1)
             {
-                cart = tb.Text.Length;
+                length = tb.Text.Length;
                 // After the exponent marker, two table strings are removed from the exponent part.
                 tb.Text = tb.Text.Substring(0, j) + tb.Text[j] +
                     tb.Text.Substring(j + 1).Replace(StringTable.Get(218837917), string.Empty).
                     Replace(StringTable.Get(218845635), string.Empty);
 
-                // Here cart still holds the length before the rewrite; if nothing, or only a sign,
+                // Here length still holds the length before the rewrite; if nothing, or only a sign,
                 // followed the 'e', a table string is appended.
-                if (cart > j + 1)
+                if (length > j + 1)
                 {
                     if ((tb.Text[j + 1] == '+' || tb.Text[j + 1] == '-') &&
                         tb.Text.Length == j + 2)
@@ -415,11 +415,11 @@ public sealed partial class MainForm : Form
                 tb.Text = tb.Text.Replace(StringTable.Get(218845659), StringTable.Get(218845648));
                 tb.Text = tb.Text.Replace(StringTable.Get(218845742), StringTable.Get(218845735));
                 tb.Text = tb.Text.Replace(separator + StringTable.Get(218845635), separator + StringTable.Get(218845757));
-                cart = tb.Text.Length;
+                length = tb.Text.Length;
             }
 
-            // cart was reset to the current length above, so this checks the real last character.
-            if (tb.Text[cart - 1] == separator[0])
+            // length was reset to the current length above, so this checks the real last character.
+            if (tb.Text[length - 1] == separator[0])
                 tb.Text += StringTable.Get(218837045);
         }
         else
@@ -485,16 +485,16 @@ public sealed partial class MainForm : Form
     private void RunUpdateQuery(object sender, EventArgs e)
     {
         int i;
-        bool[] bools;
-        int dumb;
+        bool[] selected;
+        int level;
         string reply = string.Empty;
 
-        bools = new bool[AppState.ChannelCount];
+        selected = new bool[AppState.ChannelCount];
 
         if (dataGrid.IsCurrentCellInEditMode)
             dataGrid.EndEdit();
 
-        dumb = AppState.FirmwareVersion;
+        level = AppState.FirmwareVersion;
 
         if (!HasSelectedRows())
         {
@@ -508,7 +508,7 @@ public sealed partial class MainForm : Form
                 MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
         }
-        if (MessageBox.Show(this, StringTable.Get(218845991) + dumb.ToString(StringTable.Get(218837633)) +
+        if (MessageBox.Show(this, StringTable.Get(218845991) + level.ToString(StringTable.Get(218837633)) +
             StringTable.Get(218845976) + System.Environment.NewLine +
             StringTable.Get(218826005), StringTable.Get(218846029),
             MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
@@ -516,12 +516,12 @@ public sealed partial class MainForm : Form
             SetControlsEnabled(false);
             Cursor = Cursors.WaitCursor;
 
-            int cz;
-            cz = CollectCheckedRows(ref bools);
+            int count;
+            count = CollectCheckedRows(ref selected);
             progressBar.Value = 0;
             progressBar.Step = 1;
             // The bar gets one step per sent command plus one for the reload.
-            progressBar.Maximum = cz + 1;
+            progressBar.Maximum = count + 1;
             progressBar.Visible = true;
 
             if (AppState.AutoListen)
@@ -529,7 +529,7 @@ public sealed partial class MainForm : Form
 
             bool sent = true;
             for (i = 0; i < AppState.ChannelCount; i++)
-                if (bools[i])
+                if (selected[i])
                 {
                     // Commands carry the 1-based row number and wait up to 8000 for a reply.
                     if (!AppState.SendCommand(ref AppState.Device, StringTable.Get(218846112) +
@@ -570,54 +570,54 @@ public sealed partial class MainForm : Form
         }
     }
 
-    public void FillRowFromLine(string str, int idx)
+    public void FillRowFromLine(string line, int row)
     {
         int i;
-        string[] strs;
-        string tmp;
-        strs = TextSplitter.SplitString(str, AppState.Separator);
+        string[] fields;
+        string text;
+        fields = TextSplitter.SplitString(line, AppState.Separator);
 
         // SourceFields[i] picks the split field and TargetColumns[i] the grid column, so both
         // lists must be the same length and in the same order.
         for (i = 0; i < AppState.SourceFields.Count; i++)
         {
             // Check if table item is numerical.
-            string itm;
-            bool isnumr;
-            double dbl = 0;
+            string cleaned;
+            bool isNumber;
+            double number = 0;
 
-            itm = AppState.CleanNumber(strs[AppState.SourceFields[i]]).Trim();
-            isnumr = double.TryParse(itm, out dbl);
+            cleaned = AppState.CleanNumber(fields[AppState.SourceFields[i]]).Trim();
+            isNumber = double.TryParse(cleaned, out number);
 
             // A numeric column takes the cleaned text only when it parses; otherwise the cell
             // keeps its old value.
             if (dataGrid.Columns[AppState.TargetColumns[i]].ValueType != typeof(string) &
-                isnumr == true)
+                isNumber == true)
             {
-                dataGrid.Rows[idx].Cells[AppState.TargetColumns[i]].Value = itm;
+                dataGrid.Rows[row].Cells[AppState.TargetColumns[i]].Value = cleaned;
             }
 
             else
                 if (dataGrid.Columns[AppState.TargetColumns[i]].ValueType == typeof(string))
                 {
-                    tmp = strs[AppState.SourceFields[i]].Trim();
+                    text = fields[AppState.SourceFields[i]].Trim();
 
                     // One leading quote is removed, and a matching trailing quote only if present:
                     // "abc" and 'abc both become abc.
-                    if (tmp.Length > 0 && tmp[0] == '"')
+                    if (text.Length > 0 && text[0] == '"')
                     {
-                        tmp = tmp.Substring(1);
-                        if (tmp.Length > 0 && tmp[tmp.Length - 1] == '"')
-                            tmp = tmp.Substring(0, tmp.Length - 1);
+                        text = text.Substring(1);
+                        if (text.Length > 0 && text[text.Length - 1] == '"')
+                            text = text.Substring(0, text.Length - 1);
                     }
                     else
-                        if (tmp.Length > 0 && tmp[0] == '\'')
+                        if (text.Length > 0 && text[0] == '\'')
                         {
-                            tmp = tmp.Substring(1);
-                            if (tmp.Length > 0 && tmp[tmp.Length - 1] == '\'')
-                                tmp = tmp.Substring(0, tmp.Length - 1);
+                            text = text.Substring(1);
+                            if (text.Length > 0 && text[text.Length - 1] == '\'')
+                                text = text.Substring(0, text.Length - 1);
                         }
-                    dataGrid.Rows[idx].Cells[AppState.TargetColumns[i]].Value = tmp;
+                    dataGrid.Rows[row].Cells[AppState.TargetColumns[i]].Value = text;
                 }
         }
 

@@ -15,14 +15,14 @@ public sealed partial class MainForm : Form
     private void SetColumnValue(object sender, EventArgs e)
     {
         double value;
-        int loadColIndx = currentColumn;
+        int column = currentColumn;
         string strValue = StringTable.Get(218837045);
 
         // The loop asks again after an out-of-range value, and strValue keeps the last text
         // entered. Cancel or unparsable text leaves the method without changing any cell.
         while (true)
         {
-            if (AppState.ShowInputDialog(this, StringTable.Get(218843642), StringTable.Get(218843594) + dataGrid.Columns[loadColIndx].HeaderText + StringTable.Get(218843606), ref strValue, false) == DialogResult.Cancel)
+            if (AppState.ShowInputDialog(this, StringTable.Get(218843642), StringTable.Get(218843594) + dataGrid.Columns[column].HeaderText + StringTable.Get(218843606), ref strValue, false) == DialogResult.Cancel)
                 return;
 
             value = 0.0;
@@ -35,14 +35,14 @@ public sealed partial class MainForm : Form
             // Bounds checked: Gain1 and Slope1 0.0001–1, wavelength 700–950 in infrared mode and
             // 450–650 otherwise, interval 50–200, samples 1–20. Any other column accepts any
             // number.
-            if (loadColIndx == GetColumnIndex(ColumnKey.Gain1) || loadColIndx == GetColumnIndex(ColumnKey.Slope1))
+            if (column == GetColumnIndex(ColumnKey.Gain1) || column == GetColumnIndex(ColumnKey.Slope1))
             {
                 if (value < 0.0001 || value > 1)
                     MessageBox.Show(this, StringTable.Get(218843770), StringTable.Get(218845706), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 else
                     break;
             }
-            else if (loadColIndx == GetColumnIndex(ColumnKey.Wavelength) && AppState.Mode == RunMode.Infrared)
+            else if (column == GetColumnIndex(ColumnKey.Wavelength) && AppState.Mode == RunMode.Infrared)
             {
                 // The infrared branch must come before the plain wavelength branch, because that
                 // branch would also match this column.
@@ -51,21 +51,21 @@ public sealed partial class MainForm : Form
                 else
                     break;
             }
-            else if (loadColIndx == GetColumnIndex(ColumnKey.Wavelength))
+            else if (column == GetColumnIndex(ColumnKey.Wavelength))
             {
                 if (value < 450 || value > 650)
                     MessageBox.Show(this, StringTable.Get(218843886), StringTable.Get(218845706), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 else
                     break;
             }
-            else if (loadColIndx == GetColumnIndex(ColumnKey.Interval))
+            else if (column == GetColumnIndex(ColumnKey.Interval))
             {
                 if (value < 50 || value > 200)
                     MessageBox.Show(this, StringTable.Get(218843857), StringTable.Get(218845706), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 else
                     break;
             }
-            else if (loadColIndx == GetColumnIndex(ColumnKey.Samples))
+            else if (column == GetColumnIndex(ColumnKey.Samples))
             {
                 if (value < 1 || value > 20)
                     MessageBox.Show(this, StringTable.Get(218843931), StringTable.Get(218845706), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -85,8 +85,8 @@ public sealed partial class MainForm : Form
             if (isSelectedRows[i])
             {
                 // The value is stored as a double, not as a formatted string.
-                dataGrid.Rows[i].Cells[loadColIndx].Value = value;
-                ApplyCellStyle(i, loadColIndx);
+                dataGrid.Rows[i].Cells[column].Value = value;
+                ApplyCellStyle(i, column);
             }
         }
 
@@ -103,51 +103,51 @@ public sealed partial class MainForm : Form
         double value = 0;
         // If parsing fails, value stays 0, and 0 is what gets copied.
         double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[lastRow].Cells[currentColumn].Value.ToString()), out value);
-        int firstColIndx = 0;
+        int targetColumn = 0;
         // An input column copies into its matching setting column, and a setting column copies
         // onto itself. Any other column leaves the method with nothing written.
         if (currentColumn == GetColumnIndex(ColumnKey.InputOffset))
-            firstColIndx = columnIndexes[ColumnKey.Offset1];
+            targetColumn = columnIndexes[ColumnKey.Offset1];
         else if (currentColumn == GetColumnIndex(ColumnKey.InputGain))
-            firstColIndx = columnIndexes[ColumnKey.Gain1];
+            targetColumn = columnIndexes[ColumnKey.Gain1];
         else if (currentColumn == GetColumnIndex(ColumnKey.InputSlope))
-            firstColIndx = columnIndexes[ColumnKey.Slope1];
+            targetColumn = columnIndexes[ColumnKey.Slope1];
         else if (currentColumn == GetColumnIndex(ColumnKey.InputTargetA))
-            firstColIndx = columnIndexes[ColumnKey.TargetA];
+            targetColumn = columnIndexes[ColumnKey.TargetA];
         else if (currentColumn == GetColumnIndex(ColumnKey.InputTargetB))
-            firstColIndx = columnIndexes[ColumnKey.TargetB];
+            targetColumn = columnIndexes[ColumnKey.TargetB];
         else if (currentColumn == GetColumnIndex(ColumnKey.InputTargetC))
-            firstColIndx = columnIndexes[ColumnKey.TargetC];
+            targetColumn = columnIndexes[ColumnKey.TargetC];
         else if (currentColumn == GetColumnIndex(ColumnKey.InputWavelength))
-            firstColIndx = columnIndexes[ColumnKey.Wavelength];
+            targetColumn = columnIndexes[ColumnKey.Wavelength];
         else if (currentColumn == GetColumnIndex(ColumnKey.Interval))
-            firstColIndx = columnIndexes[ColumnKey.Interval];
+            targetColumn = columnIndexes[ColumnKey.Interval];
         else if (currentColumn == GetColumnIndex(ColumnKey.Gain1))
-            firstColIndx = columnIndexes[ColumnKey.Gain1];
+            targetColumn = columnIndexes[ColumnKey.Gain1];
         else if (currentColumn == GetColumnIndex(ColumnKey.Gain2))
-            firstColIndx = columnIndexes[ColumnKey.Gain2];
+            targetColumn = columnIndexes[ColumnKey.Gain2];
         else if (currentColumn == GetColumnIndex(ColumnKey.Gain3))
-            firstColIndx = columnIndexes[ColumnKey.Gain3];
+            targetColumn = columnIndexes[ColumnKey.Gain3];
         else if (currentColumn == GetColumnIndex(ColumnKey.Slope1))
-            firstColIndx = columnIndexes[ColumnKey.Slope1];
+            targetColumn = columnIndexes[ColumnKey.Slope1];
         else if (currentColumn == GetColumnIndex(ColumnKey.Slope2))
-            firstColIndx = columnIndexes[ColumnKey.Slope2];
+            targetColumn = columnIndexes[ColumnKey.Slope2];
         else if (currentColumn == GetColumnIndex(ColumnKey.Slope3))
-            firstColIndx = columnIndexes[ColumnKey.Slope3];
+            targetColumn = columnIndexes[ColumnKey.Slope3];
         else if (currentColumn == GetColumnIndex(ColumnKey.Offset1))
-            firstColIndx = columnIndexes[ColumnKey.Offset1];
+            targetColumn = columnIndexes[ColumnKey.Offset1];
         else if (currentColumn == GetColumnIndex(ColumnKey.Offset2))
-            firstColIndx = columnIndexes[ColumnKey.Offset2];
+            targetColumn = columnIndexes[ColumnKey.Offset2];
         else if (currentColumn == GetColumnIndex(ColumnKey.Offset3))
-            firstColIndx = columnIndexes[ColumnKey.Offset3];
+            targetColumn = columnIndexes[ColumnKey.Offset3];
         else if (currentColumn == GetColumnIndex(ColumnKey.Wavelength))
-            firstColIndx = columnIndexes[ColumnKey.Wavelength];
+            targetColumn = columnIndexes[ColumnKey.Wavelength];
         else if (currentColumn == GetColumnIndex(ColumnKey.TargetA))
-            firstColIndx = columnIndexes[ColumnKey.TargetA];
+            targetColumn = columnIndexes[ColumnKey.TargetA];
         else if (currentColumn == GetColumnIndex(ColumnKey.TargetB))
-            firstColIndx = columnIndexes[ColumnKey.TargetB];
+            targetColumn = columnIndexes[ColumnKey.TargetB];
         else if (currentColumn == GetColumnIndex(ColumnKey.TargetC))
-            firstColIndx = columnIndexes[ColumnKey.TargetC];
+            targetColumn = columnIndexes[ColumnKey.TargetC];
         else
             return;
 
@@ -155,8 +155,8 @@ public sealed partial class MainForm : Form
         {
             if (isSelectedRows[i])
             {
-                dataGrid.Rows[i].Cells[firstColIndx].Value = value;
-                ApplyCellStyle(i, firstColIndx);
+                dataGrid.Rows[i].Cells[targetColumn].Value = value;
+                ApplyCellStyle(i, targetColumn);
             }
         }
 
@@ -177,37 +177,37 @@ public sealed partial class MainForm : Form
             if (!isSelectedRows[i])
                 continue;
 
-            double value2 = 0;
+            double cellValue = 0;
             if (currentColumn == GetColumnIndex(ColumnKey.InputOffset))
             {
-                double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[i].Cells[columnIndexes[ColumnKey.InputOffset]].Value.ToString()), out value2);
+                double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[i].Cells[columnIndexes[ColumnKey.InputOffset]].Value.ToString()), out cellValue);
             }
             else if (currentColumn == GetColumnIndex(ColumnKey.InputGain))
             {
-                double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[i].Cells[columnIndexes[ColumnKey.InputGain]].Value.ToString()), out value2);
+                double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[i].Cells[columnIndexes[ColumnKey.InputGain]].Value.ToString()), out cellValue);
             }
             else if (currentColumn == GetColumnIndex(ColumnKey.InputSlope))
             {
-                double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[i].Cells[columnIndexes[ColumnKey.InputSlope]].Value.ToString()), out value2);
+                double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[i].Cells[columnIndexes[ColumnKey.InputSlope]].Value.ToString()), out cellValue);
             }
             else if (currentColumn == GetColumnIndex(ColumnKey.InputTargetA))
             {
-                double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[i].Cells[columnIndexes[ColumnKey.InputTargetA]].Value.ToString()), out value2);
+                double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[i].Cells[columnIndexes[ColumnKey.InputTargetA]].Value.ToString()), out cellValue);
             }
             else if (currentColumn == GetColumnIndex(ColumnKey.InputTargetB))
             {
-                double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[i].Cells[columnIndexes[ColumnKey.InputTargetB]].Value.ToString()), out value2);
+                double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[i].Cells[columnIndexes[ColumnKey.InputTargetB]].Value.ToString()), out cellValue);
             }
             else if (currentColumn == GetColumnIndex(ColumnKey.InputTargetC))
             {
-                double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[i].Cells[columnIndexes[ColumnKey.InputTargetC]].Value.ToString()), out value2);
+                double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[i].Cells[columnIndexes[ColumnKey.InputTargetC]].Value.ToString()), out cellValue);
             }
             else if (currentColumn == GetColumnIndex(ColumnKey.InputWavelength))
             {
-                double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[i].Cells[columnIndexes[ColumnKey.InputWavelength]].Value.ToString()), out value2);
+                double.TryParse(AppState.NormalizeDecimal(dataGrid.Rows[i].Cells[columnIndexes[ColumnKey.InputWavelength]].Value.ToString()), out cellValue);
             }
 
-            value += value2;
+            value += cellValue;
         }
 
         // With no row checked, count is 0 and value becomes NaN (0.0 / 0). The write loop below
@@ -272,11 +272,11 @@ public sealed partial class MainForm : Form
 
     private void CopyColumnValues(object sender, EventArgs e)
     {
-        string str = string.Empty;
+        string text = string.Empty;
         for (int i = 0; i < AppState.ChannelCount; i++)
-            str = str + dataGrid.Rows[i].Cells[currentColumn].Value.ToString() + Environment.NewLine;
+            text = text + dataGrid.Rows[i].Cells[currentColumn].Value.ToString() + Environment.NewLine;
 
-        Clipboard.SetText(str);
+        Clipboard.SetText(text);
     }
 
     private void CopyVisibleRows(object sender, EventArgs e)
@@ -290,7 +290,7 @@ public sealed partial class MainForm : Form
 
         for (int r = 0; r < AppState.ChannelCount; r++)
         {
-            string str = string.Empty;
+            string line = string.Empty;
             for (int c = 0; c < dataGrid.ColumnCount; c++)
             {
                 if (columnIndexesToIgnore.Contains(c))
@@ -299,18 +299,18 @@ public sealed partial class MainForm : Form
                     continue;
 
                 // The separator goes only between fields, never before the first one.
-                if (str.Length > 0)
-                    str = str + StringTable.Get(218832767);
+                if (line.Length > 0)
+                    line = line + StringTable.Get(218832767);
 
                 // Commas become points so decimals copy with a point whatever the culture. String
                 // columns are wrapped on both sides by the same string.
                 if (dataGrid.Columns[c].ValueType != typeof(string))
-                    str = str + dataGrid.Rows[r].Cells[c].Value.ToString().Replace(',', '.');
+                    line = line + dataGrid.Rows[r].Cells[c].Value.ToString().Replace(',', '.');
                 else
-                    str = str + StringTable.Get(218837953) + dataGrid.Rows[r].Cells[c].Value.ToString().Replace(',', '.') + StringTable.Get(218837953);
+                    line = line + StringTable.Get(218837953) + dataGrid.Rows[r].Cells[c].Value.ToString().Replace(',', '.') + StringTable.Get(218837953);
             }
 
-            text = text + str + Environment.NewLine;
+            text = text + line + Environment.NewLine;
         }
 
         Clipboard.SetText(text);

@@ -344,11 +344,11 @@ public sealed partial class MainForm : Form
     }
     void ImportDelimitedFile(string path)
     {
-        char first = '\0';
-        int mini;
+        char separator = '\0';
+        int fewestFields;
         string[] parts;
-        int[] fir;
-        int slot, row, rowIndex, fieldCount, lineInGroup;
+        int[] sourceColumns;
+        int slot, firstDataLine, rowIndex, fieldCount, lineInGroup;
         string text, sampleLine = string.Empty, headerLine = string.Empty, line = string.Empty;
         bool fillSelectedOnly, isNumber, stopScan, isDataRow;
         double number;
@@ -361,9 +361,9 @@ public sealed partial class MainForm : Form
         }
 
         // The field count starts at 30000 so the first data line always lowers it. The scan keeps
-        // the line with the fewest fields as sampleLine, and that line's separator as first.
+        // the line with the fewest fields as sampleLine, and that line's separator as separator.
         // Because the test is <=, a later line with the same count replaces an earlier one.
-        mini = 30000;
+        fewestFields = 30000;
 
         line = string.Empty;
 
@@ -402,46 +402,46 @@ public sealed partial class MainForm : Form
                         else if (line.Contains(';'))
                         {
                             fieldCount = text.Split(';').Length;
-                            if (fieldCount <= mini)
+                            if (fieldCount <= fewestFields)
                             {
-                                mini = fieldCount;
+                                fewestFields = fieldCount;
                                 sampleLine = text;
-                                first = ';';
+                                separator = ';';
                             }
                         }
                         else if (line.Contains('\t'))
                         {
                             fieldCount = text.Split('\t').Length;
-                            if (fieldCount <= mini)
+                            if (fieldCount <= fewestFields)
                             {
-                                mini = fieldCount;
+                                fewestFields = fieldCount;
                                 sampleLine = text;
-                                first = '\t';
+                                separator = '\t';
                             }
                         }
                         else if (line.Contains(','))
                         {
                             fieldCount = text.Split(',').Length;
-                            if (fieldCount <= mini)
+                            if (fieldCount <= fewestFields)
                             {
-                                mini = fieldCount;
+                                fewestFields = fieldCount;
                                 sampleLine = text;
-                                first = ',';
+                                separator = ',';
                             }
                         }
                         else if (line.Contains(' '))
                         {
                             fieldCount = text.Split(' ').Length;
-                            if (fieldCount <= mini)
+                            if (fieldCount <= fewestFields)
                             {
-                                mini = fieldCount;
+                                fewestFields = fieldCount;
                                 sampleLine = text;
-                                first = ' ';
+                                separator = ' ';
                             }
                         }
-                        else if (1 < mini && double.TryParse(text, out number))
+                        else if (1 < fewestFields && double.TryParse(text, out number))
                         {
-                            mini = 1;
+                            fewestFields = 1;
                             sampleLine = text;
                         }
 
@@ -456,18 +456,18 @@ public sealed partial class MainForm : Form
             return;
         }
 
-        // fir holds one source column per field, with -1 meaning no column. Slot 0 feeds the
+        // sourceColumns holds one source column per field, with -1 meaning no column. Slot 0 feeds the
         // ValueB columns, slot 1 the ValueC columns and slot 2 the ValueA columns, matching the
         // order of targetColumns below.
-        fir = new int[3];
-        for (int i = 0; i < fir.Length; i++)
+        sourceColumns = new int[3];
+        for (int i = 0; i < sourceColumns.Length; i++)
         {
-            fir[i] = -1;
+            sourceColumns[i] = -1;
         }
 
         if (headerLine.Length > 0)
         {
-            parts = headerLine.Split(first);
+            parts = headerLine.Split(separator);
 
             // Header names are matched only when the header splits into at least three parts. Four
             // different names all map to slot 2, and the last one found wins.
@@ -477,45 +477,45 @@ public sealed partial class MainForm : Form
                 {
                     if (parts[column] == StringTable.ahu(218838467))
                     {
-                        fir[0] = column;
+                        sourceColumns[0] = column;
                     }
                     else if (parts[column] == StringTable.ahu(218838491))
                     {
-                        fir[1] = column;
+                        sourceColumns[1] = column;
                     }
                     else if (parts[column] == StringTable.ahu(218830729))
                     {
-                        fir[2] = column;
+                        sourceColumns[2] = column;
                     }
                     else if (parts[column] == StringTable.ahu(218830757))
                     {
-                        fir[2] = column;
+                        sourceColumns[2] = column;
                     }
                     else if (parts[column] == StringTable.ahu(218830745))
                     {
-                        fir[2] = column;
+                        sourceColumns[2] = column;
                     }
                     else if (parts[column] == StringTable.ahu(218845099))
                     {
-                        fir[2] = column;
+                        sourceColumns[2] = column;
                     }
                 }
             }
         }
-        else if (mini == 3)
+        else if (fewestFields == 3)
         {
-            fir[0] = 0;
-            fir[1] = 1;
-            fir[2] = 2;
+            sourceColumns[0] = 0;
+            sourceColumns[1] = 1;
+            sourceColumns[2] = 2;
         }
 
         try
         {
             if (sampleLine.Length > 0)
             {
-                if (sampleLine.Contains(first))
+                if (sampleLine.Contains(separator))
                 {
-                    parts = sampleLine.Split(first);
+                    parts = sampleLine.Split(separator);
 
                     for (int column = 0; column < parts.Length; column++)
                     {
@@ -524,16 +524,16 @@ public sealed partial class MainForm : Form
                         if (parts[column].Length > 0)
                         {
                             // A numeric column that no field has yet feeds the first free field.
-                            isNumber = double.TryParse(AppState.NormalizeDecimal(parts[column]), out number) && Array.IndexOf(fir, column) == -1;
+                            isNumber = double.TryParse(AppState.NormalizeDecimal(parts[column]), out number) && Array.IndexOf(sourceColumns, column) == -1;
                             stopScan = true;
 
-                            for (slot = 0; slot < fir.Length; slot++)
+                            for (slot = 0; slot < sourceColumns.Length; slot++)
                             {
-                                if (fir[slot] == -1)
+                                if (sourceColumns[slot] == -1)
                                 {
                                     if (isNumber)
                                     {
-                                        fir[slot] = column;
+                                        sourceColumns[slot] = column;
                                         // A field still free after this one keeps the scan going.
                                         isNumber = false;
                                         continue;
@@ -566,19 +566,19 @@ public sealed partial class MainForm : Form
             return;
         }
 
-        row = -1;
+        firstDataLine = -1;
         for (int lineIndex = 0; lineIndex < AppState.ng.Count; lineIndex++)
         {
-            if (AppState.ng[lineIndex].Contains(first))
+            if (AppState.ng[lineIndex].Contains(separator))
             {
                 isDataRow = true;
-                parts = AppState.ng[lineIndex].Split(first);
+                parts = AppState.ng[lineIndex].Split(separator);
                 for (int column = 0; column < parts.Length; column++)
                 {
                     parts[column] = parts[column].Trim();
-                    // Only columns listed in fir are checked. Other fields on the line may be
+                    // Only columns listed in sourceColumns are checked. Other fields on the line may be
                     // empty or non-numeric without disqualifying it.
-                    slot = Array.IndexOf(fir, column);
+                    slot = Array.IndexOf(sourceColumns, column);
 
                     if (parts[column].Length > 0 && slot != -1)
                     {
@@ -597,15 +597,15 @@ public sealed partial class MainForm : Form
 
                 if (isDataRow)
                 {
-                    row = lineIndex;
+                    firstDataLine = lineIndex;
                     break;
                 }
             }
         }
 
-        if (row < 0)
+        if (firstDataLine < 0)
         {
-            row = 0;
+            firstDataLine = 0;
         }
 
         rowIndex = 0;
@@ -625,9 +625,9 @@ public sealed partial class MainForm : Form
                 }
             }
 
-            for (int lineIndex = row; lineIndex < AppState.ng.Count && rowIndex < AppState.ChannelCount; lineIndex++)
+            for (int lineIndex = firstDataLine; lineIndex < AppState.ng.Count && rowIndex < AppState.ChannelCount; lineIndex++)
             {
-                parts = AppState.ng[lineIndex].Split(first);
+                parts = AppState.ng[lineIndex].Split(separator);
 
                 if (lineInGroup == 0)
                 {
@@ -642,13 +642,13 @@ public sealed partial class MainForm : Form
                     targetColumns = new int[] { GetColumnIndex(AppState.ColumnKey.ValueB3), GetColumnIndex(AppState.ColumnKey.ValueC3), GetColumnIndex(AppState.ColumnKey.ValueA3) };
                 }
 
-                for (int field = 0; field < fir.Length; field++)
+                for (int field = 0; field < sourceColumns.Length; field++)
                 {
                     // A target column of -1, a field with no source column, or a line too short
                     // for it leaves the grid cell untouched.
-                    if (targetColumns[field] != -1 && fir[field] != -1 && fir[field] < parts.Length)
+                    if (targetColumns[field] != -1 && sourceColumns[field] != -1 && sourceColumns[field] < parts.Length)
                     {
-                        dataGrid.Rows[rowIndex].Cells[targetColumns[field]].Value = parts[fir[field]];
+                        dataGrid.Rows[rowIndex].Cells[targetColumns[field]].Value = parts[sourceColumns[field]];
                     }
                 }
 
@@ -672,9 +672,9 @@ public sealed partial class MainForm : Form
         }
         else
         {
-            for (int lineIndex = row; lineIndex < AppState.ng.Count && rowIndex < AppState.ChannelCount; lineIndex++)
+            for (int lineIndex = firstDataLine; lineIndex < AppState.ng.Count && rowIndex < AppState.ChannelCount; lineIndex++)
             {
-                parts = AppState.ng[lineIndex].Split(first);
+                parts = AppState.ng[lineIndex].Split(separator);
 
                 if (lineInGroup == 0)
                 {
@@ -689,11 +689,11 @@ public sealed partial class MainForm : Form
                     targetColumns = new int[] { GetColumnIndex(AppState.ColumnKey.ValueB3), GetColumnIndex(AppState.ColumnKey.ValueC3), GetColumnIndex(AppState.ColumnKey.ValueA3) };
                 }
 
-                for (int field = 0; field < fir.Length; field++)
+                for (int field = 0; field < sourceColumns.Length; field++)
                 {
-                    if (targetColumns[field] != -1 && fir[field] != -1 && fir[field] < parts.Length && (bool)dataGrid.Rows[rowIndex].Cells[1].Value)
+                    if (targetColumns[field] != -1 && sourceColumns[field] != -1 && sourceColumns[field] < parts.Length && (bool)dataGrid.Rows[rowIndex].Cells[1].Value)
                     {
-                        dataGrid.Rows[rowIndex].Cells[targetColumns[field]].Value = parts[fir[field]];
+                        dataGrid.Rows[rowIndex].Cells[targetColumns[field]].Value = parts[sourceColumns[field]];
                     }
                 }
 
@@ -752,7 +752,7 @@ public sealed partial class MainForm : Form
         char separator = '\0';
         List<string> options;
         List<int> columns;
-        int[] column;
+        int[] sourceColumns;
 
         if (!File.Exists(path))
         {
@@ -867,13 +867,13 @@ public sealed partial class MainForm : Form
             columns.Add(columnIndexes[AppState.ColumnKey.ValueA3]);
         }
 
-        // column holds one source position per entry in columns, all starting at -1. The three
+        // sourceColumns holds one source position per entry in columns, all starting at -1. The three
         // TextSplitter.aoh calls below take it by ref in this order, and the last one's result is
         // handed to the picker as dataStart.
-        column = new int[columns.Count()];
-        for (int i = 0; i < column.Length; i++)
+        sourceColumns = new int[columns.Count()];
+        for (int i = 0; i < sourceColumns.Length; i++)
         {
-            column[i] = -1;
+            sourceColumns[i] = -1;
         }
 
         if (AppState.ng.Count == 0)
@@ -882,13 +882,13 @@ public sealed partial class MainForm : Form
             return;
         }
 
-        TextSplitter.aoh(ref columns, separator, ref column, ref columnIndexes);
+        TextSplitter.aoh(ref columns, separator, ref sourceColumns, ref columnIndexes);
 
-        TextSplitter.aoh(this, ref dataGrid, ref columns, sampleLine, separator, ref column);
+        TextSplitter.aoh(this, ref dataGrid, ref columns, sampleLine, separator, ref sourceColumns);
 
-        int dataStart = TextSplitter.aoh(ref dataGrid, ref columns, separator, ref column);
+        int dataStart = TextSplitter.aoh(ref dataGrid, ref columns, separator, ref sourceColumns);
 
-        using (ColumnPickerForm picker = new ColumnPickerForm(path, fieldCount, separator, headerLine, options, columns, column, dataStart))
+        using (ColumnPickerForm picker = new ColumnPickerForm(path, fieldCount, separator, headerLine, options, columns, sourceColumns, dataStart))
         {
             // Cancelling the picker clears the stored lines and returns before the summary dialog,
             // so hasUnwrittenChanges is not set.
@@ -918,7 +918,7 @@ public sealed partial class MainForm : Form
         SaveFileDialog sfd;
         List<string> info = new List<string>();
         string separator;
-        List<bool> output = new List<bool>();
+        List<bool> ticked = new List<bool>();
         List<bool> selected;
         bool writeHeader;
         // Checkbox, image, combo and button columns are never offered for export, and neither are
@@ -943,7 +943,7 @@ public sealed partial class MainForm : Form
                 // Columns whose lowercased header contains any of the three strings start unticked
                 // in the selection form. All other offered columns start ticked.
                 string header = dataGrid.Columns[index].HeaderText.ToLower();
-                output.Add(!(header.Contains(StringTable.ahu(218845126)) || header.Contains(StringTable.ahu(218845148)) || header.Contains(StringTable.ahu(218869805))));
+                ticked.Add(!(header.Contains(StringTable.ahu(218845126)) || header.Contains(StringTable.ahu(218845148)) || header.Contains(StringTable.ahu(218869805))));
             }
         }
 
@@ -951,7 +951,7 @@ public sealed partial class MainForm : Form
         writeHeader = true;
         selected = new List<bool>();
 
-        using (ComponentSelectionForm selection = new ComponentSelectionForm(info.Count(), info, columns, output))
+        using (ComponentSelectionForm selection = new ComponentSelectionForm(info.Count(), info, columns, ticked))
         {
             if (selection.ShowDialog(this) == DialogResult.Cancel)
             {

@@ -12,7 +12,7 @@ public sealed partial class MainForm : Form
 {
     private void RunTransfer()
     {
-        bool[] flagArray = new bool[AppState.ChannelCount];
+        bool[] selectedRows = new bool[AppState.ChannelCount];
         // A cell edit still in progress is committed so that the values read later include it.
         if (this.dataGrid.IsCurrentCellInEditMode)
         {
@@ -51,26 +51,26 @@ public sealed partial class MainForm : Form
         // whether it succeeded or failed.
         this.SetControlsEnabled(false);
         this.Cursor = Cursors.WaitCursor;
-        // The returned count is compared with chartsInGroup and scales the progress bar. flagArray
+        // The returned count is compared with AppState.ChannelCount and scales the progress bar. selectedRows
         // is filled in place.
-        int smoothedLayers = this.CollectCheckedRows(ref flagArray);
+        int selectedCount = this.CollectCheckedRows(ref selectedRows);
         this.progressBar.Value = 0;
         // The unit count is 5 fixed plus 12 per checked row, so 3 rows give 41. One more is added
         // when every row is checked, otherwise one per checked row, so 3 of 4 rows give 44.
         // RunStep and ExecuteActions also receive the bar.
-        this.progressBar.Maximum = 5 + (12 * smoothedLayers);
+        this.progressBar.Maximum = 5 + (12 * selectedCount);
         this.progressBar.Visible = true;
         this.progressBar.Step = 1;
-        if (smoothedLayers == AppState.ChannelCount)
+        if (selectedCount == AppState.ChannelCount)
         {
             this.progressBar.Maximum++;
         }
         else
         {
-            this.progressBar.Maximum += smoothedLayers;
+            this.progressBar.Maximum += selectedCount;
         }
         // A failure only swaps the icon; the cleanup below runs in both cases.
-        if (!this.TransferSelectedRows(flagArray))
+        if (!this.TransferSelectedRows(selectedRows))
         {
             this.primaryActionIcon.Image = ResourceBitmaps.Bitmap07();
         }
@@ -87,20 +87,20 @@ public sealed partial class MainForm : Form
         this.progressBar.Visible = false;
     }
 
-    private bool TransferSelectedRows(bool[] flagArray)
+    private bool TransferSelectedRows(bool[] selectedRows)
     {
-        string[] strArray;
-        // One reply buffer is shared by every saveVariable call. Each call overwrites it, so a
+        string[] parts;
+        // One reply buffer is shared by every SendCommand call. Each call overwrites it, so a
         // reply must be used before the next call.
-        string str = string.Empty;
-        RunStatus continueWithColorimeter;
+        string response = string.Empty;
+        RunStatus status;
         int index = 0;
         // Every checked row is validated before anything goes to the device. A failed check or a
         // No answer here leaves the device untouched.
         while (index < AppState.ChannelCount)
         {
             float hue;
-            if (flagArray[index])
+            if (selectedRows[index])
             {
                 // Any zero start or end value stops the whole run, with no option to go on.
                 // Convert.ToDecimal turns a null cell into 0, so an empty cell also stops it.
@@ -117,8 +117,8 @@ public sealed partial class MainForm : Form
                 if (hue > 70f)
                 {
                     // Row numbers in these messages are 1-based.
-                    string[] textArray1 = new string[] { StringTable.DecodeConstString(218848360), (index + 1).ToString(), StringTable.DecodeConstString(218848426), Environment.NewLine, StringTable.DecodeConstString(218856713) };
-                    if (MessageBox.Show(this, string.Concat(textArray1), StringTable.DecodeConstString(218848432), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
+                    string[] message = new string[] { StringTable.DecodeConstString(218848360), (index + 1).ToString(), StringTable.DecodeConstString(218848426), Environment.NewLine, StringTable.DecodeConstString(218856713) };
+                    if (MessageBox.Show(this, string.Concat(message), StringTable.DecodeConstString(218848432), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
                     {
                         return false;
                     }
@@ -129,8 +129,8 @@ public sealed partial class MainForm : Form
                 hue = color.GetHue();
                 if ((hue < 75f) || (hue > 180f))
                 {
-                    string[] textArray2 = new string[] { StringTable.DecodeConstString(218848415), (index + 1).ToString(), StringTable.DecodeConstString(218848479), Environment.NewLine, StringTable.DecodeConstString(218856713) };
-                    if (MessageBox.Show(this, string.Concat(textArray2), StringTable.DecodeConstString(218848432), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
+                    string[] message = new string[] { StringTable.DecodeConstString(218848415), (index + 1).ToString(), StringTable.DecodeConstString(218848479), Environment.NewLine, StringTable.DecodeConstString(218856713) };
+                    if (MessageBox.Show(this, string.Concat(message), StringTable.DecodeConstString(218848432), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
                     {
                         return false;
                     }
@@ -139,8 +139,8 @@ public sealed partial class MainForm : Form
                 hue = color.GetHue();
                 if ((hue < 170f) || (hue > 290f))
                 {
-                    string[] textArray3 = new string[] { StringTable.DecodeConstString(218848571), (index + 1).ToString(), StringTable.DecodeConstString(218848634), Environment.NewLine, StringTable.DecodeConstString(218856713) };
-                    if (MessageBox.Show(this, string.Concat(textArray3), StringTable.DecodeConstString(218848432), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
+                    string[] message = new string[] { StringTable.DecodeConstString(218848571), (index + 1).ToString(), StringTable.DecodeConstString(218848634), Environment.NewLine, StringTable.DecodeConstString(218856713) };
+                    if (MessageBox.Show(this, string.Concat(message), StringTable.DecodeConstString(218848432), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
                     {
                         return false;
                     }
@@ -154,10 +154,10 @@ public sealed partial class MainForm : Form
         // failure aborts before measuring starts.
         while (index < AppState.ChannelCount)
         {
-            if (flagArray[index])
+            if (selectedRows[index])
             {
                 this.statusLabel.Text = StringTable.DecodeConstString(218848577) + (index + 1).ToString();
-                if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218835691) + (index + 1).ToString(StringTable.DecodeConstString(218837633)), ref str, 3000))
+                if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218835691) + (index + 1).ToString(StringTable.DecodeConstString(218837633)), ref response, 3000))
                 {
                     MessageBox.Show(this, StringTable.DecodeConstString(218848699), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     return false;
@@ -172,7 +172,7 @@ public sealed partial class MainForm : Form
         // whole loop, after it.
         while (index < AppState.ChannelCount)
         {
-            if (flagArray[index] && !AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218852882) + (index + 1).ToString(StringTable.DecodeConstString(218837633)) + StringTable.DecodeConstString(218846668), ref str, 1500))
+            if (selectedRows[index] && !AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218852882) + (index + 1).ToString(StringTable.DecodeConstString(218837633)) + StringTable.DecodeConstString(218846668), ref response, 1500))
             {
                 MessageBox.Show(this, StringTable.DecodeConstString(218846674) + (index + 1).ToString(StringTable.DecodeConstString(218837633)), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return false;
@@ -182,42 +182,42 @@ public sealed partial class MainForm : Form
         this.progressBar.PerformStep();
         AppState.deviceFW = ProcessMode.MUNKI;
         this.ResetRowFlags();
-        // The channel order here fixes the slot layout of strArray4 and which argument is taken
-        // from textArray14.
-        string[] strArray2 = new string[] { StringTable.DecodeConstString(218854070), StringTable.DecodeConstString(218854028), StringTable.DecodeConstString(218854040) };
-        // Holds the second reply of each checked row for each channel, at slot chartsInGroup ×
+        // The channel order here fixes the slot layout of replies and which argument is taken
+        // from helperArguments.
+        string[] channelNames = new string[] { StringTable.DecodeConstString(218854070), StringTable.DecodeConstString(218854028), StringTable.DecodeConstString(218854040) };
+        // Holds the second reply of each checked row for each channel, at slot ChannelCount ×
         // channel + (row − 1). With three channels the 60 slots cover at most 20 rows per group.
-        // For example, chartsInGroup 8, channel 2 and row 3 land in slot 18.
-        string[] strArray4 = new string[60];
+        // For example, ChannelCount 8, channel 2 and row 3 land in slot 18.
+        string[] replies = new string[60];
         int channel = 0;
-        while (channel < strArray2.Length)
+        while (channel < channelNames.Length)
         {
             if (this.openOutputCheckBox.Checked)
             {
-                string[] textArray14 = new string[] { StringTable.DecodeConstString(218847260), StringTable.DecodeConstString(218847342), StringTable.DecodeConstString(218847352) };
-                // The argument array needs one entry per channel, in the same order as strArray2.
+                string[] helperArguments = new string[] { StringTable.DecodeConstString(218847260), StringTable.DecodeConstString(218847342), StringTable.DecodeConstString(218847352) };
+                // The argument array needs one entry per channel, in the same order as channelNames.
                 // Process.Start does not wait for the program, so the 400 ms pause is the only
                 // delay before measuring.
-                Process.Start(Path.GetFullPath(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), StringTable.DecodeConstString(218847306))), StringTable.DecodeConstString(218847314) + textArray14[channel]);
+                Process.Start(Path.GetFullPath(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), StringTable.DecodeConstString(218847306))), StringTable.DecodeConstString(218847314) + helperArguments[channel]);
                 Thread.Sleep(400);
             }
-            this.statusLabel.Text = StringTable.DecodeConstString(218847469) + strArray2[channel] + StringTable.DecodeConstString(218830810);
+            this.statusLabel.Text = StringTable.DecodeConstString(218847469) + channelNames[channel] + StringTable.DecodeConstString(218830810);
             if (!AppState.skipColorimeter)
             {
                 // When the output box is checked the user is not asked. Only the unchecked path
                 // can be cancelled here.
-                if (!this.openOutputCheckBox.Checked && (MessageBox.Show(this, StringTable.DecodeConstString(218847419) + strArray2[channel] + StringTable.DecodeConstString(218848766), StringTable.DecodeConstString(218847382) + strArray2[channel], MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk) == DialogResult.Cancel))
+                if (!this.openOutputCheckBox.Checked && (MessageBox.Show(this, StringTable.DecodeConstString(218847419) + channelNames[channel] + StringTable.DecodeConstString(218848766), StringTable.DecodeConstString(218847382) + channelNames[channel], MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk) == DialogResult.Cancel))
                 {
                     return false;
                 }
                 this.statusLabel.Text = StringTable.DecodeConstString(218855620);
                 this.ShowBusyOverlay(true, StringTable.DecodeConstString(218855620), false);
-                continueWithColorimeter = this.RunStep(ref this.progressBar);
+                status = this.RunStep(ref this.progressBar);
             }
             else
             {
                 this.ackPending = true;
-                this.ShowBusyOverlay(true, StringTable.DecodeConstString(218847419) + strArray2[channel] + StringTable.DecodeConstString(218848707), true);
+                this.ShowBusyOverlay(true, StringTable.DecodeConstString(218847419) + channelNames[channel] + StringTable.DecodeConstString(218848707), true);
                 this.statusLabel.Text = StringTable.DecodeConstString(218849696);
                 this.StartListening();
                 this.cancelRequested = false;
@@ -234,14 +234,14 @@ public sealed partial class MainForm : Form
                     return false;
                 }
                 this.ShowBusyOverlay(false, string.Empty, false);
-                continueWithColorimeter = this.ExecuteActions(ref this.progressBar);
+                status = this.ExecuteActions(ref this.progressBar);
             }
             // Any status other than 0 from RunStep or ExecuteActions ends the run, after the row
             // states are refreshed.
-            if (continueWithColorimeter != 0)
+            if (status != 0)
             {
                 this.RefreshRowStates();
-                this.ShowActionWarning(continueWithColorimeter);
+                this.ShowActionWarning(status);
                 return false;
             }
             this.UpdateRowValues(true);
@@ -249,48 +249,48 @@ public sealed partial class MainForm : Form
             {
                 this.StopListening();
             }
-            // Row numbers here and in the write phase are 1-based, while flagArray and records
+            // Row numbers here and in the write phase are 1-based, while selectedRows and records
             // stay 0-based.
             index = 1;
             while (index <= AppState.ChannelCount)
             {
-                if (flagArray[index - 1])
+                if (selectedRows[index - 1])
                 {
-                    if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218834976) + index.ToString(StringTable.DecodeConstString(218837633)), ref str, 1500))
+                    if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218834976) + index.ToString(StringTable.DecodeConstString(218837633)), ref response, 1500))
                     {
                         MessageBox.Show(this, StringTable.DecodeConstString(218848820) + index.ToString(StringTable.DecodeConstString(218837633)), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return false;
                     }
-                    int num18 = 0;
-                    if (!int.TryParse(str, out num18))
+                    int frameStart = 0;
+                    if (!int.TryParse(response, out frameStart))
                     {
                         MessageBox.Show(this, StringTable.DecodeConstString(218848888) + index.ToString(StringTable.DecodeConstString(218837633)) + StringTable.DecodeConstString(218837917) + Environment.NewLine + StringTable.DecodeConstString(218848855), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return false;
                     }
                     // Besides a non-numeric reply, 0 and 999999 are rejected, each with its own
                     // message.
-                    if (num18 == 0)
+                    if (frameStart == 0)
                     {
                         MessageBox.Show(this, StringTable.DecodeConstString(218848896) + index.ToString(StringTable.DecodeConstString(218837633)) + StringTable.DecodeConstString(218837917) + Environment.NewLine + StringTable.DecodeConstString(218848855), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return false;
                     }
-                    if (num18 == 999999)
+                    if (frameStart == 999999)
                     {
                         MessageBox.Show(this, StringTable.DecodeConstString(218849009) + index.ToString(StringTable.DecodeConstString(218837633)) + StringTable.DecodeConstString(218837917) + Environment.NewLine + StringTable.DecodeConstString(218848855), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return false;
                     }
-                    // This parses the reply already checked as num18 a second time. It runs once
+                    // This parses the reply already checked as frameStart a second time. It runs once
                     // per channel, so the field ends up with the value read for the last channel.
-                    int.TryParse(str, out this.records[index - 1].deviceFrameStart);
-                    if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218849057) + index.ToString(StringTable.DecodeConstString(218837633)), ref str, 1500))
+                    int.TryParse(response, out this.records[index - 1].deviceFrameStart);
+                    if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218849057) + index.ToString(StringTable.DecodeConstString(218837633)), ref response, 1500))
                     {
                         MessageBox.Show(this, StringTable.DecodeConstString(218849073) + index.ToString(StringTable.DecodeConstString(218837633)), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return false;
                     }
                     // The write phase reads this slot back with the same formula, using the
                     // channel as the multiplier.
-                    int num23 = (AppState.ChannelCount * channel) + (index - 1);
-                    strArray4[num23] = str;
+                    int slot = (AppState.ChannelCount * channel) + (index - 1);
+                    replies[slot] = response;
                 }
                 index++;
             }
@@ -307,81 +307,81 @@ public sealed partial class MainForm : Form
         index = 1;
         while (index <= AppState.ChannelCount)
         {
-            if (flagArray[index - 1])
+            if (selectedRows[index - 1])
             {
-                int[] numArray = new int[] { this.columnIndexes[ColumnKey.Data_ColorAtStart_Red], this.columnIndexes[ColumnKey.Data_ColorAtStart_Green], this.columnIndexes[ColumnKey.Data_ColorAtStart_Blue] };
-                int[] numArray2 = new int[] { this.columnIndexes[ColumnKey.Data_ColorAtEnd_Red], this.columnIndexes[ColumnKey.Data_ColorAtEnd_Green], this.columnIndexes[ColumnKey.Data_ColorAtEnd_Blue] };
-                int[] numArray3 = new int[] { this.columnIndexes[ColumnKey.Data_FrameDelta_Red], this.columnIndexes[ColumnKey.Data_FrameDelta_Green], this.columnIndexes[ColumnKey.Data_FrameDelta_Blue] };
-                int num24 = 0;
-                while (num24 < strArray2.Length)
+                int[] startColumns = new int[] { this.columnIndexes[ColumnKey.Data_ColorAtStart_Red], this.columnIndexes[ColumnKey.Data_ColorAtStart_Green], this.columnIndexes[ColumnKey.Data_ColorAtStart_Blue] };
+                int[] endColumns = new int[] { this.columnIndexes[ColumnKey.Data_ColorAtEnd_Red], this.columnIndexes[ColumnKey.Data_ColorAtEnd_Green], this.columnIndexes[ColumnKey.Data_ColorAtEnd_Blue] };
+                int[] deltaColumns = new int[] { this.columnIndexes[ColumnKey.Data_FrameDelta_Red], this.columnIndexes[ColumnKey.Data_FrameDelta_Green], this.columnIndexes[ColumnKey.Data_FrameDelta_Blue] };
+                int replyChannel = 0;
+                while (replyChannel < channelNames.Length)
                 {
                     // The stored reply must have at least three space-separated fields, because
                     // fields 0, 1 and 2 feed the three commands below. A double space gives an
                     // empty field, which is sent as it is.
-                    strArray = strArray4[(AppState.ChannelCount * num24) + (index - 1)].Split(new char[] { ' ' });
-                    this.statusLabel.Text = StringTable.DecodeConstString(218847667) + strArray2[num24] + StringTable.DecodeConstString(218830810);
-                    if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218849125) + strArray2[num24] + StringTable.DecodeConstString(218847724) + index.ToString(StringTable.DecodeConstString(218837633)) + strArray[0], ref str, 5000))
+                    parts = replies[(AppState.ChannelCount * replyChannel) + (index - 1)].Split(new char[] { ' ' });
+                    this.statusLabel.Text = StringTable.DecodeConstString(218847667) + channelNames[replyChannel] + StringTable.DecodeConstString(218830810);
+                    if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218849125) + channelNames[replyChannel] + StringTable.DecodeConstString(218847724) + index.ToString(StringTable.DecodeConstString(218837633)) + parts[0], ref response, 5000))
                     {
-                        MessageBox.Show(this, StringTable.DecodeConstString(218849139) + strArray2[num24] + StringTable.DecodeConstString(218849108), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        MessageBox.Show(this, StringTable.DecodeConstString(218849139) + channelNames[replyChannel] + StringTable.DecodeConstString(218849108), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return false;
                     }
                     Thread.Sleep(120);
-                    if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218849125) + strArray2[num24] + StringTable.DecodeConstString(218847716) + index.ToString(StringTable.DecodeConstString(218837633)) + strArray[1], ref str, 5000))
+                    if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218849125) + channelNames[replyChannel] + StringTable.DecodeConstString(218847716) + index.ToString(StringTable.DecodeConstString(218837633)) + parts[1], ref response, 5000))
                     {
-                        MessageBox.Show(this, StringTable.DecodeConstString(218849187) + strArray2[num24] + StringTable.DecodeConstString(218849108), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        MessageBox.Show(this, StringTable.DecodeConstString(218849187) + channelNames[replyChannel] + StringTable.DecodeConstString(218849108), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return false;
                     }
                     Thread.Sleep(120);
-                    if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218849125) + strArray2[num24] + StringTable.DecodeConstString(218838390) + index.ToString(StringTable.DecodeConstString(218837633)) + strArray[2], ref str, 5000))
+                    if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218849125) + channelNames[replyChannel] + StringTable.DecodeConstString(218838390) + index.ToString(StringTable.DecodeConstString(218837633)) + parts[2], ref response, 5000))
                     {
-                        MessageBox.Show(this, StringTable.DecodeConstString(218849156) + strArray2[num24] + StringTable.DecodeConstString(218849108), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        MessageBox.Show(this, StringTable.DecodeConstString(218849156) + channelNames[replyChannel] + StringTable.DecodeConstString(218849108), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return false;
                     }
                     Thread.Sleep(120);
                     this.progressBar.PerformStep();
-                    num24++;
+                    replyChannel++;
                 }
                 // Start, end and delta for each channel come from the grid as it stands after
                 // UpdateRowValues.
-                int index3 = 0;
-                while (index3 < strArray2.Length)
+                int valueChannel = 0;
+                while (valueChannel < channelNames.Length)
                 {
                     this.statusLabel.Text = StringTable.DecodeConstString(218847740) + index.ToString() + StringTable.DecodeConstString(218830810);
                     double result = 0d;
                     // If the cell text does not parse, result stays 0 and 0 is sent. Every comma
                     // is replaced by a dot, so a decimal comma from the current culture reaches
                     // the device as a dot.
-                    double.TryParse(AppState.NormalizeDecimal(this.dataGrid.Rows[index - 1].Cells[numArray[index3]].Value.ToString()), out result);
-                    if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218847707) + strArray2[index3] + StringTable.DecodeConstString(218838467) + index.ToString(StringTable.DecodeConstString(218837633)) + result.ToString(StringTable.DecodeConstString(218847703)).Replace(',', '.'), ref str, 10000))
+                    double.TryParse(AppState.NormalizeDecimal(this.dataGrid.Rows[index - 1].Cells[startColumns[valueChannel]].Value.ToString()), out result);
+                    if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218847707) + channelNames[valueChannel] + StringTable.DecodeConstString(218838467) + index.ToString(StringTable.DecodeConstString(218837633)) + result.ToString(StringTable.DecodeConstString(218847703)).Replace(',', '.'), ref response, 10000))
                     {
-                        MessageBox.Show(this, StringTable.DecodeConstString(218847776) + strArray2[index3] + StringTable.DecodeConstString(218847772) + index.ToString(StringTable.DecodeConstString(218837633)), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        MessageBox.Show(this, StringTable.DecodeConstString(218847776) + channelNames[valueChannel] + StringTable.DecodeConstString(218847772) + index.ToString(StringTable.DecodeConstString(218837633)), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return false;
                     }
                     Thread.Sleep(120);
                     result = 0d;
-                    double.TryParse(AppState.NormalizeDecimal(this.dataGrid.Rows[index - 1].Cells[numArray2[index3]].Value.ToString()), out result);
-                    if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218847707) + strArray2[index3] + StringTable.DecodeConstString(218838491) + index.ToString(StringTable.DecodeConstString(218837633)) + result.ToString(StringTable.DecodeConstString(218847703)).Replace(',', '.'), ref str, 10000))
+                    double.TryParse(AppState.NormalizeDecimal(this.dataGrid.Rows[index - 1].Cells[endColumns[valueChannel]].Value.ToString()), out result);
+                    if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218847707) + channelNames[valueChannel] + StringTable.DecodeConstString(218838491) + index.ToString(StringTable.DecodeConstString(218837633)) + result.ToString(StringTable.DecodeConstString(218847703)).Replace(',', '.'), ref response, 10000))
                     {
-                        MessageBox.Show(this, StringTable.DecodeConstString(218847843) + strArray2[index3] + StringTable.DecodeConstString(218847772) + index.ToString(StringTable.DecodeConstString(218837633)), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        MessageBox.Show(this, StringTable.DecodeConstString(218847843) + channelNames[valueChannel] + StringTable.DecodeConstString(218847772) + index.ToString(StringTable.DecodeConstString(218837633)), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return false;
                     }
                     Thread.Sleep(120);
                     this.progressBar.PerformStep();
                     result = 0d;
-                    double.TryParse(AppState.NormalizeDecimal(this.dataGrid.Rows[index - 1].Cells[numArray3[index3]].Value.ToString()), out result);
+                    double.TryParse(AppState.NormalizeDecimal(this.dataGrid.Rows[index - 1].Cells[deltaColumns[valueChannel]].Value.ToString()), out result);
                     // The delta uses its own number format, not the one used for start and end.
-                    string str2 = StringTable.DecodeConstString(218847707) + strArray2[index3] + StringTable.DecodeConstString(218838577) + index.ToString(StringTable.DecodeConstString(218837633)) + result.ToString(StringTable.DecodeConstString(218840946)).Replace(',', '.');
-                    if (!AppState.SendCommand(ref AppState.Device, str2, ref str, 10000))
+                    string command = StringTable.DecodeConstString(218847707) + channelNames[valueChannel] + StringTable.DecodeConstString(218838577) + index.ToString(StringTable.DecodeConstString(218837633)) + result.ToString(StringTable.DecodeConstString(218840946)).Replace(',', '.');
+                    if (!AppState.SendCommand(ref AppState.Device, command, ref response, 10000))
                     {
-                        MessageBox.Show(this, StringTable.DecodeConstString(218847839) + strArray2[index3] + StringTable.DecodeConstString(218847772) + index.ToString(StringTable.DecodeConstString(218837633)), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        MessageBox.Show(this, StringTable.DecodeConstString(218847839) + channelNames[valueChannel] + StringTable.DecodeConstString(218847772) + index.ToString(StringTable.DecodeConstString(218837633)), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return false;
                     }
                     Thread.Sleep(120);
                     this.progressBar.PerformStep();
-                    index3++;
+                    valueChannel++;
                 }
                 this.statusLabel.Text = StringTable.DecodeConstString(218849273) + index.ToString() + StringTable.DecodeConstString(218830810);
-                if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218849238) + index.ToString(StringTable.DecodeConstString(218837633)), ref str, 5000))
+                if (!AppState.SendCommand(ref AppState.Device, StringTable.DecodeConstString(218849238) + index.ToString(StringTable.DecodeConstString(218837633)), ref response, 5000))
                 {
                     MessageBox.Show(this, StringTable.DecodeConstString(218841120) + index.ToString(StringTable.DecodeConstString(218837633)), StringTable.DecodeConstString(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     return false;
