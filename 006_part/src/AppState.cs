@@ -487,7 +487,7 @@ internal static class AppState
         Image = IMAGE
     }
 
-    // Ok is 0 (MainForm.Transfer tests status != 0); Success is the same value.
+    // Ok is 0; Success is the same value.
     public enum RunStatus
     {
         Ok,

@@ -126,7 +126,7 @@ public sealed partial class MainForm : Form
         }
         finally
         {
-            ((IDisposable)dialog).Dispose();
+            dialog.Dispose();
         }
         // No return statement follows this point. Every later exit goes through failed and reaches
         // the cleanup at the end, which undoes the disabling and the wait cursor. The early

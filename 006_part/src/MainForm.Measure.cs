@@ -801,8 +801,8 @@ public sealed partial class MainForm : Form {
         if (valid) {
             // Channels from ChannelCount up to 20 are set to 100, so Channels must hold at least
             // 20 entries.
-            if (AppState.ChannelCount < 20) {
-                for (rest = AppState.ChannelCount; rest < 20; rest++) {
+            if (AppState.ChannelCount < AppState.MaxChannels) {
+                for (rest = AppState.ChannelCount; rest < AppState.MaxChannels; rest++) {
                     AppState.Channels[rest].Trim = 100;
                 }
             }

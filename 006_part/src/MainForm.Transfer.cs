@@ -117,8 +117,7 @@ public sealed partial class MainForm : Form
                 if (hue > 70f)
                 {
                     // Row numbers in these messages are 1-based.
-                    string[] message = new string[] { StringTable.DecodeConstString(218848360), (index + 1).ToString(), StringTable.DecodeConstString(218848426), Environment.NewLine, StringTable.DecodeConstString(218856713) };
-                    if (MessageBox.Show(this, string.Concat(message), StringTable.DecodeConstString(218848432), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
+                    if (MessageBox.Show(this, StringTable.DecodeConstString(218848360) + (index + 1).ToString() + StringTable.DecodeConstString(218848426) + Environment.NewLine + StringTable.DecodeConstString(218856713), StringTable.DecodeConstString(218848432), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
                     {
                         return false;
                     }
@@ -129,8 +128,7 @@ public sealed partial class MainForm : Form
                 hue = color.GetHue();
                 if ((hue < 75f) || (hue > 180f))
                 {
-                    string[] message = new string[] { StringTable.DecodeConstString(218848415), (index + 1).ToString(), StringTable.DecodeConstString(218848479), Environment.NewLine, StringTable.DecodeConstString(218856713) };
-                    if (MessageBox.Show(this, string.Concat(message), StringTable.DecodeConstString(218848432), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
+                    if (MessageBox.Show(this, StringTable.DecodeConstString(218848415) + (index + 1).ToString() + StringTable.DecodeConstString(218848479) + Environment.NewLine + StringTable.DecodeConstString(218856713), StringTable.DecodeConstString(218848432), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
                     {
                         return false;
                     }
@@ -139,8 +137,7 @@ public sealed partial class MainForm : Form
                 hue = color.GetHue();
                 if ((hue < 170f) || (hue > 290f))
                 {
-                    string[] message = new string[] { StringTable.DecodeConstString(218848571), (index + 1).ToString(), StringTable.DecodeConstString(218848634), Environment.NewLine, StringTable.DecodeConstString(218856713) };
-                    if (MessageBox.Show(this, string.Concat(message), StringTable.DecodeConstString(218848432), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
+                    if (MessageBox.Show(this, StringTable.DecodeConstString(218848571) + (index + 1).ToString() + StringTable.DecodeConstString(218848634) + Environment.NewLine + StringTable.DecodeConstString(218856713), StringTable.DecodeConstString(218848432), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No)
                     {
                         return false;
                     }
@@ -236,9 +233,9 @@ public sealed partial class MainForm : Form
                 this.ShowBusyOverlay(false, string.Empty, false);
                 status = this.ExecuteActions(ref this.progressBar);
             }
-            // Any status other than 0 from RunStep or ExecuteActions ends the run, after the row
+            // Any status other than Ok from RunStep or ExecuteActions ends the run, after the row
             // states are refreshed.
-            if (status != 0)
+            if (status != RunStatus.Ok)
             {
                 this.RefreshRowStates();
                 this.ShowActionWarning(status);

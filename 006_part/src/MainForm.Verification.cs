@@ -701,9 +701,9 @@ public sealed partial class MainForm : Form
 	/// </summary>
 	private bool IsFormOpen(string formName)
 	{
-		foreach (object obj in Application.OpenForms)
+		foreach (Form form in Application.OpenForms)
 		{
-			if (((Form)obj).Name == formName)
+			if (form.Name == formName)
 			{
 				return true;
 			}
