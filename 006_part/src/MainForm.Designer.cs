@@ -693,7 +693,7 @@ partial class MainForm
         this.verifyFactorButton.Size = new System.Drawing.Size(170, 25);
         this.verifyFactorButton.Text = "Verify";
         this.limitsGroup.Controls.Add(this.verifyFactorButton);
-        this.verifyFactorButton.Click += new System.EventHandler(this.ValidatePositiveColumn);
+        this.verifyFactorButton.Click += new System.EventHandler(this.ValidateFactorColumn);
         this.verifyFactorIcon.Location = new System.Drawing.Point(188, 50);
         this.verifyFactorIcon.Name = "verifyFactorIcon";
         this.verifyFactorIcon.Size = new System.Drawing.Size(16, 16);

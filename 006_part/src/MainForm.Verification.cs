@@ -369,7 +369,7 @@ public sealed partial class MainForm : Form
 	/// Checks that every ticked channel has a non-zero factor, runs the calibration step and flags
 	/// factors more than 10 % off the reference.
 	/// </summary>
-	private void ValidatePositiveColumn(object sender, EventArgs e)
+	private void ValidateFactorColumn(object sender, EventArgs e)
 	{
 		int index = 0;
 		AppState.RunStatus status;

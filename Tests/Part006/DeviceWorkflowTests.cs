@@ -71,7 +71,7 @@ namespace Tests.Part006
                 ["RunFactorCalibration"] = "STRING.218856186|",            // factor calibration: point count gate
                 ["ValidateAndCompareTriple"] = "|ValueA",                  // verification
                 ["ValidateRangeColumn"] = "|RangeValue",
-                ["ValidatePositiveColumn"] = "|Factor",
+                ["ValidateFactorColumn"] = "|Factor",
                 ["ValidateZeroAndCompare"] = "|ZeroA",
                 ["RunMeasurement"] = "STRING.218841311|",                  // stability: needs the option box ticked
                 ["ShowReportForm"] = "STRING.218837858|",                  // ReportForm: AppConfig.dr() finds nothing
