@@ -18,7 +18,7 @@ public sealed partial class MainForm : Form
         string skippedRows = string.Empty;
         // One entry per channel, filled by CollectCheckedRows. Grid rows beyond mj are never
         // considered.
-        bool[] on = new bool[AppState.ChannelCount];
+        bool[] selected = new bool[AppState.ChannelCount];
         AppState.RunStatus result = AppState.RunStatus.Ok;
         bool aborted = false;
         // Commit the cell being edited so the value just typed is the one read below.
@@ -37,24 +37,24 @@ public sealed partial class MainForm : Form
             MessageBox.Show(this, StringTable.ahu(218856041) + Environment.NewLine + StringTable.ahu(218856112), StringTable.ahu(218856186), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
         }
-        this.iconImageFour.Image = ResourceBitmaps.Bitmap16();
-        this.iconImageThree.Image = ResourceBitmaps.Bitmap15();
+        this.gainRatioIcon.Image = ResourceBitmaps.Bitmap16();
+        this.verifyFactorIcon.Image = ResourceBitmaps.Bitmap15();
         this.dataGrid.Columns[this.columnIndexes[AppState.ColumnKey.ResultA]].Visible = false;
         this.dataGrid.ClearSelection();
         this.SetControlsEnabled(false);
         this.Cursor = Cursors.WaitCursor;
-        int num = this.CollectCheckedRows(ref on);
+        int count = this.CollectCheckedRows(ref selected);
         this.progressBar.Value = 0;
         this.progressBar.Step = 1;
         // The progress budget grows by three steps per ticked channel. For example, 4 channels
         // give 6 + 3·4 = 18.
-        this.progressBar.Maximum = 6 + 3 * num;
+        this.progressBar.Maximum = 6 + 3 * count;
         this.progressBar.Visible = true;
         this.ResetRowFlags();
-        bool flag = false;
+        bool hasZero = false;
         for (i = 0; i < AppState.ChannelCount; i++)
         {
-            if (on[i])
+            if (selected[i])
             {
                 double value = 0.0;
                 // TryParse leaves value at 0.0 when the text does not parse, so unparseable
@@ -63,15 +63,15 @@ public sealed partial class MainForm : Form
                 double.TryParse(AppState.NormalizeDecimal(System.Convert.ToString(this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceLevel]].Value)), out value);
                 if (value == 0.0)
                 {
-                    flag = true;
+                    hasZero = true;
                     this.ShadeRow(i, AppState.ColumnKey.ReferenceLevel);
                 }
             }
         }
         // Any shaded reference stops the run before any command is sent.
-        if (flag)
+        if (hasZero)
         {
-            this.iconImageFour.Image = ResourceBitmaps.Bitmap07();
+            this.gainRatioIcon.Image = ResourceBitmaps.Bitmap07();
             MessageBox.Show(this, StringTable.ahu(218852785) + Environment.NewLine + StringTable.ahu(218852855), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
         }
         else
@@ -82,11 +82,11 @@ public sealed partial class MainForm : Form
                 // only for the wait below and at the end.
                 this.StopListening();
             }
-            this.statusLabel2.Text = StringTable.ahu(218852927);
+            this.statusLabel.Text = StringTable.ahu(218852927);
             this.ShowBusyOverlay(true, StringTable.ahu(218849368), false);
             for (i = 0; i < AppState.ChannelCount; i++)
             {
-                if (on[i])
+                if (selected[i])
                 {
                     if (AppState.mi)
                     {
@@ -101,7 +101,7 @@ public sealed partial class MainForm : Form
                     // to the cleanup.
                     if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 300))
                     {
-                        this.iconImageFour.Image = ResourceBitmaps.Bitmap07();
+                        this.gainRatioIcon.Image = ResourceBitmaps.Bitmap07();
                         MessageBox.Show(this, StringTable.ahu(218852980), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         aborted = true;
                         break;
@@ -125,12 +125,12 @@ public sealed partial class MainForm : Form
                 {
                     if (MessageBox.Show(this, StringTable.ahu(218849435), StringTable.ahu(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
                     {
-                        this.iconImageFour.Image = ResourceBitmaps.Bitmap07();
+                        this.gainRatioIcon.Image = ResourceBitmaps.Bitmap07();
                         aborted = true;
                     }
                     else
                     {
-                        this.statusLabel2.Text = StringTable.ahu(218855620);
+                        this.statusLabel.Text = StringTable.ahu(218855620);
                         this.ShowBusyOverlay(true, StringTable.ahu(218855620), false);
                         // Blocks the UI thread for two seconds before RunStep. The form processes
                         // no messages during the pause.
@@ -144,7 +144,7 @@ public sealed partial class MainForm : Form
                     // listening starts.
                     this.ackPending = true;
                     this.ShowBusyOverlay(true, StringTable.ahu(218850715), true);
-                    this.statusLabel2.Text = StringTable.ahu(218849696);
+                    this.statusLabel.Text = StringTable.ahu(218849696);
                     this.StartListening();
                     this.cancelRequested = false;
                     // Clear the event and the cancel flag first, so a signal or cancel left over
@@ -159,7 +159,7 @@ public sealed partial class MainForm : Form
                     }
                     if (this.cancelRequested)
                     {
-                        this.iconImageFour.Image = ResourceBitmaps.Bitmap07();
+                        this.gainRatioIcon.Image = ResourceBitmaps.Bitmap07();
                         aborted = true;
                     }
                     else
@@ -175,7 +175,7 @@ public sealed partial class MainForm : Form
                 {
                     this.RefreshRowStates();
                     this.ShowActionWarning(result);
-                    this.iconImageFour.Image = ResourceBitmaps.Bitmap07();
+                    this.gainRatioIcon.Image = ResourceBitmaps.Bitmap07();
                 }
                 else
                 {
@@ -183,7 +183,7 @@ public sealed partial class MainForm : Form
                     // Only an answer of No stops here; any other result continues to the write.
                     if (this.ShowRangeWarning(AppState.ExtendedMode, true) == DialogResult.No)
                     {
-                        this.iconImageFour.Image = ResourceBitmaps.Bitmap07();
+                        this.gainRatioIcon.Image = ResourceBitmaps.Bitmap07();
                     }
                     else
                     {
@@ -192,13 +192,13 @@ public sealed partial class MainForm : Form
                         {
                             this.StopListening();
                         }
-                        this.statusLabel2.Text = StringTable.ahu(218853048);
+                        this.statusLabel.Text = StringTable.ahu(218853048);
                         this.ShowBusyOverlay(true, StringTable.ahu(218850266), false);
                         // Progress steps once per ticked channel, whether it was written or
                         // skipped.
                         for (i = 0; i < AppState.ChannelCount; i++)
                         {
-                            if (on[i])
+                            if (selected[i])
                             {
                                 // A measured value of zero cannot be divided into. That channel is
                                 // left unwritten, and its 1-based number is added to skippedRows
@@ -217,18 +217,18 @@ public sealed partial class MainForm : Form
                                     // records[i].pg. For example, a reference of 10.0 over a
                                     // measured 8.0 gives 1.25. The same cell text passed the
                                     // TryParse check above, and pg is non-zero on this branch.
-                                    double num2 = double.Parse(AppState.NormalizeDecimal(this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceLevel]].Value.ToString())) / this.records[i].pg;
+                                    double ratio = double.Parse(AppState.NormalizeDecimal(this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceLevel]].Value.ToString())) / this.records[i].pg;
                                     // Adds the ratio with a dot as the decimal separator whatever
                                     // the current culture, so "1,25" is sent as "1.25".
-                                    command += num2.ToString(StringTable.ahu(218840946)).Replace(',', '.');
+                                    command += ratio.ToString(StringTable.ahu(218840946)).Replace(',', '.');
                                     if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 300))
                                     {
-                                        this.iconImageFour.Image = ResourceBitmaps.Bitmap07();
+                                        this.gainRatioIcon.Image = ResourceBitmaps.Bitmap07();
                                         MessageBox.Show(this, StringTable.ahu(218853005), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                                         aborted = true;
                                         break;
                                     }
-                                    AppState.mv[i].om = num2;
+                                    AppState.mv[i].om = ratio;
                                     // Exact comparison: any ratio other than 1.0 shows the fail
                                     // icon, marking a channel that needed correction.
                                     this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = (AppState.mv[i].om != 1.0) ? this.failIcon.Image : this.passIcon.Image;
@@ -252,7 +252,7 @@ public sealed partial class MainForm : Form
                             this.progressBar.PerformStep();
                             if (skippedRows.Length > 0)
                             {
-                                this.iconImageFour.Image = ResourceBitmaps.Bitmap07();
+                                this.gainRatioIcon.Image = ResourceBitmaps.Bitmap07();
                                 // Row numbers hold only digits, so a comma can appear only after a
                                 // separator was added. That is what picks the message for several
                                 // channels.
@@ -268,8 +268,8 @@ public sealed partial class MainForm : Form
                             else
                             {
                                 this.isCompleted = true;
-                                this.isBusy2 = false;
-                                this.iconImageFour.Image = ResourceBitmaps.Bitmap14();
+                                this.hasUnwrittenChanges = false;
+                                this.gainRatioIcon.Image = ResourceBitmaps.Bitmap14();
                                 this.ShowBusyOverlay(false, string.Empty, false);
                                 MessageBox.Show(this, StringTable.ahu(218850996), StringTable.ahu(218851052), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                             }
@@ -316,8 +316,8 @@ public sealed partial class MainForm : Form
         }
         if (this.IsFormOpen(StringTable.ahu(218853107)))
         {
-            this.currentProfile.Close();
-            this.currentProfile.Dispose();
+            this.tipDialog.Close();
+            this.tipDialog.Dispose();
         }
     }
 
@@ -328,7 +328,7 @@ public sealed partial class MainForm : Form
     private void ApplyOffsetClick(object sender, EventArgs e)
     {
         int i;
-        bool[] array = new bool[AppState.ChannelCount];
+        bool[] selected = new bool[AppState.ChannelCount];
         AppState.RunStatus result = AppState.RunStatus.Ok;
         bool aborted = false;
         if (this.dataGrid.IsCurrentCellInEditMode)
@@ -355,41 +355,41 @@ public sealed partial class MainForm : Form
             MessageBox.Show(this, StringTable.ahu(218856041) + Environment.NewLine + StringTable.ahu(218856112), StringTable.ahu(218856186), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
         }
-        this.iconImageTen.Image = ResourceBitmaps.Bitmap16();
-        this.iconImageNine.Image = ResourceBitmaps.Bitmap15();
+        this.offsetIcon.Image = ResourceBitmaps.Bitmap16();
+        this.verifyZeroIcon.Image = ResourceBitmaps.Bitmap15();
         this.dataGrid.ClearSelection();
         this.SetControlsEnabled(false);
         this.Cursor = Cursors.WaitCursor;
-        int num = this.CollectCheckedRows(ref array);
+        int count = this.CollectCheckedRows(ref selected);
         this.progressBar.Value = 0;
         this.progressBar.Step = 1;
         // Four steps per ticked channel. For example, 3 channels give 5 + 4·3 = 17.
-        this.progressBar.Maximum = 5 + 4 * num;
+        this.progressBar.Maximum = 5 + 4 * count;
         this.progressBar.Visible = true;
         this.ResetRowFlags();
-        bool flag = false;
+        bool hasZero = false;
         for (i = 0; i < AppState.ChannelCount; i++)
         {
-            if (array[i])
+            if (selected[i])
             {
                 // Convert.ToDecimal turns a null cell into 0, so an empty reference is shaded like
                 // a literal zero. Both references are checked, so every offending cell is shaded
                 // before the message appears.
                 if (System.Convert.ToDecimal(this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceA]].Value) == 0m)
                 {
-                    flag = true;
+                    hasZero = true;
                     this.ShadeRow(i, AppState.ColumnKey.ReferenceA);
                 }
                 if (System.Convert.ToDecimal(this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceB]].Value) == 0m)
                 {
-                    flag = true;
+                    hasZero = true;
                     this.ShadeRow(i, AppState.ColumnKey.ReferenceB);
                 }
             }
         }
-        if (flag)
+        if (hasZero)
         {
-            this.iconImageTen.Image = ResourceBitmaps.Bitmap07();
+            this.offsetIcon.Image = ResourceBitmaps.Bitmap07();
             MessageBox.Show(this, StringTable.ahu(218853230) + Environment.NewLine + StringTable.ahu(218852855), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
         }
         else
@@ -398,11 +398,11 @@ public sealed partial class MainForm : Form
             {
                 this.StopListening();
             }
-            this.statusLabel2.Text = StringTable.ahu(218853191);
+            this.statusLabel.Text = StringTable.ahu(218853191);
             this.ShowBusyOverlay(true, StringTable.ahu(218849368), false);
             for (i = 0; i < AppState.ChannelCount; i++)
             {
-                if (array[i])
+                if (selected[i])
                 {
                     // Offsets are zeroed in mv and in the grid before oc runs, so the readings
                     // taken next carry no offset correction.
@@ -418,9 +418,9 @@ public sealed partial class MainForm : Form
             this.progressBar.PerformStep();
             // A false result from oc ends the run with the error icon. The values already zeroed
             // stay zero.
-            if (!AppState.oc(this, ref this.progressBar, array))
+            if (!AppState.oc(this, ref this.progressBar, selected))
             {
-                this.iconImageTen.Image = ResourceBitmaps.Bitmap07();
+                this.offsetIcon.Image = ResourceBitmaps.Bitmap07();
             }
             else
             {
@@ -429,12 +429,12 @@ public sealed partial class MainForm : Form
                 {
                     if (MessageBox.Show(this, StringTable.ahu(218849435), StringTable.ahu(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
                     {
-                        this.iconImageTen.Image = ResourceBitmaps.Bitmap07();
+                        this.offsetIcon.Image = ResourceBitmaps.Bitmap07();
                         aborted = true;
                     }
                     else
                     {
-                        this.statusLabel2.Text = StringTable.ahu(218855620);
+                        this.statusLabel.Text = StringTable.ahu(218855620);
                         this.ShowBusyOverlay(true, StringTable.ahu(218855620), false);
                         Thread.Sleep(2000);
                         result = this.RunStep(ref this.progressBar);
@@ -444,7 +444,7 @@ public sealed partial class MainForm : Form
                 {
                     this.ackPending = true;
                     this.ShowBusyOverlay(true, StringTable.ahu(218850715), true);
-                    this.statusLabel2.Text = StringTable.ahu(218849696);
+                    this.statusLabel.Text = StringTable.ahu(218849696);
                     this.StartListening();
                     this.cancelRequested = false;
                     this.stopEvent.Reset();
@@ -454,7 +454,7 @@ public sealed partial class MainForm : Form
                     }
                     if (this.cancelRequested)
                     {
-                        this.iconImageTen.Image = ResourceBitmaps.Bitmap07();
+                        this.offsetIcon.Image = ResourceBitmaps.Bitmap07();
                         aborted = true;
                     }
                     else
@@ -469,19 +469,19 @@ public sealed partial class MainForm : Form
                     {
                         this.RefreshRowStates();
                         this.ShowActionWarning(result);
-                        this.iconImageTen.Image = ResourceBitmaps.Bitmap07();
+                        this.offsetIcon.Image = ResourceBitmaps.Bitmap07();
                     }
                     else if (this.ShowRangeWarning(AppState.ExtendedMode, true) == DialogResult.No)
                     {
-                        this.iconImageTen.Image = ResourceBitmaps.Bitmap07();
+                        this.offsetIcon.Image = ResourceBitmaps.Bitmap07();
                     }
                     else
                     {
-                        this.statusLabel2.Text = StringTable.ahu(218853282);
+                        this.statusLabel.Text = StringTable.ahu(218853282);
                         this.ShowBusyOverlay(true, StringTable.ahu(218850266), false);
                         for (i = 0; i < AppState.ChannelCount; i++)
                         {
-                            if (array[i])
+                            if (selected[i])
                             {
                                 // Offset is reference minus measured, capped to ±0.3. For example,
                                 // reference 5.0 with pj 4.6 gives 0.4, stored as 0.3. With pj 5.5
@@ -517,17 +517,17 @@ public sealed partial class MainForm : Form
                         }
                         // This second oc call carries the computed offsets. atg follows only if it
                         // succeeds.
-                        if (!AppState.oc(this, ref this.progressBar, array))
+                        if (!AppState.oc(this, ref this.progressBar, selected))
                         {
-                            this.iconImageTen.Image = ResourceBitmaps.Bitmap07();
+                            this.offsetIcon.Image = ResourceBitmaps.Bitmap07();
                         }
                         else
                         {
                             AppState.atg(ref AppState.Device, AppState.mt);
                             this.progressBar.PerformStep();
                             this.isCompleted = true;
-                            this.isBusy2 = false;
-                            this.iconImageTen.Image = ResourceBitmaps.Bitmap14();
+                            this.hasUnwrittenChanges = false;
+                            this.offsetIcon.Image = ResourceBitmaps.Bitmap14();
                             this.ShowBusyOverlay(false, string.Empty, false);
                             MessageBox.Show(this, StringTable.ahu(218850996), StringTable.ahu(218851052), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         }
@@ -552,20 +552,20 @@ public sealed partial class MainForm : Form
     /// </summary>
     private int CollectCheckedRows(ref bool[] selected)
     {
-        int num = 0;
+        int count = 0;
         for (int i = 0; i < AppState.ChannelCount; i++)
         {
             if ((bool)this.dataGrid.Rows[i].Cells[1].Value)
             {
                 selected[i] = true;
-                num++;
+                count++;
             }
             else
             {
                 selected[i] = false;
             }
         }
-        return num;
+        return count;
     }
 
     /// <summary>
@@ -591,9 +591,9 @@ public sealed partial class MainForm : Form
     /// </summary>
     private void ApplyRangeCorrectionClick(object sender, EventArgs e)
     {
-        int num;
-        int num2;
-        bool[] array = new bool[AppState.ChannelCount];
+        int row;
+        int correction;
+        bool[] selected = new bool[AppState.ChannelCount];
         AppState.RunStatus result = AppState.RunStatus.Ok;
         bool aborted = false;
         if (this.dataGrid.IsCurrentCellInEditMode)
@@ -616,42 +616,42 @@ public sealed partial class MainForm : Form
             MessageBox.Show(this, StringTable.ahu(218856041) + Environment.NewLine + StringTable.ahu(218856112), StringTable.ahu(218856186), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
         }
-        this.iconImageSeven.Image = ResourceBitmaps.Bitmap16();
-        this.busyPicture.Image = ResourceBitmaps.Bitmap15();
+        this.rangeIcon.Image = ResourceBitmaps.Bitmap16();
+        this.verifyRangeIcon.Image = ResourceBitmaps.Bitmap15();
         this.dataGrid.ClearSelection();
         this.SetControlsEnabled(false);
         this.Cursor = Cursors.WaitCursor;
-        int num3 = this.CollectCheckedRows(ref array);
+        int count = this.CollectCheckedRows(ref selected);
         this.progressBar.Value = 0;
         this.progressBar.Step = 1;
         // Four steps per ticked channel. For example, 3 channels give 6 + 4·3 = 18.
-        this.progressBar.Maximum = 6 + 4 * num3;
+        this.progressBar.Maximum = 6 + 4 * count;
         this.progressBar.Visible = true;
         this.ResetRowFlags();
-        bool flag = false;
-        for (num = 0; num < AppState.ChannelCount; num++)
+        bool outOfRange = false;
+        for (row = 0; row < AppState.ChannelCount; row++)
         {
-            if (array[num])
+            if (selected[row])
             {
                 if (AppState.Mode == AppState.RunMode.Extended)
                 {
-                    if (System.Convert.ToDouble(this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceRange]].Value) < 680.0 || System.Convert.ToDouble(this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceRange]].Value) > 950.0)
+                    if (System.Convert.ToDouble(this.dataGrid.Rows[row].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceRange]].Value) < 680.0 || System.Convert.ToDouble(this.dataGrid.Rows[row].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceRange]].Value) > 950.0)
                     {
-                        flag = true;
-                        this.ShadeRow(num, AppState.ColumnKey.ReferenceRange);
+                        outOfRange = true;
+                        this.ShadeRow(row, AppState.ColumnKey.ReferenceRange);
                     }
                 }
-                else if (System.Convert.ToDouble(this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceRange]].Value) < 430.0 || System.Convert.ToDouble(this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceRange]].Value) > 690.0)
+                else if (System.Convert.ToDouble(this.dataGrid.Rows[row].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceRange]].Value) < 430.0 || System.Convert.ToDouble(this.dataGrid.Rows[row].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceRange]].Value) > 690.0)
                 {
-                    flag = true;
-                    this.ShadeRow(num, AppState.ColumnKey.ReferenceRange);
+                    outOfRange = true;
+                    this.ShadeRow(row, AppState.ColumnKey.ReferenceRange);
                 }
             }
         }
         // The message depends on run mode, matching the range checked above.
-        if (flag)
+        if (outOfRange)
         {
-            this.iconImageSeven.Image = ResourceBitmaps.Bitmap07();
+            this.rangeIcon.Image = ResourceBitmaps.Bitmap07();
             if (AppState.Mode == AppState.RunMode.Extended)
             {
                 MessageBox.Show(this, StringTable.ahu(218853252) + Environment.NewLine + StringTable.ahu(218853336), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -667,24 +667,24 @@ public sealed partial class MainForm : Form
             {
                 this.StopListening();
             }
-            this.statusLabel2.Text = StringTable.ahu(218853191);
+            this.statusLabel.Text = StringTable.ahu(218853191);
             this.ShowBusyOverlay(true, StringTable.ahu(218849368), false);
-            for (num = 0; num < AppState.ChannelCount; num++)
+            for (row = 0; row < AppState.ChannelCount; row++)
             {
-                if (array[num])
+                if (selected[row])
                 {
                     // The range correction is zeroed before oe runs, so the next readings are
                     // uncorrected.
-                    AppState.mv[num].ou = 0;
-                    this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.RangeOffset]].Value = StringTable.ahu(218837641);
-                    this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.ResultA]].Value = StringTable.ahu(218837641);
-                    this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = this.passIcon.Image;
+                    AppState.mv[row].ou = 0;
+                    this.dataGrid.Rows[row].Cells[this.columnIndexes[AppState.ColumnKey.RangeOffset]].Value = StringTable.ahu(218837641);
+                    this.dataGrid.Rows[row].Cells[this.columnIndexes[AppState.ColumnKey.ResultA]].Value = StringTable.ahu(218837641);
+                    this.dataGrid.Rows[row].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = this.passIcon.Image;
                 }
             }
             this.progressBar.PerformStep();
-            if (!AppState.oe(this, ref this.progressBar, array))
+            if (!AppState.oe(this, ref this.progressBar, selected))
             {
-                this.iconImageSeven.Image = ResourceBitmaps.Bitmap07();
+                this.rangeIcon.Image = ResourceBitmaps.Bitmap07();
             }
             else
             {
@@ -695,12 +695,12 @@ public sealed partial class MainForm : Form
                 {
                     if (MessageBox.Show(this, StringTable.ahu(218849435), StringTable.ahu(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
                     {
-                        this.iconImageSeven.Image = ResourceBitmaps.Bitmap07();
+                        this.rangeIcon.Image = ResourceBitmaps.Bitmap07();
                         aborted = true;
                     }
                     else
                     {
-                        this.statusLabel2.Text = StringTable.ahu(218855620);
+                        this.statusLabel.Text = StringTable.ahu(218855620);
                         this.ShowBusyOverlay(true, StringTable.ahu(218855620), false);
                         Thread.Sleep(2000);
                         result = this.RunStep(ref this.progressBar);
@@ -710,7 +710,7 @@ public sealed partial class MainForm : Form
                 {
                     this.ackPending = true;
                     this.ShowBusyOverlay(true, StringTable.ahu(218850715), true);
-                    this.statusLabel2.Text = StringTable.ahu(218849696);
+                    this.statusLabel.Text = StringTable.ahu(218849696);
                     this.StartListening();
                     this.cancelRequested = false;
                     this.stopEvent.Reset();
@@ -720,7 +720,7 @@ public sealed partial class MainForm : Form
                     }
                     if (this.cancelRequested)
                     {
-                        this.iconImageSeven.Image = ResourceBitmaps.Bitmap07();
+                        this.rangeIcon.Image = ResourceBitmaps.Bitmap07();
                         aborted = true;
                     }
                     else
@@ -735,37 +735,37 @@ public sealed partial class MainForm : Form
                     {
                         this.RefreshRowStates();
                         this.ShowActionWarning(result);
-                        this.iconImageSeven.Image = ResourceBitmaps.Bitmap07();
+                        this.rangeIcon.Image = ResourceBitmaps.Bitmap07();
                     }
                     else if (this.ShowRangeWarning(AppState.ExtendedMode, true) == DialogResult.No)
                     {
-                        this.iconImageSeven.Image = ResourceBitmaps.Bitmap07();
+                        this.rangeIcon.Image = ResourceBitmaps.Bitmap07();
                     }
                     else
                     {
                         this.progressBar.PerformStep();
-                        this.statusLabel2.Text = StringTable.ahu(218853282);
+                        this.statusLabel.Text = StringTable.ahu(218853282);
                         this.ShowBusyOverlay(true, StringTable.ahu(218850266), false);
-                        for (num = 0; num < AppState.ChannelCount; num++)
+                        for (row = 0; row < AppState.ChannelCount; row++)
                         {
-                            if (array[num])
+                            if (selected[row])
                             {
                                 // Rounded difference between the reference range and
-                                // records[num].po, capped to ±99. Math.Round rounds halves to
+                                // records[row].po, capped to ±99. Math.Round rounds halves to
                                 // even, so 2.5 becomes 2 and 3.5 becomes 4. For example, 700 -
                                 // 612.4 = 87.6 gives 88, and 950 - 800 = 150 is stored as 99.
-                                num2 = (int)Math.Round(System.Convert.ToDouble(AppState.NormalizeDecimal(this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceRange]].Value.ToString())) - this.records[num].po);
-                                if (num2 > 99)
+                                correction = (int)Math.Round(System.Convert.ToDouble(AppState.NormalizeDecimal(this.dataGrid.Rows[row].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceRange]].Value.ToString())) - this.records[row].po);
+                                if (correction > 99)
                                 {
-                                    num2 = 99;
+                                    correction = 99;
                                 }
-                                if (num2 < -99)
+                                if (correction < -99)
                                 {
-                                    num2 = -99;
+                                    correction = -99;
                                 }
-                                AppState.mv[num].ou = num2;
+                                AppState.mv[row].ou = correction;
                                 // Fail icon when a range correction other than zero was stored.
-                                this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = ((AppState.mv[num].ou != 0) ? this.failIcon.Image : this.passIcon.Image);
+                                this.dataGrid.Rows[row].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = ((AppState.mv[row].ou != 0) ? this.failIcon.Image : this.passIcon.Image);
                             }
                         }
                         this.progressBar.PerformStep();
@@ -773,17 +773,17 @@ public sealed partial class MainForm : Form
                         {
                             this.StopListening();
                         }
-                        if (!AppState.oe(this, ref this.progressBar, array))
+                        if (!AppState.oe(this, ref this.progressBar, selected))
                         {
-                            this.iconImageSeven.Image = ResourceBitmaps.Bitmap07();
+                            this.rangeIcon.Image = ResourceBitmaps.Bitmap07();
                         }
                         else
                         {
                             AppState.atg(ref AppState.Device, AppState.mt);
                             this.progressBar.PerformStep();
                             this.isCompleted = true;
-                            this.isBusy2 = false;
-                            this.iconImageSeven.Image = ResourceBitmaps.Bitmap14();
+                            this.hasUnwrittenChanges = false;
+                            this.rangeIcon.Image = ResourceBitmaps.Bitmap14();
                             this.ShowBusyOverlay(false, string.Empty, false);
                             MessageBox.Show(this, StringTable.ahu(218850996), StringTable.ahu(218851052), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         }
@@ -813,9 +813,9 @@ public sealed partial class MainForm : Form
     /// </summary>
     private void ClearResultsClick(object sender, EventArgs e)
     {
-        int num;
+        int row;
         string reply = string.Empty;
-        bool[] array = new bool[AppState.ChannelCount];
+        bool[] selected = new bool[AppState.ChannelCount];
         if (this.dataGrid.IsCurrentCellInEditMode)
         {
             this.dataGrid.EndEdit();
@@ -837,38 +837,38 @@ public sealed partial class MainForm : Form
         }
         this.SetControlsEnabled(false);
         this.Cursor = Cursors.WaitCursor;
-        this.iconImageTwo.Image = ResourceBitmaps.Bitmap16();
-        this.iconImageFour.Image = ResourceBitmaps.Bitmap15();
-        this.iconImageThree.Image = ResourceBitmaps.Bitmap15();
-        int num2 = this.CollectCheckedRows(ref array);
+        this.clearResultsIcon.Image = ResourceBitmaps.Bitmap16();
+        this.gainRatioIcon.Image = ResourceBitmaps.Bitmap15();
+        this.verifyFactorIcon.Image = ResourceBitmaps.Bitmap15();
+        int count = this.CollectCheckedRows(ref selected);
         this.progressBar.Value = 0;
         this.progressBar.Step = 1;
-        this.progressBar.Maximum = 1 + num2;
+        this.progressBar.Maximum = 1 + count;
         this.progressBar.Visible = true;
         if (AppState.AutoListen)
         {
             this.StopListening();
         }
-        this.statusLabel2.Text = StringTable.ahu(218845412);
+        this.statusLabel.Text = StringTable.ahu(218845412);
         bool aborted = false;
-        for (num = 0; num < AppState.ChannelCount; num++)
+        for (row = 0; row < AppState.ChannelCount; row++)
         {
-            if (array[num])
+            if (selected[row])
             {
                 // Same per-channel command text as the reset in CalculateClick. The number format
                 // depends on mi.
-                string str = ((!AppState.mi) ? $"{StringTable.ahu(218852882)}{(num + 1).ToString(StringTable.ahu(218837633))}{StringTable.ahu(218852966)}" : $"{StringTable.ahu(218852882)}{(num + 1).ToString(StringTable.ahu(218840271))}{StringTable.ahu(218852966)}");
+                string command = ((!AppState.mi) ? $"{StringTable.ahu(218852882)}{(row + 1).ToString(StringTable.ahu(218837633))}{StringTable.ahu(218852966)}" : $"{StringTable.ahu(218852882)}{(row + 1).ToString(StringTable.ahu(218840271))}{StringTable.ahu(218852966)}");
                 // The first failing channel stops the loop. atg and the grid refresh below are
                 // then skipped.
-                if (!AppState.SendCommand(ref AppState.Device, str, ref reply, 300))
+                if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 300))
                 {
-                    this.iconImageTwo.Image = ResourceBitmaps.Bitmap07();
+                    this.clearResultsIcon.Image = ResourceBitmaps.Bitmap07();
                     MessageBox.Show(this, StringTable.ahu(218852980), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     aborted = true;
                     break;
                 }
-                this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = this.passIcon.Image;
-                this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.ResultA]].Value = StringTable.ahu(218837641);
+                this.dataGrid.Rows[row].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = this.passIcon.Image;
+                this.dataGrid.Rows[row].Cells[this.columnIndexes[AppState.ColumnKey.ResultA]].Value = StringTable.ahu(218837641);
                 this.progressBar.PerformStep();
             }
         }
@@ -882,7 +882,7 @@ public sealed partial class MainForm : Form
             this.ResetRowFlags();
             this.UpdateRowValues(true);
             this.progressBar.PerformStep();
-            this.iconImageTwo.Image = ResourceBitmaps.Bitmap14();
+            this.clearResultsIcon.Image = ResourceBitmaps.Bitmap14();
             MessageBox.Show(this, StringTable.ahu(218845378), StringTable.ahu(218845451), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         }
         if (AppState.AutoListen)
@@ -902,7 +902,7 @@ public sealed partial class MainForm : Form
     private void ConfirmResetOffsetsClick(object sender, EventArgs e)
     {
         int i;
-        bool[] array = new bool[AppState.ChannelCount];
+        bool[] selected = new bool[AppState.ChannelCount];
         if (this.dataGrid.IsCurrentCellInEditMode)
         {
             this.dataGrid.EndEdit();
@@ -924,18 +924,18 @@ public sealed partial class MainForm : Form
         }
         this.SetControlsEnabled(false);
         this.Cursor = Cursors.WaitCursor;
-        this.iconImageEight.Image = ResourceBitmaps.Bitmap16();
-        this.iconImageTen.Image = ResourceBitmaps.Bitmap15();
-        this.iconImageNine.Image = ResourceBitmaps.Bitmap15();
-        int count = this.CollectCheckedRows(ref array);
+        this.resetOffsetsIcon.Image = ResourceBitmaps.Bitmap16();
+        this.offsetIcon.Image = ResourceBitmaps.Bitmap15();
+        this.verifyZeroIcon.Image = ResourceBitmaps.Bitmap15();
+        int count = this.CollectCheckedRows(ref selected);
         this.progressBar.Value = 0;
         this.progressBar.Step = 1;
         this.progressBar.Maximum = 2 + count;
         this.progressBar.Visible = true;
-        this.statusLabel2.Text = StringTable.ahu(218853191);
+        this.statusLabel.Text = StringTable.ahu(218853191);
         for (i = 0; i < AppState.ChannelCount; i++)
         {
-            if (array[i])
+            if (selected[i])
             {
                 // Offsets are zeroed in mv and the grid first, then passed through oc. If oc
                 // fails, the grid already shows the reset values.
@@ -955,9 +955,9 @@ public sealed partial class MainForm : Form
         {
             this.StopListening();
         }
-        if (!AppState.oc(this, ref this.progressBar, array))
+        if (!AppState.oc(this, ref this.progressBar, selected))
         {
-            this.iconImageEight.Image = ResourceBitmaps.Bitmap07();
+            this.resetOffsetsIcon.Image = ResourceBitmaps.Bitmap07();
         }
         else
         {
@@ -968,7 +968,7 @@ public sealed partial class MainForm : Form
             this.ResetRowFlags();
             this.UpdateRowValues(true);
             this.progressBar.PerformStep();
-            this.iconImageEight.Image = ResourceBitmaps.Bitmap14();
+            this.resetOffsetsIcon.Image = ResourceBitmaps.Bitmap14();
             MessageBox.Show(this, StringTable.ahu(218845378), StringTable.ahu(218845451), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         }
         if (AppState.AutoListen)

@@ -23,30 +23,30 @@ public sealed partial class MainForm : Form
 	/// </summary>
 	private string ResolveFolder(string subPath)
 	{
-		string temp = string.Empty;
+		string folder = string.Empty;
 
 		if (AppState.Mode == RunMode.RcPlus70)
 		{
 			if (AppState.Is64BitOs)    // 64-bit os
 			{
 				if (AppState.IsAdmin)    // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", "EPSON RC+ 7.0", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", "EPSON RC+ 7.0", subPath);
 				else
-					temp = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", "EPSON RC+ 7.0", subPath }));
+					folder = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", "EPSON RC+ 7.0", subPath }));
 			}
 			else
 			{
 				if (AppState.IsAdmin)    // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", "EPSON RC+ 7.0", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", "EPSON RC+ 7.0", subPath);
 				else
-					temp = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", "EPSON RC+ 7.0", subPath });
+					folder = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", "EPSON RC+ 7.0", subPath });
 			}
 
 			InstallLocator2 locator = new InstallLocator2();
 			// Search for the install only when the expected location is missing.
-			if (!Directory.Exists(temp))
+			if (!Directory.Exists(folder))
 			{
-				temp = locator.FindInstallPath("RCPLUS.exe", Path.Combine("Program Files", @"EPSON RC+ 7.0", subPath));
+				folder = locator.FindInstallPath("RCPLUS.exe", Path.Combine("Program Files", @"EPSON RC+ 7.0", subPath));
 			}
 		}
 		else if (AppState.Mode == RunMode.MelfaWorks3dCad)
@@ -54,22 +54,22 @@ public sealed partial class MainForm : Form
 			if (AppState.Is64BitOs)    // 64-bit os
 			{
 				if (AppState.IsAdmin)   // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", @"MELFA-Works\3DCAD", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", @"MELFA-Works\3DCAD", subPath);
 				else
-					temp = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", @"MELFA-Works", @"3DCAD", subPath }));
+					folder = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", @"MELFA-Works", @"3DCAD", subPath }));
 			}
 			else
 			{
 				if (AppState.IsAdmin)   // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", @"MELFA-Works\3DCAD", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", @"MELFA-Works\3DCAD", subPath);
 				else
-					temp = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"MELFA-Works", @"3DCAD", subPath });
+					folder = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"MELFA-Works", @"3DCAD", subPath });
 			}
 
 			InstallLocator2 locator = new InstallLocator2();
-			if (!Directory.Exists(temp))
+			if (!Directory.Exists(folder))
 			{
-				temp = locator.FindInstallPath("MELFAWorks3DCAD.exe", Path.Combine("Program Files", @"MELFA-Works\3DCAD", subPath));
+				folder = locator.FindInstallPath("MELFAWorks3DCAD.exe", Path.Combine("Program Files", @"MELFA-Works\3DCAD", subPath));
 			}
 		}
 		else if (AppState.Mode == RunMode.RcPlus50)
@@ -77,22 +77,22 @@ public sealed partial class MainForm : Form
 			if (AppState.Is64BitOs)   // 64-bit os
 			{
 				if (AppState.IsAdmin)   // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", "EPSON RC+ 5.0", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", "EPSON RC+ 5.0", subPath);
 				else
-					temp = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", "EPSON RC+ 5.0", subPath }));
+					folder = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", "EPSON RC+ 5.0", subPath }));
 			}
 			else
 			{
 				if (AppState.IsAdmin)   // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", "EPSON RC+ 5.0", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", "EPSON RC+ 5.0", subPath);
 				else
-					temp = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", "EPSON RC+ 5.0", subPath });
+					folder = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", "EPSON RC+ 5.0", subPath });
 			}
 
 			InstallLocator2 locator = new InstallLocator2();
-			if (!Directory.Exists(temp))
+			if (!Directory.Exists(folder))
 			{
-				temp = locator.FindInstallPath("RCPLUSX.exe", Path.Combine("Program Files", @"EPSON RC+ 5.0", subPath));
+				folder = locator.FindInstallPath("RCPLUSX.exe", Path.Combine("Program Files", @"EPSON RC+ 5.0", subPath));
 			}
 		}
 		else if (AppState.Mode == RunMode.MelfaR3Cad)
@@ -100,22 +100,22 @@ public sealed partial class MainForm : Form
 			if (AppState.Is64BitOs)    // 64-bit os
 			{
 				if (AppState.IsAdmin)   // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", @"MELFA-Works\3D One-Body CAD R3S ver.1.0", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", @"MELFA-Works\3D One-Body CAD R3S ver.1.0", subPath);
 				else
-					temp = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", @"MELFA-Works\3D One-Body CAD R3S ver.1.0", subPath }));
+					folder = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", @"MELFA-Works\3D One-Body CAD R3S ver.1.0", subPath }));
 			}
 			else
 			{
 				if (AppState.IsAdmin)   // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", @"MELFA-Works\3D One-Body CAD R3S ver.1.0", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", @"MELFA-Works\3D One-Body CAD R3S ver.1.0", subPath);
 				else
-					temp = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"MELFA-Works\3D One-Body CAD R3S ver.1.0", subPath });
+					folder = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"MELFA-Works\3D One-Body CAD R3S ver.1.0", subPath });
 			}
 
 			InstallLocator2 locator = new InstallLocator2();
-			if (!Directory.Exists(temp))
+			if (!Directory.Exists(folder))
 			{
-				temp = locator.FindInstallPath("MELFA3D.exe", Path.Combine("Program Files", @"MELFA-Works\3D One-Body CAD R3S ver.1.0", subPath));
+				folder = locator.FindInstallPath("MELFA3D.exe", Path.Combine("Program Files", @"MELFA-Works\3D One-Body CAD R3S ver.1.0", subPath));
 			}
 		}
 		else if (AppState.Mode == RunMode.Rc2008)
@@ -123,22 +123,22 @@ public sealed partial class MainForm : Form
 			if (AppState.Is64BitOs)    // 64-bit os
 			{
 				if (AppState.IsAdmin)    // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", @"EPSON RC", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", @"EPSON RC", subPath);
 				else
-					temp = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", @"EPSON RC", subPath }));
+					folder = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", @"EPSON RC", subPath }));
 			}
 			else
 			{
 				if (AppState.IsAdmin)    // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", @"EPSON RC", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", @"EPSON RC", subPath);
 				else
-					temp = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"EPSON RC", subPath });
+					folder = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"EPSON RC", subPath });
 			}
 
 			InstallLocator2 locator = new InstallLocator2();
-			if (!Directory.Exists(temp))
+			if (!Directory.Exists(folder))
 			{
-				temp = locator.FindInstallPath("EPROBO.exe", Path.Combine("Program Files", @"EPSON RC", subPath));
+				folder = locator.FindInstallPath("EPROBO.exe", Path.Combine("Program Files", @"EPSON RC", subPath));
 			}
 		}
 		else if (AppState.Mode == RunMode.RcPlus1)
@@ -146,22 +146,22 @@ public sealed partial class MainForm : Form
 			if (AppState.Is64BitOs)    // 64-bit os
 			{
 				if (AppState.IsAdmin)   // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", @"EPSON RC+", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", @"EPSON RC+", subPath);
 				else
-					temp = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", @"EPSON RC+", subPath }));
+					folder = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", @"EPSON RC+", subPath }));
 			}
 			else
 			{
 				if (AppState.IsAdmin)   // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", @"EPSON RC+", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", @"EPSON RC+", subPath);
 				else
-					temp = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"EPSON RC+", subPath });
+					folder = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"EPSON RC+", subPath });
 			}
 
 			InstallLocator2 locator = new InstallLocator2();
-			if (!Directory.Exists(temp))
+			if (!Directory.Exists(folder))
 			{
-				temp = locator.FindInstallPath("eprc.exe", Path.Combine("Program Files", @"EPSON RC+", subPath));
+				folder = locator.FindInstallPath("eprc.exe", Path.Combine("Program Files", @"EPSON RC+", subPath));
 			}
 		}
 		else if (AppState.Mode == RunMode.MelfaWorksR2)
@@ -169,22 +169,22 @@ public sealed partial class MainForm : Form
 			if (AppState.Is64BitOs)    // 64-bit os
 			{
 				if (AppState.IsAdmin)   // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", @"MELFA-Works\R2Software", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", @"MELFA-Works\R2Software", subPath);
 				else
-					temp = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", @"MELFA-Works\R2Software", subPath }));
+					folder = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", @"MELFA-Works\R2Software", subPath }));
 			}
 			else
 			{
 				if (AppState.IsAdmin)   // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", @"MELFA-Works\R2Software", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", @"MELFA-Works\R2Software", subPath);
 				else
-					temp = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"MELFA-Works\R2Software", subPath });
+					folder = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"MELFA-Works\R2Software", subPath });
 			}
 
 			InstallLocator2 locator = new InstallLocator2();
-			if (!Directory.Exists(temp))
+			if (!Directory.Exists(folder))
 			{
-				temp = locator.FindInstallPath("MELFAWorksR2Software.exe", Path.Combine("Program Files", @"MELFA-Works\R2Software", subPath));
+				folder = locator.FindInstallPath("MELFAWorksR2Software.exe", Path.Combine("Program Files", @"MELFA-Works\R2Software", subPath));
 			}
 		}
 		else if (AppState.Mode == RunMode.R3Simulator)
@@ -192,26 +192,26 @@ public sealed partial class MainForm : Form
 			if (AppState.Is64BitOs)    // 64-bit os
 			{
 				if (AppState.IsAdmin)    // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", @"Mitsubishi Electric\R3Simulator", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files (x86)", @"Mitsubishi Electric\R3Simulator", subPath);
 				else
-					temp = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", @"Mitsubishi Electric\R3Simulator", subPath }));
+					folder = Path.GetFullPath(Path.Combine(new string[] { Path.GetDirectoryName(Application.ExecutablePath), "..", "..", "Program Files", @"Mitsubishi Electric\R3Simulator", subPath }));
 			}
 			else
 			{
 				if (AppState.IsAdmin)    // admin
-					temp = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", @"Mitsubishi Electric\R3Simulator", subPath);
+					folder = Path.Combine(Directory.GetParent(Application.StartupPath).FullName, "Program Files", @"Mitsubishi Electric\R3Simulator", subPath);
 				else
-					temp = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"Mitsubishi Electric\R3Simulator", subPath });
+					folder = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"Mitsubishi Electric\R3Simulator", subPath });
 			}
 
 			InstallLocator2 locator = new InstallLocator2();
-			if (!Directory.Exists(temp))
+			if (!Directory.Exists(folder))
 			{
-				temp = locator.FindInstallPath("R3Simulator.exe", Path.Combine("Program Files", @"Mitsubishi Electric\R3Simulator", subPath));
+				folder = locator.FindInstallPath("R3Simulator.exe", Path.Combine("Program Files", @"Mitsubishi Electric\R3Simulator", subPath));
 			}
 		}
 
-		return temp;
+		return folder;
 	}
 
 	/// <summary>
@@ -248,7 +248,7 @@ public sealed partial class MainForm : Form
 						// The pattern holds '|'-separated wildcards, tried in order. The first
 						// file found is returned. With no match, the method falls through to
 						// string.Empty.
-						foreach (string s in pattern.Split('|').SelectMany(s0 => Directory.GetFiles(Path.GetFullPath(folder), s0)))
+						foreach (string s in pattern.Split('|').SelectMany(wildcard => Directory.GetFiles(Path.GetFullPath(folder), wildcard)))
 						{
 							return Path.GetFullPath(s);
 						}
@@ -285,7 +285,7 @@ public sealed partial class MainForm : Form
 		}
 	}
 
-	private void OpenPrimaryFileClick(object sender, EventArgs e)
+	private void OpenCcrefFolderClick(object sender, EventArgs e)
 	{
 		// Admin runs pass a path with the product folder in front. Non-admin runs pass only the
 		// option subfolder. An empty pattern makes FindExistingPath return the folder itself.
@@ -296,7 +296,7 @@ public sealed partial class MainForm : Form
 		}
 	}
 
-	private void OpenSecondaryFileClick(object sender, EventArgs e)
+	private void OpenCcrefToolFolderClick(object sender, EventArgs e)
 	{
 		string dir = FindExistingPath(AppState.IsAdmin ? Path.Combine("Program Files (x86)", "EPSON RC+ 5.0", @"Options\CCREFTOOL") : @"Options\CCREFTOOL", string.Empty);
 		if (dir.Length > 0)
@@ -305,7 +305,7 @@ public sealed partial class MainForm : Form
 		}
 	}
 
-	private void OpenTertiaryFileClick(object sender, EventArgs e)
+	private void OpenScaraCalibFolderClick(object sender, EventArgs e)
 	{
 		string dir = FindExistingPath(AppState.IsAdmin ? Path.Combine("Program Files (x86)", "EPSON RC+ 5.0", @"Options\SCARACALIB") : @"Options\SCARACALIB", string.Empty);
 		if (dir.Length > 0)
@@ -314,7 +314,7 @@ public sealed partial class MainForm : Form
 		}
 	}
 
-	private void OpenQuaternaryFileClick(object sender, EventArgs e)
+	private void OpenRefToolFolderClick(object sender, EventArgs e)
 	{
 		string dir = FindExistingPath(AppState.IsAdmin ? Path.Combine("Program Files (x86)", "EPSON RC+ 5.0", @"Options\REFTOOL") : @"Options\REFTOOL", string.Empty);
 		if (dir.Length > 0)
@@ -332,7 +332,7 @@ public sealed partial class MainForm : Form
 		}
 	}
 
-	private void OpenToolsFolderClick(object sender, EventArgs e)
+	private void OpenArmParaCardFolderClick(object sender, EventArgs e)
 	{
 		string dir = FindExistingPath(AppState.IsAdmin ? Path.Combine("Program Files (x86)", "EPSON RC+ 5.0", "MELFA-Works", "Arm_Para_card") : Path.Combine(@"MELFA-Works", @"Arm_Para_card"), string.Empty);
 		if (dir.Length > 0)
@@ -341,7 +341,7 @@ public sealed partial class MainForm : Form
 		}
 	}
 
-	private void OpenLicenseFileClick(object sender, EventArgs e)
+	private void OpenPrefFolderClick(object sender, EventArgs e)
 	{
 		string dir = FindExistingPath(AppState.IsAdmin ? Path.Combine("Program Files (x86)", "YAMAHA Motor Robot AS Language", @"YrcManager\PREF") : @"YrcManager\PREF", string.Empty);
 		if (dir.Length > 0)
@@ -350,7 +350,7 @@ public sealed partial class MainForm : Form
 		}
 	}
 
-	private void ComparePricesClick(object sender, EventArgs e)
+	private void CompareCalibrationClick(object sender, EventArgs e)
 	{
 		int[] rows;
 		double value;
@@ -391,7 +391,7 @@ public sealed partial class MainForm : Form
 			return;
 		}
 
-		firstIconPicture.Image = ResourceBitmaps.Bitmap16();
+		compareIcon.Image = ResourceBitmaps.Bitmap16();
 		dataGrid.ClearSelection();
 		SetControlsEnabled(false);
 		this.Cursor = Cursors.WaitCursor;
@@ -482,13 +482,13 @@ public sealed partial class MainForm : Form
 						ackPending = true;
 						ShowBusyOverlay(false, "ファイル " + files[l] + " の保存中です。しばらくお待ち下さい。", true);
 
-						statusLabel2.Text = "キャリブレーション用PCソフトで保存中です。";
+						statusLabel.Text = "キャリブレーション用PCソフトで保存中です。";
 					}
 
 					RunStatus status;
 					if (!AppState.RemoteMode)
 					{
-						statusLabel2.Text = "USERCALフォルダを確認しています。";
+						statusLabel.Text = "USERCALフォルダを確認しています。";
 						ShowBusyOverlay(true, "USERCALフォルダを確認しています。", false);
 						// Backup, calculation and comparison run in this order. The results go to
 						// the records field, which is indexed by 0-based grid row below. It is
@@ -707,22 +707,22 @@ public sealed partial class MainForm : Form
 					// later branches each cover only one kind.
 					if (ratioOutOfRange && offsetOutOfRange)
 					{
-						firstIconPicture.Image = ResourceBitmaps.Bitmap17();
+						compareIcon.Image = ResourceBitmaps.Bitmap17();
 						_ = MessageBox.Show(this, "変化点の割合、変化点、補正値が基準外です。\r\n先ページ下の白黒の画面を確認する必要があります。\r\nよろしければ『キャリブレーション用PCソフトへ』を押し、\r\nキャリブレーション用PCソフトで作成してください。", "計算結果", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					}
 					else if (ratioOutOfRange)
 					{
-						firstIconPicture.Image = ResourceBitmaps.Bitmap17();
+						compareIcon.Image = ResourceBitmaps.Bitmap17();
 						_ = MessageBox.Show(this, "変化点の割合が基準外です。\r\n先ページ下の白黒の画面を確認する必要があります。\r\nよろしければ『キャリブレーション用PCソフトへ』を押し、\r\nキャリブレーション用PCソフトで作成してください。", "計算結果", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					}
 					else if (offsetOutOfRange)
 					{
-						firstIconPicture.Image = ResourceBitmaps.Bitmap17();
+						compareIcon.Image = ResourceBitmaps.Bitmap17();
 						_ = MessageBox.Show(this, "変化点変化及び補正値が基準外です。\r\n先ページ下の白黒の画面を確認する必要があります。\r\nよろしければ『キャリブレーション用PCソフトへ』を押し、\r\nキャリブレーション用PCソフトで作成してください。", "計算結果", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					}
 					else
 					{
-						firstIconPicture.Image = ResourceBitmaps.Bitmap14();
+						compareIcon.Image = ResourceBitmaps.Bitmap14();
 						_ = MessageBox.Show(this, "指標されている値は新しい値と殆ど変わっていません。\r\nキャリブレーション用PCソフトの使用は推奨されません。\r\n先ページ下の白黒の画面は値の比較を行っています。", "計算結果", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 					}
 				}

@@ -439,7 +439,7 @@ public sealed partial class MainForm : Form {
         }
     }
 
-    void OnCalculateClick(object sender, EventArgs e) {
+    void OnMeasureClick(object sender, EventArgs e) {
         bool[] selected = new bool[AppState.ChannelCount];
 
         // Commits a pending edit so that a check box just toggled is counted.
@@ -475,10 +475,10 @@ public sealed partial class MainForm : Form {
 
             // The status text depends on whether the stop event is signalled after StopListening.
             if (stopEvent.WaitOne(0)) {
-                statusLabel2.Text = StringTable.Get(218855994);
+                statusLabel.Text = StringTable.Get(218855994);
                 ShowBusyOverlay(true, StringTable.Get(218855994), false);
             } else {
-                statusLabel2.Text = StringTable.Get(218855620);
+                statusLabel.Text = StringTable.Get(218855620);
                 ShowBusyOverlay(true, StringTable.Get(218855620), false);
             }
 
@@ -494,7 +494,7 @@ public sealed partial class MainForm : Form {
                 ShowBusyOverlay(false, string.Empty, false);
 
                 if (ShowRangeWarning(AppState.ExtendedMode, false) != DialogResult.Cancel) {
-                    statusLabel2.Text = StringTable.Get(218855939);
+                    statusLabel.Text = StringTable.Get(218855939);
                 }
             }
         }
@@ -608,11 +608,11 @@ public sealed partial class MainForm : Form {
         }
 
         if (enabled) {
-            statusLabel2.Text = StringTable.Get(218855939);
+            statusLabel.Text = StringTable.Get(218855939);
         }
     }
 
-    void OnApproveClick(object sender, EventArgs e) {
+    void OnResetTrimsClick(object sender, EventArgs e) {
         int row;
         bool[] selected = new bool[AppState.ChannelCount];
 
@@ -644,7 +644,7 @@ public sealed partial class MainForm : Form {
         progressBar.Step = 1;
         progressBar.Maximum = 1 + count;
         progressBar.Visible = true;
-        statusLabel2.Text = StringTable.Get(218856208);
+        statusLabel.Text = StringTable.Get(218856208);
 
         // Selected rows are reset to a trim of 100 in both the grid and Channels before writing. A
         // trim of 100 is what earns the pass icon here and in Confirm and Apply.
@@ -680,7 +680,7 @@ public sealed partial class MainForm : Form {
         progressBar.PerformStep();
         dataLoaded = false;
         isDirty = false;
-        isBusy2 = false;
+        hasUnwrittenChanges = false;
         MessageBox.Show(this, StringTable.Get(218856313), StringTable.Get(218856274), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 
         if (AppState.AutoListen) {
@@ -721,7 +721,7 @@ public sealed partial class MainForm : Form {
         }
     }
 
-    void OnConfirmClick(object sender, EventArgs e) {
+    void OnReadTrimsClick(object sender, EventArgs e) {
         bool[] selected = new bool[AppState.ChannelCount];
         SetControlsEnabled(false);
         Cursor = Cursors.WaitCursor;
@@ -735,7 +735,7 @@ public sealed partial class MainForm : Form {
         progressBar.Step = 1;
         progressBar.Maximum = 1 + count;
         progressBar.Visible = true;
-        statusLabel2.Text = StringTable.Get(218856355);
+        statusLabel.Text = StringTable.Get(218856355);
 
         // The grid is updated only when ReadTrims reports success. The closing message is shown
         // either way.
@@ -757,14 +757,14 @@ public sealed partial class MainForm : Form {
         }
 
         progressBar.PerformStep();
-        isBusy2 = false;
+        hasUnwrittenChanges = false;
         isDirty = false;
         SetControlsEnabled(true);
         Cursor = Cursors.Default;
         MessageBox.Show(this, StringTable.Get(218856330), StringTable.Get(218856416), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
     }
 
-    void OnApplyClick(object sender, EventArgs e) {
+    void OnWriteTrimsClick(object sender, EventArgs e) {
         int row;
         int check;
         int rest;
@@ -801,8 +801,8 @@ public sealed partial class MainForm : Form {
         if (valid) {
             // Channels from ChannelCount up to 20 are set to 100, so Channels must hold at least
             // 20 entries.
-            if (AppState.ChannelCount < 20) {
-                for (rest = AppState.ChannelCount; rest < 20; rest++) {
+            if (AppState.ChannelCount < AppState.MaxChannels) {
+                for (rest = AppState.ChannelCount; rest < AppState.MaxChannels; rest++) {
                     AppState.Channels[rest].Trim = 100;
                 }
             }
@@ -813,7 +813,7 @@ public sealed partial class MainForm : Form {
                 StopListening();
             }
 
-            statusLabel2.Text = StringTable.Get(218856454);
+            statusLabel.Text = StringTable.Get(218856454);
 
             for (row = 0; row < AppState.ChannelCount; row++) {
                 if (selected[row]) {
@@ -833,7 +833,7 @@ public sealed partial class MainForm : Form {
             AppState.WriteTrims(this, ref progressBar, selected);
             AppState.SaveSettings(ref AppState.Settings, AppState.SettingsPath);
             MessageBox.Show(this, StringTable.Get(218856552), StringTable.Get(218856416), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-            isBusy2 = false;
+            hasUnwrittenChanges = false;
         }
 
         if (AppState.AutoListen) {
@@ -852,7 +852,7 @@ public sealed partial class MainForm : Form {
     /// is asked whether to go on. Answering No stops, but settings read before that line stay
     /// applied.
     /// </summary>
-    void OnOpenClick(object sender, EventArgs e) {
+    void OnLoadSettingsClick(object sender, EventArgs e) {
         string line;
         OpenFileDialog dialog = new OpenFileDialog();
         dialog.Filter = StringTable.Get(218856517);
@@ -934,7 +934,7 @@ public sealed partial class MainForm : Form {
     /// Writes the version, source index, target level, reference count and channel count, then one
     /// trim per row in grid order.
     /// </summary>
-    void OnSaveClick(object sender, EventArgs e) {
+    void OnSaveSettingsClick(object sender, EventArgs e) {
         SaveFileDialog dialog = new SaveFileDialog();
         dialog.Filter = StringTable.Get(218856922);
         dialog.Title = StringTable.Get(218857008);

@@ -473,24 +473,24 @@ public sealed partial class MainForm : Form {
         // The cache option is offered only outside boot mode. Listening starts on load only when
         // AppState.AutoListen is set.
         if (AppState.nb && !bootMode) {
-            cacheCheckBox.Enabled = true;
+            continuousCheckBox.Enabled = true;
             if (AppState.AutoListen) {
                 StartListening();
-                cacheCheckBox.Checked = true;
+                continuousCheckBox.Checked = true;
             }
         } else
-            cacheCheckBox.Enabled = false;
+            continuousCheckBox.Enabled = false;
         AppState.CurrentProcessMode = AppState.ProcessMode.CANCEL_CHECK;
     }
 
     private void OnKeyDown(object sender, KeyEventArgs e) {
         // Key-up is acted on only after this form saw the matching key-down. A key released after
         // closing another window therefore does nothing here.
-        isListening = true;
+        keyDownSeen = true;
     }
 
     private void OnKeyUp(object sender, KeyEventArgs e) {
-        if (isListening) {
+        if (keyDownSeen) {
             // Shortcuts fire only without Alt or Ctrl.
             if (e.Alt || e.Control) {
                 return;
@@ -511,10 +511,10 @@ public sealed partial class MainForm : Form {
                     StartListening();
                 }
             } else if (e.KeyCode == Keys.F5 && Enabled) {
-                OnCalculateClick(sender, e);
+                OnMeasureClick(sender, e);
             }
         }
-        isListening = false;
+        keyDownSeen = false;
     }
 
     private void ShowActionWarning(AppState.RunStatus status) {
@@ -590,7 +590,7 @@ public sealed partial class MainForm : Form {
         // sets the flag.
         if (sourceCombo.SelectedIndex > 0)
             matchesOption = sourceCombo.Items[sourceCombo.SelectedIndex].ToString().Contains(StringTable.ahu(218855624));
-        statusLabel2.Text = StringTable.ahu(218855620);
+        statusLabel.Text = StringTable.ahu(218855620);
         // If the stop event is already set, the step reports success without calling AppState.oa.
         // The cancel mode then depends on AppState.nd: 0 selects the USB COM variant.
         if (stopEvent.WaitOne(5)) {
@@ -652,7 +652,7 @@ public sealed partial class MainForm : Form {
         }
         if (AppState.mz)
             steps.Add(AppState.ActionStep.CMD_GFH_PACK_SIGN);
-        statusLabel2.Text = StringTable.ahu(218855723);
+        statusLabel.Text = StringTable.ahu(218855723);
         int i, j;
         // The returned values are 1-based row numbers. For example, row number 1 maps to
         // flaggedRows[0] and records[0].
