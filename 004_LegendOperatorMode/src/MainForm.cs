@@ -95,81 +95,81 @@ public sealed class MainForm : Form
         private void MainForm_Load(object sender, EventArgs e)
         {
             base.Text = base.Text + StringTable.cu(-154175613) + Application.ProductVersion + StringTable.cu(-154175555);
-            // These defaults are set before Settings.gc() runs. An empty Settings.fn is what lets
+            // These defaults are set before Settings.ReadConfig() runs. An empty Settings.cnsEngineeringPassword is what lets
             // the admin buttons show without a password further down, and what lets F12 skip the
             // dialog.
-            Settings.fo = false;
-            Settings.fp = string.Empty;
-            Settings.fq = false;
-            Settings.fr = false;
-            Settings.fs = false;
-            Settings.ft = string.Empty;
-            Settings.fu = -1;
-            Settings.fv = false;
-            Settings.fw = string.Empty;
-            Settings.fx = false;
-            Settings.fy = false;
-            Settings.fz = false;
-            Settings.fm = false;
-            Settings.fn = string.Empty;
+            Settings.cnsAutoPrinting = false;
+            Settings.cnsPrinterName = string.Empty;
+            Settings.cnsPrintPass = false;
+            Settings.cnsPrintFail = false;
+            Settings.cnsSerialPrinter = false;
+            Settings.cnsSerialPrinterPort = string.Empty;
+            Settings.cnsSerialPrinterBaudRate = -1;
+            Settings.cnsAutoLogging = false;
+            Settings.cnsLoggingFile = string.Empty;
+            Settings.cnsSerialize = false;
+            Settings.cnsClearSerialOnPass = false;
+            Settings.cnsClearSerialOnFail = false;
+            Settings.cnsEngineeringMode = false;
+            Settings.cnsEngineeringPassword = string.Empty;
             try
             {
-                if (Settings.gb)
+                if (Settings.isWindows)
                 {
-                    Settings.ga = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-                    if (!Directory.Exists(Path.GetFullPath(Path.Combine(Settings.ga, StringTable.cu(-154175905)))))
+                    Settings.cnsDataFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+                    if (!Directory.Exists(Path.GetFullPath(Path.Combine(Settings.cnsDataFolder, StringTable.cu(-154175905)))))
                     {
-                        Directory.CreateDirectory(Path.GetFullPath(Path.Combine(Settings.ga, StringTable.cu(-154175905))));
+                        Directory.CreateDirectory(Path.GetFullPath(Path.Combine(Settings.cnsDataFolder, StringTable.cu(-154175905))));
                     }
-                    if (!Directory.Exists(Path.GetFullPath(Path.Combine(Settings.ga, StringTable.cu(-154175905), StringTable.cu(-154175925)))))
+                    if (!Directory.Exists(Path.GetFullPath(Path.Combine(Settings.cnsDataFolder, StringTable.cu(-154175905), StringTable.cu(-154175925)))))
                     {
-                        Directory.CreateDirectory(Path.GetFullPath(Path.Combine(Settings.ga, StringTable.cu(-154175905), StringTable.cu(-154175925))));
+                        Directory.CreateDirectory(Path.GetFullPath(Path.Combine(Settings.cnsDataFolder, StringTable.cu(-154175905), StringTable.cu(-154175925))));
                     }
                 }
                 else
                 {
-                    Settings.ga = Path.Combine(StringTable.cu(-154175878), StringTable.cu(-154175886));
-                    if (!Directory.Exists(Path.GetFullPath(Path.Combine(Settings.ga, StringTable.cu(-154175892)))))
+                    Settings.cnsDataFolder = Path.Combine(StringTable.cu(-154175878), StringTable.cu(-154175886));
+                    if (!Directory.Exists(Path.GetFullPath(Path.Combine(Settings.cnsDataFolder, StringTable.cu(-154175892)))))
                     {
-                        Directory.CreateDirectory(Path.GetFullPath(Path.Combine(Settings.ga, StringTable.cu(-154175892))));
+                        Directory.CreateDirectory(Path.GetFullPath(Path.Combine(Settings.cnsDataFolder, StringTable.cu(-154175892))));
                     }
                     // The second segment is lowercased only in this branch. The same ToLower has
                     // to be repeated wherever this path is rebuilt.
-                    if (!Directory.Exists(Path.GetFullPath(Path.Combine(Settings.ga, StringTable.cu(-154175892), StringTable.cu(-154175925).ToLower()))))
+                    if (!Directory.Exists(Path.GetFullPath(Path.Combine(Settings.cnsDataFolder, StringTable.cu(-154175892), StringTable.cu(-154175925).ToLower()))))
                     {
-                        Directory.CreateDirectory(Path.GetFullPath(Path.Combine(Settings.ga, StringTable.cu(-154175892), StringTable.cu(-154175925).ToLower())));
+                        Directory.CreateDirectory(Path.GetFullPath(Path.Combine(Settings.cnsDataFolder, StringTable.cu(-154175892), StringTable.cu(-154175925).ToLower())));
                     }
                 }
             }
             catch
             {
-                Settings.ga = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+                Settings.cnsDataFolder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
                 // Created under the segments that the line after this block combines: those of the
-                // non-gb branch when Settings.gb is false.
-                string folder = Settings.gb ? StringTable.cu(-154175905) : StringTable.cu(-154175892), subfolder = Settings.gb ? StringTable.cu(-154175925) : StringTable.cu(-154175925).ToLower();
-                if (!Directory.Exists(Path.GetFullPath(Path.Combine(Settings.ga, folder))))
+                // non-Windows branch when Settings.isWindows is false.
+                string folder = Settings.isWindows ? StringTable.cu(-154175905) : StringTable.cu(-154175892), subfolder = Settings.isWindows ? StringTable.cu(-154175925) : StringTable.cu(-154175925).ToLower();
+                if (!Directory.Exists(Path.GetFullPath(Path.Combine(Settings.cnsDataFolder, folder))))
                 {
-                    Directory.CreateDirectory(Path.GetFullPath(Path.Combine(Settings.ga, folder)));
+                    Directory.CreateDirectory(Path.GetFullPath(Path.Combine(Settings.cnsDataFolder, folder)));
                 }
-                if (!Directory.Exists(Path.GetFullPath(Path.Combine(Settings.ga, folder, subfolder))))
+                if (!Directory.Exists(Path.GetFullPath(Path.Combine(Settings.cnsDataFolder, folder, subfolder))))
                 {
-                    Directory.CreateDirectory(Path.GetFullPath(Path.Combine(Settings.ga, folder, subfolder)));
+                    Directory.CreateDirectory(Path.GetFullPath(Path.Combine(Settings.cnsDataFolder, folder, subfolder)));
                 }
             }
-            // Settings.ga is narrowed to the innermost folder. The segments, including the ToLower
-            // on the second one in the non-gb case, must stay identical to those used when the
+            // Settings.cnsDataFolder is narrowed to the innermost folder. The segments, including the ToLower
+            // on the second one in the non-Windows case, must stay identical to those used when the
             // folders were created above.
-            Settings.ga = Settings.gb ? Path.Combine(Settings.ga, StringTable.cu(-154175905), StringTable.cu(-154175925)) : Path.Combine(Settings.ga, StringTable.cu(-154175892), StringTable.cu(-154175925).ToLower());
+            Settings.cnsDataFolder = Settings.isWindows ? Path.Combine(Settings.cnsDataFolder, StringTable.cu(-154175905), StringTable.cu(-154175925)) : Path.Combine(Settings.cnsDataFolder, StringTable.cu(-154175892), StringTable.cu(-154175925).ToLower());
 
             // Load Settings File
-            Settings.gc();
+            Settings.ReadConfig();
             // Load TargetDevice File
-            Settings.fh.Clear();
+            Settings.sectionList.Clear();
             // Global.Comm is passed by ref, so GetHubPorts may replace the instance itself. Any
             // reference to Global.Comm taken before this line may become stale.
             responseParser.GetHubPorts(ref Legend_Operator_Mode.Global.Comm, true);
-            Settings.ge(Settings.ga);
-            if (Settings.fx)
+            Settings.LoadSections(Settings.cnsDataFolder);
+            if (Settings.cnsSerialize)
             {
                 this.InputBox.Visible = true;
                 this.InputBox.Enabled = false;
@@ -182,15 +182,15 @@ public sealed class MainForm : Form
                 this.InputGroup.Visible = false;
             }
             var flag = true;
-            // Start and Clear become usable only when Settings.fh has entries and codeIndex.Hubs_GetTotalNumFibers()
+            // Start and Clear become usable only when Settings.sectionList has entries and codeIndex.Hubs_GetTotalNumFibers()
             // is positive. Otherwise they keep their disabled designer state.
-            if (Settings.fh.Count > 0 && codeIndex.Hubs_GetTotalNumFibers() > 0)
+            if (Settings.sectionList.Count > 0 && codeIndex.Hubs_GetTotalNumFibers() > 0)
             {
                 flag = false;
                 this.ClearButton.Enabled = true;
                 this.StartButton.Enabled = true;
                 this.ResultTextBox.Enabled = true;
-                if (Settings.fx)
+                if (Settings.cnsSerialize)
                 {
                     this.InputBox.Visible = true;
                     this.InputBox.Enabled = true;
@@ -204,12 +204,12 @@ public sealed class MainForm : Form
                 }
             }
             // The admin buttons appear without any password only when the form is not ready to run
-            // and no password is set. Settings.fm is then set so the click handlers accept them.
-            if (flag && Settings.fn.Length == 0)
+            // and no password is set. Settings.cnsEngineeringMode is then set so the click handlers accept them.
+            if (flag && Settings.cnsEngineeringPassword.Length == 0)
             {
                 this.ManageButton.Visible = true;
                 this.ConfigureButton.Visible = true;
-                Settings.fm = true;
+                Settings.cnsEngineeringMode = true;
             }
             else
             {
@@ -223,14 +223,14 @@ public sealed class MainForm : Form
             // focus.
             KeyPreview = true;
 
-            if (Settings.gb == false)
+            if (Settings.isWindows == false)
             {
-                // The grey background is applied only when Settings.gb is false, and it is set
-                // before Settings.gc(this.Controls) runs on the controls.
+                // The grey background is applied only when Settings.isWindows is false, and it is set
+                // before Settings.ApplyColors(this.Controls) runs on the controls.
                 this.BackColor = Color.FromArgb(240, 240, 240);
                 this.ResultGroup.BackColor = Color.FromArgb(240, 240, 240);
                 this.InputGroup.BackColor = Color.FromArgb(240, 240, 240);
-                Settings.gc(this.Controls);
+                Settings.ApplyColors(this.Controls);
             }
         }
 
@@ -285,38 +285,38 @@ public sealed class MainForm : Form
             }
             else if (e.KeyCode == Keys.F2)
             {
-                if (Settings.fo == false)
+                if (Settings.cnsAutoPrinting == false)
                 {
-                    Settings.fo = true;
+                    Settings.cnsAutoPrinting = true;
                 }
                 else
                 {
-                    Settings.fo = false;
+                    Settings.cnsAutoPrinting = false;
                 }
                 RefreshStatusLabels();
-                Settings.gd();
+                Settings.WriteConfig();
             }
             else if (e.KeyCode == Keys.F3)
             {
-                if (Settings.fv == false)
+                if (Settings.cnsAutoLogging == false)
                 {
-                    Settings.fv = true;
+                    Settings.cnsAutoLogging = true;
                 }
                 else
                 {
-                    Settings.fv = false;
+                    Settings.cnsAutoLogging = false;
                 }
                 RefreshStatusLabels();
-                Settings.gd();
+                Settings.WriteConfig();
             }
             else if (e.KeyCode == Keys.F4)
             {
-                if (Settings.fx == false)
-                    Settings.fx = true;
+                if (Settings.cnsSerialize == false)
+                    Settings.cnsSerialize = true;
                 else
-                    Settings.fx = false;
+                    Settings.cnsSerialize = false;
                 RefreshStatusLabels();
-                Settings.gd();
+                Settings.WriteConfig();
             }
             else if (e.KeyCode == Keys.F5)
             {
@@ -335,7 +335,7 @@ public sealed class MainForm : Form
             else if (e.KeyCode == Keys.F10)
             {
                 // passwordChecked becomes true after any F12 press, whatever the outcome.
-                // ManageButton_Click checks Settings.fm again itself.
+                // ManageButton_Click checks Settings.cnsEngineeringMode again itself.
                 if (passwordChecked == true)
                 {
                     ManageButton_Click(sender, e);
@@ -348,13 +348,13 @@ public sealed class MainForm : Form
             else if (e.KeyCode == Keys.F12)
             {
                 // パスワード認証
-                if (Settings.fm == true)
+                if (Settings.cnsEngineeringMode == true)
                 {
-                    // Pressing F12 while Settings.fm is set turns it off again, and the buttons
+                    // Pressing F12 while Settings.cnsEngineeringMode is set turns it off again, and the buttons
                     // are hidden below.
-                    Settings.fm = false;
+                    Settings.cnsEngineeringMode = false;
                 }
-                else if (Settings.fn.Length > 0)
+                else if (Settings.cnsEngineeringPassword.Length > 0)
                 {
                     PasswordDialog passwordDialog = new PasswordDialog();
                     try
@@ -362,13 +362,13 @@ public sealed class MainForm : Form
                         passwordDialog.ShowDialog();
                         // This is an exact, case-sensitive string comparison. A dialog closed
                         // without entry compares whatever passwordDialog.paswword holds.
-                        if (Settings.fn == passwordDialog.paswword)
+                        if (Settings.cnsEngineeringPassword == passwordDialog.paswword)
                         {
-                            Settings.fm = true;
+                            Settings.cnsEngineeringMode = true;
                         }
                         else
                         {
-                            Settings.fm = false;
+                            Settings.cnsEngineeringMode = false;
                         }
                     }
                     finally
@@ -379,10 +379,10 @@ public sealed class MainForm : Form
                 else
                 {
                     // With no password configured, F12 grants access without showing the dialog.
-                    Settings.fm = true; // 未設定の時は認証しない。
+                    Settings.cnsEngineeringMode = true; // 未設定の時は認証しない。
                 }
-                this.ManageButton.Visible = Settings.fm;
-                this.ConfigureButton.Visible = Settings.fm;
+                this.ManageButton.Visible = Settings.cnsEngineeringMode;
+                this.ConfigureButton.Visible = Settings.cnsEngineeringMode;
                 this.passwordChecked = true;
             }
         }
@@ -391,13 +391,13 @@ public sealed class MainForm : Form
         {
             this.isRunning = true;
             // 監視対象なしで終了
-            if (Settings.fh.Count == 0)
+            if (Settings.sectionList.Count == 0)
             {
                 MessageBox.Show(StringTable.cu(-154175745), StringTable.cu(-154175872), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 this.isRunning = false;
                 return;
             }
-            if (Settings.fx)
+            if (Settings.cnsSerialize)
             {
                 // Input that is only whitespace counts as empty and stops the run before any
                 // target is contacted.
@@ -410,20 +410,20 @@ public sealed class MainForm : Form
                 }
             }
 
-            if (Settings.fo)
+            if (Settings.cnsAutoPrinting)
             {
-                if (Settings.fs)
+                if (Settings.cnsSerialPrinter)
                 {
-                    // A result of -1 for Settings.ft stops the run before the port is opened.
-                    if (Settings.fg.cc(Settings.ft) == -1)
+                    // A result of -1 for Settings.cnsSerialPrinterPort stops the run before the port is opened.
+                    if (Settings.deviceSession.cc(Settings.cnsSerialPrinterPort) == -1)
                     {
-                        MessageBox.Show(StringTable.cu(-154176129) + Convert.ToString(Settings.ft) + StringTable.cu(-154176246), StringTable.cu(-154176193), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                        MessageBox.Show(StringTable.cu(-154176129) + Convert.ToString(Settings.cnsSerialPrinterPort) + StringTable.cu(-154176246), StringTable.cu(-154176193), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         this.isRunning = false;
                         return;
                     }
                     var session = new DeviceSession();
                     session.cc();
-                    if (session.cc(Settings.ft, Settings.fu) == false)
+                    if (session.cc(Settings.cnsSerialPrinterPort, Settings.cnsSerialPrinterBaudRate) == false)
                     {
                         MessageBox.Show(StringTable.cu(-154176220), StringTable.cu(-154176098), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         this.isRunning = false;
@@ -433,13 +433,13 @@ public sealed class MainForm : Form
                 }
                 else
                 {
-                    if (Settings.fp.Length == 0)
+                    if (Settings.cnsPrinterName.Length == 0)
                     {
                         MessageBox.Show(StringTable.cu(-154176121), StringTable.cu(-154176094), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         this.isRunning = false;
                         return;
                     }
-                    else if (deviceService.CheckPrinterConnected(Settings.fp) == false)
+                    else if (deviceService.CheckPrinterConnected(Settings.cnsPrinterName) == false)
                     {
                         MessageBox.Show(StringTable.cu(-154176435), StringTable.cu(-154176098), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         this.isRunning = false;
@@ -447,9 +447,9 @@ public sealed class MainForm : Form
                     }
                 }
             }
-            if (Settings.fv)
+            if (Settings.cnsAutoLogging)
             {
-                if (Settings.fw == string.Empty)
+                if (Settings.cnsLoggingFile == string.Empty)
                 {
                     MessageBox.Show(StringTable.cu(-154176512), StringTable.cu(-154176290), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     this.isRunning = false;
@@ -477,18 +477,18 @@ public sealed class MainForm : Form
             {
                 bool hasError = false;
                 var charData = string.Empty;
-                if (Settings.fx)
+                if (Settings.cnsSerialize)
                 {
-                    // When Settings.fx is set, the output starts with the entered text and the
+                    // When Settings.cnsSerialize is set, the output starts with the entered text and the
                     // targets' replies follow on later lines.
                     this.ResultTextBox.Text = StringTable.cu(-154176265) + this.InputBox.Text + Environment.NewLine;
                 }
                 int index = 0;
-                while (index < Settings.fh.Count)
+                while (index < Settings.sectionList.Count)
                 {
-                    this.StatusMessageLabel.Text = StringTable.cu(-154176286) + Settings.fh[index].port + StringTable.cu(-154176370);
+                    this.StatusMessageLabel.Text = StringTable.cu(-154176286) + Settings.sectionList[index].port + StringTable.cu(-154176370);
                     // Connect
-                    if (Settings.fg.cc(Settings.fh[index].port, 0) == false)
+                    if (Settings.deviceSession.cc(Settings.sectionList[index].port, 0) == false)
                     {
                         MessageBox.Show(StringTable.cu(-154176328), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         this.StartButton.Enabled = true;
@@ -504,8 +504,8 @@ public sealed class MainForm : Form
                         return;
                     }
                     this.StatusMessageLabel.Text = StringTable.cu(-154178734);
-                    Settings.fg.li(StringTable.cu(-154178697));
-                    DeviceSession.Response response = Settings.fg.cc(300, 0, StringTable.cu(-154174669), true);
+                    Settings.deviceSession.li(StringTable.cu(-154178697));
+                    DeviceSession.Response response = Settings.deviceSession.cc(300, 0, StringTable.cu(-154174669), true);
                     // The single | evaluates both operands. The step fails when response.ce
                     // reaches the 300 passed to cc, or when response.cf is set.
                     if (response.ce >= 300 | response.cf)
@@ -514,8 +514,8 @@ public sealed class MainForm : Form
                     }
 
                     this.StatusMessageLabel.Text = StringTable.cu(-154178761);
-                    Settings.fg.li(StringTable.cu(-154178608));
-                    response = Settings.fg.cc(50000, 0, StringTable.cu(-154174648), false);
+                    Settings.deviceSession.li(StringTable.cu(-154178608));
+                    response = Settings.deviceSession.cc(50000, 0, StringTable.cu(-154174648), false);
                     // The response.ce limit is tested before response.cf, so a reply that meets
                     // both conditions reports the first message without the reply text.
                     if (response.ce >= 50000)
@@ -535,11 +535,11 @@ public sealed class MainForm : Form
                         {
                             this.responseParser.Satellites_Detect(ref Legend_Operator_Mode.Global.Comm);
                             this.StatusMessageLabel.Text = StringTable.cu(-154178761);
-                            Settings.fg.li(StringTable.cu(-154178608));
+                            Settings.deviceSession.li(StringTable.cu(-154178608));
                             // The retry result replaces response. Unlike the first request, it
                             // passes true as the last argument, so both the error check and the
                             // text output below use the retried reply.
-                            response = Settings.fg.cc(50000, 0, StringTable.cu(-154174648), true);
+                            response = Settings.deviceSession.cc(50000, 0, StringTable.cu(-154174648), true);
                             if ((response.ce >= 50000 | response.cf))
                             {
                                 throw new InvalidOperationException(StringTable.cu(-154178714));
@@ -552,7 +552,7 @@ public sealed class MainForm : Form
                         if (response.cg.IndexOf(StringTable.cu(-154178968)) != -1 | response.cg.IndexOf(StringTable.cu(-154178973)) != -1)
                         {
                             hasError = true;
-                            this.ResultTextBox.Text = this.ResultTextBox.Text + StringTable.cu(-154179041) + Settings.fh[index].SN + StringTable.cu(-154179014) + Environment.NewLine;
+                            this.ResultTextBox.Text = this.ResultTextBox.Text + StringTable.cu(-154179041) + Settings.sectionList[index].SN + StringTable.cu(-154179014) + Environment.NewLine;
                         }
 
                         // The same cleaned reply goes to the screen and to charData. Only charData
@@ -560,12 +560,12 @@ public sealed class MainForm : Form
                         this.ResultTextBox.Text = this.ResultTextBox.Text + response.cg.Replace(StringTable.cu(-154174142), string.Empty) + Environment.NewLine;
                         charData = charData + response.cg.Replace(StringTable.cu(-154174142), string.Empty) + Environment.NewLine;
                         // Logoff
-                        Settings.fg.cd();
+                        Settings.deviceSession.cd();
                     }
                     index += 1;
                 }
                 // The outcome is decided after every target has replied. Output is chosen by
-                // Settings.fo together with Settings.fr for errors, or Settings.fq for successes.
+                // Settings.cnsAutoPrinting together with Settings.cnsPrintFail for errors, or Settings.cnsPrintPass for successes.
                 if (hasError)
                 {
                     this.StatusMessageLabel.Text = StringTable.cu(-154179039);
@@ -578,7 +578,7 @@ public sealed class MainForm : Form
                     this.errorCountLabel.Text = Convert.ToString(Convert.ToInt32(this.errorCountLabel.Text) + 1);
 
                     var prefix = string.Empty;
-                    if (Settings.fx)
+                    if (Settings.cnsSerialize)
                     {
                         prefix = this.InputBox.Text + StringTable.cu(-154178868);
                     }
@@ -586,31 +586,31 @@ public sealed class MainForm : Form
                     {
                         prefix = string.Empty;
                     }
-                    if (Settings.fv)
+                    if (Settings.cnsAutoLogging)
                     {
-                        deviceService.AddLineToDebugFile(Settings.fw, prefix + StringTable.cu(-154178876) + DateTime.Now + Environment.NewLine + charData);
+                        deviceService.AddLineToDebugFile(Settings.cnsLoggingFile, prefix + StringTable.cu(-154178876) + DateTime.Now + Environment.NewLine + charData);
                     }
 
-                    // Settings.fs takes the port route over the printer. The printer is checked
+                    // Settings.cnsSerialPrinter takes the port route over the printer. The printer is checked
                     // again at send time, and if it fails the check, printing is skipped without a
                     // message.
-                    if (Settings.fo & Settings.fr)
+                    if (Settings.cnsAutoPrinting & Settings.cnsPrintFail)
                     {
-                        if (Settings.fs)
+                        if (Settings.cnsSerialPrinter)
                         {
-                            deviceService.PrintDataSerial(StringTable.cu(-154178832) + DateTime.Now + StringTable.cu(-154173783) + charData + StringTable.cu(-154178846), Settings.ft, Settings.fu);
+                            deviceService.PrintDataSerial(StringTable.cu(-154178832) + DateTime.Now + StringTable.cu(-154173783) + charData + StringTable.cu(-154178846), Settings.cnsSerialPrinterPort, Settings.cnsSerialPrinterBaudRate);
                         }
-                        else if (Settings.fp.Length > 0)
+                        else if (Settings.cnsPrinterName.Length > 0)
                         {
-                            if (deviceService.CheckPrinterConnected(Settings.fp))
+                            if (deviceService.CheckPrinterConnected(Settings.cnsPrinterName))
                             {
-                                deviceService.PrintData(StringTable.cu(-154178832) + DateTime.Now + StringTable.cu(-154173783) + charData, Settings.fp);
+                                deviceService.PrintData(StringTable.cu(-154178832) + DateTime.Now + StringTable.cu(-154173783) + charData, Settings.cnsPrinterName);
                             }
                         }
                     }
-                    // Settings.fz clears the input after an error run, and Settings.fy does the
+                    // Settings.cnsClearSerialOnFail clears the input after an error run, and Settings.cnsClearSerialOnPass does the
                     // same after a good one.
-                    if (Settings.fz)
+                    if (Settings.cnsClearSerialOnFail)
                     {
                         this.InputBox.Text = string.Empty;
                     }
@@ -622,7 +622,7 @@ public sealed class MainForm : Form
                     this.ResultLabel.BackColor = Color.FromArgb(0, 192, 0);
                     this.successCountLabel.Text = Convert.ToString(Convert.ToInt32(this.successCountLabel.Text) + 1);
                     var prefix = string.Empty;
-                    if (Settings.fx)
+                    if (Settings.cnsSerialize)
                     {
                         prefix = this.InputBox.Text + StringTable.cu(-154178868);
                     }
@@ -630,26 +630,26 @@ public sealed class MainForm : Form
                     {
                         prefix = string.Empty;
                     }
-                    if (Settings.fv)
+                    if (Settings.cnsAutoLogging)
                     {
-                        deviceService.AddLineToDebugFile(Settings.fw, prefix + StringTable.cu(-154178894) + DateTime.Now);
+                        deviceService.AddLineToDebugFile(Settings.cnsLoggingFile, prefix + StringTable.cu(-154178894) + DateTime.Now);
                     }
 
-                    if (Settings.fo & Settings.fq)
+                    if (Settings.cnsAutoPrinting & Settings.cnsPrintPass)
                     {
-                        if (Settings.fs)
+                        if (Settings.cnsSerialPrinter)
                         {
-                            deviceService.PrintDataSerial(StringTable.cu(-154178832) + DateTime.Now + StringTable.cu(-154178898), Settings.ft, Settings.fu);
+                            deviceService.PrintDataSerial(StringTable.cu(-154178832) + DateTime.Now + StringTable.cu(-154178898), Settings.cnsSerialPrinterPort, Settings.cnsSerialPrinterBaudRate);
                         }
-                        else if (Settings.fp.Length > 0)
+                        else if (Settings.cnsPrinterName.Length > 0)
                         {
-                            if (deviceService.CheckPrinterConnected(Settings.fp))
+                            if (deviceService.CheckPrinterConnected(Settings.cnsPrinterName))
                             {
-                                deviceService.PrintData(StringTable.cu(-154178832) + DateTime.Now + StringTable.cu(-154178937), Settings.fp);
+                                deviceService.PrintData(StringTable.cu(-154178832) + DateTime.Now + StringTable.cu(-154178937), Settings.cnsPrinterName);
                             }
                         }
                     }
-                    if (Settings.fy)
+                    if (Settings.cnsClearSerialOnPass)
                     {
                         this.InputBox.Text = string.Empty;
                     }
@@ -657,14 +657,14 @@ public sealed class MainForm : Form
             }
             catch (Exception ex)
             {
-                // Settings.fg.cd() is called Settings.fh.Count times, whatever index the failure
+                // Settings.deviceSession.cd() is called Settings.sectionList.Count times, whatever index the failure
                 // happened at. On this path no counter is incremented and nothing is logged, sent
                 // or printed.
                 int index = 0;
-                while (index < Settings.fh.Count)
+                while (index < Settings.sectionList.Count)
                 {
                     // Logoff
-                    Settings.fg.cd();
+                    Settings.deviceSession.cd();
                     index += 1;
                 }
                 MessageBox.Show(ex.Message, StringTable.cu(-154179235), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -684,7 +684,7 @@ public sealed class MainForm : Form
                 this.StatusMessageLabel.Text = StringTable.cu(-154175976);
                 this.isRunning = false;
             }
-            if (Settings.fx)
+            if (Settings.cnsSerialize)
             {
                 this.InputBox.Focus();
             }
@@ -699,7 +699,7 @@ public sealed class MainForm : Form
         private void ConfigureButton_Click(object sender, EventArgs e)
         {
             PrinterOptionsForm printerOptionsForm = new PrinterOptionsForm();
-            if (Settings.fm == false)
+            if (Settings.cnsEngineeringMode == false)
             {
                 printerOptionsForm.Dispose();
                 MessageBox.Show(StringTable.cu(-154179250), StringTable.cu(-154179231), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -717,13 +717,13 @@ public sealed class MainForm : Form
             Enabled = true;
             Cursor = Cursors.Default;
 
-            if (Settings.fh.Count > 0)
+            if (Settings.sectionList.Count > 0)
             {
                 if (codeIndex.Hubs_GetTotalNumFibers() > 0)
                 {
                     this.ClearButton.Enabled = true;
                     this.StartButton.Enabled = true;
-                    if (Settings.fx == true)
+                    if (Settings.cnsSerialize == true)
                     {
                         this.InputBox.Visible = true;
                         this.InputBox.Enabled = true;
@@ -736,11 +736,11 @@ public sealed class MainForm : Form
                         this.InputGroup.Visible = false;
                     }
                 }
-                // When codeIndex.Hubs_GetTotalNumFibers() is not positive, the input box stays visible if Settings.fx
+                // When codeIndex.Hubs_GetTotalNumFibers() is not positive, the input box stays visible if Settings.cnsSerialize
                 // is set but cannot be typed in.
                 if (codeIndex.Hubs_GetTotalNumFibers() <= 0)
                 {
-                    if (Settings.fx == true)
+                    if (Settings.cnsSerialize == true)
                     {
                         this.InputBox.Visible = true;
                         this.InputBox.Enabled = false;
@@ -758,12 +758,12 @@ public sealed class MainForm : Form
         }
 
         /// <summary>
-        /// Besides the texts, this also shows or hides the input area from Settings.fx, so calling
+        /// Besides the texts, this also shows or hides the input area from Settings.cnsSerialize, so calling
         /// it overrides visibility set elsewhere.
         /// </summary>
         internal void RefreshStatusLabels()
         {
-            if (Settings.fo == true)
+            if (Settings.cnsAutoPrinting == true)
             {
                 ModeStatusLabel.Text = StringTable.cu(-154179303);
             }
@@ -771,7 +771,7 @@ public sealed class MainForm : Form
             {
                 ModeStatusLabel.Text = StringTable.cu(-154179317);
             }
-            if (Settings.fv == true)
+            if (Settings.cnsAutoLogging == true)
             {
                 LogStatusLabel.Text = StringTable.cu(-154179266);
             }
@@ -779,7 +779,7 @@ public sealed class MainForm : Form
             {
                 LogStatusLabel.Text = StringTable.cu(-154179281);
             }
-            if (Settings.fx == true)
+            if (Settings.cnsSerialize == true)
             {
                 InputStatusLabel.Text = StringTable.cu(-154179119);
                 this.InputGroup.Visible = true;
@@ -798,7 +798,7 @@ public sealed class MainForm : Form
         private void ManageButton_Click(object sender, EventArgs e)
         {
             SelectionDialog selectionDialog = new SelectionDialog();
-            if (Settings.fm == false)
+            if (Settings.cnsEngineeringMode == false)
             {
                 selectionDialog.Dispose();
                 MessageBox.Show(StringTable.cu(-154175780), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -810,7 +810,7 @@ public sealed class MainForm : Form
             selectionDialog.ShowDialog();
             selectionDialog.Dispose();
             // Unlike startup, this re-enables Start using codeIndex.Hubs_GetTotalNumFibers() alone, without checking
-            // Settings.fh.Count.
+            // Settings.sectionList.Count.
             if (codeIndex.Hubs_GetTotalNumFibers() > 0)
             {
                 this.ClearButton.Enabled = true;

@@ -14,20 +14,20 @@ static class Settings {
     // public variables, section #1
     public static int cnsMaxPc04;
     public static string cnsOleName;
-    public static bool cnsNoConsumption;
-    public static string cnsPcName;
-    public static bool cnsConnDatabase;
-    public static string cnsAutoName;
-    public static bool cnsAutoSection;
-    public static bool cnsAutoSaving;
-    public static bool cnsDebugging;
-    public static string cnsDbAddress;
-    public static int cnsDbPort;
-    public static bool cnsTestMode;
-    public static string cnsTestFile;
-    public static bool cnsDealerSection;
-    public static bool cnsCostSheet;
-    public static bool cnsTEMPfilter;
+    public static bool cnsEngineeringMode;
+    public static string cnsEngineeringPassword;
+    public static bool cnsAutoPrinting;
+    public static string cnsPrinterName;
+    public static bool cnsPrintPass;
+    public static bool cnsPrintFail;
+    public static bool cnsSerialPrinter;
+    public static string cnsSerialPrinterPort;
+    public static int cnsSerialPrinterBaudRate;
+    public static bool cnsAutoLogging;
+    public static string cnsLoggingFile;
+    public static bool cnsSerialize;
+    public static bool cnsClearSerialOnPass;
+    public static bool cnsClearSerialOnFail;
     public static string cnsDataFolder;
 
     public static DeviceSession deviceSession = new DeviceSession();
@@ -35,32 +35,7 @@ static class Settings {
     public static List<CodeIndex.t_Hub> lstRs232 = new List<CodeIndex.t_Hub>();
     public static CodeIndex.t_Satellite [] detailValues = new CodeIndex.t_Satellite [9];
 
-    public static bool boolCpu05 = false;
-
-    // the short names that the call sites use for the members above
-    public static ref DeviceSession fg => ref deviceSession;
-    public static ref List<CodeIndex.t_Hub> fh => ref sectionList;
-    public static ref bool fm => ref cnsNoConsumption;
-    public static ref string fn => ref cnsPcName;
-    public static ref bool fo => ref cnsConnDatabase;
-    public static ref string fp => ref cnsAutoName;
-    public static ref bool fq => ref cnsAutoSection;
-    public static ref bool fr => ref cnsAutoSaving;
-    public static ref bool fs => ref cnsDebugging;
-    public static ref string ft => ref cnsDbAddress;
-    public static ref int fu => ref cnsDbPort;
-    public static ref bool fv => ref cnsTestMode;
-    public static ref string fw => ref cnsTestFile;
-    public static ref bool fx => ref cnsDealerSection;
-    public static ref bool fy => ref cnsCostSheet;
-    public static ref bool fz => ref cnsTEMPfilter;
-    public static ref string ga => ref cnsDataFolder;
-    public static ref bool gb => ref boolCpu05;
-    public static bool gc() => ReadConfig();
-    public static bool gd() => WriteConfig();
-    public static bool ge(string folder) => LoadSections(folder);
-    public static void gc(Control.ControlCollection controls) => ApplyColors(controls);
-    public static int lq(string text) => ParseDigits(text);
+    public static bool isWindows = false;
 
     // end of public variables, section #1
 
@@ -144,61 +119,61 @@ static class Settings {
                     line = reader.ReadLine();
                     // The key is not trimmed, so spaces before '=' make the line unrecognised.
                     key = Convert.ToString(GetPart(line, 0));
-                    if (key == StringTable.cu(-154175140)) { // connect db
+                    if (key == StringTable.cu(-154175140)) { // auto printing
                         // Only the exact true token turns an option on. Any other value, including
                         // an empty one, turns it off.
-                        if (GetPart(line, 1).Trim() == StringTable.cu(-154175162)) cnsConnDatabase = true;
-                        else cnsConnDatabase = false;
+                        if (GetPart(line, 1).Trim() == StringTable.cu(-154175162)) cnsAutoPrinting = true;
+                        else cnsAutoPrinting = false;
                     }
-                    else if (key == StringTable.cu(-154175106)) { // autoname
-                        cnsAutoName = GetPart(line, 1).Trim();
+                    else if (key == StringTable.cu(-154175106)) { // printer name
+                        cnsPrinterName = GetPart(line, 1).Trim();
                     }
-                    else if (key == StringTable.cu(-154175133)) { // autosave data
-                        if (GetPart(line, 1).Trim() == StringTable.cu(-154175162)) cnsAutoSaving = true;
-                        else cnsAutoSaving = false;
+                    else if (key == StringTable.cu(-154175133)) { // print fail
+                        if (GetPart(line, 1).Trim() == StringTable.cu(-154175162)) cnsPrintFail = true;
+                        else cnsPrintFail = false;
                     }
-                    else if (key == StringTable.cu(-154175230)) { // autodetect name
-                        if (GetPart(line, 1).Trim() == StringTable.cu(-154175162)) cnsAutoSection = true;
-                        else cnsAutoSection = false;
+                    else if (key == StringTable.cu(-154175230)) { // print pass
+                        if (GetPart(line, 1).Trim() == StringTable.cu(-154175162)) cnsPrintPass = true;
+                        else cnsPrintPass = false;
                     }
-                    else if (key == StringTable.cu(-154175199)) { // debug mode
-                        if (GetPart(line, 1).Trim() == StringTable.cu(-154175162)) cnsDebugging = true;
-                        else cnsDebugging = false;
+                    else if (key == StringTable.cu(-154175199)) { // serial printer
+                        if (GetPart(line, 1).Trim() == StringTable.cu(-154175162)) cnsSerialPrinter = true;
+                        else cnsSerialPrinter = false;
                     }
                     else if (key == StringTable.cu(-154175019)) {
-                        cnsDbAddress = GetPart(line, 1);
+                        cnsSerialPrinterPort = GetPart(line, 1);
                     }
                     else if (key == StringTable.cu(-154174978)) {
-                        int port = 0;
-                        // An unparsable port is stored as -1 rather than keeping the previous
+                        int baudRate = 0;
+                        // An unparsable baud rate is stored as -1 rather than keeping the previous
                         // value.
-                        if (int.TryParse(GetPart(line, 1).Trim(), out port)) cnsDbPort = port;
-                        else cnsDbPort = -1;
+                        if (int.TryParse(GetPart(line, 1).Trim(), out baudRate)) cnsSerialPrinterBaudRate = baudRate;
+                        else cnsSerialPrinterBaudRate = -1;
                     }
                     else if (key == StringTable.cu(-154175077)) {
-                        if (GetPart(line, 1).Trim() == StringTable.cu(-154175162)) cnsTestMode = true;
-                        else cnsTestMode = false;
+                        if (GetPart(line, 1).Trim() == StringTable.cu(-154175162)) cnsAutoLogging = true;
+                        else cnsAutoLogging = false;
                     }
                     else if (key == StringTable.cu(-154175091)) {
-                        cnsTestFile = GetPart(line, 1).Trim();
+                        cnsLoggingFile = GetPart(line, 1).Trim();
                     }
                     else if (key == StringTable.cu(-154175041)) {
-                        if (GetPart(line, 1).Trim() == StringTable.cu(-154175162)) cnsDealerSection = true;
-                        else cnsDealerSection = false;
+                        if (GetPart(line, 1).Trim() == StringTable.cu(-154175162)) cnsSerialize = true;
+                        else cnsSerialize = false;
                     }
                     else if (key == StringTable.cu(-154175057)) {
-                        if (GetPart(line, 1).Trim() == StringTable.cu(-154175162)) cnsCostSheet = true;
-                        else cnsCostSheet = false;
+                        if (GetPart(line, 1).Trim() == StringTable.cu(-154175162)) cnsClearSerialOnPass = true;
+                        else cnsClearSerialOnPass = false;
                     }
                     else if (key == StringTable.cu(-154175415)) {
-                        if (GetPart(line, 1).Trim() == StringTable.cu(-154175162)) cnsTEMPfilter = true;
-                        else cnsTEMPfilter = false;
+                        if (GetPart(line, 1).Trim() == StringTable.cu(-154175162)) cnsClearSerialOnFail = true;
+                        else cnsClearSerialOnFail = false;
                     }
                     else if (key == StringTable.cu(-154175373)) {
-                        cnsPcName = GetPart(line, 1).Trim();
-                        // The name is kept scrambled in the file and decoded only when not empty.
-                        if (cnsPcName.Length > 0)
-                            cnsPcName = Scramble(cnsPcName, 10031980, false);
+                        cnsEngineeringPassword = GetPart(line, 1).Trim();
+                        // The password is kept scrambled in the file and decoded only when not empty.
+                        if (cnsEngineeringPassword.Length > 0)
+                            cnsEngineeringPassword = Scramble(cnsEngineeringPassword, 10031980, false);
                     }
                 } // end of while
 
@@ -223,49 +198,49 @@ static class Settings {
 
                 string value;
 
-                if (cnsConnDatabase == true) value = StringTable.cu(-154175162);
+                if (cnsAutoPrinting == true) value = StringTable.cu(-154175162);
                 else value = StringTable.cu(-154174796);
                 writer.WriteLine(StringTable.cu(-154175379) + value);
 
-                writer.WriteLine(StringTable.cu(-154175480) + cnsAutoName);
+                writer.WriteLine(StringTable.cu(-154175480) + cnsPrinterName);
 
-                if (cnsTestMode == true) value = StringTable.cu(-154175162);
+                if (cnsAutoLogging == true) value = StringTable.cu(-154175162);
                 else value = StringTable.cu(-154174796);
                 writer.WriteLine(StringTable.cu(-154175426) + value);
 
-                if (cnsAutoSaving == true) value = StringTable.cu(-154175162);
+                if (cnsPrintFail == true) value = StringTable.cu(-154175162);
                 else value = StringTable.cu(-154174796);
                 writer.WriteLine(StringTable.cu(-154175455) + value);
 
-                if (cnsAutoSection == true) value = StringTable.cu(-154175162);
+                if (cnsPrintPass == true) value = StringTable.cu(-154175162);
                 else value = StringTable.cu(-154174796);
                 writer.WriteLine(StringTable.cu(-154175295) + value);
 
-                if (cnsDebugging == true) value = StringTable.cu(-154175162);
+                if (cnsSerialPrinter == true) value = StringTable.cu(-154175162);
                 else value = StringTable.cu(-154174796);
                 writer.WriteLine(StringTable.cu(-154175263) + value);
 
-                writer.WriteLine(StringTable.cu(-154175338) + Convert.ToString(cnsDbAddress));
+                writer.WriteLine(StringTable.cu(-154175338) + Convert.ToString(cnsSerialPrinterPort));
 
-                writer.WriteLine(StringTable.cu(-154175312) + Convert.ToString(cnsDbPort));
+                writer.WriteLine(StringTable.cu(-154175312) + Convert.ToString(cnsSerialPrinterBaudRate));
 
-                writer.WriteLine(StringTable.cu(-154173602) + cnsTestFile);
+                writer.WriteLine(StringTable.cu(-154173602) + cnsLoggingFile);
 
-                if (cnsDealerSection == true) value = StringTable.cu(-154175162);
+                if (cnsSerialize == true) value = StringTable.cu(-154175162);
                 else value = StringTable.cu(-154174796);
                 writer.WriteLine(StringTable.cu(-154173631) + value);
 
-                if (cnsTEMPfilter == true) value = StringTable.cu(-154175162);
+                if (cnsClearSerialOnFail == true) value = StringTable.cu(-154175162);
                 else value = StringTable.cu(-154174796);
                 writer.WriteLine(StringTable.cu(-154173582) + value);
 
-                if (cnsCostSheet == true) value = StringTable.cu(-154175162);
+                if (cnsClearSerialOnPass == true) value = StringTable.cu(-154175162);
                 else value = StringTable.cu(-154174796);
                 writer.WriteLine(StringTable.cu(-154173667) + value);
 
-                // Must stay symmetric with the decode in ReadConfig. A null name throws here, and
+                // Must stay symmetric with the decode in ReadConfig. A null password throws here, and
                 // the catch turns that into a false result.
-                value = Scramble(cnsPcName, 10031980, true);
+                value = Scramble(cnsEngineeringPassword, 10031980, true);
                 writer.WriteLine(StringTable.cu(-154173640) + value);
 
                 writer.Close();

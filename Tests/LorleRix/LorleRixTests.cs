@@ -106,7 +106,7 @@ namespace Tests.LorleRix
             try
             {
                 Global.Hubs = new List<Hubs_Satellites.t_Hub>();   // as frmHardware's Cancel does
-                Assert.True((bool)Legend.GetType("Settings", true).GetMethod("ge").Invoke(null, new object[] { folder }));
+                Assert.True((bool)Legend.GetType("Settings", true).GetMethod("LoadSections").Invoke(null, new object[] { folder }));
                 var hub = Assert.Single(Global.Hubs);
                 Assert.Equal("HUB7", hub.SN);
                 Assert.Equal("/dev/ttyUSB-none", hub.port);

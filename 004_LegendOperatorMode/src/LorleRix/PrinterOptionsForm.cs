@@ -98,31 +98,31 @@ namespace LorleRix
 			{
 				this.printerNameComboBox.Items.Add(current);
 
-				if (Settings.fp == current)
+				if (Settings.cnsPrinterName == current)
 				{
 					this.printerNameComboBox.SelectedIndex = this.printerNameComboBox.Items.Count - 1;
 				}
 			}
 
 			// This runs after the printer loop, so port output overrides any installed printer
-			// that matched fp.
-			if (Settings.fs)
+			// that matched cnsPrinterName.
+			if (Settings.cnsSerialPrinter)
 			{
 				this.printerNameComboBox.SelectedIndex = 0;
 			}
 
-			Settings.fg.cc();
+			Settings.deviceSession.cc();
 			this.portComboBox.Items.Clear();
 
-			for (int i = 0; i < Settings.fg.bu.Count; i++)
+			for (int i = 0; i < Settings.deviceSession.bu.Count; i++)
 			{
 				// Entries with an empty ch are skipped, so combo indices do not line up with bu.
 				// The choice is stored and matched by text, not by index.
-				if (Settings.fg.bu[i].ch != string.Empty)
+				if (Settings.deviceSession.bu[i].ch != string.Empty)
 				{
-					this.portComboBox.Items.Add(Settings.fg.bu[i].ch);
+					this.portComboBox.Items.Add(Settings.deviceSession.bu[i].ch);
 
-					if (Settings.fg.bu[i].ch == Settings.ft)
+					if (Settings.deviceSession.bu[i].ch == Settings.cnsSerialPrinterPort)
 					{
 						this.portComboBox.SelectedIndex = this.portComboBox.Items.Count - 1;
 					}
@@ -138,9 +138,10 @@ namespace LorleRix
 
 			for (int j = 0; j < this.languageComboBox.Items.Count; j++)
 			{
-				// fu holds lq's result for an item text, not the text itself. The OK handler
-				// stores it the same way, so both sides must keep going through lq.
-				if (Settings.fu == Settings.lq(Convert.ToString(this.languageComboBox.Items[j])))
+				// cnsSerialPrinterBaudRate holds ParseDigits's result for an item text, not the text
+				// itself. The OK handler stores it the same way, so both sides must keep going
+				// through ParseDigits.
+				if (Settings.cnsSerialPrinterBaudRate == Settings.ParseDigits(Convert.ToString(this.languageComboBox.Items[j])))
 				{
 					this.languageComboBox.SelectedIndex = j;
 					break;
@@ -148,13 +149,14 @@ namespace LorleRix
 			}
 
 			// Setting printOnRadioButton fires OnPrinterRadioChanged, which enables the port and
-			// language boxes. The fs test below must come after it to narrow that back down.
-			if (Settings.fo)
+			// language boxes. The cnsSerialPrinter test below must come after it to narrow that
+			// back down.
+			if (Settings.cnsAutoPrinting)
 			{
 				this.printOnRadioButton.Checked = true;
 				this.printOffRadioButton.Checked = false;
 
-				if (Settings.fs)
+				if (Settings.cnsSerialPrinter)
 				{
 					this.portComboBox.Enabled = true;
 					this.languageComboBox.Enabled = true;
@@ -173,17 +175,17 @@ namespace LorleRix
 				this.languageComboBox.Enabled = false;
 			}
 
-			if (Settings.fq)
+			if (Settings.cnsPrintPass)
 				this.printRightCheckBox.Checked = true;
 			else
 				this.printRightCheckBox.Checked = false;
 
-			if (Settings.fr)
+			if (Settings.cnsPrintFail)
 				this.printLeftCheckBox.Checked = true;
 			else
 				this.printLeftCheckBox.Checked = false;
 
-			if (Settings.fv)
+			if (Settings.cnsAutoLogging)
 			{
 				this.saveResultOnRadioButton.Checked = true;
 				this.saveResultOffRadioButton.Checked = false;
@@ -200,9 +202,9 @@ namespace LorleRix
 
 			// This is set after the save-result radio buttons because OnFileRadioChanged clears
 			// this box when saving is turned off.
-			this.resultPathTextBox.Text = Settings.fw;
+			this.resultPathTextBox.Text = Settings.cnsLoggingFile;
 
-			if (Settings.fx)
+			if (Settings.cnsSerialize)
 			{
 				this.saveImageOnRadioButton.Checked = true;
 				this.saveImageOffRadioButton.Checked = false;
@@ -213,22 +215,22 @@ namespace LorleRix
 				this.saveImageOffRadioButton.Checked = true;
 			}
 
-			if (Settings.fz)
+			if (Settings.cnsClearSerialOnFail)
 				this.includeFirstImageCheckBox.Checked = true;
 			else
 				this.includeFirstImageCheckBox.Checked = false;
 
-			if (Settings.fy)
+			if (Settings.cnsClearSerialOnPass)
 				this.postMeasurementCheckBox.Checked = true;
 			else
 				this.postMeasurementCheckBox.Checked = false;
 
-			this.mainFileNameTextBox.Text = Settings.fn;
+			this.mainFileNameTextBox.Text = Settings.cnsEngineeringPassword;
 
-			if (!Settings.gb)
+			if (!Settings.isWindows)
 			{
 				base.BackColor = System.Drawing.Color.FromArgb(240, 240, 240);
-				Settings.gc(Controls);
+				Settings.ApplyColors(Controls);
 			}
 		}
 
@@ -406,89 +408,90 @@ namespace LorleRix
 
 			if (this.printOnRadioButton.Checked)
 			{
-				Settings.fo = true;
+				Settings.cnsAutoPrinting = true;
 
 				if (this.printerNameComboBox.SelectedItem.ToString() == "導向埠")
 				{
-					Settings.fs = true;
-					Settings.ft = this.portComboBox.Items[this.portComboBox.SelectedIndex].ToString();
-					Settings.fu = Settings.lq(Convert.ToString(this.languageComboBox.Items[this.languageComboBox.SelectedIndex]));
+					Settings.cnsSerialPrinter = true;
+					Settings.cnsSerialPrinterPort = this.portComboBox.Items[this.portComboBox.SelectedIndex].ToString();
+					Settings.cnsSerialPrinterBaudRate = Settings.ParseDigits(Convert.ToString(this.languageComboBox.Items[this.languageComboBox.SelectedIndex]));
 				}
 				else
 				{
-					// Choosing a real printer leaves ft and fu untouched. Choosing the port entry
-					// leaves fp untouched.
-					Settings.fp = Convert.ToString(this.printerNameComboBox.Items[this.printerNameComboBox.SelectedIndex]).Trim();
-					Settings.fs = false;
+					// Choosing a real printer leaves cnsSerialPrinterPort and cnsSerialPrinterBaudRate
+					// untouched. Choosing the port entry leaves cnsPrinterName untouched.
+					Settings.cnsPrinterName = Convert.ToString(this.printerNameComboBox.Items[this.printerNameComboBox.SelectedIndex]).Trim();
+					Settings.cnsSerialPrinter = false;
 				}
 
 				if (this.printLeftCheckBox.Checked)
 				{
-					Settings.fr = true;
+					Settings.cnsPrintFail = true;
 				}
 				else
 				{
-					Settings.fr = false;
+					Settings.cnsPrintFail = false;
 				}
 
 				if (this.printRightCheckBox.Checked)
 				{
-					Settings.fq = true;
+					Settings.cnsPrintPass = true;
 				}
 				else
 				{
-					Settings.fq = false;
+					Settings.cnsPrintPass = false;
 				}
 			}
 			else
 			{
-				// With printing off, only fo changes. fp, fs, ft, fu, fq and fr keep their earlier
-				// values for the next time printing is turned on.
-				Settings.fo = false;
+				// With printing off, only cnsAutoPrinting changes. cnsPrinterName, cnsSerialPrinter,
+				// cnsSerialPrinterPort, cnsSerialPrinterBaudRate, cnsPrintPass and cnsPrintFail keep
+				// their earlier values for the next time printing is turned on.
+				Settings.cnsAutoPrinting = false;
 			}
 
 			if (this.saveResultOnRadioButton.Checked)
 			{
-				Settings.fv = true;
-				Settings.fw = this.resultPathTextBox.Text.Trim();
+				Settings.cnsAutoLogging = true;
+				Settings.cnsLoggingFile = this.resultPathTextBox.Text.Trim();
 			}
 			else
 			{
-				// fw keeps its last value when saving is off.
-				Settings.fv = false;
+				// cnsLoggingFile keeps its last value when saving is off.
+				Settings.cnsAutoLogging = false;
 			}
 
 			if (this.saveImageOnRadioButton.Checked)
 			{
-				Settings.fx = true;
+				Settings.cnsSerialize = true;
 
 				if (this.includeFirstImageCheckBox.Checked)
 				{
-					Settings.fz = true;
+					Settings.cnsClearSerialOnFail = true;
 				}
 				else
 				{
-					Settings.fz = false;
+					Settings.cnsClearSerialOnFail = false;
 				}
 
 				if (this.postMeasurementCheckBox.Checked)
 				{
-					Settings.fy = true;
+					Settings.cnsClearSerialOnPass = true;
 				}
 				else
 				{
-					Settings.fy = false;
+					Settings.cnsClearSerialOnPass = false;
 				}
 			}
 			else
 			{
-				// fz and fy keep their earlier values when image saving is off.
-				Settings.fx = false;
+				// cnsClearSerialOnFail and cnsClearSerialOnPass keep their earlier values when image saving is off.
+				Settings.cnsSerialize = false;
 			}
 
-			Settings.fn = this.mainFileNameTextBox.Text;
-			// gd runs only after every field above has been assigned.
-			Settings.gd();
+			Settings.cnsEngineeringPassword = this.mainFileNameTextBox.Text;
+			// WriteConfig runs only after every field above has been assigned.
+			Settings.WriteConfig();
 			base.DialogResult = DialogResult.OK;
 		}
 
