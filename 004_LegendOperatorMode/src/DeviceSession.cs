@@ -11,7 +11,6 @@ sealed class DeviceSession
         public string PortName;
         public string DisplayName;
         public bool IsBusy;
-        public string ch => PortName;
     }
 
     /// <summary>
@@ -23,9 +22,6 @@ sealed class DeviceSession
         public int ElapsedMs;
         public bool IsComplete;
         public string Text;
-        public int ce => ElapsedMs;
-        public bool cf => IsComplete;
-        public string cg => Text;
     }
 
     public bool IsReady;
@@ -40,15 +36,6 @@ sealed class DeviceSession
 
     public delegate void SerialDataHandler(object obj, SerialDataReceivedEventArgs e);
     public SerialDataHandler ReceiveHandler;
-
-    // the short names that the call sites use for the members below
-    public List<PortInfo> bu => Ports;
-    public void cc() => RefreshPortList();
-    public int cc(string portName) => FindPortIndex(portName);
-    public bool cc(string portName, int baudRate) => TryConnectByName(portName, baudRate);
-    public Response cc(int timeout, int maxLength, string terminator, bool strip) => ReadResponse(timeout, maxLength, terminator, strip);
-    public void cd() => ClosePort();
-    public bool li(string command) => SendCommand(command);
 
     public DeviceSession()
     {

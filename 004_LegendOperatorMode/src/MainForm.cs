@@ -415,21 +415,21 @@ public sealed class MainForm : Form
                 if (Settings.cnsSerialPrinter)
                 {
                     // A result of -1 for Settings.cnsSerialPrinterPort stops the run before the port is opened.
-                    if (Settings.deviceSession.cc(Settings.cnsSerialPrinterPort) == -1)
+                    if (Settings.deviceSession.FindPortIndex(Settings.cnsSerialPrinterPort) == -1)
                     {
                         MessageBox.Show(StringTable.cu(-154176129) + Convert.ToString(Settings.cnsSerialPrinterPort) + StringTable.cu(-154176246), StringTable.cu(-154176193), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         this.isRunning = false;
                         return;
                     }
                     var session = new DeviceSession();
-                    session.cc();
-                    if (session.cc(Settings.cnsSerialPrinterPort, Settings.cnsSerialPrinterBaudRate) == false)
+                    session.RefreshPortList();
+                    if (session.TryConnectByName(Settings.cnsSerialPrinterPort, Settings.cnsSerialPrinterBaudRate) == false)
                     {
                         MessageBox.Show(StringTable.cu(-154176220), StringTable.cu(-154176098), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         this.isRunning = false;
                         return;
                     }
-                    session.cd();
+                    session.ClosePort();
                 }
                 else
                 {
@@ -488,7 +488,7 @@ public sealed class MainForm : Form
                 {
                     this.StatusMessageLabel.Text = StringTable.cu(-154176286) + Settings.sectionList[index].port + StringTable.cu(-154176370);
                     // Connect
-                    if (Settings.deviceSession.cc(Settings.sectionList[index].port, 0) == false)
+                    if (Settings.deviceSession.TryConnectByName(Settings.sectionList[index].port, 0) == false)
                     {
                         MessageBox.Show(StringTable.cu(-154176328), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         this.StartButton.Enabled = true;
@@ -504,43 +504,43 @@ public sealed class MainForm : Form
                         return;
                     }
                     this.StatusMessageLabel.Text = StringTable.cu(-154178734);
-                    Settings.deviceSession.li(StringTable.cu(-154178697));
-                    DeviceSession.Response response = Settings.deviceSession.cc(300, 0, StringTable.cu(-154174669), true);
-                    // The single | evaluates both operands. The step fails when response.ce
-                    // reaches the 300 passed to cc, or when response.cf is set.
-                    if (response.ce >= 300 | response.cf)
+                    Settings.deviceSession.SendCommand(StringTable.cu(-154178697));
+                    DeviceSession.Response response = Settings.deviceSession.ReadResponse(300, 0, StringTable.cu(-154174669), true);
+                    // The single | evaluates both operands. The step fails when response.ElapsedMs
+                    // reaches the 300 passed to ReadResponse, or when response.IsComplete is set.
+                    if (response.ElapsedMs >= 300 | response.IsComplete)
                     {
                         throw new InvalidOperationException(StringTable.cu(-154178714));
                     }
 
                     this.StatusMessageLabel.Text = StringTable.cu(-154178761);
-                    Settings.deviceSession.li(StringTable.cu(-154178608));
-                    response = Settings.deviceSession.cc(50000, 0, StringTable.cu(-154174648), false);
-                    // The response.ce limit is tested before response.cf, so a reply that meets
+                    Settings.deviceSession.SendCommand(StringTable.cu(-154178608));
+                    response = Settings.deviceSession.ReadResponse(50000, 0, StringTable.cu(-154174648), false);
+                    // The response.ElapsedMs limit is tested before response.IsComplete, so a reply that meets
                     // both conditions reports the first message without the reply text.
-                    if (response.ce >= 50000)
+                    if (response.ElapsedMs >= 50000)
                     {
                         throw new InvalidOperationException(StringTable.cu(-154178622));
                     }
-                    else if (response.cf)
+                    else if (response.IsComplete)
                     {
-                        throw new InvalidOperationException(StringTable.cu(-154178686) + response.cg);
+                        throw new InvalidOperationException(StringTable.cu(-154178686) + response.Text);
                     }
                     else
                     {
                         // Only a match that starts at position 2 or later triggers the retry. A
                         // marker found at index 0 or 1 gives a result of 0 or 1, which is not
                         // greater than 1, so the first reply is kept as it is.
-                        if (response.cg.IndexOf(StringTable.cu(-154179006)) > 1)
+                        if (response.Text.IndexOf(StringTable.cu(-154179006)) > 1)
                         {
                             this.responseParser.Satellites_Detect(ref Legend_Operator_Mode.Global.Comm);
                             this.StatusMessageLabel.Text = StringTable.cu(-154178761);
-                            Settings.deviceSession.li(StringTable.cu(-154178608));
+                            Settings.deviceSession.SendCommand(StringTable.cu(-154178608));
                             // The retry result replaces response. Unlike the first request, it
                             // passes true as the last argument, so both the error check and the
                             // text output below use the retried reply.
-                            response = Settings.deviceSession.cc(50000, 0, StringTable.cu(-154174648), true);
-                            if ((response.ce >= 50000 | response.cf))
+                            response = Settings.deviceSession.ReadResponse(50000, 0, StringTable.cu(-154174648), true);
+                            if ((response.ElapsedMs >= 50000 | response.IsComplete))
                             {
                                 throw new InvalidOperationException(StringTable.cu(-154178714));
                             }
@@ -549,7 +549,7 @@ public sealed class MainForm : Form
                         // Either marker string marks the run as an error. hasError is never reset
                         // inside the loop, so one flagged target makes the whole run count as a
                         // single error.
-                        if (response.cg.IndexOf(StringTable.cu(-154178968)) != -1 | response.cg.IndexOf(StringTable.cu(-154178973)) != -1)
+                        if (response.Text.IndexOf(StringTable.cu(-154178968)) != -1 | response.Text.IndexOf(StringTable.cu(-154178973)) != -1)
                         {
                             hasError = true;
                             this.ResultTextBox.Text = this.ResultTextBox.Text + StringTable.cu(-154179041) + Settings.sectionList[index].SN + StringTable.cu(-154179014) + Environment.NewLine;
@@ -557,10 +557,10 @@ public sealed class MainForm : Form
 
                         // The same cleaned reply goes to the screen and to charData. Only charData
                         // is passed on to the log, the port or the printer.
-                        this.ResultTextBox.Text = this.ResultTextBox.Text + response.cg.Replace(StringTable.cu(-154174142), string.Empty) + Environment.NewLine;
-                        charData = charData + response.cg.Replace(StringTable.cu(-154174142), string.Empty) + Environment.NewLine;
+                        this.ResultTextBox.Text = this.ResultTextBox.Text + response.Text.Replace(StringTable.cu(-154174142), string.Empty) + Environment.NewLine;
+                        charData = charData + response.Text.Replace(StringTable.cu(-154174142), string.Empty) + Environment.NewLine;
                         // Logoff
-                        Settings.deviceSession.cd();
+                        Settings.deviceSession.ClosePort();
                     }
                     index += 1;
                 }
@@ -657,14 +657,14 @@ public sealed class MainForm : Form
             }
             catch (Exception ex)
             {
-                // Settings.deviceSession.cd() is called Settings.sectionList.Count times, whatever index the failure
+                // Settings.deviceSession.ClosePort() is called Settings.sectionList.Count times, whatever index the failure
                 // happened at. On this path no counter is incremented and nothing is logged, sent
                 // or printed.
                 int index = 0;
                 while (index < Settings.sectionList.Count)
                 {
                     // Logoff
-                    Settings.deviceSession.cd();
+                    Settings.deviceSession.ClosePort();
                     index += 1;
                 }
                 MessageBox.Show(ex.Message, StringTable.cu(-154179235), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);

@@ -111,18 +111,18 @@ namespace LorleRix
 				this.printerNameComboBox.SelectedIndex = 0;
 			}
 
-			Settings.deviceSession.cc();
+			Settings.deviceSession.RefreshPortList();
 			this.portComboBox.Items.Clear();
 
-			for (int i = 0; i < Settings.deviceSession.bu.Count; i++)
+			for (int i = 0; i < Settings.deviceSession.Ports.Count; i++)
 			{
-				// Entries with an empty ch are skipped, so combo indices do not line up with bu.
+				// Entries with an empty PortName are skipped, so combo indices do not line up with Ports.
 				// The choice is stored and matched by text, not by index.
-				if (Settings.deviceSession.bu[i].ch != string.Empty)
+				if (Settings.deviceSession.Ports[i].PortName != string.Empty)
 				{
-					this.portComboBox.Items.Add(Settings.deviceSession.bu[i].ch);
+					this.portComboBox.Items.Add(Settings.deviceSession.Ports[i].PortName);
 
-					if (Settings.deviceSession.bu[i].ch == Settings.cnsSerialPrinterPort)
+					if (Settings.deviceSession.Ports[i].PortName == Settings.cnsSerialPrinterPort)
 					{
 						this.portComboBox.SelectedIndex = this.portComboBox.Items.Count - 1;
 					}
