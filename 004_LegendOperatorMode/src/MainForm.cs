@@ -4,12 +4,7 @@ using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using LorleRix;
-using CodeIndex = Legend_Operator_Mode.Hubs_Satellites;
-using DeviceService = Legend_Operator_Mode.functions;
-using InfoForm = Legend_Operator_Mode.frmHelp;
-using PasswordDialog = Legend_Operator_Mode.frmInputBox;
-using ResponseParser = Legend_Operator_Mode.Commands;
-using SelectionDialog = Legend_Operator_Mode.frmHardware;
+using Legend_Operator_Mode;
 
 public sealed class MainForm : Form
     {
@@ -40,11 +35,11 @@ public sealed class MainForm : Form
 
         public string statusText;
 
-        private DeviceService deviceService = new DeviceService();
+        private functions deviceService = new functions();
 
-        private ResponseParser responseParser = new ResponseParser();
+        private Commands commands = new Commands();
 
-        private CodeIndex codeIndex = new CodeIndex();
+        private Hubs_Satellites hubsSatellites = new Hubs_Satellites();
 
         private System.ComponentModel.IContainer components;
 
@@ -167,7 +162,7 @@ public sealed class MainForm : Form
             Settings.sectionList.Clear();
             // Global.Comm is passed by ref, so GetHubPorts may replace the instance itself. Any
             // reference to Global.Comm taken before this line may become stale.
-            responseParser.GetHubPorts(ref Legend_Operator_Mode.Global.Comm, true);
+            commands.GetHubPorts(ref Legend_Operator_Mode.Global.Comm, true);
             Settings.LoadSections(Settings.cnsDataFolder);
             if (Settings.cnsSerialize)
             {
@@ -182,9 +177,9 @@ public sealed class MainForm : Form
                 this.InputGroup.Visible = false;
             }
             var flag = true;
-            // Start and Clear become usable only when Settings.sectionList has entries and codeIndex.Hubs_GetTotalNumFibers()
+            // Start and Clear become usable only when Settings.sectionList has entries and hubsSatellites.Hubs_GetTotalNumFibers()
             // is positive. Otherwise they keep their disabled designer state.
-            if (Settings.sectionList.Count > 0 && codeIndex.Hubs_GetTotalNumFibers() > 0)
+            if (Settings.sectionList.Count > 0 && hubsSatellites.Hubs_GetTotalNumFibers() > 0)
             {
                 flag = false;
                 this.ClearButton.Enabled = true;
@@ -260,8 +255,8 @@ public sealed class MainForm : Form
         private void MainForm_HelpRequested(object sender, HelpEventArgs e)
         {
             KeyPreview = false;
-            InfoForm infoForm = new InfoForm();
-            infoForm.ShowDialog(this);
+            frmHelp helpForm = new frmHelp();
+            helpForm.ShowDialog(this);
             KeyPreview = true;
         }
 
@@ -273,14 +268,14 @@ public sealed class MainForm : Form
             }
             else if (e.KeyCode == Keys.F1)
             {
-                InfoForm infoForm = new InfoForm();
+                frmHelp helpForm = new frmHelp();
                 try
                 {
-                    infoForm.ShowDialog(this);
+                    helpForm.ShowDialog(this);
                 }
                 finally
                 {
-                    infoForm.Dispose();
+                    helpForm.Dispose();
                 }
             }
             else if (e.KeyCode == Keys.F2)
@@ -356,7 +351,7 @@ public sealed class MainForm : Form
                 }
                 else if (Settings.cnsEngineeringPassword.Length > 0)
                 {
-                    PasswordDialog passwordDialog = new PasswordDialog();
+                    frmInputBox passwordDialog = new frmInputBox();
                     try
                     {
                         passwordDialog.ShowDialog();
@@ -533,7 +528,7 @@ public sealed class MainForm : Form
                         // greater than 1, so the first reply is kept as it is.
                         if (response.Text.IndexOf(StringTable.cu(-154179006)) > 1)
                         {
-                            this.responseParser.Satellites_Detect(ref Legend_Operator_Mode.Global.Comm);
+                            this.commands.Satellites_Detect(ref Legend_Operator_Mode.Global.Comm);
                             this.StatusMessageLabel.Text = StringTable.cu(-154178761);
                             Settings.deviceSession.SendCommand(StringTable.cu(-154178608));
                             // The retry result replaces response. Unlike the first request, it
@@ -719,7 +714,7 @@ public sealed class MainForm : Form
 
             if (Settings.sectionList.Count > 0)
             {
-                if (codeIndex.Hubs_GetTotalNumFibers() > 0)
+                if (hubsSatellites.Hubs_GetTotalNumFibers() > 0)
                 {
                     this.ClearButton.Enabled = true;
                     this.StartButton.Enabled = true;
@@ -736,9 +731,9 @@ public sealed class MainForm : Form
                         this.InputGroup.Visible = false;
                     }
                 }
-                // When codeIndex.Hubs_GetTotalNumFibers() is not positive, the input box stays visible if Settings.cnsSerialize
+                // When hubsSatellites.Hubs_GetTotalNumFibers() is not positive, the input box stays visible if Settings.cnsSerialize
                 // is set but cannot be typed in.
-                if (codeIndex.Hubs_GetTotalNumFibers() <= 0)
+                if (hubsSatellites.Hubs_GetTotalNumFibers() <= 0)
                 {
                     if (Settings.cnsSerialize == true)
                     {
@@ -797,21 +792,21 @@ public sealed class MainForm : Form
 
         private void ManageButton_Click(object sender, EventArgs e)
         {
-            SelectionDialog selectionDialog = new SelectionDialog();
+            frmHardware hardwareDialog = new frmHardware();
             if (Settings.cnsEngineeringMode == false)
             {
-                selectionDialog.Dispose();
+                hardwareDialog.Dispose();
                 MessageBox.Show(StringTable.cu(-154175780), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
             }
             Enabled = false;
             Application.DoEvents();
             System.Threading.Thread.Sleep(10);
-            selectionDialog.ShowDialog();
-            selectionDialog.Dispose();
-            // Unlike startup, this re-enables Start using codeIndex.Hubs_GetTotalNumFibers() alone, without checking
+            hardwareDialog.ShowDialog();
+            hardwareDialog.Dispose();
+            // Unlike startup, this re-enables Start using hubsSatellites.Hubs_GetTotalNumFibers() alone, without checking
             // Settings.sectionList.Count.
-            if (codeIndex.Hubs_GetTotalNumFibers() > 0)
+            if (hubsSatellites.Hubs_GetTotalNumFibers() > 0)
             {
                 this.ClearButton.Enabled = true;
                 this.StartButton.Enabled = true;

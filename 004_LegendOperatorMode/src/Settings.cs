@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using System.Drawing;
 
 using System.Threading;
-using CodeIndex = Legend_Operator_Mode.Hubs_Satellites;
+using Legend_Operator_Mode;
 
 static class Settings {
 
@@ -31,9 +31,9 @@ static class Settings {
     public static string cnsDataFolder;
 
     public static DeviceSession deviceSession = new DeviceSession();
-    public static ref List<CodeIndex.t_Hub> sectionList => ref Legend_Operator_Mode.Global.Hubs;
-    public static List<CodeIndex.t_Hub> lstRs232 = new List<CodeIndex.t_Hub>();
-    public static CodeIndex.t_Satellite [] detailValues = new CodeIndex.t_Satellite [9];
+    public static ref List<Hubs_Satellites.t_Hub> sectionList => ref Legend_Operator_Mode.Global.Hubs;
+    public static List<Hubs_Satellites.t_Hub> lstRs232 = new List<Hubs_Satellites.t_Hub>();
+    public static Hubs_Satellites.t_Satellite [] detailValues = new Hubs_Satellites.t_Satellite [9];
 
     public static bool isWindows = false;
 
@@ -325,8 +325,8 @@ static class Settings {
         byte type = 0;
         string name = string.Empty;
 
-        CodeIndex.t_Hub entry;
-        CodeIndex codeIndex = new CodeIndex();
+        Hubs_Satellites.t_Hub entry;
+        Hubs_Satellites hubsSatellites = new Hubs_Satellites();
 
         string filePath = Path.Combine(folder, StringTable.cu(-154173645));
 
@@ -355,7 +355,7 @@ static class Settings {
                             state = 0;
                             // Number, type and name are not reset between blocks. A block missing
                             // one of them reuses the value from the previous block.
-                            codeIndex.Satellite_Add(entryIndex, number, type, name);
+                            hubsSatellites.Satellite_Add(entryIndex, number, type, name);
 
                         }
                         else {
@@ -363,13 +363,13 @@ static class Settings {
                             if (key == StringTable.cu(-154173560)) { // section name
                                 // -1 means the section is not in the list yet, so a new entry is
                                 // appended and its index is used.
-                                entryIndex = codeIndex.Hubs_FindBySN(GetPart(line, 1).Trim());
+                                entryIndex = hubsSatellites.Hubs_FindBySN(GetPart(line, 1).Trim());
                                 if (entryIndex == -1) { // section not found
                                     // t_Hub is a struct, which is why every field must be
                                     // assigned before it is added.
                                     entry.SN = GetPart(line, 1).Trim();
                                     entry.port = string.Empty;
-                                    entry.Satellites = new List<CodeIndex.t_Satellite>();
+                                    entry.Satellites = new List<Hubs_Satellites.t_Satellite>();
                                     sectionList.Add(entry);
                                     entryIndex = sectionList.Count - 1;
                                 }
