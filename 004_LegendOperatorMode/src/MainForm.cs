@@ -176,12 +176,12 @@ public sealed class MainForm : Form
                 this.InputBox.Enabled = false;
                 this.InputGroup.Visible = false;
             }
-            var flag = true;
+            var notReady = true;
             // Start and Clear become usable only when Settings.sectionList has entries and hubsSatellites.Hubs_GetTotalNumFibers()
             // is positive. Otherwise they keep their disabled designer state.
             if (Settings.sectionList.Count > 0 && hubsSatellites.Hubs_GetTotalNumFibers() > 0)
             {
-                flag = false;
+                notReady = false;
                 this.ClearButton.Enabled = true;
                 this.StartButton.Enabled = true;
                 this.ResultTextBox.Enabled = true;
@@ -200,7 +200,7 @@ public sealed class MainForm : Form
             }
             // The admin buttons appear without any password only when the form is not ready to run
             // and no password is set. Settings.cnsEngineeringMode is then set so the click handlers accept them.
-            if (flag && Settings.cnsEngineeringPassword.Length == 0)
+            if (notReady && Settings.cnsEngineeringPassword.Length == 0)
             {
                 this.ManageButton.Visible = true;
                 this.ConfigureButton.Visible = true;

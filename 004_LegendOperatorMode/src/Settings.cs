@@ -322,7 +322,7 @@ static class Settings {
         int entryIndex, state;
 
         int number = 0;
-        byte type = 0;
+        byte numFibers = 0;
         string name = string.Empty;
 
         Hubs_Satellites.t_Hub entry;
@@ -353,9 +353,9 @@ static class Settings {
                     else if (state == 1) {
                         if (line == StringTable.cu(-154174558)) {
                             state = 0;
-                            // Number, type and name are not reset between blocks. A block missing
+                            // Number, numFibers and name are not reset between blocks. A block missing
                             // one of them reuses the value from the previous block.
-                            hubsSatellites.Satellite_Add(entryIndex, number, type, name);
+                            hubsSatellites.Satellite_Add(entryIndex, number, numFibers, name);
 
                         }
                         else {
@@ -387,8 +387,8 @@ static class Settings {
                             else if (key == StringTable.cu(-154173520)) { // number
                                 number = Convert.ToInt32(GetPart(line, 1));
                             }
-                            else if (key == StringTable.cu(-154173525)) { // type
-                                type = Convert.ToByte(GetPart(line, 1));
+                            else if (key == StringTable.cu(-154173525)) { // fibers
+                                numFibers = Convert.ToByte(GetPart(line, 1));
                             }
                             else if (key == StringTable.cu(-154173861)) { // name
                                 name = Convert.ToString(GetPart(line, 1));
