@@ -62,7 +62,7 @@ sealed class DeviceSession
             }
             else
             {
-                int number = System.Convert.ToInt32(ExtractNumber(names[i].ToString()));
+                int number = System.Convert.ToInt32(ExtractNumber(names[i]));
 
                 info.DisplayName = StringTable.cu(-154173762) + number.ToString();
                 info.PortName = names[i];
@@ -130,7 +130,7 @@ sealed class DeviceSession
             {
                 // Reads happen only after BytesToRead is positive, so an infinite read timeout
                 // does not block here.
-                port.ReadTimeout = -1;
+                port.ReadTimeout = SerialPort.InfiniteTimeout;
                 port.WriteTimeout = 150;
                 port.Parity = Parity.None;
                 port.DataBits = 8;
@@ -170,7 +170,7 @@ sealed class DeviceSession
 
                     // Wait grows as speed drops: 57600 gives ceil(20.83) = 21 ms, 9600 gives 125
                     // ms.
-                    int timeout = System.Convert.ToInt32(System.Math.Ceiling(1200.0f / System.Convert.ToSingle(bauds[i]) * 1000.0f));
+                    int timeout = System.Convert.ToInt32(System.Math.Ceiling(1200.0f / bauds[i] * 1000.0f));
 
                     response = ReadResponse(timeout, 100, string.Empty, false);
 
@@ -183,7 +183,7 @@ sealed class DeviceSession
                     {
                         // At 57600 this is ceil(0.458) + 20 = 21 ms; at 9600 it is ceil(2.75) + 20
                         // = 23 ms.
-                        timeout = System.Convert.ToInt32(System.Math.Ceiling(24.0f / System.Convert.ToSingle(bauds[i]) * 1000.0f * 1.1f)) + 20;
+                        timeout = System.Convert.ToInt32(System.Math.Ceiling(24.0f / bauds[i] * 1000.0f * 1.1f)) + 20;
 
                         response = ReadResponse(timeout, 0, StringTable.cu(-154174142), false);
 
@@ -199,7 +199,7 @@ sealed class DeviceSession
                         {
                             // At 57600 this is ceil(3.67) + 20 = 24 ms; at 9600 it is ceil(22.0) +
                             // 20 = 42 ms.
-                            timeout = System.Convert.ToInt32(System.Math.Ceiling(192.0f / System.Convert.ToSingle(bauds[i]) * 1000.0f * 1.1f)) + 20;
+                            timeout = System.Convert.ToInt32(System.Math.Ceiling(192.0f / bauds[i] * 1000.0f * 1.1f)) + 20;
 
                             response = ReadResponse(timeout, 0, StringTable.cu(-154173783), false);
 
@@ -207,7 +207,7 @@ sealed class DeviceSession
                             // and lacks this marker.
                             if (response.Text.Length > 4 && response.Text.IndexOf(StringTable.cu(-154174086)) == -1)
                             {
-                                timeout = System.Convert.ToInt32(System.Math.Ceiling(24.0f / System.Convert.ToSingle(bauds[i]) * 1000.0f * 1.1f)) + 20;
+                                timeout = System.Convert.ToInt32(System.Math.Ceiling(24.0f / bauds[i] * 1000.0f * 1.1f)) + 20;
 
                                 response = ReadResponse(timeout, 0, StringTable.cu(-154174142), false);
 
@@ -234,7 +234,7 @@ sealed class DeviceSession
 
             try
             {
-                port.ReadTimeout = -1;
+                port.ReadTimeout = SerialPort.InfiniteTimeout;
                 port.WriteTimeout = 150;
                 port.Handshake = Handshake.None;
 
@@ -254,7 +254,7 @@ sealed class DeviceSession
 
                 SendCommand(StringTable.cu(-154173783));
 
-                int timeout = System.Convert.ToInt32(System.Math.Ceiling(1200.0f / System.Convert.ToSingle(baudRate) * 1000.0f));
+                int timeout = System.Convert.ToInt32(System.Math.Ceiling(1200.0f / baudRate * 1000.0f));
 
                 response = ReadResponse(timeout, 100, string.Empty, false);
 
@@ -263,7 +263,7 @@ sealed class DeviceSession
 
                 if (response.Text.IndexOf(StringTable.cu(-154173790)) != -1 || response.Text.IndexOf(StringTable.cu(-154174123)) != -1)
                 {
-                    timeout = System.Convert.ToInt32(System.Math.Ceiling(24.0f / System.Convert.ToSingle(baudRate) * 1000.0f * 1.1f)) + 20;
+                    timeout = System.Convert.ToInt32(System.Math.Ceiling(24.0f / baudRate * 1000.0f * 1.1f)) + 20;
                     response = ReadResponse(timeout, 0, StringTable.cu(-154174142), false);
 
                     BaudRate = baudRate;
@@ -274,13 +274,13 @@ sealed class DeviceSession
                 {
                     if (SendCommand(StringTable.cu(-154174628)))
                     {
-                        timeout = System.Convert.ToInt32(System.Math.Ceiling(192.0f / System.Convert.ToSingle(baudRate) * 1000.0f * 1.1f)) + 20;
+                        timeout = System.Convert.ToInt32(System.Math.Ceiling(192.0f / baudRate * 1000.0f * 1.1f)) + 20;
 
                         response = ReadResponse(timeout, 0, StringTable.cu(-154173783), false);
 
                         if (response.Text.Length > 4 && response.Text.IndexOf(StringTable.cu(-154174086)) == -1)
                         {
-                            timeout = System.Convert.ToInt32(System.Math.Ceiling(24.0f / System.Convert.ToSingle(baudRate) * 1000.0f * 1.1f)) + 20;
+                            timeout = System.Convert.ToInt32(System.Math.Ceiling(24.0f / baudRate * 1000.0f * 1.1f)) + 20;
                             response = ReadResponse(timeout, 0, StringTable.cu(-154174142), false);
 
                             BaudRate = baudRate;
@@ -574,7 +574,7 @@ sealed class DeviceSession
 
         for (int i = 0; i < value.Length; i++)
         {
-            char c = value.Substring(i, 1)[0];
+            char c = value[i];
 
             if ((c >= '0' && c <= '9') || c == ',' || c == '.')
             {

@@ -412,7 +412,7 @@ public sealed class MainForm : Form
                     // A result of -1 for Settings.cnsSerialPrinterPort stops the run before the port is opened.
                     if (Settings.deviceSession.FindPortIndex(Settings.cnsSerialPrinterPort) == -1)
                     {
-                        MessageBox.Show(StringTable.cu(-154176129) + Convert.ToString(Settings.cnsSerialPrinterPort) + StringTable.cu(-154176246), StringTable.cu(-154176193), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                        MessageBox.Show(StringTable.cu(-154176129) + Settings.cnsSerialPrinterPort + StringTable.cu(-154176246), StringTable.cu(-154176193), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         this.isRunning = false;
                         return;
                     }

@@ -118,7 +118,7 @@ static class Settings {
                 while (reader.EndOfStream == false) {
                     line = reader.ReadLine();
                     // The key is not trimmed, so spaces before '=' make the line unrecognised.
-                    key = Convert.ToString(GetPart(line, 0));
+                    key = GetPart(line, 0);
                     if (key == StringTable.cu(-154175140)) { // auto printing
                         // Only the exact true token turns an option on. Any other value, including
                         // an empty one, turns it off.
@@ -220,7 +220,7 @@ static class Settings {
                 else value = StringTable.cu(-154174796);
                 writer.WriteLine(StringTable.cu(-154175263) + value);
 
-                writer.WriteLine(StringTable.cu(-154175338) + Convert.ToString(cnsSerialPrinterPort));
+                writer.WriteLine(StringTable.cu(-154175338) + cnsSerialPrinterPort);
 
                 writer.WriteLine(StringTable.cu(-154175312) + Convert.ToString(cnsSerialPrinterBaudRate));
 
@@ -391,7 +391,7 @@ static class Settings {
                                 numFibers = Convert.ToByte(GetPart(line, 1));
                             }
                             else if (key == StringTable.cu(-154173861)) { // name
-                                name = Convert.ToString(GetPart(line, 1));
+                                name = GetPart(line, 1);
                             }
                         }
                     }
