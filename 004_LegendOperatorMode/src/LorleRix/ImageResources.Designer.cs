@@ -37,12 +37,12 @@ namespace LorleRix
 			ImageResources.resourceCulture = culture;
 		}
 
-		public static Bitmap GetFirstBitmap()
+		public static Bitmap GetSaveImage()
 		{
 			return (Bitmap)ImageResources.GetResourceManager().GetObject("SaveicoN", ImageResources.resourceCulture);
 		}
 
-		public static Bitmap GetSecondBitmap()
+		public static Bitmap GetPrint16Image()
 		{
 			return (Bitmap)ImageResources.GetResourceManager().GetObject("Print_16x16", ImageResources.resourceCulture);
 		}
@@ -62,17 +62,17 @@ namespace LorleRix
 			return (Icon)ImageResources.GetResourceManager().GetObject("贂", ImageResources.resourceCulture);
 		}
 
-		public static Bitmap GetThirdBitmap()
+		public static Bitmap GetPrintImage()
 		{
 			return (Bitmap)ImageResources.GetResourceManager().GetObject("print", ImageResources.resourceCulture);
 		}
 
-		public static Bitmap GetFourthBitmap()
+		public static Bitmap GetFilesImage()
 		{
 			return (Bitmap)ImageResources.GetResourceManager().GetObject("files", ImageResources.resourceCulture);
 		}
 
-		public static Bitmap GetFifthBitmap()
+		public static Bitmap GetDisplayImage()
 		{
 			return (Bitmap)ImageResources.GetResourceManager().GetObject("displayN", ImageResources.resourceCulture);
 		}
