@@ -17,11 +17,11 @@ internal static class AppState
     public const int MaxChannels = 20;
 
     // Start-up (Program.Main)
-    public static bool ny;
-    public static string lz;
+    public static bool IsNewOs;
+    public static string PortName;
     public static bool ma = true;
-    public static string ly;
-    public static bool nz;
+    public static string SettingsFolder;
+    public static bool HasConfigFile;
 
     // Editions, modes and process state
     public static EditionKind Edition;
@@ -661,10 +661,10 @@ internal static class AppState
 
     // ---- Saved form state ----
 
-    /// <summary>The form state kept between runs, a "key=value" text file in the settings folder (ly).</summary>
+    /// <summary>The form state kept between runs, a "key=value" text file in the settings folder (SettingsFolder).</summary>
     static string FormStateFile
     {
-        get { return System.IO.Path.Combine(ly ?? string.Empty, "MainForm.settings"); }
+        get { return System.IO.Path.Combine(SettingsFolder ?? string.Empty, "MainForm.settings"); }
     }
 
     /// <summary>Loads the form state saved at the last close; false when there is none (or it is unreadable).</summary>
@@ -746,15 +746,15 @@ internal static class AppState
     }
 
     /// <summary>
-    /// The start-up probe: opens the link on the port given on the command line (lz) when it is
+    /// The start-up probe: opens the link on the port given on the command line (PortName) when it is
     /// closed, then sends the command as SendCommand does. Without a port name nothing is opened.
     /// </summary>
     public static bool TryQueryDevice(ref DataSource conn, string command, ref string response, int timeoutMs)
     {
-        if (!conn.IsOpen && !string.IsNullOrEmpty(lz))
+        if (!conn.IsOpen && !string.IsNullOrEmpty(PortName))
         {
-            try { conn.Open(lz, BaudRate); }
-            catch (Exception ex) { Log(lz + ": " + ex.Message); }
+            try { conn.Open(PortName, BaudRate); }
+            catch (Exception ex) { Log(PortName + ": " + ex.Message); }
         }
         return SendCommand(ref conn, command, ref response, timeoutMs);
     }

@@ -65,7 +65,7 @@ public sealed class ColumnPickerForm : Form
         previewOffset = offset;
 
         // Adjust the form appearance
-        if (!AppState.ny)
+        if (!AppState.IsNewOs)
         {
             BackColor = Color.FromArgb(240, 240, 240);
             AppState.ApplyClassicStyle(Controls);
@@ -267,7 +267,7 @@ public sealed class ColumnPickerForm : Form
                     comboBox.Items.Add("Column " + j.ToString());
                 } // use preset data
             } // fill combobox
-            if (!AppState.ny)
+            if (!AppState.IsNewOs)
             {
                 comboBox.BackColor = Color.White;
             }

@@ -32,9 +32,9 @@ public sealed class ComponentSelectionForm : Form
         itemNames = tables;
         itemIndexes = idx;
         itemStates = selected;
-        // When AppState.ny is false, the form is recolored and shortened to end 35 pixels below
+        // When AppState.IsNewOs is false, the form is recolored and shortened to end 35 pixels below
         // the OK button.
-        if (!AppState.ny) {
+        if (!AppState.IsNewOs) {
             this.BackColor = Color.FromArgb(240, 240, 240);
             AppState.ApplyClassicStyle(this.Controls);
             this.Height = okButton.Top + okButton.Height + 35;

@@ -22,7 +22,7 @@ public sealed class LevelPickerForm : Form
         InitializeComponent();
 
         // Adjust the form appearance
-        if (!AppState.ny)
+        if (!AppState.IsNewOs)
         {
             BackColor = Color.FromArgb(240, 240, 240);
             AppState.ApplyClassicStyle(Controls);

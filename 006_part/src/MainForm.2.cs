@@ -363,7 +363,7 @@ public sealed partial class MainForm : Form {
         int i, j, k;
         bool bootMode = AppState.Mode == AppState.RunMode.BOOT || (AppState.Mode == AppState.RunMode.STREAMING && AppState.DeviceName.Contains(StringTable.ahu(218853700)));
         Text = StringTable.ahu(218854194)+Application.ProductVersion;
-        if (AppState.nz)
+        if (AppState.HasConfigFile)
             Text += StringTable.ahu(218854147);
         if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SBL)
             Text += StringTable.ahu(218854166);

@@ -25,9 +25,9 @@ static class SingleInstanceLauncher
         if ((os.Platform.ToString().Contains(StringTable.ahu(218837103))) ||
             (os.VersionString.Contains(StringTable.ahu(218837093))) ||
             (os.VersionString.Contains(StringTable.ahu(218837109)))) {
-            AppState.ny = true;
+            AppState.IsNewOs = true;
         } else {
-            AppState.ny = false;
+            AppState.IsNewOs = false;
         }
 
         // check the command line arguments
@@ -43,7 +43,7 @@ static class SingleInstanceLauncher
                 }
                 if (param == StringTable.ahu(218836199)) {
                     if (val.Length > 0) {
-                        AppState.lz = val;
+                        AppState.PortName = val;
                         i++;
                     }
                 } else if (param == StringTable.ahu(218836211)) {
@@ -61,48 +61,48 @@ static class SingleInstanceLauncher
             installer.ReadManifest(System.Windows.Forms.Application.ExecutablePath, StringTable.ahu(218838144));
             // The settings path comes from the manifest's version key. If that key is absent,
             // GetVersionFolder returns null.
-            AppState.ly = installer.GetVersionFolder();
-            AppState.nz = true;
+            AppState.SettingsFolder = installer.GetVersionFolder();
+            AppState.HasConfigFile = true;
         } else {
-            AppState.nz = false;
+            AppState.HasConfigFile = false;
 
             // get the path where the app can store runtime settings
             bool fallback = false;
             try {
-                if (AppState.ny) {
+                if (AppState.IsNewOs) {
                     // Shared, machine-wide data is tried first. Any failure while creating these
                     // folders falls through to the per-user folder below.
-                    AppState.ly = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-                    if (!Directory.Exists(Path.GetFullPath(Path.Combine(AppState.ly, StringTable.ahu(218837135))))) {
-                        Directory.CreateDirectory(Path.GetFullPath(Path.Combine(AppState.ly, StringTable.ahu(218837135))));
+                    AppState.SettingsFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+                    if (!Directory.Exists(Path.GetFullPath(Path.Combine(AppState.SettingsFolder, StringTable.ahu(218837135))))) {
+                        Directory.CreateDirectory(Path.GetFullPath(Path.Combine(AppState.SettingsFolder, StringTable.ahu(218837135))));
                     }
-                    if (!Directory.Exists(Path.GetFullPath(Path.Combine(AppState.ly, StringTable.ahu(218837135), StringTable.ahu(218838144))))) {
-                        Directory.CreateDirectory(Path.GetFullPath(Path.Combine(AppState.ly, StringTable.ahu(218837135), StringTable.ahu(218838144))));
+                    if (!Directory.Exists(Path.GetFullPath(Path.Combine(AppState.SettingsFolder, StringTable.ahu(218837135), StringTable.ahu(218838144))))) {
+                        Directory.CreateDirectory(Path.GetFullPath(Path.Combine(AppState.SettingsFolder, StringTable.ahu(218837135), StringTable.ahu(218838144))));
                     }
                 } else {
-                    AppState.ly = Path.Combine(StringTable.ahu(218837219), StringTable.ahu(218837155));
-                    if (!Directory.Exists(Path.GetFullPath(Path.Combine(AppState.ly, StringTable.ahu(218836187))))) {
-                        Directory.CreateDirectory(Path.GetFullPath(Path.Combine(AppState.ly, StringTable.ahu(218836187))));
+                    AppState.SettingsFolder = Path.Combine(StringTable.ahu(218837219), StringTable.ahu(218837155));
+                    if (!Directory.Exists(Path.GetFullPath(Path.Combine(AppState.SettingsFolder, StringTable.ahu(218836187))))) {
+                        Directory.CreateDirectory(Path.GetFullPath(Path.Combine(AppState.SettingsFolder, StringTable.ahu(218836187))));
                     }
-                    if (!Directory.Exists(Path.GetFullPath(Path.Combine(AppState.ly, StringTable.ahu(218836187), StringTable.ahu(218838144).ToLower())))) {
-                        Directory.CreateDirectory(Path.GetFullPath(Path.Combine(AppState.ly, StringTable.ahu(218836187), StringTable.ahu(218838144).ToLower())));
+                    if (!Directory.Exists(Path.GetFullPath(Path.Combine(AppState.SettingsFolder, StringTable.ahu(218836187), StringTable.ahu(218838144).ToLower())))) {
+                        Directory.CreateDirectory(Path.GetFullPath(Path.Combine(AppState.SettingsFolder, StringTable.ahu(218836187), StringTable.ahu(218838144).ToLower())));
                     }
                 }
             } catch {
                 // The fallback uses the per-user ApplicationData folder with the same two-level
                 // layout as the newer-OS branch.
                 fallback = true;
-                AppState.ly = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-                if (!Directory.Exists(Path.GetFullPath(Path.Combine(AppState.ly, StringTable.ahu(218837135))))) {
-                    Directory.CreateDirectory(Path.GetFullPath(Path.Combine(AppState.ly, StringTable.ahu(218837135))));
+                AppState.SettingsFolder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+                if (!Directory.Exists(Path.GetFullPath(Path.Combine(AppState.SettingsFolder, StringTable.ahu(218837135))))) {
+                    Directory.CreateDirectory(Path.GetFullPath(Path.Combine(AppState.SettingsFolder, StringTable.ahu(218837135))));
                 }
-                if (!Directory.Exists(Path.GetFullPath(Path.Combine(AppState.ly, StringTable.ahu(218837135), StringTable.ahu(218838144))))) {
-                    Directory.CreateDirectory(Path.GetFullPath(Path.Combine(AppState.ly, StringTable.ahu(218837135), StringTable.ahu(218838144))));
+                if (!Directory.Exists(Path.GetFullPath(Path.Combine(AppState.SettingsFolder, StringTable.ahu(218837135), StringTable.ahu(218838144))))) {
+                    Directory.CreateDirectory(Path.GetFullPath(Path.Combine(AppState.SettingsFolder, StringTable.ahu(218837135), StringTable.ahu(218838144))));
                 }
             }
 
             // point the settings path at the settings folder, in the layout made above
-            AppState.ly = AppState.ny || fallback ? Path.Combine(AppState.ly, StringTable.ahu(218837135), StringTable.ahu(218838144)) : Path.Combine(AppState.ly, StringTable.ahu(218836187), StringTable.ahu(218838144).ToLower());
+            AppState.SettingsFolder = AppState.IsNewOs || fallback ? Path.Combine(AppState.SettingsFolder, StringTable.ahu(218837135), StringTable.ahu(218838144)) : Path.Combine(AppState.SettingsFolder, StringTable.ahu(218836187), StringTable.ahu(218838144).ToLower());
         }
 
         // Both calls must come before any window is created. SetCompatibleTextRenderingDefault

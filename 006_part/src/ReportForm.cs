@@ -44,7 +44,7 @@ public sealed class ReportForm : Form
         this.lastCalibration = DateTime.MinValue;
         // Colour overrides follow InitializeComponent so the designer values don't overwrite them.
         this.InitializeComponent();
-        if (!AppState.ny)
+        if (!AppState.IsNewOs)
         {
             this.BackColor = Color.FromArgb(240, 240, 240);
             AppState.ApplyClassicStyle(this.Controls);

@@ -15,9 +15,9 @@ namespace Tests.Part006
 
         public DeviceWorkflowTests()
         {
-            AppState.lz = device.PortName;
+            AppState.PortName = device.PortName;
             try { form = Ui.Open(device.PortName); }
-            finally { AppState.lz = null; }
+            finally { AppState.PortName = null; }
         }
 
         public void Dispose()

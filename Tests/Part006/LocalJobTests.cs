@@ -26,7 +26,7 @@ namespace Tests.Part006
         [Fact]
         public void SettingsAreSavedAtCloseAndRestoredAtStart()
         {
-            string file = Path.Combine(AppState.ly, "MainForm.settings");
+            string file = Path.Combine(AppState.SettingsFolder, "MainForm.settings");
             Assert.True(File.Exists(file)); // none was there at the first start: the defaults are saved
             var combo = Ui.Field<ComboBox>(form, "sourceCombo");
             combo.SelectedIndex = 2;
@@ -38,10 +38,10 @@ namespace Tests.Part006
 
             AppState.SourceIndex = 0;
             AppState.nq = Enumerable.Repeat(true, AppState.MaxChannels).ToArray();
-            string folder = AppState.ly;
+            string folder = AppState.SettingsFolder;
             using (var second = new MainForm())
             {
-                AppState.ly = folder;
+                AppState.SettingsFolder = folder;
                 second.Show();
                 Application.DoEvents();
                 Ui.Listening(second);
@@ -156,7 +156,7 @@ namespace Tests.Part006
         [Fact]
         public void DelimitedImportReadsTheFileAndAsksForAMissingOne()
         {
-            string path = Path.Combine(AppState.ly, "import.txt");
+            string path = Path.Combine(AppState.SettingsFolder, "import.txt");
             File.WriteAllLines(path, new[] { "# comment", "", "1;2;3", "4;5;6", "7;8;9" });
             using (var answers = new Answers(Answers.Press("OK")))
             {
@@ -176,7 +176,7 @@ namespace Tests.Part006
         [Fact]
         public void ImportWithHeadersGoesThroughColumnPickerAndSummary()
         {
-            string path = Path.Combine(AppState.ly, "import.csv");
+            string path = Path.Combine(AppState.SettingsFolder, "import.csv");
             File.WriteAllLines(path, new[] { "Name,Value", "first,1", "second,2" });
             Ui.SetField(form, "pendingFilePath", path);
             using (var answers = new Answers(Answers.Press("button_OK"), Answers.Press("OK")))

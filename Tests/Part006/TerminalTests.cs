@@ -30,7 +30,7 @@ namespace Tests.Part006
             using (var device = HubDevice.Instrument(marker))
             {
                 MainForm form = Ui.Open(device.PortName);
-                AppState.lz = null;
+                AppState.PortName = null;
                 try
                 {
                     // The start-up probe opened the named port.

@@ -111,9 +111,9 @@ namespace Tests.Part006
         // probe gets a port name that is not there, so no port of the machine is opened.
         public static MainForm Open(string port = "/dev/ttyUSB-none")
         {
-            AppState.ly = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "006-" + Guid.NewGuid().ToString("N"));
-            System.IO.Directory.CreateDirectory(AppState.ly);
-            AppState.lz = port;
+            AppState.SettingsFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "006-" + Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(AppState.SettingsFolder);
+            AppState.PortName = port;
             // What an earlier test left in the program's static state.
             if (AppState.Device != null && AppState.Device.IsOpen)
                 AppState.Device.Close();
