@@ -56,7 +56,7 @@ internal static class AppState
     public static FactorSet[] Factors = new FactorSet[MaxChannels];
     public static TableRow[] tableData = new TableRow[MaxChannels];
     public static RowInfo[] RowInfos = new RowInfo[MaxChannels];
-    public static bool[] nq = NewChecks();
+    public static bool[] RowChecks = NewChecks();
     public static ModeInfo[] ni = new ModeInfo[1];
     public static DeviceInfo[] Devices = new DeviceInfo[1];
     public static int DeviceCount;
@@ -80,10 +80,10 @@ internal static class AppState
     public static string mp = string.Empty;
     public static string mc = string.Empty;
     public static string mf = string.Empty;
-    public static int mk;
+    public static int MeasurementCount;
     public static int my;
     public static int mx;
-    public static bool nr;
+    public static bool NoSavedFormState;
     public static int nd;
     public static bool mz;
     public static float lv;
@@ -668,7 +668,7 @@ internal static class AppState
     }
 
     /// <summary>Loads the form state saved at the last close; false when there is none (or it is unreadable).</summary>
-    public static bool ob(MainForm form)
+    public static bool LoadFormState(MainForm form)
     {
         try
         {
@@ -683,8 +683,8 @@ internal static class AppState
                     case "AutoListen": AutoListen = bool.Parse(value); break;
                     case "AskToSave": AskToSave = bool.Parse(value); break;
                     case "ExtendedMode": ExtendedMode = bool.Parse(value); break;
-                    case "Count": mk = int.Parse(value); break;
-                    case "Ticks": for (int i = 0; i < value.Length && i < nq.Length; i++) { nq[i] = value[i] == '1'; } break;
+                    case "Count": MeasurementCount = int.Parse(value); break;
+                    case "Ticks": for (int i = 0; i < value.Length && i < RowChecks.Length; i++) { RowChecks[i] = value[i] == '1'; } break;
                 }
             }
             return true;
@@ -697,20 +697,20 @@ internal static class AppState
     }
 
     /// <summary>Saves the form state (on close, or the defaults when loading found none).</summary>
-    public static void oa(MainForm form)
+    public static void SaveFormState(MainForm form)
     {
         StringBuilder ticks = new StringBuilder();
         for (int i = 0; i < ChannelCount; i++) { ticks.Append(form.IsRowChecked(i) ? '1' : '0'); }
         try
         {
-            System.IO.File.WriteAllLines(FormStateFile, new[] { "SourceIndex=" + SourceIndex, "OptionChecked=" + OptionChecked, "AutoListen=" + AutoListen, "AskToSave=" + AskToSave, "ExtendedMode=" + ExtendedMode, "Count=" + mk, "Ticks=" + ticks });
+            System.IO.File.WriteAllLines(FormStateFile, new[] { "SourceIndex=" + SourceIndex, "OptionChecked=" + OptionChecked, "AutoListen=" + AutoListen, "AskToSave=" + AskToSave, "ExtendedMode=" + ExtendedMode, "Count=" + MeasurementCount, "Ticks=" + ticks });
         }
         catch (Exception ex) { Log(ex.Message); }
     }
 
-    public static void oa(MainForm form, bool flag)
+    public static void SaveFormState(MainForm form, bool flag)
     {
-        oa(form);
+        SaveFormState(form);
     }
 
     /// <summary>Writes the channel settings (gain, trim, scale per line) to a file.</summary>

@@ -106,7 +106,7 @@ public sealed partial class MainForm : Form
             Enabled = false;
             Cursor = Cursors.WaitCursor;
 
-            // The entered value is sent with a prefix through AppState.oa, with 2000 passed
+            // The entered value is sent with a prefix through AppState.SendCommand, with 2000 passed
             // through. If this fails, AppState.FirmwareVersion and the button text stay unchanged.
             if (!AppState.SendCommand(ref AppState.Device, StringTable.ahu(218844844) + input.aos, ref response, 2000))
             {
@@ -114,7 +114,7 @@ public sealed partial class MainForm : Form
             }
             else
             {
-                AppState.oa(this, false);
+                AppState.SaveFormState(this, false);
 
                 // The stored value and button text change only after the device exchange
                 // succeeded.
@@ -1081,16 +1081,16 @@ public sealed partial class MainForm : Form
         dialog.ShowDialog(this);
         dialog.Dispose();
 
-        // The label and the MeasurementCount column are updated from AppState.mk whether or not
+        // The label and the MeasurementCount column are updated from AppState.MeasurementCount whether or not
         // the dialog was confirmed. Every grid row is updated, using dataGrid.RowCount rather than
         // AppState.ChannelCount.
-        countStatusLabel.Text = StringTable.ahu(218854846) + AppState.mk.ToString();
+        countStatusLabel.Text = StringTable.ahu(218854846) + AppState.MeasurementCount.ToString();
 
         if (HasColumn(AppState.ColumnKey.MeasurementCount))
         {
             for (int rowIndex = 0; rowIndex < dataGrid.RowCount; rowIndex++)
             {
-                dataGrid.Rows[rowIndex].Cells[columnIndexes[AppState.ColumnKey.MeasurementCount]].Value = AppState.mk;
+                dataGrid.Rows[rowIndex].Cells[columnIndexes[AppState.ColumnKey.MeasurementCount]].Value = AppState.MeasurementCount;
             }
         }
 

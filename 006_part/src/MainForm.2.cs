@@ -382,9 +382,9 @@ public sealed partial class MainForm : Form {
         else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SAHARA)
             Text += StringTable.ahu(218854362);
         Text += StringTable.ahu(218854434);
-        if (!AppState.ob(this)) {
-            AppState.nr = true;
-            AppState.oa(this);
+        if (!AppState.LoadFormState(this)) {
+            AppState.NoSavedFormState = true;
+            AppState.SaveFormState(this);
         }
         sourceCombo.Items.Clear();
         sourceCombo.Items.Add(StringTable.ahu(218854400));
@@ -436,7 +436,7 @@ public sealed partial class MainForm : Form {
             confirmCheckBox.Enabled = false;
         else
             confirmCheckBox.Enabled = true;
-        countStatusLabel.Text = $"{StringTable.ahu(218854846)}{AppState.mk}";
+        countStatusLabel.Text = $"{StringTable.ahu(218854846)}{AppState.MeasurementCount}";
         AppState.my = 0;
         AppState.mx = 3;
         isCompleted = false;
@@ -450,9 +450,9 @@ public sealed partial class MainForm : Form {
                 HighlightOutOfRange(i);
             }
         }
-        // AppState.nq must hold at least one entry per grid row.
+        // AppState.RowChecks must hold at least one entry per grid row.
         for (j = 0; j < dataGrid.RowCount; j++)
-            dataGrid.Rows[j].Cells[columnIndexes[AppState.ColumnKey.CHECK]].Value = AppState.nq[j];
+            dataGrid.Rows[j].Cells[columnIndexes[AppState.ColumnKey.CHECK]].Value = AppState.RowChecks[j];
         for (k = 0; k < AppState.ChannelCount; k++)
             flaggedRows[k] = false;
         fiveModeItem.Visible = AppState.Mode == AppState.RunMode.EDL;
@@ -522,7 +522,7 @@ public sealed partial class MainForm : Form {
         if (status == AppState.RunStatus.ERROR) {
             if (sourceCombo.SelectedIndex == 0) {
                 // A count above 1 adds a further line to the message.
-                if (AppState.mk > 1) {
+                if (AppState.MeasurementCount > 1) {
                     MessageBox.Show(this, StringTable.ahu(218854799)+Environment.NewLine+StringTable.ahu(218854880)+Environment.NewLine+StringTable.ahu(218854903), StringTable.ahu(218854870), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     return;
                 }
@@ -532,7 +532,7 @@ public sealed partial class MainForm : Form {
             // Index 0 was handled above, so in boot mode this covers items 1 to 5. Outside boot
             // mode the next check covers items 1 to 4.
             if (sourceCombo.SelectedIndex < 6 & bootMode) {
-                if (AppState.mk > 1) {
+                if (AppState.MeasurementCount > 1) {
                     MessageBox.Show(this, StringTable.ahu(218854799) + Environment.NewLine + StringTable.ahu(218854880) + Environment.NewLine + StringTable.ahu(218855097) + Environment.NewLine + StringTable.ahu(218854903), StringTable.ahu(218854870), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     return;
                 }
@@ -540,14 +540,14 @@ public sealed partial class MainForm : Form {
                 return;
             }
             if (sourceCombo.SelectedIndex < 5 && !bootMode) {
-                if (AppState.mk > 1) {
+                if (AppState.MeasurementCount > 1) {
                     MessageBox.Show(this, StringTable.ahu(218854799) + Environment.NewLine + StringTable.ahu(218854880) + Environment.NewLine + StringTable.ahu(218855097) + Environment.NewLine + StringTable.ahu(218854903), StringTable.ahu(218854870), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     return;
                 }
                 MessageBox.Show(this, StringTable.ahu(218854799) + Environment.NewLine + StringTable.ahu(218854880) + Environment.NewLine + StringTable.ahu(218855097), StringTable.ahu(218854870), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return;
             }
-            if (AppState.mk > 1) {
+            if (AppState.MeasurementCount > 1) {
                 MessageBox.Show(this, StringTable.ahu(218854799) + Environment.NewLine + StringTable.ahu(218854880) + Environment.NewLine + StringTable.ahu(218854903), StringTable.ahu(218854870), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return;
             }
@@ -561,7 +561,7 @@ public sealed partial class MainForm : Form {
                 suffix = Environment.NewLine + StringTable.ahu(218855061);
             if (sourceCombo.SelectedIndex == 0) {
                 // Up to 10 the message uses one closing line, and above 10 a different one.
-                if (AppState.mk <= 10) {
+                if (AppState.MeasurementCount <= 10) {
                     MessageBox.Show(this, StringTable.ahu(218855212)+Environment.NewLine+ StringTable.ahu(218854880) + Environment.NewLine + StringTable.ahu(218855174)+Environment.NewLine+StringTable.ahu(218855264)+suffix, StringTable.ahu(218855238), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     return;
                 }
@@ -569,14 +569,14 @@ public sealed partial class MainForm : Form {
                 return;
             }
             if (sourceCombo.SelectedIndex > 1) {
-                if (AppState.mk <= 10) {
+                if (AppState.MeasurementCount <= 10) {
                     MessageBox.Show(this, StringTable.ahu(218855212) + Environment.NewLine + StringTable.ahu(218854880) + Environment.NewLine + StringTable.ahu(218855174)+Environment.NewLine+StringTable.ahu(218855297)+Environment.NewLine+StringTable.ahu(218855264)+suffix, StringTable.ahu(218855238), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     return;
                 }
                 MessageBox.Show(this, StringTable.ahu(218855212) + Environment.NewLine + StringTable.ahu(218854880) + Environment.NewLine + StringTable.ahu(218855174) + Environment.NewLine + StringTable.ahu(218855297) + Environment.NewLine + suffix, StringTable.ahu(218855238), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return;
             }
-            if (AppState.mk <= 10) {
+            if (AppState.MeasurementCount <= 10) {
                 MessageBox.Show(this, StringTable.ahu(218855212) + Environment.NewLine + StringTable.ahu(218854880) + Environment.NewLine + StringTable.ahu(218855420) + suffix, StringTable.ahu(218855238), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return;
             }

@@ -300,7 +300,7 @@ public sealed partial class MainForm : Form
     }
 
     /// <summary>
-    /// Close order: stop listening, pass the form to oa, stop the pipe server if ny is set, then
+    /// Close order: stop listening, pass the form to SaveFormState, stop the pipe server if IsPrimaryInstance is set, then
     /// close and dispose the profile form if it is open.
     /// </summary>
     private void HandleFormClosing(object sender, FormClosingEventArgs e)
@@ -309,7 +309,7 @@ public sealed partial class MainForm : Form
         {
             this.StopListening();
         }
-        AppState.oa(this);
+        AppState.SaveFormState(this);
         if (AppState.IsPrimaryInstance)
         {
             this.StopPipeServer();

@@ -37,7 +37,7 @@ namespace Tests.Part006
             Assert.Contains("SourceIndex=2", File.ReadAllLines(file));
 
             AppState.SourceIndex = 0;
-            AppState.nq = Enumerable.Repeat(true, AppState.MaxChannels).ToArray();
+            AppState.RowChecks = Enumerable.Repeat(true, AppState.MaxChannels).ToArray();
             string folder = AppState.SettingsFolder;
             using (var second = new MainForm())
             {
@@ -51,7 +51,7 @@ namespace Tests.Part006
             }
             // An unreadable file counts as none: the defaults apply and are saved again.
             File.WriteAllText(file, "SourceIndex=x");
-            Assert.False(AppState.ob(form));
+            Assert.False(AppState.LoadFormState(form));
         }
 
         [Fact]

@@ -120,7 +120,7 @@ namespace Tests.Part006
             AppState.SourceIndex = 0;
             AppState.OptionChecked = AppState.AutoListen = false;
             AppState.FirmwareVersion = -1;
-            AppState.nq = Enumerable.Repeat(true, AppState.MaxChannels).ToArray();
+            AppState.RowChecks = Enumerable.Repeat(true, AppState.MaxChannels).ToArray();
             var form = new MainForm();
             form.Show();
             Application.DoEvents();
