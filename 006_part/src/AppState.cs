@@ -43,7 +43,7 @@ internal static class AppState
     public static bool UsesSerialPort = true;
     public static bool IsStandalone = true;
     public static bool AutoListen;
-    public static bool nb = true;
+    public static bool ListeningSupported = true;
     public static bool RemoteMode;
     public static string Terminator = string.Empty;
     // No line of the code names the instrument's rate; 9600 8N1 is used.
@@ -57,7 +57,7 @@ internal static class AppState
     public static TableRow[] tableData = new TableRow[MaxChannels];
     public static RowInfo[] RowInfos = new RowInfo[MaxChannels];
     public static bool[] RowChecks = NewChecks();
-    public static ModeInfo[] ni = new ModeInfo[1];
+    public static ModeInfo[] ModeInfos = new ModeInfo[1];
     public static DeviceInfo[] Devices = new DeviceInfo[1];
     public static int DeviceCount;
     public static int RequiredDeviceCount = 1;
@@ -74,18 +74,18 @@ internal static class AppState
     public static int nrBackupsMin;
 
     // Labels and form state restored at load
-    public static string md = string.Empty;
-    public static string mb = string.Empty;
-    public static bool mo;
-    public static string mp = string.Empty;
-    public static string mc = string.Empty;
-    public static string mf = string.Empty;
+    public static string SourceText = string.Empty;
+    public static string DataSizeText = string.Empty;
+    public static bool ShowModeValue;
+    public static string ModeValue = string.Empty;
+    public static string ModeText = string.Empty;
+    public static string InfoText = string.Empty;
     public static int MeasurementCount;
     public static int my;
     public static int mx;
     public static bool NoSavedFormState;
     public static int nd;
-    public static bool mz;
+    public static bool SignPackage;
     public static float lv;
     public static int lw;
     public static bool OptionChecked;
@@ -550,7 +550,7 @@ internal static class AppState
         public object ov;
     }
 
-    public struct ModeInfo { public bool qd; }
+    public struct ModeInfo { public bool ExtendedMode; }
 
     public struct FactorSet { public float FactorA, FactorB, FactorC; }
 

@@ -214,8 +214,8 @@ public sealed partial class MainForm : Form
                                 dataGrid.Rows[rowIndex].Cells[columnIndexes[AppState.ColumnKey.Blink3]].Value = StringTable.ahu(218837641);
                             }
                             // PixelCount has no HasColumn check, so that column must exist
-                            // whenever AppState.mz is set.
-                            if (AppState.mz)
+                            // whenever AppState.SignPackage is set.
+                            if (AppState.SignPackage)
                             {
                                 dataGrid.Rows[rowIndex].Cells[columnIndexes[AppState.ColumnKey.PixelCount]].Value = StringTable.ahu(218837641);
                             }

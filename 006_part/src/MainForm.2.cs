@@ -418,15 +418,15 @@ public sealed partial class MainForm : Form {
             countCombo.Items.Add($"{n}{StringTable.ahu(218854694)}");
         countCombo.SelectedIndex = 0;
         hintLabel.Text = $"{StringTable.ahu(218854710)}{200}{StringTable.ahu(218854686)}{50}";
-        sourceLabel.Text = StringTable.ahu(218854763)+AppState.md;
-        dataSizeLabel.Text = StringTable.ahu(218854753)+AppState.mb;
-        if (AppState.mo)
-            modeLabel.Text = $"{StringTable.ahu(218854783)}{AppState.mp}{StringTable.ahu(218854773)}";
+        sourceLabel.Text = StringTable.ahu(218854763)+AppState.SourceText;
+        dataSizeLabel.Text = StringTable.ahu(218854753)+AppState.DataSizeText;
+        if (AppState.ShowModeValue)
+            modeLabel.Text = $"{StringTable.ahu(218854783)}{AppState.ModeValue}{StringTable.ahu(218854773)}";
         else
-            modeLabel.Text = StringTable.ahu(218854783)+AppState.mc;
-        infoLabel.Text = AppState.mf;
+            modeLabel.Text = StringTable.ahu(218854783)+AppState.ModeText;
+        infoLabel.Text = AppState.InfoText;
         if (AppState.mi)
-            AppState.ExtendedMode = AppState.ni[0].qd;
+            AppState.ExtendedMode = AppState.ModeInfos[0].ExtendedMode;
         if (AppState.Mode == AppState.RunMode.EHOST_UART || AppState.Mode == AppState.RunMode.STREAMING || AppState.Mode == AppState.RunMode.BOOT) {
             exportMenuItem.Enabled = false;
             modeStatusLabel.Enabled = false;
@@ -472,7 +472,7 @@ public sealed partial class MainForm : Form {
         }
         // The cache option is offered only outside boot mode. Listening starts on load only when
         // AppState.AutoListen is set.
-        if (AppState.nb && !bootMode) {
+        if (AppState.ListeningSupported && !bootMode) {
             cacheCheckBox.Enabled = true;
             if (AppState.AutoListen) {
                 StartListening();
@@ -614,7 +614,7 @@ public sealed partial class MainForm : Form {
     private AppState.RunStatus ExecuteActions(ref ProgressBar progressBar) {
         List<AppState.ActionStep> steps = new List<AppState.ActionStep>();
         // The step list depends on the edition. For example, QSB2 runs SET_MAGIC and then
-        // PACK_FIRMWARE. When AppState.mz is set, signing is always appended last.
+        // PACK_FIRMWARE. When AppState.SignPackage is set, signing is always appended last.
         if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SBL)
             steps.Add(AppState.ActionStep.CMD_GFH_PACK_PACK_FIRMWARE);
         else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_QSB2)
@@ -650,7 +650,7 @@ public sealed partial class MainForm : Form {
             steps.Add(AppState.ActionStep.CMD_GFH_PACK_SET_MAGIC);
             steps.Add(AppState.ActionStep.CMD_GFH_PACK_MAGIC_TZ);
         }
-        if (AppState.mz)
+        if (AppState.SignPackage)
             steps.Add(AppState.ActionStep.CMD_GFH_PACK_SIGN);
         statusLabel2.Text = StringTable.ahu(218855723);
         int i, j;
