@@ -52,7 +52,7 @@ internal static class AppState
     // Channels and per-channel records
     public static int ChannelCount = 8;
     public static ChannelSetting[] Channels = NewChannels();
-    public static ResultRow[] mv = new ResultRow[MaxChannels];
+    public static ResultRow[] Results = new ResultRow[MaxChannels];
     public static FactorSet[] Factors = new FactorSet[MaxChannels];
     public static TableRow[] tableData = new TableRow[MaxChannels];
     public static RowInfo[] RowInfos = new RowInfo[MaxChannels];
@@ -524,8 +524,8 @@ internal static class AppState
     public struct ChannelRow
     {
         public bool pr, pq, Underflow, Overflow;
-        public float Scale, ChangePoint, Correction, ReadingA, ReadingB, Amplitude, Signal, Factor, Percent, Value, LevelPercent, pj, pk, po;
-        public double ReferenceA, ReferenceB, ReferenceC, ValueA, ValueB, ValueC, ValueD, ValueE, ValueF, RangeValue, ZeroA, ZeroB, RawA, RawB, RawC, pg;
+        public float Scale, ChangePoint, Correction, ReadingA, ReadingB, Amplitude, Signal, Factor, Percent, Value, LevelPercent, MeasuredA, MeasuredB, MeasuredRange;
+        public double ReferenceA, ReferenceB, ReferenceC, ValueA, ValueB, ValueC, ValueD, ValueE, ValueF, RangeValue, ZeroA, ZeroB, RawA, RawB, RawC, MeasuredLevel;
         public int deviceFrameStart, Count, RawCount, Gain, Samples;
     }
 
@@ -544,9 +544,9 @@ internal static class AppState
 
     public struct ResultRow
     {
-        public int ol, oq, os, ot, ou;
-        public double om;
-        public float oo, op;
+        public int ol, oq, os, ot, RangeOffset;
+        public double GainRatio;
+        public float OffsetA, OffsetB;
         public object ov;
     }
 

@@ -133,7 +133,7 @@ public sealed partial class MainForm : Form
                     {
                         for (int rowIndex = 0; rowIndex < AppState.ChannelCount; rowIndex++)
                         {
-                            dataGrid.Rows[rowIndex].Cells[columnIndexes[AppState.ColumnKey.EmissionValue]].Value = AppState.mv[rowIndex].ol;
+                            dataGrid.Rows[rowIndex].Cells[columnIndexes[AppState.ColumnKey.EmissionValue]].Value = AppState.Results[rowIndex].ol;
                             HighlightOutOfRange(rowIndex);
                         }
                     }
@@ -243,7 +243,7 @@ public sealed partial class MainForm : Form
 
     /// <summary>
     /// Sets each row's pass or fail icon from the current mode's rule; other modes leave the icons
-    /// as they are. The icon is written only when the StatusIcon column exists, and AppState.mv
+    /// as they are. The icon is written only when the StatusIcon column exists, and AppState.Results
     /// must hold at least AppState.ChannelCount entries.
     /// </summary>
     void UpdateRowIcons()
@@ -253,7 +253,7 @@ public sealed partial class MainForm : Form
             for (int rowIndex = 0; rowIndex < AppState.ChannelCount; rowIndex++)
             {
                 // Pass only when ol is exactly 100.
-                Image icon = AppState.mv[rowIndex].ol == 100 ? passIcon.Image : failIcon.Image;
+                Image icon = AppState.Results[rowIndex].ol == 100 ? passIcon.Image : failIcon.Image;
                 if (HasColumn(AppState.ColumnKey.StatusIcon))
                 {
                     dataGrid.Rows[rowIndex].Cells[columnIndexes[AppState.ColumnKey.StatusIcon]].Value = icon;
@@ -264,8 +264,8 @@ public sealed partial class MainForm : Form
         {
             for (int rowIndex = 0; rowIndex < AppState.ChannelCount; rowIndex++)
             {
-                // Pass when om is 0 or 1.
-                Image icon = AppState.mv[rowIndex].om == 1 || AppState.mv[rowIndex].om == 0 ? passIcon.Image : failIcon.Image;
+                // Pass when GainRatio is 0 or 1.
+                Image icon = AppState.Results[rowIndex].GainRatio == 1 || AppState.Results[rowIndex].GainRatio == 0 ? passIcon.Image : failIcon.Image;
                 if (HasColumn(AppState.ColumnKey.StatusIcon))
                 {
                     dataGrid.Rows[rowIndex].Cells[columnIndexes[AppState.ColumnKey.StatusIcon]].Value = icon;
@@ -276,8 +276,8 @@ public sealed partial class MainForm : Form
         {
             for (int rowIndex = 0; rowIndex < AppState.ChannelCount; rowIndex++)
             {
-                // Pass only when both oo and op are 0.
-                Image icon = AppState.mv[rowIndex].oo == 0 && AppState.mv[rowIndex].op == 0 ? passIcon.Image : failIcon.Image;
+                // Pass only when both OffsetA and OffsetB are 0.
+                Image icon = AppState.Results[rowIndex].OffsetA == 0 && AppState.Results[rowIndex].OffsetB == 0 ? passIcon.Image : failIcon.Image;
                 if (HasColumn(AppState.ColumnKey.StatusIcon))
                 {
                     dataGrid.Rows[rowIndex].Cells[columnIndexes[AppState.ColumnKey.StatusIcon]].Value = icon;
@@ -289,7 +289,7 @@ public sealed partial class MainForm : Form
             for (int rowIndex = 0; rowIndex < AppState.ChannelCount; rowIndex++)
             {
                 // Pass only when oq, os and ot are all 1.
-                Image icon = AppState.mv[rowIndex].oq == 1 && AppState.mv[rowIndex].os == 1 && AppState.mv[rowIndex].ot == 1 ? passIcon.Image : failIcon.Image;
+                Image icon = AppState.Results[rowIndex].oq == 1 && AppState.Results[rowIndex].os == 1 && AppState.Results[rowIndex].ot == 1 ? passIcon.Image : failIcon.Image;
                 if (HasColumn(AppState.ColumnKey.StatusIcon))
                 {
                     dataGrid.Rows[rowIndex].Cells[columnIndexes[AppState.ColumnKey.StatusIcon]].Value = icon;
@@ -300,8 +300,8 @@ public sealed partial class MainForm : Form
         {
             for (int rowIndex = 0; rowIndex < AppState.ChannelCount; rowIndex++)
             {
-                // Pass only when ou is 0.
-                Image icon = AppState.mv[rowIndex].ou == 0 ? passIcon.Image : failIcon.Image;
+                // Pass only when RangeOffset is 0.
+                Image icon = AppState.Results[rowIndex].RangeOffset == 0 ? passIcon.Image : failIcon.Image;
                 if (HasColumn(AppState.ColumnKey.StatusIcon))
                 {
                     dataGrid.Rows[rowIndex].Cells[columnIndexes[AppState.ColumnKey.StatusIcon]].Value = icon;

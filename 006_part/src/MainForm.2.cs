@@ -348,7 +348,7 @@ public sealed partial class MainForm : Form {
                         if (column.HeaderText.IndexOf(StringTable.ahu(218827590)) == 0)
                             values.Add((row + 1).ToString());
                         else if (column.HeaderText == StringTable.ahu(218827378))
-                            values.Add(AppState.mv[row].ov);
+                            values.Add(AppState.Results[row].ov);
                         else
                             values.Add(StringTable.ahu(218837641));
                     } else
@@ -446,7 +446,7 @@ public sealed partial class MainForm : Form {
         // many.
         if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SBL) {
             for (i = 0; i < AppState.ChannelCount; i++) {
-                dataGrid.Rows[i].Cells[columnIndexes[AppState.ColumnKey.PACK_RESULT]].Value = AppState.mv[i].ol;
+                dataGrid.Rows[i].Cells[columnIndexes[AppState.ColumnKey.PACK_RESULT]].Value = AppState.Results[i].ol;
                 HighlightOutOfRange(i);
             }
         }

@@ -106,10 +106,10 @@ public sealed partial class MainForm : Form
                         aborted = true;
                         break;
                     }
-                    // Gain is set back to 1.0 in mv once the device accepted the command, so the
+                    // Gain is set back to 1.0 in Results once the device accepted the command, so the
                     // next measurement runs uncorrected. The row shows pass until a new ratio is
                     // computed.
-                    AppState.mv[i].om = 1.0;
+                    AppState.Results[i].GainRatio = 1.0;
                     this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.Gain]].Value = StringTable.ahu(218837641);
                     this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = this.passIcon.Image;
                     this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ResultA]].Value = StringTable.ahu(218837641);
@@ -203,7 +203,7 @@ public sealed partial class MainForm : Form
                                 // A measured value of zero cannot be divided into. That channel is
                                 // left unwritten, and its 1-based number is added to skippedRows
                                 // instead.
-                                if (this.records[i].pg != 0.0)
+                                if (this.records[i].MeasuredLevel != 0.0)
                                 {
                                     if (AppState.mi)
                                     {
@@ -214,10 +214,10 @@ public sealed partial class MainForm : Form
                                         command = StringTable.ahu(218852882) + (i + 1).ToString(StringTable.ahu(218837633));
                                     }
                                     // Ratio of the entered reference to the measured value in
-                                    // records[i].pg. For example, a reference of 10.0 over a
+                                    // records[i].MeasuredLevel. For example, a reference of 10.0 over a
                                     // measured 8.0 gives 1.25. The same cell text passed the
-                                    // TryParse check above, and pg is non-zero on this branch.
-                                    double num2 = double.Parse(AppState.NormalizeDecimal(this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceLevel]].Value.ToString())) / this.records[i].pg;
+                                    // TryParse check above, and MeasuredLevel is non-zero on this branch.
+                                    double num2 = double.Parse(AppState.NormalizeDecimal(this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceLevel]].Value.ToString())) / this.records[i].MeasuredLevel;
                                     // Adds the ratio with a dot as the decimal separator whatever
                                     // the current culture, so "1,25" is sent as "1.25".
                                     command += num2.ToString(StringTable.ahu(218840946)).Replace(',', '.');
@@ -228,10 +228,10 @@ public sealed partial class MainForm : Form
                                         aborted = true;
                                         break;
                                     }
-                                    AppState.mv[i].om = num2;
+                                    AppState.Results[i].GainRatio = num2;
                                     // Exact comparison: any ratio other than 1.0 shows the fail
                                     // icon, marking a channel that needed correction.
-                                    this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = (AppState.mv[i].om != 1.0) ? this.failIcon.Image : this.passIcon.Image;
+                                    this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = (AppState.Results[i].GainRatio != 1.0) ? this.failIcon.Image : this.passIcon.Image;
                                 }
                                 else
                                 {
@@ -404,10 +404,10 @@ public sealed partial class MainForm : Form
             {
                 if (array[i])
                 {
-                    // Offsets are zeroed in mv and in the grid before oc runs, so the readings
+                    // Offsets are zeroed in Results and in the grid before oc runs, so the readings
                     // taken next carry no offset correction.
-                    AppState.mv[i].oo = 0f;
-                    AppState.mv[i].op = 0f;
+                    AppState.Results[i].OffsetA = 0f;
+                    AppState.Results[i].OffsetB = 0f;
                     this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.OffsetA]].Value = StringTable.ahu(218837641);
                     this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.OffsetB]].Value = StringTable.ahu(218837641);
                     this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ResultA]].Value = StringTable.ahu(218837641);
@@ -484,9 +484,9 @@ public sealed partial class MainForm : Form
                             if (array[i])
                             {
                                 // Offset is reference minus measured, capped to ±0.3. For example,
-                                // reference 5.0 with pj 4.6 gives 0.4, stored as 0.3. With pj 5.5
+                                // reference 5.0 with MeasuredA 4.6 gives 0.4, stored as 0.3. With MeasuredA 5.5
                                 // it gives -0.5, stored as -0.3.
-                                float delta = System.Convert.ToSingle(this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceA]].Value) - this.records[i].pj;
+                                float delta = System.Convert.ToSingle(this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceA]].Value) - this.records[i].MeasuredA;
                                 if (delta > 0.3f)
                                 {
                                     delta = 0.3f;
@@ -495,8 +495,8 @@ public sealed partial class MainForm : Form
                                 {
                                     delta = -0.3f;
                                 }
-                                AppState.mv[i].oo = delta;
-                                delta = System.Convert.ToSingle(this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceB]].Value) - this.records[i].pk;
+                                AppState.Results[i].OffsetA = delta;
+                                delta = System.Convert.ToSingle(this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceB]].Value) - this.records[i].MeasuredB;
                                 if (delta > 0.3f)
                                 {
                                     delta = 0.3f;
@@ -505,9 +505,9 @@ public sealed partial class MainForm : Form
                                 {
                                     delta = -0.3f;
                                 }
-                                AppState.mv[i].op = delta;
+                                AppState.Results[i].OffsetB = delta;
                                 // Fail icon when either offset ended up non-zero.
-                                this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = ((AppState.mv[i].oo != 0f || AppState.mv[i].op != 0f) ? this.failIcon.Image : this.passIcon.Image);
+                                this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = ((AppState.Results[i].OffsetA != 0f || AppState.Results[i].OffsetB != 0f) ? this.failIcon.Image : this.passIcon.Image);
                             }
                         }
                         this.progressBar.PerformStep();
@@ -675,7 +675,7 @@ public sealed partial class MainForm : Form
                 {
                     // The range correction is zeroed before oe runs, so the next readings are
                     // uncorrected.
-                    AppState.mv[num].ou = 0;
+                    AppState.Results[num].RangeOffset = 0;
                     this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.RangeOffset]].Value = StringTable.ahu(218837641);
                     this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.ResultA]].Value = StringTable.ahu(218837641);
                     this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = this.passIcon.Image;
@@ -751,10 +751,10 @@ public sealed partial class MainForm : Form
                             if (array[num])
                             {
                                 // Rounded difference between the reference range and
-                                // records[num].po, capped to ±99. Math.Round rounds halves to
+                                // records[num].MeasuredRange, capped to ±99. Math.Round rounds halves to
                                 // even, so 2.5 becomes 2 and 3.5 becomes 4. For example, 700 -
                                 // 612.4 = 87.6 gives 88, and 950 - 800 = 150 is stored as 99.
-                                num2 = (int)Math.Round(System.Convert.ToDouble(AppState.NormalizeDecimal(this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceRange]].Value.ToString())) - this.records[num].po);
+                                num2 = (int)Math.Round(System.Convert.ToDouble(AppState.NormalizeDecimal(this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceRange]].Value.ToString())) - this.records[num].MeasuredRange);
                                 if (num2 > 99)
                                 {
                                     num2 = 99;
@@ -763,9 +763,9 @@ public sealed partial class MainForm : Form
                                 {
                                     num2 = -99;
                                 }
-                                AppState.mv[num].ou = num2;
+                                AppState.Results[num].RangeOffset = num2;
                                 // Fail icon when a range correction other than zero was stored.
-                                this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = ((AppState.mv[num].ou != 0) ? this.failIcon.Image : this.passIcon.Image);
+                                this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = ((AppState.Results[num].RangeOffset != 0) ? this.failIcon.Image : this.passIcon.Image);
                             }
                         }
                         this.progressBar.PerformStep();
@@ -937,10 +937,10 @@ public sealed partial class MainForm : Form
         {
             if (array[i])
             {
-                // Offsets are zeroed in mv and the grid first, then passed through oc. If oc
+                // Offsets are zeroed in Results and the grid first, then passed through oc. If oc
                 // fails, the grid already shows the reset values.
-                AppState.mv[i].oo = 0f;
-                AppState.mv[i].op = 0f;
+                AppState.Results[i].OffsetA = 0f;
+                AppState.Results[i].OffsetB = 0f;
                 this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ResultA]].Value = StringTable.ahu(218837641);
                 this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ResultB]].Value = StringTable.ahu(218837641);
                 this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = this.passIcon.Image;
