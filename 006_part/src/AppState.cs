@@ -123,7 +123,7 @@ internal static class AppState
     public static int StateSlot;
     public static int ReloadMode;
     public static int SyncMode;
-    public static int mt;
+    public static int CommitMode;
 
     // Settings files
     public static object Settings;
@@ -761,9 +761,9 @@ internal static class AppState
 
     // The steps below need instrument commands that no caller names (their texts are hidden):
     // they send nothing and report failure as their callers check for it.
-    public static bool oa(MainForm form, ref ProgressBar bar, int sourceIndex, bool matchesOption, bool confirm, int count) { return false; }
+    public static bool PrepareRun(MainForm form, ref ProgressBar bar, int sourceIndex, bool matchesOption, bool confirm, int count) { return false; }
 
-    public static RunStatus oa(MainForm form, ref ProgressBar bar, int[] rowNumbers, ActionStep[] steps, out ChannelRow[] records)
+    public static RunStatus RunActions(MainForm form, ref ProgressBar bar, int[] rowNumbers, ActionStep[] steps, out ChannelRow[] records)
     {
         records = new ChannelRow[ChannelCount];
         return RunStatus.ERROR;
@@ -775,13 +775,13 @@ internal static class AppState
         return RunStatus.ERROR;
     }
 
-    public static bool oc(MainForm form) { return false; }
-    public static bool od(MainForm form) { return false; }
-    public static bool oe(MainForm form) { return false; }
-    public static bool of(MainForm form) { return false; }
-    public static bool og(MainForm form) { return false; }
-    public static bool oc(MainForm form, ref ProgressBar bar, bool[] rows) { return false; }
-    public static bool oe(MainForm form, ref ProgressBar bar, bool[] rows) { return false; }
+    public static bool CalculateLampEmission(MainForm form) { return false; }
+    public static bool CalculateSingleIncidence(MainForm form) { return false; }
+    public static bool CalculateSingleEmission(MainForm form) { return false; }
+    public static bool CalculateColorTable(MainForm form) { return false; }
+    public static bool CalculateNormalization(MainForm form) { return false; }
+    public static bool WriteOffsets(MainForm form, ref ProgressBar bar, bool[] rows) { return false; }
+    public static bool WriteRangeOffsets(MainForm form, ref ProgressBar bar, bool[] rows) { return false; }
     public static bool SendGains(MainForm form, ref ProgressBar bar, bool[] rows) { return false; }
     public static bool ApplyFactors(MainForm form, ref ProgressBar bar, bool[] rows) { return false; }
     public static bool ReadTrims(MainForm form, ref ProgressBar bar, bool[] rows) { return false; }
@@ -792,7 +792,7 @@ internal static class AppState
     public static void SaveDeviceState(ref DataSource conn, int slot) { }
     public static void Synchronize(ref DataSource conn, int mode) { }
     public static void Reload(ref DataSource conn, int mode) { }
-    public static void atg(ref DataSource conn, int arg) { }
+    public static void Commit(ref DataSource conn, int mode) { }
     public static void StoreSettings(ref DataSource conn, string file) { }
 
     /// <summary>Appends the session information to the log.</summary>

@@ -128,7 +128,7 @@ public sealed partial class MainForm : Form
                 // flags are still reset.
                 if (AppState.Edition == AppState.EditionKind.LampEmission)
                 {
-                    calculated = AppState.oc(this);
+                    calculated = AppState.CalculateLampEmission(this);
                     if (calculated)
                     {
                         for (int rowIndex = 0; rowIndex < AppState.ChannelCount; rowIndex++)
@@ -140,19 +140,19 @@ public sealed partial class MainForm : Form
                 }
                 else if (AppState.Edition == AppState.EditionKind.SingleIncidence)
                 {
-                    calculated = AppState.od(this);
+                    calculated = AppState.CalculateSingleIncidence(this);
                 }
                 else if (AppState.Edition == AppState.EditionKind.SingleEmission)
                 {
-                    calculated = AppState.oe(this);
+                    calculated = AppState.CalculateSingleEmission(this);
                 }
                 else if (AppState.Edition == AppState.EditionKind.ColorTable)
                 {
-                    calculated = AppState.of(this);
+                    calculated = AppState.CalculateColorTable(this);
                 }
                 else if (AppState.Edition == AppState.EditionKind.Normalization)
                 {
-                    calculated = AppState.og(this);
+                    calculated = AppState.CalculateNormalization(this);
                 }
 
                 if (calculated)

@@ -591,14 +591,14 @@ public sealed partial class MainForm : Form {
         if (sourceCombo.SelectedIndex > 0)
             matchesOption = sourceCombo.Items[sourceCombo.SelectedIndex].ToString().Contains(StringTable.ahu(218855624));
         statusLabel2.Text = StringTable.ahu(218855620);
-        // If the stop event is already set, the step reports success without calling AppState.oa.
+        // If the stop event is already set, the step reports success without calling AppState.PrepareRun.
         // The cancel mode then depends on AppState.nd: 0 selects the USB COM variant.
         if (stopEvent.WaitOne(5)) {
             dataLoaded = true;
             AppState.CurrentProcessMode = (AppState.nd == 0) ? AppState.ProcessMode.CANCEL_USBCOM : AppState.ProcessMode.CANCEL_USBSER;
             return true;
         }
-        if (AppState.oa(this, ref progressBar, sourceCombo.SelectedIndex, matchesOption, confirmCheckBox.Checked,countCombo.SelectedIndex)) {
+        if (AppState.PrepareRun(this, ref progressBar, sourceCombo.SelectedIndex, matchesOption, confirmCheckBox.Checked,countCombo.SelectedIndex)) {
             dataLoaded = true;
             return true;
         }
@@ -657,7 +657,7 @@ public sealed partial class MainForm : Form {
         // The returned values are 1-based row numbers. For example, row number 1 maps to
         // flaggedRows[0] and records[0].
         int[] rowNumbers = GetCheckedRowNumbers();
-        AppState.RunStatus result = AppState.oa(this, ref progressBar, rowNumbers, steps.ToArray(), out records);
+        AppState.RunStatus result = AppState.RunActions(this, ref progressBar, rowNumbers, steps.ToArray(), out records);
         // All flags are cleared first, so rows that were not checked in this run do not keep flags
         // from an earlier one.
         for (i = 0; i < AppState.ChannelCount; i++)

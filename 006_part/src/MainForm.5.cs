@@ -248,7 +248,7 @@ public sealed partial class MainForm : Form
                         {
                             // Reached whenever no write failed, even if some channels were
                             // skipped. Only a run with no skipped channels sets isCompleted.
-                            AppState.atg(ref AppState.Device, AppState.mt);
+                            AppState.Commit(ref AppState.Device, AppState.CommitMode);
                             this.progressBar.PerformStep();
                             if (skippedRows.Length > 0)
                             {
@@ -404,7 +404,7 @@ public sealed partial class MainForm : Form
             {
                 if (array[i])
                 {
-                    // Offsets are zeroed in Results and in the grid before oc runs, so the readings
+                    // Offsets are zeroed in Results and in the grid before WriteOffsets runs, so the readings
                     // taken next carry no offset correction.
                     AppState.Results[i].OffsetA = 0f;
                     AppState.Results[i].OffsetB = 0f;
@@ -416,9 +416,9 @@ public sealed partial class MainForm : Form
                 }
             }
             this.progressBar.PerformStep();
-            // A false result from oc ends the run with the error icon. The values already zeroed
+            // A false result from WriteOffsets ends the run with the error icon. The values already zeroed
             // stay zero.
-            if (!AppState.oc(this, ref this.progressBar, array))
+            if (!AppState.WriteOffsets(this, ref this.progressBar, array))
             {
                 this.iconImageTen.Image = ResourceBitmaps.Bitmap07();
             }
@@ -515,15 +515,15 @@ public sealed partial class MainForm : Form
                         {
                             this.StopListening();
                         }
-                        // This second oc call carries the computed offsets. atg follows only if it
+                        // This second WriteOffsets call carries the computed offsets. Commit follows only if it
                         // succeeds.
-                        if (!AppState.oc(this, ref this.progressBar, array))
+                        if (!AppState.WriteOffsets(this, ref this.progressBar, array))
                         {
                             this.iconImageTen.Image = ResourceBitmaps.Bitmap07();
                         }
                         else
                         {
-                            AppState.atg(ref AppState.Device, AppState.mt);
+                            AppState.Commit(ref AppState.Device, AppState.CommitMode);
                             this.progressBar.PerformStep();
                             this.isCompleted = true;
                             this.isBusy2 = false;
@@ -673,7 +673,7 @@ public sealed partial class MainForm : Form
             {
                 if (array[num])
                 {
-                    // The range correction is zeroed before oe runs, so the next readings are
+                    // The range correction is zeroed before WriteRangeOffsets runs, so the next readings are
                     // uncorrected.
                     AppState.Results[num].RangeOffset = 0;
                     this.dataGrid.Rows[num].Cells[this.columnIndexes[AppState.ColumnKey.RangeOffset]].Value = StringTable.ahu(218837641);
@@ -682,14 +682,14 @@ public sealed partial class MainForm : Form
                 }
             }
             this.progressBar.PerformStep();
-            if (!AppState.oe(this, ref this.progressBar, array))
+            if (!AppState.WriteRangeOffsets(this, ref this.progressBar, array))
             {
                 this.iconImageSeven.Image = ResourceBitmaps.Bitmap07();
             }
             else
             {
                 AppState.CurrentProcessMode = AppState.ProcessMode.Normal;
-                // Row flags are reset again after oe and before the measurement step.
+                // Row flags are reset again after WriteRangeOffsets and before the measurement step.
                 this.ResetRowFlags();
                 if (!AppState.AutoListen)
                 {
@@ -773,13 +773,13 @@ public sealed partial class MainForm : Form
                         {
                             this.StopListening();
                         }
-                        if (!AppState.oe(this, ref this.progressBar, array))
+                        if (!AppState.WriteRangeOffsets(this, ref this.progressBar, array))
                         {
                             this.iconImageSeven.Image = ResourceBitmaps.Bitmap07();
                         }
                         else
                         {
-                            AppState.atg(ref AppState.Device, AppState.mt);
+                            AppState.Commit(ref AppState.Device, AppState.CommitMode);
                             this.progressBar.PerformStep();
                             this.isCompleted = true;
                             this.isBusy2 = false;
@@ -858,7 +858,7 @@ public sealed partial class MainForm : Form
                 // Same per-channel command text as the reset in CalculateClick. The number format
                 // depends on mi.
                 string str = ((!AppState.mi) ? $"{StringTable.ahu(218852882)}{(num + 1).ToString(StringTable.ahu(218837633))}{StringTable.ahu(218852966)}" : $"{StringTable.ahu(218852882)}{(num + 1).ToString(StringTable.ahu(218840271))}{StringTable.ahu(218852966)}");
-                // The first failing channel stops the loop. atg and the grid refresh below are
+                // The first failing channel stops the loop. Commit and the grid refresh below are
                 // then skipped.
                 if (!AppState.SendCommand(ref AppState.Device, str, ref reply, 300))
                 {
@@ -877,7 +877,7 @@ public sealed partial class MainForm : Form
             this.dataGrid.Columns[this.columnIndexes[AppState.ColumnKey.ResultA]].Visible = false;
             this.UpdateFormWidth();
             // Reached only after every ticked channel accepted the command.
-            AppState.atg(ref AppState.Device, AppState.mt);
+            AppState.Commit(ref AppState.Device, AppState.CommitMode);
             this.ClearRowData();
             this.ResetRowFlags();
             this.UpdateRowValues(true);
@@ -897,7 +897,7 @@ public sealed partial class MainForm : Form
     }
 
     /// <summary>
-    /// Zeroes both offsets of ticked channels after confirmation and passes them through oc.
+    /// Zeroes both offsets of ticked channels after confirmation and passes them through WriteOffsets.
     /// </summary>
     private void ConfirmResetOffsetsClick(object sender, EventArgs e)
     {
@@ -937,7 +937,7 @@ public sealed partial class MainForm : Form
         {
             if (array[i])
             {
-                // Offsets are zeroed in Results and the grid first, then passed through oc. If oc
+                // Offsets are zeroed in Results and the grid first, then passed through WriteOffsets. If WriteOffsets
                 // fails, the grid already shows the reset values.
                 AppState.Results[i].OffsetA = 0f;
                 AppState.Results[i].OffsetB = 0f;
@@ -950,18 +950,18 @@ public sealed partial class MainForm : Form
         this.dataGrid.Columns[this.columnIndexes[AppState.ColumnKey.ResultB]].Visible = false;
         this.UpdateFormWidth();
         this.progressBar.PerformStep();
-        // Listening is stopped only after the grid update, right before oc.
+        // Listening is stopped only after the grid update, right before WriteOffsets.
         if (AppState.AutoListen)
         {
             this.StopListening();
         }
-        if (!AppState.oc(this, ref this.progressBar, array))
+        if (!AppState.WriteOffsets(this, ref this.progressBar, array))
         {
             this.iconImageEight.Image = ResourceBitmaps.Bitmap07();
         }
         else
         {
-            AppState.atg(ref AppState.Device, AppState.mt);
+            AppState.Commit(ref AppState.Device, AppState.CommitMode);
             this.dataGrid.Columns[this.columnIndexes[AppState.ColumnKey.ResultA]].Visible = false;
             this.UpdateFormWidth();
             this.ClearRowData();

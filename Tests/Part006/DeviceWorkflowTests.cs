@@ -54,7 +54,7 @@ namespace Tests.Part006
             // handler -> the windows it showed, then the missing column it stopped at (if any)
             var expected = new Dictionary<string, string>
             {
-                ["OnCalculateClick"] = "|",                                // measure: AppState.oa (measurement step) fails
+                ["OnCalculateClick"] = "|",                                // measure: AppState.PrepareRun (measurement step) fails
                 ["OnApproveClick"] = "STRING.218856205|Trim",              // trims reset
                 ["OnConfirmClick"] = "STRING.218856416|",                  // trims read: ReadTrims fails, the closing notice
                 ["OnApplyClick"] = "|Trim",                                // trims write
