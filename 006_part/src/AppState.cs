@@ -132,13 +132,13 @@ internal static class AppState
     public static string Version = string.Empty;
 
     // Import (ColumnPickerForm, MainForm.6, MainForm.11)
-    public static List<string> ng = new List<string>();
-    public static char nl = ',';
-    public static List<int> nj = new List<int>();
-    public static List<int> nk = new List<int>();
-    public static int nm;
-    public static List<SourceRow> nh = new List<SourceRow>();
-    public static int nn = 1;
+    public static List<string> ImportLines = new List<string>();
+    public static char ImportDelimiter = ',';
+    public static List<int> ImportFields = new List<int>();
+    public static List<int> ImportColumns = new List<int>();
+    public static int ImportStartRow;
+    public static List<SourceRow> ImportRows = new List<SourceRow>();
+    public static int ImportStep = 1;
     public static char Separator = ',';
     public static List<int> SourceFields = new List<int>();
     public static List<int> TargetColumns = new List<int>();
@@ -532,10 +532,10 @@ internal static class AppState
     public struct SourceRow
     {
         public string ox;
-        public int pa;
+        public int LineIndex;
         public float oy;
         public float oz;
-        public string pb;
+        public string Line;
     }
 
     public struct RecordItem

@@ -55,8 +55,8 @@ public sealed class ColumnPickerForm : Form
         // Initialize 
         file = f;
         FileColumns = columns;
-        // The row count comes from the loaded lines in AppState.ng, not from the columns argument.
-        FileTotalRows = AppState.ng.Count;
+        // The row count comes from the loaded lines in AppState.ImportLines, not from the columns argument.
+        FileTotalRows = AppState.ImportLines.Count;
         FileColumnDelimiter = delimiter;
         FileSampleData = sample;
         data = text;
@@ -157,7 +157,7 @@ public sealed class ColumnPickerForm : Form
         // Fill the start row dropdown with all row numbers
         comboBox_KeyColumnData.Items.Clear();
         int c;
-        // Item i is line i of AppState.ng, shown one-based. With no lines, setting SelectedIndex
+        // Item i is line i of AppState.ImportLines, shown one-based. With no lines, setting SelectedIndex
         // to 0 throws.
         for (c = 1; c <= FileTotalRows; c++)
         { // fill in start rows
@@ -432,9 +432,9 @@ public sealed class ColumnPickerForm : Form
             { // data processing
                 // String has no char overload of Contains in this framework. This is the LINQ
                 // Contains over the characters.
-                if (AppState.ng[row].Contains(delimiter))
+                if (AppState.ImportLines[row].Contains(delimiter))
                 { // we know this line has contents
-                    string[] processedData = TextSplitter.aoh(AppState.ng[row], delimiter);
+                    string[] processedData = TextSplitter.aoh(AppState.ImportLines[row], delimiter);
 
                     if (processedData.Length != 0)
                     { // have columns
@@ -469,9 +469,9 @@ public sealed class ColumnPickerForm : Form
         // Nothing was parsed, so show the raw lines in the first column
         if (count == 0)
         { // slop data into first column of data grid
-            for (row = this.comboBox_KeyColumnData.SelectedIndex, j = 0; j < dataGridView.RowCount && row < AppState.ng.Count; j++)
+            for (row = this.comboBox_KeyColumnData.SelectedIndex, j = 0; j < dataGridView.RowCount && row < AppState.ImportLines.Count; j++)
             { // set data grid text to the variable column_Blank
-                dataGridView[0, j].Value = AppState.ng[row];
+                dataGridView[0, j].Value = AppState.ImportLines[row];
                 for (i = 1; i < dataGridView.ColumnCount; i++)
                 {
                     dataGridView[i, j].Value = string.Empty;
@@ -490,24 +490,24 @@ public sealed class ColumnPickerForm : Form
         // Set column delimiter
         if (radioButton_Comma.Checked)
         { // comma delimiter
-            AppState.nl = ',';
+            AppState.ImportDelimiter = ',';
         } // comma delimiter
         else if (radioButton_SemiColon.Checked)
         { // semi-colon delimiter
-            AppState.nl = ';';
+            AppState.ImportDelimiter = ';';
         } // semi-colon delimiter
         else if (radioButton_Space.Checked)
         { // space delimiter
-            AppState.nl = ' ';
+            AppState.ImportDelimiter = ' ';
         } // space delimiter
         else if (radioButton_Tab.Checked)
         { // tab delimiter
-            AppState.nl = '\t';
+            AppState.ImportDelimiter = '\t';
         } // tab delimiter
 
         // Start checking
-        AppState.nj.Clear();
-        AppState.nk.Clear();
+        AppState.ImportFields.Clear();
+        AppState.ImportColumns.Clear();
 
         int column;
         Boolean stillOk = false;
@@ -517,8 +517,8 @@ public sealed class ColumnPickerForm : Form
             // left out of both lists.
             if (combobox[column].SelectedIndex > 0 && value[column] != -1)
             { // set field data lists
-                AppState.nj.Add(combobox[column].SelectedIndex - 1);
-                AppState.nk.Add(value[column]);
+                AppState.ImportFields.Add(combobox[column].SelectedIndex - 1);
+                AppState.ImportColumns.Add(value[column]);
             } // set field data lists
             else
             { // undefined column, warn
@@ -536,29 +536,29 @@ public sealed class ColumnPickerForm : Form
         } // warning needed
 
         // Add data
-        AppState.nm = comboBox_KeyColumnData.SelectedIndex;
+        AppState.ImportStartRow = comboBox_KeyColumnData.SelectedIndex;
 
         int i, j, rx_preview_key;
-        rx_preview_key = AppState.nm;
-        AppState.nh.Clear();
+        rx_preview_key = AppState.ImportStartRow;
+        AppState.ImportRows.Clear();
         // Every line is checked, not only those from the start row by step. A line is kept only if
         // every mapped column exists in it, or, with no delimiter, if it is non-empty.
-        for (i = 0; i < AppState.ng.Count; i++)
+        for (i = 0; i < AppState.ImportLines.Count; i++)
         { // convert lines to rows
             bool added = false;
-            if (AppState.ng[i].Length > 0)
+            if (AppState.ImportLines[i].Length > 0)
             { // have data
-                if (AppState.ng[i].Contains(AppState.nl))
+                if (AppState.ImportLines[i].Contains(AppState.ImportDelimiter))
                 { // have column delimiter
-                    string[] parsed_data = TextSplitter.aoh(AppState.ng[i], AppState.nl);
+                    string[] parsed_data = TextSplitter.aoh(AppState.ImportLines[i], AppState.ImportDelimiter);
                     for (j = 0; j < parsed_data.Length; j++)
                     { // trim data
                         parsed_data[j] = parsed_data[j].Trim();
                     } // trim data
                     bool add = true;
-                    for (j = 0; j < AppState.nj.Count; j++)
+                    for (j = 0; j < AppState.ImportFields.Count; j++)
                     { // verify the selected columns exist
-                        if (AppState.nj[j] >= parsed_data.Length)
+                        if (AppState.ImportFields[j] >= parsed_data.Length)
                         { // nope
                             add = false;
                             break;
@@ -566,27 +566,27 @@ public sealed class ColumnPickerForm : Form
                     } // verify the selected columns exist
                     if (add)
                     { // add that data
-                        AppState.nh.Add(like(i));
+                        AppState.ImportRows.Add(like(i));
                         added = true;
                     } // add that data
                 } // have column delimiter
                 else if (!groupBox_FileInfo.Enabled)
                 { // no delimiter used
-                    AppState.nh.Add(like(i));
+                    AppState.ImportRows.Add(like(i));
                     added = true;
                 } // no delimiter used
             } // have data
-            if (!added && i < AppState.nm)
+            if (!added && i < AppState.ImportStartRow)
             { // shifting finished position
                 rx_preview_key--;
             } // shifting finished position
         } // convert lines to rows
-        AppState.nm = rx_preview_key;
+        AppState.ImportStartRow = rx_preview_key;
         // Stored as the step, one more than the dropdown index.
-        AppState.nn = comboBox_PreviewRowsToRead.SelectedIndex + 1;
+        AppState.ImportStep = comboBox_PreviewRowsToRead.SelectedIndex + 1;
 
         // Setting DialogResult closes the modal dialog. With no rows kept it closes as Cancel.
-        if (AppState.nh.Count > 0)
+        if (AppState.ImportRows.Count > 0)
         { // have positive data
             DialogResult = DialogResult.OK;
         } // have positive data
@@ -598,7 +598,7 @@ public sealed class ColumnPickerForm : Form
     } // button_OK_Click()
 
     /// <summary>
-    /// Builds a row from a line index. pb holds the untrimmed line.
+    /// Builds a row from a line index. Line holds the untrimmed line.
     /// </summary>
     private AppState.SourceRow like(int data)
     { // new data type
@@ -606,9 +606,9 @@ public sealed class ColumnPickerForm : Form
         // assigned before the return. A new field needs a line here.
         AppState.SourceRow holder;
         holder.ox = string.Empty;
-        holder.pa = data;
+        holder.LineIndex = data;
         holder.oy = holder.oz = 0.0f;
-        holder.pb = AppState.ng[data];
+        holder.Line = AppState.ImportLines[data];
         return holder;
     } // new data type
 

@@ -127,8 +127,8 @@ public class ImportSummaryDialog : DialogFrame
 {
     public ImportSummaryDialog(MainForm owner) : base(260, "Import")
     {
-        AddLabel("Lines: " + AppState.nh.Count, 12, 20, 230);
-        AddLabel("Columns: " + AppState.nj.Count, 12, 44, 230);
+        AddLabel("Lines: " + AppState.ImportRows.Count, 12, 20, 230);
+        AddLabel("Columns: " + AppState.ImportFields.Count, 12, 44, 230);
         AddButton("OK", DialogResult.OK);
     }
 }

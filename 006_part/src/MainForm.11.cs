@@ -380,7 +380,7 @@ public sealed partial class MainForm : Form
 
             using (StreamReader sr = new StreamReader(path))
             {
-                AppState.ng.Clear();
+                AppState.ImportLines.Clear();
 
                 while (!sr.EndOfStream)
                 {
@@ -394,8 +394,8 @@ public sealed partial class MainForm : Form
 
                         // Only the first kept line can be taken as a header, and only when
                         // TextSplitter.avb returns true for all four separators. The header line
-                        // is still added to AppState.ng below.
-                        if (AppState.ng.Count == 0 && TextSplitter.avb(line, ';') && TextSplitter.avb(line, '\t') && TextSplitter.avb(line, ',') && TextSplitter.avb(line, ' '))
+                        // is still added to AppState.ImportLines below.
+                        if (AppState.ImportLines.Count == 0 && TextSplitter.avb(line, ';') && TextSplitter.avb(line, '\t') && TextSplitter.avb(line, ',') && TextSplitter.avb(line, ' '))
                         {
                             headerLine = text.Replace(StringTable.ahu(218837953), string.Empty).Replace(StringTable.ahu(218835678), string.Empty);
                         }
@@ -445,7 +445,7 @@ public sealed partial class MainForm : Form
                             sampleLine = text;
                         }
 
-                        AppState.ng.Add(text);
+                        AppState.ImportLines.Add(text);
                     }
                 }
             }
@@ -560,19 +560,19 @@ public sealed partial class MainForm : Form
         {
         }
 
-        if (AppState.ng.Count == 0)
+        if (AppState.ImportLines.Count == 0)
         {
             MessageBox.Show(this, StringTable.ahu(218845089), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             return;
         }
 
         row = -1;
-        for (int lineIndex = 0; lineIndex < AppState.ng.Count; lineIndex++)
+        for (int lineIndex = 0; lineIndex < AppState.ImportLines.Count; lineIndex++)
         {
-            if (AppState.ng[lineIndex].Contains(first))
+            if (AppState.ImportLines[lineIndex].Contains(first))
             {
                 isDataRow = true;
-                parts = AppState.ng[lineIndex].Split(first);
+                parts = AppState.ImportLines[lineIndex].Split(first);
                 for (int column = 0; column < parts.Length; column++)
                 {
                     parts[column] = parts[column].Trim();
@@ -625,9 +625,9 @@ public sealed partial class MainForm : Form
                 }
             }
 
-            for (int lineIndex = row; lineIndex < AppState.ng.Count && rowIndex < AppState.ChannelCount; lineIndex++)
+            for (int lineIndex = row; lineIndex < AppState.ImportLines.Count && rowIndex < AppState.ChannelCount; lineIndex++)
             {
-                parts = AppState.ng[lineIndex].Split(first);
+                parts = AppState.ImportLines[lineIndex].Split(first);
 
                 if (lineInGroup == 0)
                 {
@@ -672,9 +672,9 @@ public sealed partial class MainForm : Form
         }
         else
         {
-            for (int lineIndex = row; lineIndex < AppState.ng.Count && rowIndex < AppState.ChannelCount; lineIndex++)
+            for (int lineIndex = row; lineIndex < AppState.ImportLines.Count && rowIndex < AppState.ChannelCount; lineIndex++)
             {
-                parts = AppState.ng[lineIndex].Split(first);
+                parts = AppState.ImportLines[lineIndex].Split(first);
 
                 if (lineInGroup == 0)
                 {
@@ -708,7 +708,7 @@ public sealed partial class MainForm : Form
 
         // isBusy2 is set only when the import reaches this point. Every early return leaves it as
         // it was.
-        AppState.ng.Clear();
+        AppState.ImportLines.Clear();
         isBusy2 = true;
     }
 
@@ -764,7 +764,7 @@ public sealed partial class MainForm : Form
         {
             using (StreamReader sr = new StreamReader(path))
             {
-                AppState.ng.Clear();
+                AppState.ImportLines.Clear();
 
                 while (!sr.EndOfStream)
                 {
@@ -775,7 +775,7 @@ public sealed partial class MainForm : Form
                         // Unlike the delimited import, lines here are not trimmed and '#' lines
                         // are kept. A header needs TextSplitter.avb to return true for any one
                         // separator, not all four.
-                        if (AppState.ng.Count == 0 && (TextSplitter.avb(text, ';') || TextSplitter.avb(text, '\t') || TextSplitter.avb(text, ',') || TextSplitter.avb(text, ' ')))
+                        if (AppState.ImportLines.Count == 0 && (TextSplitter.avb(text, ';') || TextSplitter.avb(text, '\t') || TextSplitter.avb(text, ',') || TextSplitter.avb(text, ' ')))
                         {
                             headerLine = text.Replace(StringTable.ahu(218837953), string.Empty).Replace(StringTable.ahu(218835678), string.Empty);
                         }
@@ -784,7 +784,7 @@ public sealed partial class MainForm : Form
                             sampleLine = text;
                         }
 
-                        AppState.ng.Add(text);
+                        AppState.ImportLines.Add(text);
                     }
                 }
             }
@@ -876,7 +876,7 @@ public sealed partial class MainForm : Form
             column[i] = -1;
         }
 
-        if (AppState.ng.Count == 0)
+        if (AppState.ImportLines.Count == 0)
         {
             MessageBox.Show(this, StringTable.ahu(218845089), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             return;
@@ -894,7 +894,7 @@ public sealed partial class MainForm : Form
             // so isBusy2 is not set.
             if (picker.ShowDialog(this) == DialogResult.Cancel)
             {
-                AppState.ng.Clear();
+                AppState.ImportLines.Clear();
                 return;
             }
         }
@@ -904,7 +904,7 @@ public sealed partial class MainForm : Form
             summary.ShowDialog(this);
         }
 
-        AppState.ng.Clear();
+        AppState.ImportLines.Clear();
         isBusy2 = true;
     }
 

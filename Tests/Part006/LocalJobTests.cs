@@ -164,7 +164,7 @@ namespace Tests.Part006
                 Assert.Equal("ImportOptionsDialog:Import", answers.Seen.Single());
             }
             // The file's lines were taken (the store is emptied at the end) and the import marks the window busy.
-            Assert.Empty(AppState.ng);
+            Assert.Empty(AppState.ImportLines);
             Assert.True(Ui.Field<bool>(form, "isBusy2"));
             using (var answers = new Answers())
             {
@@ -185,8 +185,8 @@ namespace Tests.Part006
                 Assert.Equal(new[] { "ColumnPickerForm", "ImportSummaryDialog" }, answers.Seen.Select(s => s.Split(':')[0]).ToArray());
             }
             // The picker kept the file's lines that have the mapped field, for the identifier (comment) column.
-            Assert.Equal(3, AppState.nh.Count);
-            Assert.Equal(new[] { Grid.Columns["STRING.218827439"].Index }, AppState.nk.ToArray());
+            Assert.Equal(3, AppState.ImportRows.Count);
+            Assert.Equal(new[] { Grid.Columns["STRING.218827439"].Index }, AppState.ImportColumns.ToArray());
             Assert.True(Ui.Field<bool>(form, "isBusy2"));
         }
 
