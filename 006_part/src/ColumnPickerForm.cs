@@ -206,7 +206,7 @@ public sealed class ColumnPickerForm : Form
         string[] TKHeaders;
         if (FileSampleData.Length > 0)
         { // reference 'data to preview' for sample data
-            TKHeaders = TextSplitter.aoh(FileSampleData, FileColumnDelimiter);
+            TKHeaders = TextSplitter.SplitString(FileSampleData, FileColumnDelimiter);
         } // reference 'data to preview' for sample data
         else
         { // default headers
@@ -299,7 +299,7 @@ public sealed class ColumnPickerForm : Form
         // Determine the column headers
         if (FileSampleData.Length > 0)
         { // reference 'data to preview' for sample data
-            TKHeaders = TextSplitter.aoh(FileSampleData, FileColumnDelimiter);
+            TKHeaders = TextSplitter.SplitString(FileSampleData, FileColumnDelimiter);
         } // reference 'data to preview' for sample data
         else
         { // default headers
@@ -434,7 +434,7 @@ public sealed class ColumnPickerForm : Form
                 // Contains over the characters.
                 if (AppState.ImportLines[row].Contains(delimiter))
                 { // we know this line has contents
-                    string[] processedData = TextSplitter.aoh(AppState.ImportLines[row], delimiter);
+                    string[] processedData = TextSplitter.SplitString(AppState.ImportLines[row], delimiter);
 
                     if (processedData.Length != 0)
                     { // have columns
@@ -550,7 +550,7 @@ public sealed class ColumnPickerForm : Form
             { // have data
                 if (AppState.ImportLines[i].Contains(AppState.ImportDelimiter))
                 { // have column delimiter
-                    string[] parsed_data = TextSplitter.aoh(AppState.ImportLines[i], AppState.ImportDelimiter);
+                    string[] parsed_data = TextSplitter.SplitString(AppState.ImportLines[i], AppState.ImportDelimiter);
                     for (j = 0; j < parsed_data.Length; j++)
                     { // trim data
                         parsed_data[j] = parsed_data[j].Trim();

@@ -390,12 +390,12 @@ public sealed partial class MainForm : Form
 
                     if (text.Trim().Length > 0 && text[0] != '#')
                     {
-                        line = TextSplitter.aoh(text);
+                        line = TextSplitter.CollapseBlanks(text);
 
                         // Only the first kept line can be taken as a header, and only when
-                        // TextSplitter.avb returns true for all four separators. The header line
+                        // TextSplitter.IsHeader returns true for all four separators. The header line
                         // is still added to AppState.ImportLines below.
-                        if (AppState.ImportLines.Count == 0 && TextSplitter.avb(line, ';') && TextSplitter.avb(line, '\t') && TextSplitter.avb(line, ',') && TextSplitter.avb(line, ' '))
+                        if (AppState.ImportLines.Count == 0 && TextSplitter.IsHeader(line, ';') && TextSplitter.IsHeader(line, '\t') && TextSplitter.IsHeader(line, ',') && TextSplitter.IsHeader(line, ' '))
                         {
                             headerLine = text.Replace(StringTable.ahu(218837953), string.Empty).Replace(StringTable.ahu(218835678), string.Empty);
                         }
@@ -773,13 +773,13 @@ public sealed partial class MainForm : Form
                     if (text.Trim().Length > 0)
                     {
                         // Unlike the delimited import, lines here are not trimmed and '#' lines
-                        // are kept. A header needs TextSplitter.avb to return true for any one
+                        // are kept. A header needs TextSplitter.IsHeader to return true for any one
                         // separator, not all four.
-                        if (AppState.ImportLines.Count == 0 && (TextSplitter.avb(text, ';') || TextSplitter.avb(text, '\t') || TextSplitter.avb(text, ',') || TextSplitter.avb(text, ' ')))
+                        if (AppState.ImportLines.Count == 0 && (TextSplitter.IsHeader(text, ';') || TextSplitter.IsHeader(text, '\t') || TextSplitter.IsHeader(text, ',') || TextSplitter.IsHeader(text, ' ')))
                         {
                             headerLine = text.Replace(StringTable.ahu(218837953), string.Empty).Replace(StringTable.ahu(218835678), string.Empty);
                         }
-                        else if (TextSplitter.aoh(text, out separator, ref fieldCount))
+                        else if (TextSplitter.FindSeparator(text, out separator, ref fieldCount))
                         {
                             sampleLine = text;
                         }
@@ -868,7 +868,7 @@ public sealed partial class MainForm : Form
         }
 
         // column holds one source position per entry in columns, all starting at -1. The three
-        // TextSplitter.aoh calls below take it by ref in this order, and the last one's result is
+        // TextSplitter calls below take it by ref in this order, and the last one's result is
         // handed to the picker as dataStart.
         column = new int[columns.Count()];
         for (int i = 0; i < column.Length; i++)
@@ -882,11 +882,11 @@ public sealed partial class MainForm : Form
             return;
         }
 
-        TextSplitter.aoh(ref columns, separator, ref column, ref columnIndexes);
+        TextSplitter.MapHeaderFields(ref columns, separator, ref column, ref columnIndexes);
 
-        TextSplitter.aoh(this, ref dataGrid, ref columns, sampleLine, separator, ref column);
+        TextSplitter.MapRemainingFields(this, ref dataGrid, ref columns, sampleLine, separator, ref column);
 
-        int dataStart = TextSplitter.aoh(ref dataGrid, ref columns, separator, ref column);
+        int dataStart = TextSplitter.FindFirstDataLine(ref dataGrid, ref columns, separator, ref column);
 
         using (ColumnPickerForm picker = new ColumnPickerForm(path, fieldCount, separator, headerLine, options, columns, column, dataStart))
         {
