@@ -610,7 +610,7 @@ internal static class AppState
     }
 
     /// <summary>A value that came over the pipe, as it is shown in a grid cell.</summary>
-    public static string atc(string s)
+    public static string ToCellValue(string s)
     {
         return s == null ? string.Empty : s.Trim();
     }

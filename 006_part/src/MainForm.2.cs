@@ -33,7 +33,7 @@ public sealed partial class MainForm : Form {
             try {
                 PipeMessenger messenger = new PipeMessenger(pipeServer);
                 // Each new client first receives a greeting that ends with the product version.
-                messenger.asf(StringTable.ahu(218853787) + Application.ProductVersion);
+                messenger.Send(StringTable.ahu(218853787) + Application.ProductVersion);
                 buffer = string.Empty;
                 while (!stopRequested.WaitOne(0))
                 {
@@ -41,7 +41,7 @@ public sealed partial class MainForm : Form {
                         break;
                     // A message can arrive in several reads, so text is collected until the
                     // terminator appears.
-                    buffer += messenger.asf();
+                    buffer += messenger.Receive();
                     if (!pipeServer.IsConnected)
                         break;
                     if (buffer.Contains(StringTable.ahu(218833316)))
@@ -68,7 +68,7 @@ public sealed partial class MainForm : Form {
                         // closed below, and the outer loop opens a fresh one.
                         if (command == StringTable.ahu(218853869))
                         {
-                            messenger.asf(StringTable.ahu(218838722));
+                            messenger.Send(StringTable.ahu(218838722));
                             break;
                         }
                         // Edition queries reply with the edition text only and skip the ack/nack
@@ -77,21 +77,21 @@ public sealed partial class MainForm : Form {
                         if (command == StringTable.ahu(218853883))
                         {
                             if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_APSS_ONLY)
-                                messenger.asf(StringTable.ahu(218853837));
+                                messenger.Send(StringTable.ahu(218853837));
                             else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_EHOSTDL)
-                                messenger.asf(StringTable.ahu(218853841));
+                                messenger.Send(StringTable.ahu(218853841));
                             else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SBL)
-                                messenger.asf(StringTable.ahu(218853921));
+                                messenger.Send(StringTable.ahu(218853921));
                             else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_STREAMING_EDL)
-                                messenger.asf(StringTable.ahu(218853942));
+                                messenger.Send(StringTable.ahu(218853942));
                             else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SAHARA)
-                                messenger.asf(StringTable.ahu(218853914));
+                                messenger.Send(StringTable.ahu(218853914));
                             else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SAHARA_UART)
-                                messenger.asf(StringTable.ahu(218853909));
+                                messenger.Send(StringTable.ahu(218853909));
                             else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_QSB2)
-                                messenger.asf(StringTable.ahu(218854003));
+                                messenger.Send(StringTable.ahu(218854003));
                             else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SECDL)
-                                messenger.asf(StringTable.ahu(218853953));
+                                messenger.Send(StringTable.ahu(218853953));
                             handled = true;
                             buffer = string.Empty;
                             continue;
@@ -122,23 +122,23 @@ public sealed partial class MainForm : Form {
                                 {
                                     if (args.Count() == 3)
                                     {
-                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_CRC]].Value = AppState.atc(args[1]);
-                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_LENGTH]].Value = AppState.atc(args[2]);
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_CRC]].Value = AppState.ToCellValue(args[1]);
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_LENGTH]].Value = AppState.ToCellValue(args[2]);
                                     }
                                     else if (args[1] == StringTable.ahu(218854070))
                                     {
-                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_CRC]].Value = AppState.atc(args[2]);
-                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_LENGTH]].Value = AppState.atc(args[3]);
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_CRC]].Value = AppState.ToCellValue(args[2]);
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_LENGTH]].Value = AppState.ToCellValue(args[3]);
                                     }
                                     else if (args[1] == StringTable.ahu(218854028))
                                     {
-                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_CRC_SBL]].Value = AppState.atc(args[2]);
-                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_LENGTH_SBL]].Value = AppState.atc(args[3]);
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_CRC_SBL]].Value = AppState.ToCellValue(args[2]);
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_LENGTH_SBL]].Value = AppState.ToCellValue(args[3]);
                                     }
                                     else if (args[1] == StringTable.ahu(218854040))
                                     {
-                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_CRC_TZ]].Value = AppState.atc(args[2]);
-                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_LENGTH_TZ]].Value = AppState.atc(args[3]);
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_CRC_TZ]].Value = AppState.ToCellValue(args[2]);
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_LENGTH_TZ]].Value = AppState.ToCellValue(args[3]);
                                     }
                                     handled = true;
                                 }
@@ -151,9 +151,9 @@ public sealed partial class MainForm : Form {
                                 {
                                     if (columnIndexes.ContainsKey(AppState.ColumnKey.RECEIVED_CRC))
                                     {
-                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_CRC]].Value = AppState.atc(args[1]);
-                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.EXPECTED_CRC]].Value = AppState.atc(args[2]);
-                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.EXPECTED_LENGTH]].Value = AppState.atc(args[3]);
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_CRC]].Value = AppState.ToCellValue(args[1]);
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.EXPECTED_CRC]].Value = AppState.ToCellValue(args[2]);
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.EXPECTED_LENGTH]].Value = AppState.ToCellValue(args[3]);
                                     }
                                     handled = true;
                                 }
@@ -168,15 +168,15 @@ public sealed partial class MainForm : Form {
                                     if (columnIndexes.ContainsKey(AppState.ColumnKey.RECEIVED_LENGTH))
                                     {
                                         if (args.Count() == 2)
-                                            dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_LENGTH]].Value = AppState.atc(args[1]);
+                                            dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_LENGTH]].Value = AppState.ToCellValue(args[1]);
                                         else
                                         {
                                             if (args[1] == StringTable.ahu(218854070))
-                                                dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_LENGTH]].Value = AppState.atc(args[2]);
+                                                dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_LENGTH]].Value = AppState.ToCellValue(args[2]);
                                             else if (args[1] == StringTable.ahu(218854028))
-                                                dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_LENGTH_SBL]].Value = AppState.atc(args[2]);
+                                                dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_LENGTH_SBL]].Value = AppState.ToCellValue(args[2]);
                                             else if (args[1] == StringTable.ahu(218854040))
-                                                dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_LENGTH_TZ]].Value = AppState.atc(args[2]);
+                                                dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_LENGTH_TZ]].Value = AppState.ToCellValue(args[2]);
                                         }
                                     }
                                     handled = true;
@@ -185,16 +185,16 @@ public sealed partial class MainForm : Form {
                             else if (command == StringTable.ahu(218854135) && args.Count() == 2 && int.TryParse(args[0],out row) && IsRowIndex(row))
                             {
                                 if (columnIndexes.ContainsKey(AppState.ColumnKey.RECEIVED_ADDR))
-                                    dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_ADDR]].Value = AppState.atc(args[1]);
+                                    dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_ADDR]].Value = AppState.ToCellValue(args[1]);
                                 handled = true;
                             }
                         });
                         // Every command that reaches this point gets exactly one reply: ack when
                         // handled, nack otherwise. This includes unknown commands.
                         if (handled)
-                            messenger.asf(StringTable.ahu(218854107));
+                            messenger.Send(StringTable.ahu(218854107));
                         else
-                            messenger.asf(StringTable.ahu(218854102));
+                            messenger.Send(StringTable.ahu(218854102));
                         buffer = string.Empty;
                     }
                 }
