@@ -11,7 +11,7 @@ public sealed partial class MainForm : Form
     void RunCalculation2(object sender, EventArgs e)
     {
         // There is no early return, so the cursor, the Enabled state, the restart of listening and
-        // AppConfig.asi always run at the end.
+        // AppConfig.CloseSession always run at the end.
         Enabled = false;
         Cursor = Cursors.WaitCursor;
 
@@ -26,8 +26,8 @@ public sealed partial class MainForm : Form
             MessageBox.Show(this, StringTable.ahu(218844499) + Environment.NewLine + StringTable.ahu(218856713), StringTable.ahu(218844623),
                             MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2) != DialogResult.No)
         {
-            // A zero result from AppConfig.dr and an empty Items list show the same message.
-            if (AppConfig.dr() == 0)
+            // A zero result from AppConfig.ItemCount and an empty Items list show the same message.
+            if (AppConfig.ItemCount() == 0)
             {
                 MessageBox.Show(this, StringTable.ahu(218844633) + Environment.NewLine + StringTable.ahu(218844731), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
@@ -35,7 +35,7 @@ public sealed partial class MainForm : Form
             {
                 MessageBox.Show(this, StringTable.ahu(218844633) + Environment.NewLine + StringTable.ahu(218844731), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
-            else if (AppConfig.dr(this))
+            else if (AppConfig.PrepareReport(this))
             {
                 // Modes with no branch below open the report with both title arrays empty.
                 string[] columnTitles = new string[] { }, groupTitles = new string[] { };
@@ -84,7 +84,7 @@ public sealed partial class MainForm : Form
         {
             StartListening();
         }
-        AppConfig.asi();
+        AppConfig.CloseSession();
 
         Cursor = Cursors.Default;
         Enabled = true;

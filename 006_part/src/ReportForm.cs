@@ -151,7 +151,7 @@ public sealed class ReportForm : Form
             {
                 this.progressBar.Visible = true;
                 this.statusLabel.Text = StringTable.ahu(218887947);
-                if (AppConfig.ds(this, 0, true))
+                if (AppConfig.Calibrate(this, 0, true))
                 {
                     this.statusLabel.Text = StringTable.ahu(218887957);
                     this.progressBar.Visible = false;
@@ -193,7 +193,7 @@ public sealed class ReportForm : Form
             if (MessageBox.Show(this, StringTable.ahu(218888026) + Environment.NewLine + StringTable.ahu(218888100), StringTable.ahu(218838205), MessageBoxButtons.OKCancel, MessageBoxIcon.None) != DialogResult.Cancel)
             {
                 this.progressBar.Visible = true;
-                if (AppConfig.dr(this, (int)this.countUpDown.Value, true, list.ToArray()))
+                if (AppConfig.Measure(this, (int)this.countUpDown.Value, true, list.ToArray()))
                 {
                     this.statusLabel.Text = StringTable.ahu(218888164);
                     Thread.Sleep(100);
@@ -268,7 +268,7 @@ public sealed class ReportForm : Form
         }
         if (this.dataTypes.Contains(StringTable.ahu(218844741)))
         {
-            text = text + AppConfig.ds(StringTable.ahu(218830028), AppConfig.Subtitle) + StringTable.ahu(218888270) + AppConfig.OffsetX.ToString() + Environment.NewLine;
+            text = text + AppConfig.SummaryLine(StringTable.ahu(218830028), AppConfig.Subtitle) + StringTable.ahu(218888270) + AppConfig.OffsetX.ToString() + Environment.NewLine;
         }
         return text;
     }
@@ -333,7 +333,7 @@ public sealed class ReportForm : Form
             this.statusLabel.Text = StringTable.ahu(218887947);
             // Manual calibration always prompts, whatever the five-minute rule says. On success it
             // restarts that interval.
-            calibrated = AppConfig.ds(this, 0, true);
+            calibrated = AppConfig.Calibrate(this, 0, true);
             if (calibrated)
             {
                 this.statusLabel.Text = StringTable.ahu(218887957);

@@ -74,7 +74,7 @@ namespace Tests.Part006
                 ["ValidatePositiveColumn"] = "|Factor",
                 ["ValidateZeroAndCompare"] = "|ZeroA",
                 ["RunMeasurement"] = "STRING.218841311|",                  // stability: needs the option box ticked
-                ["RunCalculation2"] = "STRING.218837858|",                 // ReportForm: AppConfig.dr() finds nothing
+                ["RunCalculation2"] = "STRING.218837858|",                 // ReportForm: AppConfig.ItemCount() finds nothing
             };
             foreach (var job in expected)
             {
