@@ -131,7 +131,7 @@ internal static class AppState
     public static string SettingsFile = string.Empty;
     public static string Version = string.Empty;
 
-    // Import (ColumnPickerForm, MainForm.6, MainForm.11)
+    // Import (ColumnPickerForm, MainForm)
     public static List<string> ImportLines = new List<string>();
     public static char ImportDelimiter = ',';
     public static List<int> ImportFields = new List<int>();
@@ -233,7 +233,7 @@ internal static class AppState
         Verify
     }
 
-    // CHECK (MainForm.2) is the tick-box column that MainForm.cs adds as Selected, and CHECK_STATUS
+    // CHECK is the tick-box column that MainForm.cs adds as Selected, and CHECK_STATUS
     // (the pipe's status text) its status column Status1, and Identifier (the import's first
     // field, offered under the Comment column's header text) and Description (the one column whose
     // edits are free text) the Comment column, and StateIcon and StatusIcon (where the pass and
@@ -487,7 +487,7 @@ internal static class AppState
         Image = IMAGE
     }
 
-    // Ok is 0 (MainForm.8 tests status != 0); Success is the same value.
+    // Ok is 0 (the transfer tests status != 0); Success is the same value.
     public enum RunStatus
     {
         Ok,
