@@ -16,7 +16,7 @@ public sealed partial class MainForm : Form
         string command;
         string reply = string.Empty;
         string skippedRows = string.Empty;
-        // One entry per channel, filled by CollectCheckedRows. Grid rows beyond mj are never
+        // One entry per channel, filled by CollectCheckedRows. Grid rows beyond ChannelCount are never
         // considered.
         bool[] on = new bool[AppState.ChannelCount];
         AppState.RunStatus result = AppState.RunStatus.Ok;
@@ -31,7 +31,7 @@ public sealed partial class MainForm : Form
             MessageBox.Show(this, StringTable.ahu(218855905), StringTable.ahu(218855896), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
         }
-        // Refuse to run when mi is false and mq is known (not -1) but below ms.
+        // Refuse to run when mi is false and FirmwareVersion is known (not -1) but below MinimumFirmwareVersion.
         if (!AppState.mi && AppState.FirmwareVersion != -1 && AppState.FirmwareVersion < AppState.MinimumFirmwareVersion)
         {
             MessageBox.Show(this, StringTable.ahu(218856041) + Environment.NewLine + StringTable.ahu(218856112), StringTable.ahu(218856186), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -119,7 +119,7 @@ public sealed partial class MainForm : Form
             {
                 this.progressBar.PerformStep();
                 AppState.CurrentProcessMode = AppState.ProcessMode.Normal;
-                // Without nc the user confirms by dialog. With nc the code waits for stopEvent
+                // Without AutoListen the user confirms by dialog. With AutoListen the code waits for stopEvent
                 // instead.
                 if (!AppState.AutoListen)
                 {
@@ -278,7 +278,7 @@ public sealed partial class MainForm : Form
                 }
             }
         }
-        // Every path past the early returns ends here. Listening is restarted if nc is set, and
+        // Every path past the early returns ends here. Listening is restarted if AutoListen is set, and
         // controls, cursor and progress bar are restored.
         if (AppState.AutoListen)
         {
@@ -347,7 +347,7 @@ public sealed partial class MainForm : Form
             return;
         }
         this.dataGrid.Columns[this.columnIndexes[AppState.ColumnKey.ResultA]].Visible = false;
-        // Result columns are hidden before the mi/mq check, so they stay hidden if that check
+        // Result columns are hidden before the mi/FirmwareVersion check, so they stay hidden if that check
         // returns early.
         this.dataGrid.Columns[this.columnIndexes[AppState.ColumnKey.ResultB]].Visible = false;
         if (!AppState.mi && AppState.FirmwareVersion != -1 && AppState.FirmwareVersion < AppState.MinimumFirmwareVersion)
@@ -547,7 +547,7 @@ public sealed partial class MainForm : Form
     }
 
     /// <summary>
-    /// Overwrites every entry of selected for the first mj rows, so selected needs at least mj
+    /// Overwrites every entry of selected for the first ChannelCount rows, so selected needs at least ChannelCount
     /// entries. Returns the number of ticked rows.
     /// </summary>
     private int CollectCheckedRows(ref bool[] selected)
@@ -983,7 +983,7 @@ public sealed partial class MainForm : Form
     }
 
     /// <summary>
-    /// Covers every grid row, while the handlers above read only the first mj.
+    /// Covers every grid row, while the handlers above read only the first ChannelCount.
     /// </summary>
     private void CheckAllRows(object sender, EventArgs e)
     {
