@@ -17,11 +17,11 @@ internal static class AppState
     public const int MaxChannels = 20;
 
     // Start-up (Program.Main)
-    public static bool ny;
-    public static string lz;
+    public static bool IsNewOs;
+    public static string PortName;
     public static bool ma = true;
-    public static string ly;
-    public static bool nz;
+    public static string SettingsFolder;
+    public static bool HasConfigFile;
 
     // Editions, modes and process state
     public static EditionKind Edition;
@@ -43,7 +43,7 @@ internal static class AppState
     public static bool UsesSerialPort = true;
     public static bool IsStandalone = true;
     public static bool AutoListen;
-    public static bool nb = true;
+    public static bool ListeningSupported = true;
     public static bool RemoteMode;
     public static string Terminator = string.Empty;
     // No line of the code names the instrument's rate; 9600 8N1 is used.
@@ -52,12 +52,12 @@ internal static class AppState
     // Channels and per-channel records
     public static int ChannelCount = 8;
     public static ChannelSetting[] Channels = NewChannels();
-    public static ResultRow[] mv = new ResultRow[MaxChannels];
+    public static ResultRow[] Results = new ResultRow[MaxChannels];
     public static FactorSet[] Factors = new FactorSet[MaxChannels];
     public static TableRow[] tableData = new TableRow[MaxChannels];
     public static RowInfo[] RowInfos = new RowInfo[MaxChannels];
-    public static bool[] nq = NewChecks();
-    public static ModeInfo[] ni = new ModeInfo[1];
+    public static bool[] RowChecks = NewChecks();
+    public static ModeInfo[] ModeInfos = new ModeInfo[1];
     public static DeviceInfo[] Devices = new DeviceInfo[1];
     public static int DeviceCount;
     public static int RequiredDeviceCount = 1;
@@ -74,18 +74,18 @@ internal static class AppState
     public static int nrBackupsMin;
 
     // Labels and form state restored at load
-    public static string md = string.Empty;
-    public static string mb = string.Empty;
-    public static bool mo;
-    public static string mp = string.Empty;
-    public static string mc = string.Empty;
-    public static string mf = string.Empty;
-    public static int mk;
+    public static string SourceText = string.Empty;
+    public static string DataSizeText = string.Empty;
+    public static bool ShowModeValue;
+    public static string ModeValue = string.Empty;
+    public static string ModeText = string.Empty;
+    public static string InfoText = string.Empty;
+    public static int MeasurementCount;
     public static int my;
     public static int mx;
-    public static bool nr;
+    public static bool NoSavedFormState;
     public static int nd;
-    public static bool mz;
+    public static bool SignPackage;
     public static float lv;
     public static int lw;
     public static bool OptionChecked;
@@ -123,7 +123,7 @@ internal static class AppState
     public static int StateSlot;
     public static int ReloadMode;
     public static int SyncMode;
-    public static int mt;
+    public static int CommitMode;
 
     // Settings files
     public static object Settings;
@@ -131,14 +131,14 @@ internal static class AppState
     public static string SettingsFile = string.Empty;
     public static string Version = string.Empty;
 
-    // Import (ColumnPickerForm, MainForm.GridEditing, MainForm.ImportExport)
-    public static List<string> ng = new List<string>();
-    public static char nl = ',';
-    public static List<int> nj = new List<int>();
-    public static List<int> nk = new List<int>();
-    public static int nm;
-    public static List<SourceRow> nh = new List<SourceRow>();
-    public static int nn = 1;
+    // Import (ColumnPickerForm, MainForm)
+    public static List<string> ImportLines = new List<string>();
+    public static char ImportDelimiter = ',';
+    public static List<int> ImportFields = new List<int>();
+    public static List<int> ImportColumns = new List<int>();
+    public static int ImportStartRow;
+    public static List<SourceRow> ImportRows = new List<SourceRow>();
+    public static int ImportStep = 1;
     public static char Separator = ',';
     public static List<int> SourceFields = new List<int>();
     public static List<int> TargetColumns = new List<int>();
@@ -233,7 +233,7 @@ internal static class AppState
         Verify
     }
 
-    // CHECK (MainForm.PipeServer) is the tick-box column that MainForm.cs adds as Selected, and CHECK_STATUS
+    // CHECK is the tick-box column that MainForm.cs adds as Selected, and CHECK_STATUS
     // (the pipe's status text) its status column Status1, and Identifier (the import's first
     // field, offered under the Comment column's header text) and Description (the one column whose
     // edits are free text) the Comment column, and StateIcon and StatusIcon (where the pass and
@@ -487,7 +487,7 @@ internal static class AppState
         Image = IMAGE
     }
 
-    // Ok is 0; Success is the same value.
+    // Ok is 0 (the transfer tests status != 0); Success is the same value.
     public enum RunStatus
     {
         Ok,
@@ -524,18 +524,18 @@ internal static class AppState
     public struct ChannelRow
     {
         public bool pr, pq, Underflow, Overflow;
-        public float Scale, ChangePoint, Correction, ReadingA, ReadingB, Amplitude, Signal, Factor, Percent, Value, LevelPercent, pj, pk, po;
-        public double ReferenceA, ReferenceB, ReferenceC, ValueA, ValueB, ValueC, ValueD, ValueE, ValueF, RangeValue, ZeroA, ZeroB, RawA, RawB, RawC, pg;
+        public float Scale, ChangePoint, Correction, ReadingA, ReadingB, Amplitude, Signal, Factor, Percent, Value, LevelPercent, MeasuredA, MeasuredB, MeasuredRange;
+        public double ReferenceA, ReferenceB, ReferenceC, ValueA, ValueB, ValueC, ValueD, ValueE, ValueF, RangeValue, ZeroA, ZeroB, RawA, RawB, RawC, MeasuredLevel;
         public int deviceFrameStart, Count, RawCount, Gain, Samples;
     }
 
     public struct SourceRow
     {
         public string ox;
-        public int pa;
+        public int LineIndex;
         public float oy;
         public float oz;
-        public string pb;
+        public string Line;
     }
 
     public struct RecordItem
@@ -544,13 +544,13 @@ internal static class AppState
 
     public struct ResultRow
     {
-        public int ol, oq, os, ot, ou;
-        public double om;
-        public float oo, op;
+        public int ol, oq, os, ot, RangeOffset;
+        public double GainRatio;
+        public float OffsetA, OffsetB;
         public object ov;
     }
 
-    public struct ModeInfo { public bool qd; }
+    public struct ModeInfo { public bool ExtendedMode; }
 
     public struct FactorSet { public float FactorA, FactorB, FactorC; }
 
@@ -610,7 +610,7 @@ internal static class AppState
     }
 
     /// <summary>A value that came over the pipe, as it is shown in a grid cell.</summary>
-    public static string atc(string s)
+    public static string ToCellValue(string s)
     {
         return s == null ? string.Empty : s.Trim();
     }
@@ -661,14 +661,14 @@ internal static class AppState
 
     // ---- Saved form state ----
 
-    /// <summary>The form state kept between runs, a "key=value" text file in the settings folder (ly).</summary>
+    /// <summary>The form state kept between runs, a "key=value" text file in the settings folder (SettingsFolder).</summary>
     static string FormStateFile
     {
-        get { return System.IO.Path.Combine(ly ?? string.Empty, "MainForm.settings"); }
+        get { return System.IO.Path.Combine(SettingsFolder ?? string.Empty, "MainForm.settings"); }
     }
 
     /// <summary>Loads the form state saved at the last close; false when there is none (or it is unreadable).</summary>
-    public static bool ob(MainForm form)
+    public static bool LoadFormState(MainForm form)
     {
         try
         {
@@ -683,8 +683,8 @@ internal static class AppState
                     case "AutoListen": AutoListen = bool.Parse(value); break;
                     case "AskToSave": AskToSave = bool.Parse(value); break;
                     case "ExtendedMode": ExtendedMode = bool.Parse(value); break;
-                    case "Count": mk = int.Parse(value); break;
-                    case "Ticks": for (int i = 0; i < value.Length && i < nq.Length; i++) { nq[i] = value[i] == '1'; } break;
+                    case "Count": MeasurementCount = int.Parse(value); break;
+                    case "Ticks": for (int i = 0; i < value.Length && i < RowChecks.Length; i++) { RowChecks[i] = value[i] == '1'; } break;
                 }
             }
             return true;
@@ -697,20 +697,20 @@ internal static class AppState
     }
 
     /// <summary>Saves the form state (on close, or the defaults when loading found none).</summary>
-    public static void oa(MainForm form)
+    public static void SaveFormState(MainForm form)
     {
         StringBuilder ticks = new StringBuilder();
         for (int i = 0; i < ChannelCount; i++) { ticks.Append(form.IsRowChecked(i) ? '1' : '0'); }
         try
         {
-            System.IO.File.WriteAllLines(FormStateFile, new[] { "SourceIndex=" + SourceIndex, "OptionChecked=" + OptionChecked, "AutoListen=" + AutoListen, "AskToSave=" + AskToSave, "ExtendedMode=" + ExtendedMode, "Count=" + mk, "Ticks=" + ticks });
+            System.IO.File.WriteAllLines(FormStateFile, new[] { "SourceIndex=" + SourceIndex, "OptionChecked=" + OptionChecked, "AutoListen=" + AutoListen, "AskToSave=" + AskToSave, "ExtendedMode=" + ExtendedMode, "Count=" + MeasurementCount, "Ticks=" + ticks });
         }
         catch (Exception ex) { Log(ex.Message); }
     }
 
-    public static void oa(MainForm form, bool flag)
+    public static void SaveFormState(MainForm form, bool flag)
     {
-        oa(form);
+        SaveFormState(form);
     }
 
     /// <summary>Writes the channel settings (gain, trim, scale per line) to a file.</summary>
@@ -746,24 +746,24 @@ internal static class AppState
     }
 
     /// <summary>
-    /// The start-up probe: opens the link on the port given on the command line (lz) when it is
+    /// The start-up probe: opens the link on the port given on the command line (PortName) when it is
     /// closed, then sends the command as SendCommand does. Without a port name nothing is opened.
     /// </summary>
     public static bool TryQueryDevice(ref DataSource conn, string command, ref string response, int timeoutMs)
     {
-        if (!conn.IsOpen && !string.IsNullOrEmpty(lz))
+        if (!conn.IsOpen && !string.IsNullOrEmpty(PortName))
         {
-            try { conn.Open(lz, BaudRate); }
-            catch (Exception ex) { Log(lz + ": " + ex.Message); }
+            try { conn.Open(PortName, BaudRate); }
+            catch (Exception ex) { Log(PortName + ": " + ex.Message); }
         }
         return SendCommand(ref conn, command, ref response, timeoutMs);
     }
 
     // The steps below need instrument commands that no caller names (their texts are hidden):
     // they send nothing and report failure as their callers check for it.
-    public static bool oa(MainForm form, ref ProgressBar bar, int sourceIndex, bool matchesOption, bool confirm, int count) { return false; }
+    public static bool PrepareRun(MainForm form, ref ProgressBar bar, int sourceIndex, bool matchesOption, bool confirm, int count) { return false; }
 
-    public static RunStatus oa(MainForm form, ref ProgressBar bar, int[] rowNumbers, ActionStep[] steps, out ChannelRow[] records)
+    public static RunStatus RunActions(MainForm form, ref ProgressBar bar, int[] rowNumbers, ActionStep[] steps, out ChannelRow[] records)
     {
         records = new ChannelRow[ChannelCount];
         return RunStatus.ERROR;
@@ -775,13 +775,13 @@ internal static class AppState
         return RunStatus.ERROR;
     }
 
-    public static bool oc(MainForm form) { return false; }
-    public static bool od(MainForm form) { return false; }
-    public static bool oe(MainForm form) { return false; }
-    public static bool of(MainForm form) { return false; }
-    public static bool og(MainForm form) { return false; }
-    public static bool oc(MainForm form, ref ProgressBar bar, bool[] rows) { return false; }
-    public static bool oe(MainForm form, ref ProgressBar bar, bool[] rows) { return false; }
+    public static bool CalculateLampEmission(MainForm form) { return false; }
+    public static bool CalculateSingleIncidence(MainForm form) { return false; }
+    public static bool CalculateSingleEmission(MainForm form) { return false; }
+    public static bool CalculateColorTable(MainForm form) { return false; }
+    public static bool CalculateNormalization(MainForm form) { return false; }
+    public static bool WriteOffsets(MainForm form, ref ProgressBar bar, bool[] rows) { return false; }
+    public static bool WriteRangeOffsets(MainForm form, ref ProgressBar bar, bool[] rows) { return false; }
     public static bool SendGains(MainForm form, ref ProgressBar bar, bool[] rows) { return false; }
     public static bool ApplyFactors(MainForm form, ref ProgressBar bar, bool[] rows) { return false; }
     public static bool ReadTrims(MainForm form, ref ProgressBar bar, bool[] rows) { return false; }
@@ -792,7 +792,7 @@ internal static class AppState
     public static void SaveDeviceState(ref DataSource conn, int slot) { }
     public static void Synchronize(ref DataSource conn, int mode) { }
     public static void Reload(ref DataSource conn, int mode) { }
-    public static void atg(ref DataSource conn, int arg) { }
+    public static void Commit(ref DataSource conn, int mode) { }
     public static void StoreSettings(ref DataSource conn, string file) { }
 
     /// <summary>Appends the session information to the log.</summary>

@@ -16,7 +16,7 @@ public sealed partial class MainForm : Form
         string command;
         string reply = string.Empty;
         string skippedRows = string.Empty;
-        // One entry per channel, filled by CollectCheckedRows. Grid rows beyond mj are never
+        // One entry per channel, filled by CollectCheckedRows. Grid rows beyond ChannelCount are never
         // considered.
         bool[] selected = new bool[AppState.ChannelCount];
         AppState.RunStatus result = AppState.RunStatus.Ok;
@@ -31,7 +31,7 @@ public sealed partial class MainForm : Form
             MessageBox.Show(this, StringTable.ahu(218855905), StringTable.ahu(218855896), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
         }
-        // Refuse to run when mi is false and mq is known (not -1) but below ms.
+        // Refuse to run when mi is false and FirmwareVersion is known (not -1) but below MinimumFirmwareVersion.
         if (!AppState.mi && AppState.FirmwareVersion != -1 && AppState.FirmwareVersion < AppState.MinimumFirmwareVersion)
         {
             MessageBox.Show(this, StringTable.ahu(218856041) + Environment.NewLine + StringTable.ahu(218856112), StringTable.ahu(218856186), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -106,10 +106,10 @@ public sealed partial class MainForm : Form
                         aborted = true;
                         break;
                     }
-                    // Gain is set back to 1.0 in mv once the device accepted the command, so the
+                    // Gain is set back to 1.0 in Results once the device accepted the command, so the
                     // next measurement runs uncorrected. The row shows pass until a new ratio is
                     // computed.
-                    AppState.mv[i].om = 1.0;
+                    AppState.Results[i].GainRatio = 1.0;
                     this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.Gain]].Value = StringTable.ahu(218837641);
                     this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = this.passIcon.Image;
                     this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ResultA]].Value = StringTable.ahu(218837641);
@@ -119,7 +119,7 @@ public sealed partial class MainForm : Form
             {
                 this.progressBar.PerformStep();
                 AppState.CurrentProcessMode = AppState.ProcessMode.Normal;
-                // Without nc the user confirms by dialog. With nc the code waits for stopEvent
+                // Without AutoListen the user confirms by dialog. With AutoListen the code waits for stopEvent
                 // instead.
                 if (!AppState.AutoListen)
                 {
@@ -203,7 +203,7 @@ public sealed partial class MainForm : Form
                                 // A measured value of zero cannot be divided into. That channel is
                                 // left unwritten, and its 1-based number is added to skippedRows
                                 // instead.
-                                if (this.records[i].pg != 0.0)
+                                if (this.records[i].MeasuredLevel != 0.0)
                                 {
                                     if (AppState.mi)
                                     {
@@ -214,10 +214,10 @@ public sealed partial class MainForm : Form
                                         command = StringTable.ahu(218852882) + (i + 1).ToString(StringTable.ahu(218837633));
                                     }
                                     // Ratio of the entered reference to the measured value in
-                                    // records[i].pg. For example, a reference of 10.0 over a
+                                    // records[i].MeasuredLevel. For example, a reference of 10.0 over a
                                     // measured 8.0 gives 1.25. The same cell text passed the
-                                    // TryParse check above, and pg is non-zero on this branch.
-                                    double ratio = double.Parse(AppState.NormalizeDecimal(this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceLevel]].Value.ToString())) / this.records[i].pg;
+                                    // TryParse check above, and MeasuredLevel is non-zero on this branch.
+                                    double ratio = double.Parse(AppState.NormalizeDecimal(this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceLevel]].Value.ToString())) / this.records[i].MeasuredLevel;
                                     // Adds the ratio with a dot as the decimal separator whatever
                                     // the current culture, so "1,25" is sent as "1.25".
                                     command += ratio.ToString(StringTable.ahu(218840946)).Replace(',', '.');
@@ -228,10 +228,10 @@ public sealed partial class MainForm : Form
                                         aborted = true;
                                         break;
                                     }
-                                    AppState.mv[i].om = ratio;
+                                    AppState.Results[i].GainRatio = ratio;
                                     // Exact comparison: any ratio other than 1.0 shows the fail
                                     // icon, marking a channel that needed correction.
-                                    this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = (AppState.mv[i].om != 1.0) ? this.failIcon.Image : this.passIcon.Image;
+                                    this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = (AppState.Results[i].GainRatio != 1.0) ? this.failIcon.Image : this.passIcon.Image;
                                 }
                                 else
                                 {
@@ -248,7 +248,7 @@ public sealed partial class MainForm : Form
                         {
                             // Reached whenever no write failed, even if some channels were
                             // skipped. Only a run with no skipped channels sets isCompleted.
-                            AppState.atg(ref AppState.Device, AppState.mt);
+                            AppState.Commit(ref AppState.Device, AppState.CommitMode);
                             this.progressBar.PerformStep();
                             if (skippedRows.Length > 0)
                             {
@@ -278,7 +278,7 @@ public sealed partial class MainForm : Form
                 }
             }
         }
-        // Every path past the early returns ends here. Listening is restarted if nc is set, and
+        // Every path past the early returns ends here. Listening is restarted if AutoListen is set, and
         // controls, cursor and progress bar are restored.
         if (AppState.AutoListen)
         {
@@ -300,7 +300,7 @@ public sealed partial class MainForm : Form
     }
 
     /// <summary>
-    /// Close order: stop listening, pass the form to oa, stop the pipe server if ny is set, then
+    /// Close order: stop listening, pass the form to SaveFormState, stop the pipe server if IsPrimaryInstance is set, then
     /// close and dispose the profile form if it is open.
     /// </summary>
     private void HandleFormClosing(object sender, FormClosingEventArgs e)
@@ -309,7 +309,7 @@ public sealed partial class MainForm : Form
         {
             this.StopListening();
         }
-        AppState.oa(this);
+        AppState.SaveFormState(this);
         if (AppState.IsPrimaryInstance)
         {
             this.StopPipeServer();
@@ -347,7 +347,7 @@ public sealed partial class MainForm : Form
             return;
         }
         this.dataGrid.Columns[this.columnIndexes[AppState.ColumnKey.ResultA]].Visible = false;
-        // Result columns are hidden before the mi/mq check, so they stay hidden if that check
+        // Result columns are hidden before the mi/FirmwareVersion check, so they stay hidden if that check
         // returns early.
         this.dataGrid.Columns[this.columnIndexes[AppState.ColumnKey.ResultB]].Visible = false;
         if (!AppState.mi && AppState.FirmwareVersion != -1 && AppState.FirmwareVersion < AppState.MinimumFirmwareVersion)
@@ -404,10 +404,10 @@ public sealed partial class MainForm : Form
             {
                 if (selected[i])
                 {
-                    // Offsets are zeroed in mv and in the grid before oc runs, so the readings
+                    // Offsets are zeroed in Results and in the grid before WriteOffsets runs, so the readings
                     // taken next carry no offset correction.
-                    AppState.mv[i].oo = 0f;
-                    AppState.mv[i].op = 0f;
+                    AppState.Results[i].OffsetA = 0f;
+                    AppState.Results[i].OffsetB = 0f;
                     this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.OffsetA]].Value = StringTable.ahu(218837641);
                     this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.OffsetB]].Value = StringTable.ahu(218837641);
                     this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ResultA]].Value = StringTable.ahu(218837641);
@@ -416,9 +416,9 @@ public sealed partial class MainForm : Form
                 }
             }
             this.progressBar.PerformStep();
-            // A false result from oc ends the run with the error icon. The values already zeroed
+            // A false result from WriteOffsets ends the run with the error icon. The values already zeroed
             // stay zero.
-            if (!AppState.oc(this, ref this.progressBar, selected))
+            if (!AppState.WriteOffsets(this, ref this.progressBar, selected))
             {
                 this.offsetIcon.Image = ResourceBitmaps.Bitmap07();
             }
@@ -484,9 +484,9 @@ public sealed partial class MainForm : Form
                             if (selected[i])
                             {
                                 // Offset is reference minus measured, capped to ±0.3. For example,
-                                // reference 5.0 with pj 4.6 gives 0.4, stored as 0.3. With pj 5.5
+                                // reference 5.0 with MeasuredA 4.6 gives 0.4, stored as 0.3. With MeasuredA 5.5
                                 // it gives -0.5, stored as -0.3.
-                                float delta = System.Convert.ToSingle(this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceA]].Value) - this.records[i].pj;
+                                float delta = System.Convert.ToSingle(this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceA]].Value) - this.records[i].MeasuredA;
                                 if (delta > 0.3f)
                                 {
                                     delta = 0.3f;
@@ -495,8 +495,8 @@ public sealed partial class MainForm : Form
                                 {
                                     delta = -0.3f;
                                 }
-                                AppState.mv[i].oo = delta;
-                                delta = System.Convert.ToSingle(this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceB]].Value) - this.records[i].pk;
+                                AppState.Results[i].OffsetA = delta;
+                                delta = System.Convert.ToSingle(this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceB]].Value) - this.records[i].MeasuredB;
                                 if (delta > 0.3f)
                                 {
                                     delta = 0.3f;
@@ -505,9 +505,9 @@ public sealed partial class MainForm : Form
                                 {
                                     delta = -0.3f;
                                 }
-                                AppState.mv[i].op = delta;
+                                AppState.Results[i].OffsetB = delta;
                                 // Fail icon when either offset ended up non-zero.
-                                this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = ((AppState.mv[i].oo != 0f || AppState.mv[i].op != 0f) ? this.failIcon.Image : this.passIcon.Image);
+                                this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = ((AppState.Results[i].OffsetA != 0f || AppState.Results[i].OffsetB != 0f) ? this.failIcon.Image : this.passIcon.Image);
                             }
                         }
                         this.progressBar.PerformStep();
@@ -515,15 +515,15 @@ public sealed partial class MainForm : Form
                         {
                             this.StopListening();
                         }
-                        // This second oc call carries the computed offsets. atg follows only if it
+                        // This second WriteOffsets call carries the computed offsets. Commit follows only if it
                         // succeeds.
-                        if (!AppState.oc(this, ref this.progressBar, selected))
+                        if (!AppState.WriteOffsets(this, ref this.progressBar, selected))
                         {
                             this.offsetIcon.Image = ResourceBitmaps.Bitmap07();
                         }
                         else
                         {
-                            AppState.atg(ref AppState.Device, AppState.mt);
+                            AppState.Commit(ref AppState.Device, AppState.CommitMode);
                             this.progressBar.PerformStep();
                             this.isCompleted = true;
                             this.hasUnwrittenChanges = false;
@@ -547,7 +547,7 @@ public sealed partial class MainForm : Form
     }
 
     /// <summary>
-    /// Overwrites every entry of selected for the first mj rows, so selected needs at least mj
+    /// Overwrites every entry of selected for the first ChannelCount rows, so selected needs at least ChannelCount
     /// entries. Returns the number of ticked rows.
     /// </summary>
     private int CollectCheckedRows(ref bool[] selected)
@@ -673,23 +673,23 @@ public sealed partial class MainForm : Form
             {
                 if (selected[row])
                 {
-                    // The range correction is zeroed before oe runs, so the next readings are
+                    // The range correction is zeroed before WriteRangeOffsets runs, so the next readings are
                     // uncorrected.
-                    AppState.mv[row].ou = 0;
+                    AppState.Results[row].RangeOffset = 0;
                     this.dataGrid.Rows[row].Cells[this.columnIndexes[AppState.ColumnKey.RangeOffset]].Value = StringTable.ahu(218837641);
                     this.dataGrid.Rows[row].Cells[this.columnIndexes[AppState.ColumnKey.ResultA]].Value = StringTable.ahu(218837641);
                     this.dataGrid.Rows[row].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = this.passIcon.Image;
                 }
             }
             this.progressBar.PerformStep();
-            if (!AppState.oe(this, ref this.progressBar, selected))
+            if (!AppState.WriteRangeOffsets(this, ref this.progressBar, selected))
             {
                 this.rangeIcon.Image = ResourceBitmaps.Bitmap07();
             }
             else
             {
                 AppState.CurrentProcessMode = AppState.ProcessMode.Normal;
-                // Row flags are reset again after oe and before the measurement step.
+                // Row flags are reset again after WriteRangeOffsets and before the measurement step.
                 this.ResetRowFlags();
                 if (!AppState.AutoListen)
                 {
@@ -751,10 +751,10 @@ public sealed partial class MainForm : Form
                             if (selected[row])
                             {
                                 // Rounded difference between the reference range and
-                                // records[row].po, capped to ±99. Math.Round rounds halves to
+                                // records[row].MeasuredRange, capped to ±99. Math.Round rounds halves to
                                 // even, so 2.5 becomes 2 and 3.5 becomes 4. For example, 700 -
                                 // 612.4 = 87.6 gives 88, and 950 - 800 = 150 is stored as 99.
-                                correction = (int)Math.Round(System.Convert.ToDouble(AppState.NormalizeDecimal(this.dataGrid.Rows[row].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceRange]].Value.ToString())) - this.records[row].po);
+                                correction = (int)Math.Round(System.Convert.ToDouble(AppState.NormalizeDecimal(this.dataGrid.Rows[row].Cells[this.columnIndexes[AppState.ColumnKey.ReferenceRange]].Value.ToString())) - this.records[row].MeasuredRange);
                                 if (correction > 99)
                                 {
                                     correction = 99;
@@ -763,9 +763,9 @@ public sealed partial class MainForm : Form
                                 {
                                     correction = -99;
                                 }
-                                AppState.mv[row].ou = correction;
+                                AppState.Results[row].RangeOffset = correction;
                                 // Fail icon when a range correction other than zero was stored.
-                                this.dataGrid.Rows[row].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = ((AppState.mv[row].ou != 0) ? this.failIcon.Image : this.passIcon.Image);
+                                this.dataGrid.Rows[row].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = ((AppState.Results[row].RangeOffset != 0) ? this.failIcon.Image : this.passIcon.Image);
                             }
                         }
                         this.progressBar.PerformStep();
@@ -773,13 +773,13 @@ public sealed partial class MainForm : Form
                         {
                             this.StopListening();
                         }
-                        if (!AppState.oe(this, ref this.progressBar, selected))
+                        if (!AppState.WriteRangeOffsets(this, ref this.progressBar, selected))
                         {
                             this.rangeIcon.Image = ResourceBitmaps.Bitmap07();
                         }
                         else
                         {
-                            AppState.atg(ref AppState.Device, AppState.mt);
+                            AppState.Commit(ref AppState.Device, AppState.CommitMode);
                             this.progressBar.PerformStep();
                             this.isCompleted = true;
                             this.hasUnwrittenChanges = false;
@@ -858,7 +858,7 @@ public sealed partial class MainForm : Form
                 // Same per-channel command text as the reset in CalculateClick. The number format
                 // depends on mi.
                 string command = ((!AppState.mi) ? $"{StringTable.ahu(218852882)}{(row + 1).ToString(StringTable.ahu(218837633))}{StringTable.ahu(218852966)}" : $"{StringTable.ahu(218852882)}{(row + 1).ToString(StringTable.ahu(218840271))}{StringTable.ahu(218852966)}");
-                // The first failing channel stops the loop. atg and the grid refresh below are
+                // The first failing channel stops the loop. Commit and the grid refresh below are
                 // then skipped.
                 if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 300))
                 {
@@ -877,7 +877,7 @@ public sealed partial class MainForm : Form
             this.dataGrid.Columns[this.columnIndexes[AppState.ColumnKey.ResultA]].Visible = false;
             this.UpdateFormWidth();
             // Reached only after every ticked channel accepted the command.
-            AppState.atg(ref AppState.Device, AppState.mt);
+            AppState.Commit(ref AppState.Device, AppState.CommitMode);
             this.ClearRowData();
             this.ResetRowFlags();
             this.UpdateRowValues(true);
@@ -897,7 +897,7 @@ public sealed partial class MainForm : Form
     }
 
     /// <summary>
-    /// Zeroes both offsets of ticked channels after confirmation and passes them through oc.
+    /// Zeroes both offsets of ticked channels after confirmation and passes them through WriteOffsets.
     /// </summary>
     private void ConfirmResetOffsetsClick(object sender, EventArgs e)
     {
@@ -937,10 +937,10 @@ public sealed partial class MainForm : Form
         {
             if (selected[i])
             {
-                // Offsets are zeroed in mv and the grid first, then passed through oc. If oc
+                // Offsets are zeroed in Results and the grid first, then passed through WriteOffsets. If WriteOffsets
                 // fails, the grid already shows the reset values.
-                AppState.mv[i].oo = 0f;
-                AppState.mv[i].op = 0f;
+                AppState.Results[i].OffsetA = 0f;
+                AppState.Results[i].OffsetB = 0f;
                 this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ResultA]].Value = StringTable.ahu(218837641);
                 this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.ResultB]].Value = StringTable.ahu(218837641);
                 this.dataGrid.Rows[i].Cells[this.columnIndexes[AppState.ColumnKey.Status]].Value = this.passIcon.Image;
@@ -950,18 +950,18 @@ public sealed partial class MainForm : Form
         this.dataGrid.Columns[this.columnIndexes[AppState.ColumnKey.ResultB]].Visible = false;
         this.UpdateFormWidth();
         this.progressBar.PerformStep();
-        // Listening is stopped only after the grid update, right before oc.
+        // Listening is stopped only after the grid update, right before WriteOffsets.
         if (AppState.AutoListen)
         {
             this.StopListening();
         }
-        if (!AppState.oc(this, ref this.progressBar, selected))
+        if (!AppState.WriteOffsets(this, ref this.progressBar, selected))
         {
             this.resetOffsetsIcon.Image = ResourceBitmaps.Bitmap07();
         }
         else
         {
-            AppState.atg(ref AppState.Device, AppState.mt);
+            AppState.Commit(ref AppState.Device, AppState.CommitMode);
             this.dataGrid.Columns[this.columnIndexes[AppState.ColumnKey.ResultA]].Visible = false;
             this.UpdateFormWidth();
             this.ClearRowData();
@@ -983,7 +983,7 @@ public sealed partial class MainForm : Form
     }
 
     /// <summary>
-    /// Covers every grid row, while the handlers above read only the first mj.
+    /// Covers every grid row, while the handlers above read only the first ChannelCount.
     /// </summary>
     private void CheckAllRows(object sender, EventArgs e)
     {

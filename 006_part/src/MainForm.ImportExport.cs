@@ -11,7 +11,7 @@ public sealed partial class MainForm : Form
     void ShowReportForm(object sender, EventArgs e)
     {
         // There is no early return, so the cursor, the Enabled state, the restart of listening and
-        // AppConfig.asi always run at the end.
+        // AppConfig.CloseSession always run at the end.
         Enabled = false;
         Cursor = Cursors.WaitCursor;
 
@@ -26,8 +26,8 @@ public sealed partial class MainForm : Form
             MessageBox.Show(this, StringTable.ahu(218844499) + Environment.NewLine + StringTable.ahu(218856713), StringTable.ahu(218844623),
                             MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2) != DialogResult.No)
         {
-            // A zero result from AppConfig.dr and an empty Items list show the same message.
-            if (AppConfig.dr() == 0)
+            // A zero result from AppConfig.ItemCount and an empty Items list show the same message.
+            if (AppConfig.ItemCount() == 0)
             {
                 MessageBox.Show(this, StringTable.ahu(218844633) + Environment.NewLine + StringTable.ahu(218844731), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
@@ -35,7 +35,7 @@ public sealed partial class MainForm : Form
             {
                 MessageBox.Show(this, StringTable.ahu(218844633) + Environment.NewLine + StringTable.ahu(218844731), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
-            else if (AppConfig.dr(this))
+            else if (AppConfig.PrepareReport(this))
             {
                 // Modes with no branch below open the report with both title arrays empty.
                 string[] columnTitles = new string[] { }, groupTitles = new string[] { };
@@ -84,7 +84,7 @@ public sealed partial class MainForm : Form
         {
             StartListening();
         }
-        AppConfig.asi();
+        AppConfig.CloseSession();
 
         Cursor = Cursors.Default;
         Enabled = true;
@@ -106,7 +106,7 @@ public sealed partial class MainForm : Form
             Enabled = false;
             Cursor = Cursors.WaitCursor;
 
-            // The entered value is sent with a prefix through AppState.oa, with 2000 passed
+            // The entered value is sent with a prefix through AppState.SendCommand, with 2000 passed
             // through. If this fails, AppState.FirmwareVersion and the button text stay unchanged.
             if (!AppState.SendCommand(ref AppState.Device, StringTable.ahu(218844844) + input.aos, ref response, 2000))
             {
@@ -114,7 +114,7 @@ public sealed partial class MainForm : Form
             }
             else
             {
-                AppState.oa(this, false);
+                AppState.SaveFormState(this, false);
 
                 // The stored value and button text change only after the device exchange
                 // succeeded.
@@ -128,31 +128,31 @@ public sealed partial class MainForm : Form
                 // flags are still reset.
                 if (AppState.Edition == AppState.EditionKind.LampEmission)
                 {
-                    calculated = AppState.oc(this);
+                    calculated = AppState.CalculateLampEmission(this);
                     if (calculated)
                     {
                         for (int rowIndex = 0; rowIndex < AppState.ChannelCount; rowIndex++)
                         {
-                            dataGrid.Rows[rowIndex].Cells[columnIndexes[AppState.ColumnKey.EmissionValue]].Value = AppState.mv[rowIndex].ol;
+                            dataGrid.Rows[rowIndex].Cells[columnIndexes[AppState.ColumnKey.EmissionValue]].Value = AppState.Results[rowIndex].ol;
                             HighlightOutOfRange(rowIndex);
                         }
                     }
                 }
                 else if (AppState.Edition == AppState.EditionKind.SingleIncidence)
                 {
-                    calculated = AppState.od(this);
+                    calculated = AppState.CalculateSingleIncidence(this);
                 }
                 else if (AppState.Edition == AppState.EditionKind.SingleEmission)
                 {
-                    calculated = AppState.oe(this);
+                    calculated = AppState.CalculateSingleEmission(this);
                 }
                 else if (AppState.Edition == AppState.EditionKind.ColorTable)
                 {
-                    calculated = AppState.of(this);
+                    calculated = AppState.CalculateColorTable(this);
                 }
                 else if (AppState.Edition == AppState.EditionKind.Normalization)
                 {
-                    calculated = AppState.og(this);
+                    calculated = AppState.CalculateNormalization(this);
                 }
 
                 if (calculated)
@@ -214,8 +214,8 @@ public sealed partial class MainForm : Form
                                 dataGrid.Rows[rowIndex].Cells[columnIndexes[AppState.ColumnKey.Blink3]].Value = StringTable.ahu(218837641);
                             }
                             // PixelCount has no HasColumn check, so that column must exist
-                            // whenever AppState.mz is set.
-                            if (AppState.mz)
+                            // whenever AppState.SignPackage is set.
+                            if (AppState.SignPackage)
                             {
                                 dataGrid.Rows[rowIndex].Cells[columnIndexes[AppState.ColumnKey.PixelCount]].Value = StringTable.ahu(218837641);
                             }
@@ -243,7 +243,7 @@ public sealed partial class MainForm : Form
 
     /// <summary>
     /// Sets each row's pass or fail icon from the current mode's rule; other modes leave the icons
-    /// as they are. The icon is written only when the StatusIcon column exists, and AppState.mv
+    /// as they are. The icon is written only when the StatusIcon column exists, and AppState.Results
     /// must hold at least AppState.ChannelCount entries.
     /// </summary>
     void UpdateRowIcons()
@@ -253,7 +253,7 @@ public sealed partial class MainForm : Form
             for (int rowIndex = 0; rowIndex < AppState.ChannelCount; rowIndex++)
             {
                 // Pass only when ol is exactly 100.
-                Image icon = AppState.mv[rowIndex].ol == 100 ? passIcon.Image : failIcon.Image;
+                Image icon = AppState.Results[rowIndex].ol == 100 ? passIcon.Image : failIcon.Image;
                 if (HasColumn(AppState.ColumnKey.StatusIcon))
                 {
                     dataGrid.Rows[rowIndex].Cells[columnIndexes[AppState.ColumnKey.StatusIcon]].Value = icon;
@@ -264,8 +264,8 @@ public sealed partial class MainForm : Form
         {
             for (int rowIndex = 0; rowIndex < AppState.ChannelCount; rowIndex++)
             {
-                // Pass when om is 0 or 1.
-                Image icon = AppState.mv[rowIndex].om == 1 || AppState.mv[rowIndex].om == 0 ? passIcon.Image : failIcon.Image;
+                // Pass when GainRatio is 0 or 1.
+                Image icon = AppState.Results[rowIndex].GainRatio == 1 || AppState.Results[rowIndex].GainRatio == 0 ? passIcon.Image : failIcon.Image;
                 if (HasColumn(AppState.ColumnKey.StatusIcon))
                 {
                     dataGrid.Rows[rowIndex].Cells[columnIndexes[AppState.ColumnKey.StatusIcon]].Value = icon;
@@ -276,8 +276,8 @@ public sealed partial class MainForm : Form
         {
             for (int rowIndex = 0; rowIndex < AppState.ChannelCount; rowIndex++)
             {
-                // Pass only when both oo and op are 0.
-                Image icon = AppState.mv[rowIndex].oo == 0 && AppState.mv[rowIndex].op == 0 ? passIcon.Image : failIcon.Image;
+                // Pass only when both OffsetA and OffsetB are 0.
+                Image icon = AppState.Results[rowIndex].OffsetA == 0 && AppState.Results[rowIndex].OffsetB == 0 ? passIcon.Image : failIcon.Image;
                 if (HasColumn(AppState.ColumnKey.StatusIcon))
                 {
                     dataGrid.Rows[rowIndex].Cells[columnIndexes[AppState.ColumnKey.StatusIcon]].Value = icon;
@@ -289,7 +289,7 @@ public sealed partial class MainForm : Form
             for (int rowIndex = 0; rowIndex < AppState.ChannelCount; rowIndex++)
             {
                 // Pass only when oq, os and ot are all 1.
-                Image icon = AppState.mv[rowIndex].oq == 1 && AppState.mv[rowIndex].os == 1 && AppState.mv[rowIndex].ot == 1 ? passIcon.Image : failIcon.Image;
+                Image icon = AppState.Results[rowIndex].oq == 1 && AppState.Results[rowIndex].os == 1 && AppState.Results[rowIndex].ot == 1 ? passIcon.Image : failIcon.Image;
                 if (HasColumn(AppState.ColumnKey.StatusIcon))
                 {
                     dataGrid.Rows[rowIndex].Cells[columnIndexes[AppState.ColumnKey.StatusIcon]].Value = icon;
@@ -300,8 +300,8 @@ public sealed partial class MainForm : Form
         {
             for (int rowIndex = 0; rowIndex < AppState.ChannelCount; rowIndex++)
             {
-                // Pass only when ou is 0.
-                Image icon = AppState.mv[rowIndex].ou == 0 ? passIcon.Image : failIcon.Image;
+                // Pass only when RangeOffset is 0.
+                Image icon = AppState.Results[rowIndex].RangeOffset == 0 ? passIcon.Image : failIcon.Image;
                 if (HasColumn(AppState.ColumnKey.StatusIcon))
                 {
                     dataGrid.Rows[rowIndex].Cells[columnIndexes[AppState.ColumnKey.StatusIcon]].Value = icon;
@@ -380,7 +380,7 @@ public sealed partial class MainForm : Form
 
             using (StreamReader sr = new StreamReader(path))
             {
-                AppState.ng.Clear();
+                AppState.ImportLines.Clear();
 
                 while (!sr.EndOfStream)
                 {
@@ -390,12 +390,12 @@ public sealed partial class MainForm : Form
 
                     if (text.Trim().Length > 0 && text[0] != '#')
                     {
-                        line = TextSplitter.aoh(text);
+                        line = TextSplitter.CollapseBlanks(text);
 
                         // Only the first kept line can be taken as a header, and only when
-                        // TextSplitter.avb returns true for all four separators. The header line
-                        // is still added to AppState.ng below.
-                        if (AppState.ng.Count == 0 && TextSplitter.avb(line, ';') && TextSplitter.avb(line, '\t') && TextSplitter.avb(line, ',') && TextSplitter.avb(line, ' '))
+                        // TextSplitter.IsHeader returns true for all four separators. The header line
+                        // is still added to AppState.ImportLines below.
+                        if (AppState.ImportLines.Count == 0 && TextSplitter.IsHeader(line, ';') && TextSplitter.IsHeader(line, '\t') && TextSplitter.IsHeader(line, ',') && TextSplitter.IsHeader(line, ' '))
                         {
                             headerLine = text.Replace(StringTable.ahu(218837953), string.Empty).Replace(StringTable.ahu(218835678), string.Empty);
                         }
@@ -445,7 +445,7 @@ public sealed partial class MainForm : Form
                             sampleLine = text;
                         }
 
-                        AppState.ng.Add(text);
+                        AppState.ImportLines.Add(text);
                     }
                 }
             }
@@ -560,19 +560,19 @@ public sealed partial class MainForm : Form
         {
         }
 
-        if (AppState.ng.Count == 0)
+        if (AppState.ImportLines.Count == 0)
         {
             MessageBox.Show(this, StringTable.ahu(218845089), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             return;
         }
 
         firstDataLine = -1;
-        for (int lineIndex = 0; lineIndex < AppState.ng.Count; lineIndex++)
+        for (int lineIndex = 0; lineIndex < AppState.ImportLines.Count; lineIndex++)
         {
-            if (AppState.ng[lineIndex].Contains(separator))
+            if (AppState.ImportLines[lineIndex].Contains(separator))
             {
                 isDataRow = true;
-                parts = AppState.ng[lineIndex].Split(separator);
+                parts = AppState.ImportLines[lineIndex].Split(separator);
                 for (int column = 0; column < parts.Length; column++)
                 {
                     parts[column] = parts[column].Trim();
@@ -625,9 +625,9 @@ public sealed partial class MainForm : Form
                 }
             }
 
-            for (int lineIndex = firstDataLine; lineIndex < AppState.ng.Count && rowIndex < AppState.ChannelCount; lineIndex++)
+            for (int lineIndex = firstDataLine; lineIndex < AppState.ImportLines.Count && rowIndex < AppState.ChannelCount; lineIndex++)
             {
-                parts = AppState.ng[lineIndex].Split(separator);
+                parts = AppState.ImportLines[lineIndex].Split(separator);
 
                 if (lineInGroup == 0)
                 {
@@ -672,9 +672,9 @@ public sealed partial class MainForm : Form
         }
         else
         {
-            for (int lineIndex = firstDataLine; lineIndex < AppState.ng.Count && rowIndex < AppState.ChannelCount; lineIndex++)
+            for (int lineIndex = firstDataLine; lineIndex < AppState.ImportLines.Count && rowIndex < AppState.ChannelCount; lineIndex++)
             {
-                parts = AppState.ng[lineIndex].Split(separator);
+                parts = AppState.ImportLines[lineIndex].Split(separator);
 
                 if (lineInGroup == 0)
                 {
@@ -708,7 +708,7 @@ public sealed partial class MainForm : Form
 
         // hasUnwrittenChanges is set only when the import reaches this point. Every early return leaves it as
         // it was.
-        AppState.ng.Clear();
+        AppState.ImportLines.Clear();
         hasUnwrittenChanges = true;
     }
 
@@ -764,7 +764,7 @@ public sealed partial class MainForm : Form
         {
             using (StreamReader sr = new StreamReader(path))
             {
-                AppState.ng.Clear();
+                AppState.ImportLines.Clear();
 
                 while (!sr.EndOfStream)
                 {
@@ -773,18 +773,18 @@ public sealed partial class MainForm : Form
                     if (text.Trim().Length > 0)
                     {
                         // Unlike the delimited import, lines here are not trimmed and '#' lines
-                        // are kept. A header needs TextSplitter.avb to return true for any one
+                        // are kept. A header needs TextSplitter.IsHeader to return true for any one
                         // separator, not all four.
-                        if (AppState.ng.Count == 0 && (TextSplitter.avb(text, ';') || TextSplitter.avb(text, '\t') || TextSplitter.avb(text, ',') || TextSplitter.avb(text, ' ')))
+                        if (AppState.ImportLines.Count == 0 && (TextSplitter.IsHeader(text, ';') || TextSplitter.IsHeader(text, '\t') || TextSplitter.IsHeader(text, ',') || TextSplitter.IsHeader(text, ' ')))
                         {
                             headerLine = text.Replace(StringTable.ahu(218837953), string.Empty).Replace(StringTable.ahu(218835678), string.Empty);
                         }
-                        else if (TextSplitter.aoh(text, out separator, ref fieldCount))
+                        else if (TextSplitter.FindSeparator(text, out separator, ref fieldCount))
                         {
                             sampleLine = text;
                         }
 
-                        AppState.ng.Add(text);
+                        AppState.ImportLines.Add(text);
                     }
                 }
             }
@@ -868,7 +868,7 @@ public sealed partial class MainForm : Form
         }
 
         // sourceColumns holds one source position per entry in columns, all starting at -1. The three
-        // TextSplitter.aoh calls below take it by ref in this order, and the last one's result is
+        // TextSplitter calls below take it by ref in this order, and the last one's result is
         // handed to the picker as dataStart.
         sourceColumns = new int[columns.Count()];
         for (int i = 0; i < sourceColumns.Length; i++)
@@ -876,17 +876,17 @@ public sealed partial class MainForm : Form
             sourceColumns[i] = -1;
         }
 
-        if (AppState.ng.Count == 0)
+        if (AppState.ImportLines.Count == 0)
         {
             MessageBox.Show(this, StringTable.ahu(218845089), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             return;
         }
 
-        TextSplitter.aoh(ref columns, separator, ref sourceColumns, ref columnIndexes);
+        TextSplitter.MapHeaderFields(ref columns, separator, ref sourceColumns, ref columnIndexes);
 
-        TextSplitter.aoh(this, ref dataGrid, ref columns, sampleLine, separator, ref sourceColumns);
+        TextSplitter.MapRemainingFields(this, ref dataGrid, ref columns, sampleLine, separator, ref sourceColumns);
 
-        int dataStart = TextSplitter.aoh(ref dataGrid, ref columns, separator, ref sourceColumns);
+        int dataStart = TextSplitter.FindFirstDataLine(ref dataGrid, ref columns, separator, ref sourceColumns);
 
         using (ColumnPickerForm picker = new ColumnPickerForm(path, fieldCount, separator, headerLine, options, columns, sourceColumns, dataStart))
         {
@@ -894,7 +894,7 @@ public sealed partial class MainForm : Form
             // so hasUnwrittenChanges is not set.
             if (picker.ShowDialog(this) == DialogResult.Cancel)
             {
-                AppState.ng.Clear();
+                AppState.ImportLines.Clear();
                 return;
             }
         }
@@ -904,7 +904,7 @@ public sealed partial class MainForm : Form
             summary.ShowDialog(this);
         }
 
-        AppState.ng.Clear();
+        AppState.ImportLines.Clear();
         hasUnwrittenChanges = true;
     }
 
@@ -1081,16 +1081,16 @@ public sealed partial class MainForm : Form
         dialog.ShowDialog(this);
         dialog.Dispose();
 
-        // The label and the MeasurementCount column are updated from AppState.mk whether or not
+        // The label and the MeasurementCount column are updated from AppState.MeasurementCount whether or not
         // the dialog was confirmed. Every grid row is updated, using dataGrid.RowCount rather than
         // AppState.ChannelCount.
-        countStatusLabel.Text = StringTable.ahu(218854846) + AppState.mk.ToString();
+        countStatusLabel.Text = StringTable.ahu(218854846) + AppState.MeasurementCount.ToString();
 
         if (HasColumn(AppState.ColumnKey.MeasurementCount))
         {
             for (int rowIndex = 0; rowIndex < dataGrid.RowCount; rowIndex++)
             {
-                dataGrid.Rows[rowIndex].Cells[columnIndexes[AppState.ColumnKey.MeasurementCount]].Value = AppState.mk;
+                dataGrid.Rows[rowIndex].Cells[columnIndexes[AppState.ColumnKey.MeasurementCount]].Value = AppState.MeasurementCount;
             }
         }
 

@@ -33,7 +33,7 @@ public sealed partial class MainForm : Form {
             try {
                 PipeMessenger messenger = new PipeMessenger(pipeServer);
                 // Each new client first receives a greeting that ends with the product version.
-                messenger.asf(StringTable.ahu(218853787) + Application.ProductVersion);
+                messenger.Send(StringTable.ahu(218853787) + Application.ProductVersion);
                 buffer = string.Empty;
                 while (!stopRequested.WaitOne(0))
                 {
@@ -41,7 +41,7 @@ public sealed partial class MainForm : Form {
                         break;
                     // A message can arrive in several reads, so text is collected until the
                     // terminator appears.
-                    buffer += messenger.asf();
+                    buffer += messenger.Receive();
                     if (!pipeServer.IsConnected)
                         break;
                     if (buffer.Contains(StringTable.ahu(218833316)))
@@ -68,7 +68,7 @@ public sealed partial class MainForm : Form {
                         // closed below, and the outer loop opens a fresh one.
                         if (command == StringTable.ahu(218853869))
                         {
-                            messenger.asf(StringTable.ahu(218838722));
+                            messenger.Send(StringTable.ahu(218838722));
                             break;
                         }
                         // Edition queries reply with the edition text only and skip the ack/nack
@@ -77,21 +77,21 @@ public sealed partial class MainForm : Form {
                         if (command == StringTable.ahu(218853883))
                         {
                             if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_APSS_ONLY)
-                                messenger.asf(StringTable.ahu(218853837));
+                                messenger.Send(StringTable.ahu(218853837));
                             else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_EHOSTDL)
-                                messenger.asf(StringTable.ahu(218853841));
+                                messenger.Send(StringTable.ahu(218853841));
                             else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SBL)
-                                messenger.asf(StringTable.ahu(218853921));
+                                messenger.Send(StringTable.ahu(218853921));
                             else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_STREAMING_EDL)
-                                messenger.asf(StringTable.ahu(218853942));
+                                messenger.Send(StringTable.ahu(218853942));
                             else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SAHARA)
-                                messenger.asf(StringTable.ahu(218853914));
+                                messenger.Send(StringTable.ahu(218853914));
                             else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SAHARA_UART)
-                                messenger.asf(StringTable.ahu(218853909));
+                                messenger.Send(StringTable.ahu(218853909));
                             else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_QSB2)
-                                messenger.asf(StringTable.ahu(218854003));
+                                messenger.Send(StringTable.ahu(218854003));
                             else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SECDL)
-                                messenger.asf(StringTable.ahu(218853953));
+                                messenger.Send(StringTable.ahu(218853953));
                             handled = true;
                             buffer = string.Empty;
                             continue;
@@ -122,23 +122,23 @@ public sealed partial class MainForm : Form {
                                 {
                                     if (args.Count() == 3)
                                     {
-                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_CRC]].Value = AppState.atc(args[1]);
-                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_LENGTH]].Value = AppState.atc(args[2]);
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_CRC]].Value = AppState.ToCellValue(args[1]);
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_LENGTH]].Value = AppState.ToCellValue(args[2]);
                                     }
                                     else if (args[1] == StringTable.ahu(218854070))
                                     {
-                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_CRC]].Value = AppState.atc(args[2]);
-                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_LENGTH]].Value = AppState.atc(args[3]);
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_CRC]].Value = AppState.ToCellValue(args[2]);
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_LENGTH]].Value = AppState.ToCellValue(args[3]);
                                     }
                                     else if (args[1] == StringTable.ahu(218854028))
                                     {
-                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_CRC_SBL]].Value = AppState.atc(args[2]);
-                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_LENGTH_SBL]].Value = AppState.atc(args[3]);
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_CRC_SBL]].Value = AppState.ToCellValue(args[2]);
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_LENGTH_SBL]].Value = AppState.ToCellValue(args[3]);
                                     }
                                     else if (args[1] == StringTable.ahu(218854040))
                                     {
-                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_CRC_TZ]].Value = AppState.atc(args[2]);
-                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_LENGTH_TZ]].Value = AppState.atc(args[3]);
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_CRC_TZ]].Value = AppState.ToCellValue(args[2]);
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.IMAGE_LENGTH_TZ]].Value = AppState.ToCellValue(args[3]);
                                     }
                                     handled = true;
                                 }
@@ -151,9 +151,9 @@ public sealed partial class MainForm : Form {
                                 {
                                     if (columnIndexes.ContainsKey(AppState.ColumnKey.RECEIVED_CRC))
                                     {
-                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_CRC]].Value = AppState.atc(args[1]);
-                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.EXPECTED_CRC]].Value = AppState.atc(args[2]);
-                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.EXPECTED_LENGTH]].Value = AppState.atc(args[3]);
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_CRC]].Value = AppState.ToCellValue(args[1]);
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.EXPECTED_CRC]].Value = AppState.ToCellValue(args[2]);
+                                        dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.EXPECTED_LENGTH]].Value = AppState.ToCellValue(args[3]);
                                     }
                                     handled = true;
                                 }
@@ -168,15 +168,15 @@ public sealed partial class MainForm : Form {
                                     if (columnIndexes.ContainsKey(AppState.ColumnKey.RECEIVED_LENGTH))
                                     {
                                         if (args.Count() == 2)
-                                            dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_LENGTH]].Value = AppState.atc(args[1]);
+                                            dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_LENGTH]].Value = AppState.ToCellValue(args[1]);
                                         else
                                         {
                                             if (args[1] == StringTable.ahu(218854070))
-                                                dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_LENGTH]].Value = AppState.atc(args[2]);
+                                                dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_LENGTH]].Value = AppState.ToCellValue(args[2]);
                                             else if (args[1] == StringTable.ahu(218854028))
-                                                dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_LENGTH_SBL]].Value = AppState.atc(args[2]);
+                                                dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_LENGTH_SBL]].Value = AppState.ToCellValue(args[2]);
                                             else if (args[1] == StringTable.ahu(218854040))
-                                                dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_LENGTH_TZ]].Value = AppState.atc(args[2]);
+                                                dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_LENGTH_TZ]].Value = AppState.ToCellValue(args[2]);
                                         }
                                     }
                                     handled = true;
@@ -185,16 +185,16 @@ public sealed partial class MainForm : Form {
                             else if (command == StringTable.ahu(218854135) && args.Count() == 2 && int.TryParse(args[0],out row) && IsRowIndex(row))
                             {
                                 if (columnIndexes.ContainsKey(AppState.ColumnKey.RECEIVED_ADDR))
-                                    dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_ADDR]].Value = AppState.atc(args[1]);
+                                    dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.RECEIVED_ADDR]].Value = AppState.ToCellValue(args[1]);
                                 handled = true;
                             }
                         });
                         // Every command that reaches this point gets exactly one reply: ack when
                         // handled, nack otherwise. This includes unknown commands.
                         if (handled)
-                            messenger.asf(StringTable.ahu(218854107));
+                            messenger.Send(StringTable.ahu(218854107));
                         else
-                            messenger.asf(StringTable.ahu(218854102));
+                            messenger.Send(StringTable.ahu(218854102));
                         buffer = string.Empty;
                     }
                 }
@@ -348,7 +348,7 @@ public sealed partial class MainForm : Form {
                         if (column.HeaderText.IndexOf(StringTable.ahu(218827590)) == 0)
                             values.Add((row + 1).ToString());
                         else if (column.HeaderText == StringTable.ahu(218827378))
-                            values.Add(AppState.mv[row].ov);
+                            values.Add(AppState.Results[row].ov);
                         else
                             values.Add(StringTable.ahu(218837641));
                     } else
@@ -363,7 +363,7 @@ public sealed partial class MainForm : Form {
         int i, j, k;
         bool bootMode = AppState.Mode == AppState.RunMode.BOOT || (AppState.Mode == AppState.RunMode.STREAMING && AppState.DeviceName.Contains(StringTable.ahu(218853700)));
         Text = StringTable.ahu(218854194)+Application.ProductVersion;
-        if (AppState.nz)
+        if (AppState.HasConfigFile)
             Text += StringTable.ahu(218854147);
         if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SBL)
             Text += StringTable.ahu(218854166);
@@ -382,9 +382,9 @@ public sealed partial class MainForm : Form {
         else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SAHARA)
             Text += StringTable.ahu(218854362);
         Text += StringTable.ahu(218854434);
-        if (!AppState.ob(this)) {
-            AppState.nr = true;
-            AppState.oa(this);
+        if (!AppState.LoadFormState(this)) {
+            AppState.NoSavedFormState = true;
+            AppState.SaveFormState(this);
         }
         sourceCombo.Items.Clear();
         sourceCombo.Items.Add(StringTable.ahu(218854400));
@@ -418,15 +418,15 @@ public sealed partial class MainForm : Form {
             countCombo.Items.Add($"{n}{StringTable.ahu(218854694)}");
         countCombo.SelectedIndex = 0;
         hintLabel.Text = $"{StringTable.ahu(218854710)}{200}{StringTable.ahu(218854686)}{50}";
-        sourceLabel.Text = StringTable.ahu(218854763)+AppState.md;
-        dataSizeLabel.Text = StringTable.ahu(218854753)+AppState.mb;
-        if (AppState.mo)
-            modeLabel.Text = $"{StringTable.ahu(218854783)}{AppState.mp}{StringTable.ahu(218854773)}";
+        sourceLabel.Text = StringTable.ahu(218854763)+AppState.SourceText;
+        dataSizeLabel.Text = StringTable.ahu(218854753)+AppState.DataSizeText;
+        if (AppState.ShowModeValue)
+            modeLabel.Text = $"{StringTable.ahu(218854783)}{AppState.ModeValue}{StringTable.ahu(218854773)}";
         else
-            modeLabel.Text = StringTable.ahu(218854783)+AppState.mc;
-        infoLabel.Text = AppState.mf;
+            modeLabel.Text = StringTable.ahu(218854783)+AppState.ModeText;
+        infoLabel.Text = AppState.InfoText;
         if (AppState.mi)
-            AppState.ExtendedMode = AppState.ni[0].qd;
+            AppState.ExtendedMode = AppState.ModeInfos[0].ExtendedMode;
         if (AppState.Mode == AppState.RunMode.EHOST_UART || AppState.Mode == AppState.RunMode.STREAMING || AppState.Mode == AppState.RunMode.BOOT) {
             exportMenuItem.Enabled = false;
             modeStatusLabel.Enabled = false;
@@ -436,7 +436,7 @@ public sealed partial class MainForm : Form {
             confirmCheckBox.Enabled = false;
         else
             confirmCheckBox.Enabled = true;
-        countStatusLabel.Text = $"{StringTable.ahu(218854846)}{AppState.mk}";
+        countStatusLabel.Text = $"{StringTable.ahu(218854846)}{AppState.MeasurementCount}";
         AppState.my = 0;
         AppState.mx = 3;
         isCompleted = false;
@@ -446,13 +446,13 @@ public sealed partial class MainForm : Form {
         // many.
         if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SBL) {
             for (i = 0; i < AppState.ChannelCount; i++) {
-                dataGrid.Rows[i].Cells[columnIndexes[AppState.ColumnKey.PACK_RESULT]].Value = AppState.mv[i].ol;
+                dataGrid.Rows[i].Cells[columnIndexes[AppState.ColumnKey.PACK_RESULT]].Value = AppState.Results[i].ol;
                 HighlightOutOfRange(i);
             }
         }
-        // AppState.nq must hold at least one entry per grid row.
+        // AppState.RowChecks must hold at least one entry per grid row.
         for (j = 0; j < dataGrid.RowCount; j++)
-            dataGrid.Rows[j].Cells[columnIndexes[AppState.ColumnKey.CHECK]].Value = AppState.nq[j];
+            dataGrid.Rows[j].Cells[columnIndexes[AppState.ColumnKey.CHECK]].Value = AppState.RowChecks[j];
         for (k = 0; k < AppState.ChannelCount; k++)
             flaggedRows[k] = false;
         fiveModeItem.Visible = AppState.Mode == AppState.RunMode.EDL;
@@ -472,7 +472,7 @@ public sealed partial class MainForm : Form {
         }
         // The cache option is offered only outside boot mode. Listening starts on load only when
         // AppState.AutoListen is set.
-        if (AppState.nb && !bootMode) {
+        if (AppState.ListeningSupported && !bootMode) {
             continuousCheckBox.Enabled = true;
             if (AppState.AutoListen) {
                 StartListening();
@@ -522,7 +522,7 @@ public sealed partial class MainForm : Form {
         if (status == AppState.RunStatus.ERROR) {
             if (sourceCombo.SelectedIndex == 0) {
                 // A count above 1 adds a further line to the message.
-                if (AppState.mk > 1) {
+                if (AppState.MeasurementCount > 1) {
                     MessageBox.Show(this, StringTable.ahu(218854799)+Environment.NewLine+StringTable.ahu(218854880)+Environment.NewLine+StringTable.ahu(218854903), StringTable.ahu(218854870), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     return;
                 }
@@ -532,7 +532,7 @@ public sealed partial class MainForm : Form {
             // Index 0 was handled above, so in boot mode this covers items 1 to 5. Outside boot
             // mode the next check covers items 1 to 4.
             if (sourceCombo.SelectedIndex < 6 & bootMode) {
-                if (AppState.mk > 1) {
+                if (AppState.MeasurementCount > 1) {
                     MessageBox.Show(this, StringTable.ahu(218854799) + Environment.NewLine + StringTable.ahu(218854880) + Environment.NewLine + StringTable.ahu(218855097) + Environment.NewLine + StringTable.ahu(218854903), StringTable.ahu(218854870), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     return;
                 }
@@ -540,14 +540,14 @@ public sealed partial class MainForm : Form {
                 return;
             }
             if (sourceCombo.SelectedIndex < 5 && !bootMode) {
-                if (AppState.mk > 1) {
+                if (AppState.MeasurementCount > 1) {
                     MessageBox.Show(this, StringTable.ahu(218854799) + Environment.NewLine + StringTable.ahu(218854880) + Environment.NewLine + StringTable.ahu(218855097) + Environment.NewLine + StringTable.ahu(218854903), StringTable.ahu(218854870), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     return;
                 }
                 MessageBox.Show(this, StringTable.ahu(218854799) + Environment.NewLine + StringTable.ahu(218854880) + Environment.NewLine + StringTable.ahu(218855097), StringTable.ahu(218854870), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return;
             }
-            if (AppState.mk > 1) {
+            if (AppState.MeasurementCount > 1) {
                 MessageBox.Show(this, StringTable.ahu(218854799) + Environment.NewLine + StringTable.ahu(218854880) + Environment.NewLine + StringTable.ahu(218854903), StringTable.ahu(218854870), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return;
             }
@@ -561,7 +561,7 @@ public sealed partial class MainForm : Form {
                 suffix = Environment.NewLine + StringTable.ahu(218855061);
             if (sourceCombo.SelectedIndex == 0) {
                 // Up to 10 the message uses one closing line, and above 10 a different one.
-                if (AppState.mk <= 10) {
+                if (AppState.MeasurementCount <= 10) {
                     MessageBox.Show(this, StringTable.ahu(218855212)+Environment.NewLine+ StringTable.ahu(218854880) + Environment.NewLine + StringTable.ahu(218855174)+Environment.NewLine+StringTable.ahu(218855264)+suffix, StringTable.ahu(218855238), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     return;
                 }
@@ -569,14 +569,14 @@ public sealed partial class MainForm : Form {
                 return;
             }
             if (sourceCombo.SelectedIndex > 1) {
-                if (AppState.mk <= 10) {
+                if (AppState.MeasurementCount <= 10) {
                     MessageBox.Show(this, StringTable.ahu(218855212) + Environment.NewLine + StringTable.ahu(218854880) + Environment.NewLine + StringTable.ahu(218855174)+Environment.NewLine+StringTable.ahu(218855297)+Environment.NewLine+StringTable.ahu(218855264)+suffix, StringTable.ahu(218855238), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     return;
                 }
                 MessageBox.Show(this, StringTable.ahu(218855212) + Environment.NewLine + StringTable.ahu(218854880) + Environment.NewLine + StringTable.ahu(218855174) + Environment.NewLine + StringTable.ahu(218855297) + Environment.NewLine + suffix, StringTable.ahu(218855238), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return;
             }
-            if (AppState.mk <= 10) {
+            if (AppState.MeasurementCount <= 10) {
                 MessageBox.Show(this, StringTable.ahu(218855212) + Environment.NewLine + StringTable.ahu(218854880) + Environment.NewLine + StringTable.ahu(218855420) + suffix, StringTable.ahu(218855238), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return;
             }
@@ -591,14 +591,14 @@ public sealed partial class MainForm : Form {
         if (sourceCombo.SelectedIndex > 0)
             matchesOption = sourceCombo.Items[sourceCombo.SelectedIndex].ToString().Contains(StringTable.ahu(218855624));
         statusLabel.Text = StringTable.ahu(218855620);
-        // If the stop event is already set, the step reports success without calling AppState.oa.
+        // If the stop event is already set, the step reports success without calling AppState.PrepareRun.
         // The cancel mode then depends on AppState.nd: 0 selects the USB COM variant.
         if (stopEvent.WaitOne(5)) {
             dataLoaded = true;
             AppState.CurrentProcessMode = (AppState.nd == 0) ? AppState.ProcessMode.CANCEL_USBCOM : AppState.ProcessMode.CANCEL_USBSER;
             return true;
         }
-        if (AppState.oa(this, ref progressBar, sourceCombo.SelectedIndex, matchesOption, confirmCheckBox.Checked,countCombo.SelectedIndex)) {
+        if (AppState.PrepareRun(this, ref progressBar, sourceCombo.SelectedIndex, matchesOption, confirmCheckBox.Checked,countCombo.SelectedIndex)) {
             dataLoaded = true;
             return true;
         }
@@ -614,7 +614,7 @@ public sealed partial class MainForm : Form {
     private AppState.RunStatus ExecuteActions(ref ProgressBar progressBar) {
         List<AppState.ActionStep> steps = new List<AppState.ActionStep>();
         // The step list depends on the edition. For example, QSB2 runs SET_MAGIC and then
-        // PACK_FIRMWARE. When AppState.mz is set, signing is always appended last.
+        // PACK_FIRMWARE. When AppState.SignPackage is set, signing is always appended last.
         if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_SBL)
             steps.Add(AppState.ActionStep.CMD_GFH_PACK_PACK_FIRMWARE);
         else if (AppState.Edition == AppState.EditionKind.GFH_PACK_FIRMWARE_ID_QSB2)
@@ -650,14 +650,14 @@ public sealed partial class MainForm : Form {
             steps.Add(AppState.ActionStep.CMD_GFH_PACK_SET_MAGIC);
             steps.Add(AppState.ActionStep.CMD_GFH_PACK_MAGIC_TZ);
         }
-        if (AppState.mz)
+        if (AppState.SignPackage)
             steps.Add(AppState.ActionStep.CMD_GFH_PACK_SIGN);
         statusLabel.Text = StringTable.ahu(218855723);
         int i, j;
         // The returned values are 1-based row numbers. For example, row number 1 maps to
         // flaggedRows[0] and records[0].
         int[] rowNumbers = GetCheckedRowNumbers();
-        AppState.RunStatus result = AppState.oa(this, ref progressBar, rowNumbers, steps.ToArray(), out records);
+        AppState.RunStatus result = AppState.RunActions(this, ref progressBar, rowNumbers, steps.ToArray(), out records);
         // All flags are cleared first, so rows that were not checked in this run do not keep flags
         // from an earlier one.
         for (i = 0; i < AppState.ChannelCount; i++)

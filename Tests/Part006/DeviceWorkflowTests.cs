@@ -15,9 +15,9 @@ namespace Tests.Part006
 
         public DeviceWorkflowTests()
         {
-            AppState.lz = device.PortName;
+            AppState.PortName = device.PortName;
             try { form = Ui.Open(device.PortName); }
-            finally { AppState.lz = null; }
+            finally { AppState.PortName = null; }
         }
 
         public void Dispose()
@@ -54,7 +54,7 @@ namespace Tests.Part006
             // handler -> the windows it showed, then the missing column it stopped at (if any)
             var expected = new Dictionary<string, string>
             {
-                ["OnMeasureClick"] = "|",                                  // measure: AppState.oa (measurement step) fails
+                ["OnMeasureClick"] = "|",                                  // measure: AppState.PrepareRun (measurement step) fails
                 ["OnResetTrimsClick"] = "STRING.218856205|Trim",           // trims reset
                 ["OnReadTrimsClick"] = "STRING.218856416|",                // trims read: ReadTrims fails, the closing notice
                 ["OnWriteTrimsClick"] = "|Trim",                           // trims write
@@ -74,7 +74,7 @@ namespace Tests.Part006
                 ["ValidateFactorColumn"] = "|Factor",
                 ["ValidateZeroAndCompare"] = "|ZeroA",
                 ["RunMeasurement"] = "STRING.218841311|",                  // stability: needs the option box ticked
-                ["ShowReportForm"] = "STRING.218837858|",                  // ReportForm: AppConfig.dr() finds nothing
+                ["ShowReportForm"] = "STRING.218837858|",                  // ReportForm: AppConfig.ItemCount() finds nothing
             };
             foreach (var job in expected)
             {

@@ -26,7 +26,7 @@ namespace Tests.Part006
         [Fact]
         public void SettingsAreSavedAtCloseAndRestoredAtStart()
         {
-            string file = Path.Combine(AppState.ly, "MainForm.settings");
+            string file = Path.Combine(AppState.SettingsFolder, "MainForm.settings");
             Assert.True(File.Exists(file)); // none was there at the first start: the defaults are saved
             var combo = Ui.Field<ComboBox>(form, "sourceCombo");
             combo.SelectedIndex = 2;
@@ -37,11 +37,11 @@ namespace Tests.Part006
             Assert.Contains("SourceIndex=2", File.ReadAllLines(file));
 
             AppState.SourceIndex = 0;
-            AppState.nq = Enumerable.Repeat(true, AppState.MaxChannels).ToArray();
-            string folder = AppState.ly;
+            AppState.RowChecks = Enumerable.Repeat(true, AppState.MaxChannels).ToArray();
+            string folder = AppState.SettingsFolder;
             using (var second = new MainForm())
             {
-                AppState.ly = folder;
+                AppState.SettingsFolder = folder;
                 second.Show();
                 Application.DoEvents();
                 Ui.Listening(second);
@@ -51,7 +51,7 @@ namespace Tests.Part006
             }
             // An unreadable file counts as none: the defaults apply and are saved again.
             File.WriteAllText(file, "SourceIndex=x");
-            Assert.False(AppState.ob(form));
+            Assert.False(AppState.LoadFormState(form));
         }
 
         [Fact]
@@ -156,7 +156,7 @@ namespace Tests.Part006
         [Fact]
         public void DelimitedImportReadsTheFileAndAsksForAMissingOne()
         {
-            string path = Path.Combine(AppState.ly, "import.txt");
+            string path = Path.Combine(AppState.SettingsFolder, "import.txt");
             File.WriteAllLines(path, new[] { "# comment", "", "1;2;3", "4;5;6", "7;8;9" });
             using (var answers = new Answers(Answers.Press("OK")))
             {
@@ -164,7 +164,7 @@ namespace Tests.Part006
                 Assert.Equal("ImportOptionsDialog:Import", answers.Seen.Single());
             }
             // The file's lines were taken (the store is emptied at the end) and the import marks the window busy.
-            Assert.Empty(AppState.ng);
+            Assert.Empty(AppState.ImportLines);
             Assert.True(Ui.Field<bool>(form, "hasUnwrittenChanges"));
             using (var answers = new Answers())
             {
@@ -176,7 +176,7 @@ namespace Tests.Part006
         [Fact]
         public void ImportWithHeadersGoesThroughColumnPickerAndSummary()
         {
-            string path = Path.Combine(AppState.ly, "import.csv");
+            string path = Path.Combine(AppState.SettingsFolder, "import.csv");
             File.WriteAllLines(path, new[] { "Name,Value", "first,1", "second,2" });
             Ui.SetField(form, "pendingFilePath", path);
             using (var answers = new Answers(Answers.Press("button_OK"), Answers.Press("OK")))
@@ -185,8 +185,8 @@ namespace Tests.Part006
                 Assert.Equal(new[] { "ColumnPickerForm", "ImportSummaryDialog" }, answers.Seen.Select(s => s.Split(':')[0]).ToArray());
             }
             // The picker kept the file's lines that have the mapped field, for the identifier (comment) column.
-            Assert.Equal(3, AppState.nh.Count);
-            Assert.Equal(new[] { Grid.Columns["STRING.218827439"].Index }, AppState.nk.ToArray());
+            Assert.Equal(3, AppState.ImportRows.Count);
+            Assert.Equal(new[] { Grid.Columns["STRING.218827439"].Index }, AppState.ImportColumns.ToArray());
             Assert.True(Ui.Field<bool>(form, "hasUnwrittenChanges"));
         }
 
