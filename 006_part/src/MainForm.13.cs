@@ -18,7 +18,7 @@ public sealed partial class MainForm : Form
 	/// <summary>
 	/// Builds the install folder of the product for the current mode, combined with subPath. Admin
 	/// runs start from the parent of the startup folder. Non-admin 64-bit runs go two levels up
-	/// from the executable folder. If the candidate does not exist, InstallLocator2 is asked to
+	/// from the executable folder. If the candidate does not exist, InstallLocator is asked to
 	/// find it by the product's executable. An unmatched mode returns string.Empty.
 	/// </summary>
 	private string ResolveFolder(string subPath)
@@ -42,7 +42,7 @@ public sealed partial class MainForm : Form
 					temp = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", "EPSON RC+ 7.0", subPath });
 			}
 
-			InstallLocator2 locator = new InstallLocator2();
+			InstallLocator locator = new InstallLocator();
 			// Search for the install only when the expected location is missing.
 			if (!Directory.Exists(temp))
 			{
@@ -66,7 +66,7 @@ public sealed partial class MainForm : Form
 					temp = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"MELFA-Works", @"3DCAD", subPath });
 			}
 
-			InstallLocator2 locator = new InstallLocator2();
+			InstallLocator locator = new InstallLocator();
 			if (!Directory.Exists(temp))
 			{
 				temp = locator.FindInstallPath("MELFAWorks3DCAD.exe", Path.Combine("Program Files", @"MELFA-Works\3DCAD", subPath));
@@ -89,7 +89,7 @@ public sealed partial class MainForm : Form
 					temp = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", "EPSON RC+ 5.0", subPath });
 			}
 
-			InstallLocator2 locator = new InstallLocator2();
+			InstallLocator locator = new InstallLocator();
 			if (!Directory.Exists(temp))
 			{
 				temp = locator.FindInstallPath("RCPLUSX.exe", Path.Combine("Program Files", @"EPSON RC+ 5.0", subPath));
@@ -112,7 +112,7 @@ public sealed partial class MainForm : Form
 					temp = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"MELFA-Works\3D One-Body CAD R3S ver.1.0", subPath });
 			}
 
-			InstallLocator2 locator = new InstallLocator2();
+			InstallLocator locator = new InstallLocator();
 			if (!Directory.Exists(temp))
 			{
 				temp = locator.FindInstallPath("MELFA3D.exe", Path.Combine("Program Files", @"MELFA-Works\3D One-Body CAD R3S ver.1.0", subPath));
@@ -135,7 +135,7 @@ public sealed partial class MainForm : Form
 					temp = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"EPSON RC", subPath });
 			}
 
-			InstallLocator2 locator = new InstallLocator2();
+			InstallLocator locator = new InstallLocator();
 			if (!Directory.Exists(temp))
 			{
 				temp = locator.FindInstallPath("EPROBO.exe", Path.Combine("Program Files", @"EPSON RC", subPath));
@@ -158,7 +158,7 @@ public sealed partial class MainForm : Form
 					temp = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"EPSON RC+", subPath });
 			}
 
-			InstallLocator2 locator = new InstallLocator2();
+			InstallLocator locator = new InstallLocator();
 			if (!Directory.Exists(temp))
 			{
 				temp = locator.FindInstallPath("eprc.exe", Path.Combine("Program Files", @"EPSON RC+", subPath));
@@ -181,7 +181,7 @@ public sealed partial class MainForm : Form
 					temp = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"MELFA-Works\R2Software", subPath });
 			}
 
-			InstallLocator2 locator = new InstallLocator2();
+			InstallLocator locator = new InstallLocator();
 			if (!Directory.Exists(temp))
 			{
 				temp = locator.FindInstallPath("MELFAWorksR2Software.exe", Path.Combine("Program Files", @"MELFA-Works\R2Software", subPath));
@@ -204,7 +204,7 @@ public sealed partial class MainForm : Form
 					temp = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"Mitsubishi Electric\R3Simulator", subPath });
 			}
 
-			InstallLocator2 locator = new InstallLocator2();
+			InstallLocator locator = new InstallLocator();
 			if (!Directory.Exists(temp))
 			{
 				temp = locator.FindInstallPath("R3Simulator.exe", Path.Combine("Program Files", @"Mitsubishi Electric\R3Simulator", subPath));

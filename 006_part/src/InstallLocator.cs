@@ -3,9 +3,9 @@ using System;
 using System.IO;
 using System.Linq;
 
-public sealed class InstallLocator2
+public sealed class InstallLocator
 {
-	public InstallLocator2()
+	public InstallLocator()
 	{
 	}
 
