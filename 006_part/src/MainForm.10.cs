@@ -428,8 +428,8 @@ public sealed partial class MainForm : Form
             return;
         }
 
-        iconImageThirteen.Image = ResourceBitmaps.Bitmap16();
-        iconImageTwelve.Image = ResourceBitmaps.Bitmap15();
+        iconImageThirteen.Image = ResourceBitmaps.RunningIcon();
+        iconImageTwelve.Image = ResourceBitmaps.PendingIcon();
         dataGrid.ClearSelection();
         SetControlsEnabled(false);
         this.Cursor = Cursors.WaitCursor;
@@ -473,7 +473,7 @@ public sealed partial class MainForm : Form
 
         if (hasZeroTarget)
         {
-            iconImageThirteen.Image = ResourceBitmaps.Bitmap07();
+            iconImageThirteen.Image = ResourceBitmaps.FailIcon();
             MessageBox.Show(this, StringTable.Get(218844076) + Environment.NewLine + StringTable.Get(218844056), StringTable.Get(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
         }
         else
@@ -508,7 +508,7 @@ public sealed partial class MainForm : Form
 
             if (!AppState.ApplyFactors(this, ref progressBar, isSelectedRows))
             {
-                iconImageThirteen.Image = ResourceBitmaps.Bitmap07();
+                iconImageThirteen.Image = ResourceBitmaps.FailIcon();
             }
             else
             {
@@ -520,7 +520,7 @@ public sealed partial class MainForm : Form
                 {
                     if (MessageBox.Show(this, StringTable.Get(218849435), StringTable.Get(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
                     {
-                        iconImageThirteen.Image = ResourceBitmaps.Bitmap07();
+                        iconImageThirteen.Image = ResourceBitmaps.FailIcon();
                         aborted = true;
                     }
                     else
@@ -550,7 +550,7 @@ public sealed partial class MainForm : Form
 
                     if (cancelRequested)
                     {
-                        iconImageThirteen.Image = ResourceBitmaps.Bitmap07();
+                        iconImageThirteen.Image = ResourceBitmaps.FailIcon();
                         aborted = true;
                     }
                     else
@@ -566,11 +566,11 @@ public sealed partial class MainForm : Form
                     {
                         RefreshRowStates();
                         ShowActionWarning(status);
-                        iconImageThirteen.Image = ResourceBitmaps.Bitmap07();
+                        iconImageThirteen.Image = ResourceBitmaps.FailIcon();
                     }
                     else if (ShowRangeWarning(AppState.ExtendedMode, true) == DialogResult.No)
                     {
-                        iconImageThirteen.Image = ResourceBitmaps.Bitmap07();
+                        iconImageThirteen.Image = ResourceBitmaps.FailIcon();
                     }
                     else
                     {
@@ -623,7 +623,7 @@ public sealed partial class MainForm : Form
 
                         if (!AppState.ApplyFactors(this, ref progressBar, isSelectedRows))
                         {
-                            iconImageThirteen.Image = ResourceBitmaps.Bitmap07();
+                            iconImageThirteen.Image = ResourceBitmaps.FailIcon();
                         }
                         else
                         {
@@ -634,7 +634,7 @@ public sealed partial class MainForm : Form
                             // Clearing isBusy2 here is what lets the form close without the
                             // unsaved-work question after a completed calculation.
                             isBusy2 = false;
-                            iconImageThirteen.Image = ResourceBitmaps.Bitmap14();
+                            iconImageThirteen.Image = ResourceBitmaps.PassIcon();
                             ShowBusyOverlay(false, string.Empty, false);
                             MessageBox.Show(this, StringTable.Get(218850996), StringTable.Get(218848179), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         }
@@ -679,9 +679,9 @@ public sealed partial class MainForm : Form
         {
             SetControlsEnabled(false);
             this.Cursor = Cursors.WaitCursor;
-            exportIcon.Image = ResourceBitmaps.Bitmap16();
-            iconImageThirteen.Image = ResourceBitmaps.Bitmap15();
-            iconImageTwelve.Image = ResourceBitmaps.Bitmap15();
+            exportIcon.Image = ResourceBitmaps.RunningIcon();
+            iconImageThirteen.Image = ResourceBitmaps.PendingIcon();
+            iconImageTwelve.Image = ResourceBitmaps.PendingIcon();
 
             int count = CollectCheckedRows(ref isSelectedRows);
             progressBar.Value = 0;
@@ -711,7 +711,7 @@ public sealed partial class MainForm : Form
                     string command = StringTable.Get(commandIds[k]) + (r + 1).ToString(StringTable.Get(218837633)) + StringTable.Get(218852966);
                     if (!AppState.SendCommand(ref AppState.Device, command, ref response, 3000))
                     {
-                        exportIcon.Image = ResourceBitmaps.Bitmap07();
+                        exportIcon.Image = ResourceBitmaps.FailIcon();
                         MessageBox.Show(this, StringTable.Get(errorIds[k]), StringTable.Get(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         failed = true;
                         break;
@@ -737,7 +737,7 @@ public sealed partial class MainForm : Form
                 UpdateRowValues(true);
                 AppState.StoreToDevice(ref AppState.Device, AppState.StoreAddress);
                 progressBar.PerformStep();
-                exportIcon.Image = ResourceBitmaps.Bitmap14();
+                exportIcon.Image = ResourceBitmaps.PassIcon();
                 MessageBox.Show(this, StringTable.Get(218845378), StringTable.Get(218845451), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
         }

@@ -44,9 +44,9 @@ public sealed partial class MainForm : Form
             MessageBox.Show(this, StringTable.Get(218841381) + Environment.NewLine + StringTable.Get(218841230), StringTable.Get(218841311), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
         }
-        iconPrimary.Image = ResourceBitmaps.Bitmap16();
-        iconProgress.Image = ResourceBitmaps.Bitmap15();
-        firstIconPicture.Image = ResourceBitmaps.Bitmap15();
+        iconPrimary.Image = ResourceBitmaps.RunningIcon();
+        iconProgress.Image = ResourceBitmaps.PendingIcon();
+        firstIconPicture.Image = ResourceBitmaps.PendingIcon();
         dataGrid.ClearSelection();
         SetControlsEnabled(false);
         this.Cursor = Cursors.WaitCursor;
@@ -67,7 +67,7 @@ public sealed partial class MainForm : Form
 
             if (result == DialogResult.Cancel)
             {
-                iconPrimary.Image = ResourceBitmaps.Bitmap07();
+                iconPrimary.Image = ResourceBitmaps.FailIcon();
                 return;
             }
 
@@ -85,7 +85,7 @@ public sealed partial class MainForm : Form
                 result = MessageBox.Show(this, StringTable.Get(218847451) + sensors[sensor] + StringTable.Get(218841860) + Environment.NewLine + StringTable.Get(218841876) + sensorList, sensors[sensor] + StringTable.Get(218841924) + Environment.NewLine + StringTable.Get(218841936), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk);
                 if (result == DialogResult.Cancel)
                 {
-                    iconPrimary.Image = ResourceBitmaps.Bitmap07();
+                    iconPrimary.Image = ResourceBitmaps.FailIcon();
                     return;
                 }
                 // Blocks the UI thread for two seconds after the sensor prompt, and the window
@@ -147,7 +147,7 @@ public sealed partial class MainForm : Form
                         }
                         if (cancelRequested)
                         {
-                            iconPrimary.Image = ResourceBitmaps.Bitmap07();
+                            iconPrimary.Image = ResourceBitmaps.FailIcon();
                             return;
                         }
                         ShowBusyOverlay(false, string.Empty, false);
@@ -161,7 +161,7 @@ public sealed partial class MainForm : Form
                     {
                         RefreshRowStates();
                         ShowActionWarning(status);
-                        iconPrimary.Image = ResourceBitmaps.Bitmap07();
+                        iconPrimary.Image = ResourceBitmaps.FailIcon();
                         return;
                     }
 
@@ -232,7 +232,7 @@ public sealed partial class MainForm : Form
                         DialogResult rangeResult = ShowRangeWarning(AppState.ExtendedMode, true);
                         if (rangeResult == DialogResult.No)
                         {
-                            iconPrimary.Image = ResourceBitmaps.Bitmap07();
+                            iconPrimary.Image = ResourceBitmaps.FailIcon();
                             return;
                         }
                         if (rangeResult == DialogResult.Yes)
@@ -261,7 +261,7 @@ public sealed partial class MainForm : Form
                             // Cancel stops the whole run, and the highlight stays in the grid.
                             if (MessageBox.Show(this, text, StringTable.Get(218871802), MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) == DialogResult.Cancel)
                             {
-                                iconPrimary.Image = ResourceBitmaps.Bitmap07();
+                                iconPrimary.Image = ResourceBitmaps.FailIcon();
                                 return;
                             }
                         }
@@ -274,7 +274,7 @@ public sealed partial class MainForm : Form
                                 : StringTable.Get(218871945) + Environment.NewLine + StringTable.Get(218871691) + Environment.NewLine + StringTable.Get(218871822);
                             if (MessageBox.Show(this, text, StringTable.Get(218871802), MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) == DialogResult.Cancel)
                             {
-                                iconPrimary.Image = ResourceBitmaps.Bitmap07();
+                                iconPrimary.Image = ResourceBitmaps.FailIcon();
                                 return;
                             }
                         }
@@ -286,7 +286,7 @@ public sealed partial class MainForm : Form
                             dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.ReadingA]].Style.BackColor = highlightColor;
                             if (MessageBox.Show(this, StringTable.Get(218872054) + Environment.NewLine + StringTable.Get(218872120), StringTable.Get(218872161), MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) == DialogResult.Cancel)
                             {
-                                iconPrimary.Image = ResourceBitmaps.Bitmap07();
+                                iconPrimary.Image = ResourceBitmaps.FailIcon();
                                 return;
                             }
                         }
@@ -295,7 +295,7 @@ public sealed partial class MainForm : Form
                             dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.ReadingB]].Style.BackColor = highlightColor;
                             if (MessageBox.Show(this, StringTable.Get(218872141) + Environment.NewLine + StringTable.Get(218872120), StringTable.Get(218872247), MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) == DialogResult.Cancel)
                             {
-                                iconPrimary.Image = ResourceBitmaps.Bitmap07();
+                                iconPrimary.Image = ResourceBitmaps.FailIcon();
                                 return;
                             }
                         }
@@ -308,7 +308,7 @@ public sealed partial class MainForm : Form
                             dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.Amplitude]].Style.BackColor = highlightColor;
                             if (MessageBox.Show(this, StringTable.Get(218872211) + Environment.NewLine + StringTable.Get(218872120), StringTable.Get(218872283), MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) == DialogResult.Cancel)
                             {
-                                iconPrimary.Image = ResourceBitmaps.Bitmap07();
+                                iconPrimary.Image = ResourceBitmaps.FailIcon();
                                 return;
                             }
                         }
@@ -320,7 +320,7 @@ public sealed partial class MainForm : Form
                             dataGrid.Rows[row].Cells[columnIndexes[AppState.ColumnKey.Signal]].Style.BackColor = highlightColor;
                             if (MessageBox.Show(this, StringTable.Get(218872383) + (row + 1).ToString() + StringTable.Get(218872349) + Environment.NewLine + StringTable.Get(218872120), StringTable.Get(218872283), MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) == DialogResult.Cancel)
                             {
-                                iconPrimary.Image = ResourceBitmaps.Bitmap07();
+                                iconPrimary.Image = ResourceBitmaps.FailIcon();
                                 return;
                             }
                         }
@@ -330,18 +330,18 @@ public sealed partial class MainForm : Form
             }
             if (MessageBox.Show(this, StringTable.Get(218842099), StringTable.Get(218842159), MessageBoxButtons.OK, MessageBoxIcon.Exclamation) == DialogResult.Cancel)
             {
-                iconPrimary.Image = ResourceBitmaps.Bitmap07();
+                iconPrimary.Image = ResourceBitmaps.FailIcon();
             }
             else
             {
                 if (!allInRange)
                 {
-                    iconPrimary.Image = ResourceBitmaps.Bitmap07();
+                    iconPrimary.Image = ResourceBitmaps.FailIcon();
                     MessageBox.Show(this, StringTable.Get(218872432) + Environment.NewLine + StringTable.Get(218872459), StringTable.Get(218872468), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
                 else
                 {
-                    iconPrimary.Image = ResourceBitmaps.Bitmap14();
+                    iconPrimary.Image = ResourceBitmaps.PassIcon();
                     MessageBox.Show(this, StringTable.Get(218872548), StringTable.Get(218848179), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
                 isBusy = true;

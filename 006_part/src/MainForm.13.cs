@@ -391,7 +391,7 @@ public sealed partial class MainForm : Form
 			return;
 		}
 
-		firstIconPicture.Image = ResourceBitmaps.Bitmap16();
+		firstIconPicture.Image = ResourceBitmaps.RunningIcon();
 		dataGrid.ClearSelection();
 		SetControlsEnabled(false);
 		this.Cursor = Cursors.WaitCursor;
@@ -707,22 +707,22 @@ public sealed partial class MainForm : Form
 					// later branches each cover only one kind.
 					if (ratioOutOfRange && offsetOutOfRange)
 					{
-						firstIconPicture.Image = ResourceBitmaps.Bitmap17();
+						firstIconPicture.Image = ResourceBitmaps.WarningIcon();
 						_ = MessageBox.Show(this, "変化点の割合、変化点、補正値が基準外です。\r\n先ページ下の白黒の画面を確認する必要があります。\r\nよろしければ『キャリブレーション用PCソフトへ』を押し、\r\nキャリブレーション用PCソフトで作成してください。", "計算結果", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					}
 					else if (ratioOutOfRange)
 					{
-						firstIconPicture.Image = ResourceBitmaps.Bitmap17();
+						firstIconPicture.Image = ResourceBitmaps.WarningIcon();
 						_ = MessageBox.Show(this, "変化点の割合が基準外です。\r\n先ページ下の白黒の画面を確認する必要があります。\r\nよろしければ『キャリブレーション用PCソフトへ』を押し、\r\nキャリブレーション用PCソフトで作成してください。", "計算結果", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					}
 					else if (offsetOutOfRange)
 					{
-						firstIconPicture.Image = ResourceBitmaps.Bitmap17();
+						firstIconPicture.Image = ResourceBitmaps.WarningIcon();
 						_ = MessageBox.Show(this, "変化点変化及び補正値が基準外です。\r\n先ページ下の白黒の画面を確認する必要があります。\r\nよろしければ『キャリブレーション用PCソフトへ』を押し、\r\nキャリブレーション用PCソフトで作成してください。", "計算結果", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					}
 					else
 					{
-						firstIconPicture.Image = ResourceBitmaps.Bitmap14();
+						firstIconPicture.Image = ResourceBitmaps.PassIcon();
 						_ = MessageBox.Show(this, "指標されている値は新しい値と殆ど変わっていません。\r\nキャリブレーション用PCソフトの使用は推奨されません。\r\n先ページ下の白黒の画面は値の比較を行っています。", "計算結果", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 					}
 				}

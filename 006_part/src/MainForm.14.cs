@@ -29,7 +29,7 @@ public sealed partial class MainForm : Form
 		}
 		try
 		{
-			this.iconImageTwelve.Image = ResourceBitmaps.Bitmap16();
+			this.iconImageTwelve.Image = ResourceBitmaps.RunningIcon();
 			this.dataGrid.ClearSelection();
 			this.SetControlsEnabled(false);
 			this.Cursor = Cursors.WaitCursor;
@@ -49,7 +49,7 @@ public sealed partial class MainForm : Form
 					// divisor in the relative deviation.
 					if (Convert.ToDouble(this.dataGrid.Rows[index].Cells[this.columnIndexes[AppState.ColumnKey.ValueA]].Value) == 0.0 || Convert.ToDouble(this.dataGrid.Rows[index].Cells[this.columnIndexes[AppState.ColumnKey.ValueB]].Value) == 0.0 || Convert.ToDouble(this.dataGrid.Rows[index].Cells[this.columnIndexes[AppState.ColumnKey.ValueC]].Value) == 0.0)
 					{
-						this.iconImageTwelve.Image = ResourceBitmaps.Bitmap07();
+						this.iconImageTwelve.Image = ResourceBitmaps.FailIcon();
 						MessageBox.Show(this, StringTable.Get(218844076) + Environment.NewLine + StringTable.Get(218844056), StringTable.Get(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 						return;
 					}
@@ -61,7 +61,7 @@ public sealed partial class MainForm : Form
 			{
 				if (MessageBox.Show(this, StringTable.Get(218849435), StringTable.Get(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
 				{
-					this.iconImageTwelve.Image = ResourceBitmaps.Bitmap07();
+					this.iconImageTwelve.Image = ResourceBitmaps.FailIcon();
 					return;
 				}
 				this.statusLabel2.Text = StringTable.Get(218855620);
@@ -86,7 +86,7 @@ public sealed partial class MainForm : Form
 				}
 				if (this.cancelRequested)
 				{
-					this.iconImageTwelve.Image = ResourceBitmaps.Bitmap07();
+					this.iconImageTwelve.Image = ResourceBitmaps.FailIcon();
 					return;
 				}
 				this.ShowBusyOverlay(false, string.Empty, false);
@@ -96,7 +96,7 @@ public sealed partial class MainForm : Form
 			{
 				this.RefreshRowStates();
 				this.ShowActionWarning(status);
-				this.iconImageTwelve.Image = ResourceBitmaps.Bitmap07();
+				this.iconImageTwelve.Image = ResourceBitmaps.FailIcon();
 			}
 			else
 			{
@@ -176,12 +176,12 @@ public sealed partial class MainForm : Form
 				}
 				if (hasDeviation)
 				{
-					this.iconImageTwelve.Image = ResourceBitmaps.Bitmap17();
+					this.iconImageTwelve.Image = ResourceBitmaps.WarningIcon();
 					MessageBox.Show(this, StringTable.Get(218850756), StringTable.Get(218850834), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				}
 				else
 				{
-					this.iconImageTwelve.Image = ResourceBitmaps.Bitmap14();
+					this.iconImageTwelve.Image = ResourceBitmaps.PassIcon();
 					MessageBox.Show(this, StringTable.Get(218866022), StringTable.Get(218848179), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				}
 			}
@@ -222,7 +222,7 @@ public sealed partial class MainForm : Form
 		}
 		try
 		{
-			this.busyPicture.Image = ResourceBitmaps.Bitmap16();
+			this.busyPicture.Image = ResourceBitmaps.RunningIcon();
 			this.dataGrid.ClearSelection();
 			this.SetControlsEnabled(false);
 			this.Cursor = Cursors.WaitCursor;
@@ -259,7 +259,7 @@ public sealed partial class MainForm : Form
 			}
 			if (outOfRange)
 			{
-				this.busyPicture.Image = ResourceBitmaps.Bitmap07();
+				this.busyPicture.Image = ResourceBitmaps.FailIcon();
 				if (AppState.Mode == AppState.RunMode.HighRange)
 				{
 					MessageBox.Show(this, StringTable.Get(218853252) + Environment.NewLine + StringTable.Get(218853336), StringTable.Get(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -276,7 +276,7 @@ public sealed partial class MainForm : Form
 				{
 					if (MessageBox.Show(this, StringTable.Get(218849435), StringTable.Get(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
 					{
-						this.busyPicture.Image = ResourceBitmaps.Bitmap07();
+						this.busyPicture.Image = ResourceBitmaps.FailIcon();
 						return;
 					}
 					this.statusLabel2.Text = StringTable.Get(218855620);
@@ -297,7 +297,7 @@ public sealed partial class MainForm : Form
 					}
 					if (this.cancelRequested)
 					{
-						this.busyPicture.Image = ResourceBitmaps.Bitmap07();
+						this.busyPicture.Image = ResourceBitmaps.FailIcon();
 						return;
 					}
 					this.ShowBusyOverlay(false, string.Empty, false);
@@ -307,7 +307,7 @@ public sealed partial class MainForm : Form
 				{
 					this.RefreshRowStates();
 					this.ShowActionWarning(status);
-					this.busyPicture.Image = ResourceBitmaps.Bitmap07();
+					this.busyPicture.Image = ResourceBitmaps.FailIcon();
 				}
 				else
 				{
@@ -344,12 +344,12 @@ public sealed partial class MainForm : Form
 					}
 					if (hasDeviation)
 					{
-						this.busyPicture.Image = ResourceBitmaps.Bitmap17();
+						this.busyPicture.Image = ResourceBitmaps.WarningIcon();
 						MessageBox.Show(this, StringTable.Get(218850756), StringTable.Get(218850834), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					}
 					else
 					{
-						this.busyPicture.Image = ResourceBitmaps.Bitmap14();
+						this.busyPicture.Image = ResourceBitmaps.PassIcon();
 						MessageBox.Show(this, StringTable.Get(218866022), StringTable.Get(218848179), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 					}
 				}
@@ -394,7 +394,7 @@ public sealed partial class MainForm : Form
 			this.dataGrid.ClearSelection();
 			this.SetControlsEnabled(false);
 			this.Cursor = Cursors.WaitCursor;
-			this.iconImageThree.Image = ResourceBitmaps.Bitmap16();
+			this.iconImageThree.Image = ResourceBitmaps.RunningIcon();
 			int count = this.CollectCheckedRows(ref checkedRows);
 			this.progressBar.Value = 0;
 			this.progressBar.Step = 1;
@@ -420,7 +420,7 @@ public sealed partial class MainForm : Form
 			}
 			if (hasZero)
 			{
-				this.iconImageThree.Image = ResourceBitmaps.Bitmap07();
+				this.iconImageThree.Image = ResourceBitmaps.FailIcon();
 				MessageBox.Show(this, StringTable.Get(218852785) + Environment.NewLine + StringTable.Get(218852855), StringTable.Get(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			}
 			else
@@ -430,7 +430,7 @@ public sealed partial class MainForm : Form
 				{
 					if (MessageBox.Show(this, StringTable.Get(218849435), StringTable.Get(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
 					{
-						this.iconImageThree.Image = ResourceBitmaps.Bitmap07();
+						this.iconImageThree.Image = ResourceBitmaps.FailIcon();
 						return;
 					}
 					this.statusLabel2.Text = StringTable.Get(218855620);
@@ -451,7 +451,7 @@ public sealed partial class MainForm : Form
 					}
 					if (this.cancelRequested)
 					{
-						this.iconImageThree.Image = ResourceBitmaps.Bitmap07();
+						this.iconImageThree.Image = ResourceBitmaps.FailIcon();
 						return;
 					}
 					this.ShowBusyOverlay(false, string.Empty, false);
@@ -461,7 +461,7 @@ public sealed partial class MainForm : Form
 				{
 					this.RefreshRowStates();
 					this.ShowActionWarning(status);
-					this.iconImageThree.Image = ResourceBitmaps.Bitmap07();
+					this.iconImageThree.Image = ResourceBitmaps.FailIcon();
 				}
 				else
 				{
@@ -498,12 +498,12 @@ public sealed partial class MainForm : Form
 					}
 					if (hasDeviation)
 					{
-						this.iconImageThree.Image = ResourceBitmaps.Bitmap17();
+						this.iconImageThree.Image = ResourceBitmaps.WarningIcon();
 						MessageBox.Show(this, StringTable.Get(218850756), StringTable.Get(218850834), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					}
 					else
 					{
-						this.iconImageThree.Image = ResourceBitmaps.Bitmap14();
+						this.iconImageThree.Image = ResourceBitmaps.PassIcon();
 						MessageBox.Show(this, StringTable.Get(218866022), StringTable.Get(218848179), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 					}
 				}
@@ -545,7 +545,7 @@ public sealed partial class MainForm : Form
 		}
 		try
 		{
-			this.iconImageNine.Image = ResourceBitmaps.Bitmap16();
+			this.iconImageNine.Image = ResourceBitmaps.RunningIcon();
 			// This first collection only fills the flags for the zero check. Controls stay enabled
 			// until the check passes.
 			this.CollectCheckedRows(ref checkedRows);
@@ -571,7 +571,7 @@ public sealed partial class MainForm : Form
 			}
 			if (hasZero)
 			{
-				this.iconImageNine.Image = ResourceBitmaps.Bitmap07();
+				this.iconImageNine.Image = ResourceBitmaps.FailIcon();
 				MessageBox.Show(this, StringTable.Get(218853230) + Environment.NewLine + StringTable.Get(218852855), StringTable.Get(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			}
 			else
@@ -592,7 +592,7 @@ public sealed partial class MainForm : Form
 				{
 					if (MessageBox.Show(this, StringTable.Get(218849435), StringTable.Get(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
 					{
-						this.iconImageNine.Image = ResourceBitmaps.Bitmap07();
+						this.iconImageNine.Image = ResourceBitmaps.FailIcon();
 						return;
 					}
 					this.statusLabel2.Text = StringTable.Get(218855620);
@@ -613,7 +613,7 @@ public sealed partial class MainForm : Form
 					}
 					if (this.cancelRequested)
 					{
-						this.iconImageNine.Image = ResourceBitmaps.Bitmap07();
+						this.iconImageNine.Image = ResourceBitmaps.FailIcon();
 						return;
 					}
 					this.ShowBusyOverlay(false, string.Empty, false);
@@ -623,7 +623,7 @@ public sealed partial class MainForm : Form
 				{
 					this.RefreshRowStates();
 					this.ShowActionWarning(status);
-					this.iconImageNine.Image = ResourceBitmaps.Bitmap07();
+					this.iconImageNine.Image = ResourceBitmaps.FailIcon();
 				}
 				else
 				{
@@ -675,12 +675,12 @@ public sealed partial class MainForm : Form
 					}
 					if (hasDeviation)
 					{
-						this.iconImageNine.Image = ResourceBitmaps.Bitmap17();
+						this.iconImageNine.Image = ResourceBitmaps.WarningIcon();
 						MessageBox.Show(this, StringTable.Get(218850756), StringTable.Get(218850834), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					}
 					else
 					{
-						this.iconImageNine.Image = ResourceBitmaps.Bitmap14();
+						this.iconImageNine.Image = ResourceBitmaps.PassIcon();
 						MessageBox.Show(this, StringTable.Get(218866022), StringTable.Get(218848179), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 					}
 				}

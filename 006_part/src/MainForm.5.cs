@@ -37,8 +37,8 @@ public sealed partial class MainForm : Form
             MessageBox.Show(this, StringTable.ahu(218856041) + Environment.NewLine + StringTable.ahu(218856112), StringTable.ahu(218856186), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
         }
-        this.iconImageFour.Image = ResourceBitmaps.Bitmap16();
-        this.iconImageThree.Image = ResourceBitmaps.Bitmap15();
+        this.iconImageFour.Image = ResourceBitmaps.RunningIcon();
+        this.iconImageThree.Image = ResourceBitmaps.PendingIcon();
         this.dataGrid.Columns[this.columnIndexes[AppState.ColumnKey.ResultA]].Visible = false;
         this.dataGrid.ClearSelection();
         this.SetControlsEnabled(false);
@@ -71,7 +71,7 @@ public sealed partial class MainForm : Form
         // Any shaded reference stops the run before any command is sent.
         if (flag)
         {
-            this.iconImageFour.Image = ResourceBitmaps.Bitmap07();
+            this.iconImageFour.Image = ResourceBitmaps.FailIcon();
             MessageBox.Show(this, StringTable.ahu(218852785) + Environment.NewLine + StringTable.ahu(218852855), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
         }
         else
@@ -101,7 +101,7 @@ public sealed partial class MainForm : Form
                     // to the cleanup.
                     if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 300))
                     {
-                        this.iconImageFour.Image = ResourceBitmaps.Bitmap07();
+                        this.iconImageFour.Image = ResourceBitmaps.FailIcon();
                         MessageBox.Show(this, StringTable.ahu(218852980), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         aborted = true;
                         break;
@@ -125,7 +125,7 @@ public sealed partial class MainForm : Form
                 {
                     if (MessageBox.Show(this, StringTable.ahu(218849435), StringTable.ahu(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
                     {
-                        this.iconImageFour.Image = ResourceBitmaps.Bitmap07();
+                        this.iconImageFour.Image = ResourceBitmaps.FailIcon();
                         aborted = true;
                     }
                     else
@@ -159,7 +159,7 @@ public sealed partial class MainForm : Form
                     }
                     if (this.cancelRequested)
                     {
-                        this.iconImageFour.Image = ResourceBitmaps.Bitmap07();
+                        this.iconImageFour.Image = ResourceBitmaps.FailIcon();
                         aborted = true;
                     }
                     else
@@ -175,7 +175,7 @@ public sealed partial class MainForm : Form
                 {
                     this.RefreshRowStates();
                     this.ShowActionWarning(result);
-                    this.iconImageFour.Image = ResourceBitmaps.Bitmap07();
+                    this.iconImageFour.Image = ResourceBitmaps.FailIcon();
                 }
                 else
                 {
@@ -183,7 +183,7 @@ public sealed partial class MainForm : Form
                     // Only an answer of No stops here; any other result continues to the write.
                     if (this.ShowRangeWarning(AppState.ExtendedMode, true) == DialogResult.No)
                     {
-                        this.iconImageFour.Image = ResourceBitmaps.Bitmap07();
+                        this.iconImageFour.Image = ResourceBitmaps.FailIcon();
                     }
                     else
                     {
@@ -223,7 +223,7 @@ public sealed partial class MainForm : Form
                                     command += num2.ToString(StringTable.ahu(218840946)).Replace(',', '.');
                                     if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 300))
                                     {
-                                        this.iconImageFour.Image = ResourceBitmaps.Bitmap07();
+                                        this.iconImageFour.Image = ResourceBitmaps.FailIcon();
                                         MessageBox.Show(this, StringTable.ahu(218853005), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                                         aborted = true;
                                         break;
@@ -252,7 +252,7 @@ public sealed partial class MainForm : Form
                             this.progressBar.PerformStep();
                             if (skippedRows.Length > 0)
                             {
-                                this.iconImageFour.Image = ResourceBitmaps.Bitmap07();
+                                this.iconImageFour.Image = ResourceBitmaps.FailIcon();
                                 // Row numbers hold only digits, so a comma can appear only after a
                                 // separator was added. That is what picks the message for several
                                 // channels.
@@ -269,7 +269,7 @@ public sealed partial class MainForm : Form
                             {
                                 this.isCompleted = true;
                                 this.isBusy2 = false;
-                                this.iconImageFour.Image = ResourceBitmaps.Bitmap14();
+                                this.iconImageFour.Image = ResourceBitmaps.PassIcon();
                                 this.ShowBusyOverlay(false, string.Empty, false);
                                 MessageBox.Show(this, StringTable.ahu(218850996), StringTable.ahu(218851052), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                             }
@@ -355,8 +355,8 @@ public sealed partial class MainForm : Form
             MessageBox.Show(this, StringTable.ahu(218856041) + Environment.NewLine + StringTable.ahu(218856112), StringTable.ahu(218856186), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
         }
-        this.iconImageTen.Image = ResourceBitmaps.Bitmap16();
-        this.iconImageNine.Image = ResourceBitmaps.Bitmap15();
+        this.iconImageTen.Image = ResourceBitmaps.RunningIcon();
+        this.iconImageNine.Image = ResourceBitmaps.PendingIcon();
         this.dataGrid.ClearSelection();
         this.SetControlsEnabled(false);
         this.Cursor = Cursors.WaitCursor;
@@ -389,7 +389,7 @@ public sealed partial class MainForm : Form
         }
         if (flag)
         {
-            this.iconImageTen.Image = ResourceBitmaps.Bitmap07();
+            this.iconImageTen.Image = ResourceBitmaps.FailIcon();
             MessageBox.Show(this, StringTable.ahu(218853230) + Environment.NewLine + StringTable.ahu(218852855), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
         }
         else
@@ -420,7 +420,7 @@ public sealed partial class MainForm : Form
             // stay zero.
             if (!AppState.oc(this, ref this.progressBar, array))
             {
-                this.iconImageTen.Image = ResourceBitmaps.Bitmap07();
+                this.iconImageTen.Image = ResourceBitmaps.FailIcon();
             }
             else
             {
@@ -429,7 +429,7 @@ public sealed partial class MainForm : Form
                 {
                     if (MessageBox.Show(this, StringTable.ahu(218849435), StringTable.ahu(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
                     {
-                        this.iconImageTen.Image = ResourceBitmaps.Bitmap07();
+                        this.iconImageTen.Image = ResourceBitmaps.FailIcon();
                         aborted = true;
                     }
                     else
@@ -454,7 +454,7 @@ public sealed partial class MainForm : Form
                     }
                     if (this.cancelRequested)
                     {
-                        this.iconImageTen.Image = ResourceBitmaps.Bitmap07();
+                        this.iconImageTen.Image = ResourceBitmaps.FailIcon();
                         aborted = true;
                     }
                     else
@@ -469,11 +469,11 @@ public sealed partial class MainForm : Form
                     {
                         this.RefreshRowStates();
                         this.ShowActionWarning(result);
-                        this.iconImageTen.Image = ResourceBitmaps.Bitmap07();
+                        this.iconImageTen.Image = ResourceBitmaps.FailIcon();
                     }
                     else if (this.ShowRangeWarning(AppState.ExtendedMode, true) == DialogResult.No)
                     {
-                        this.iconImageTen.Image = ResourceBitmaps.Bitmap07();
+                        this.iconImageTen.Image = ResourceBitmaps.FailIcon();
                     }
                     else
                     {
@@ -519,7 +519,7 @@ public sealed partial class MainForm : Form
                         // succeeds.
                         if (!AppState.oc(this, ref this.progressBar, array))
                         {
-                            this.iconImageTen.Image = ResourceBitmaps.Bitmap07();
+                            this.iconImageTen.Image = ResourceBitmaps.FailIcon();
                         }
                         else
                         {
@@ -527,7 +527,7 @@ public sealed partial class MainForm : Form
                             this.progressBar.PerformStep();
                             this.isCompleted = true;
                             this.isBusy2 = false;
-                            this.iconImageTen.Image = ResourceBitmaps.Bitmap14();
+                            this.iconImageTen.Image = ResourceBitmaps.PassIcon();
                             this.ShowBusyOverlay(false, string.Empty, false);
                             MessageBox.Show(this, StringTable.ahu(218850996), StringTable.ahu(218851052), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         }
@@ -616,8 +616,8 @@ public sealed partial class MainForm : Form
             MessageBox.Show(this, StringTable.ahu(218856041) + Environment.NewLine + StringTable.ahu(218856112), StringTable.ahu(218856186), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
         }
-        this.iconImageSeven.Image = ResourceBitmaps.Bitmap16();
-        this.busyPicture.Image = ResourceBitmaps.Bitmap15();
+        this.iconImageSeven.Image = ResourceBitmaps.RunningIcon();
+        this.busyPicture.Image = ResourceBitmaps.PendingIcon();
         this.dataGrid.ClearSelection();
         this.SetControlsEnabled(false);
         this.Cursor = Cursors.WaitCursor;
@@ -651,7 +651,7 @@ public sealed partial class MainForm : Form
         // The message depends on run mode, matching the range checked above.
         if (flag)
         {
-            this.iconImageSeven.Image = ResourceBitmaps.Bitmap07();
+            this.iconImageSeven.Image = ResourceBitmaps.FailIcon();
             if (AppState.Mode == AppState.RunMode.Extended)
             {
                 MessageBox.Show(this, StringTable.ahu(218853252) + Environment.NewLine + StringTable.ahu(218853336), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -684,7 +684,7 @@ public sealed partial class MainForm : Form
             this.progressBar.PerformStep();
             if (!AppState.oe(this, ref this.progressBar, array))
             {
-                this.iconImageSeven.Image = ResourceBitmaps.Bitmap07();
+                this.iconImageSeven.Image = ResourceBitmaps.FailIcon();
             }
             else
             {
@@ -695,7 +695,7 @@ public sealed partial class MainForm : Form
                 {
                     if (MessageBox.Show(this, StringTable.ahu(218849435), StringTable.ahu(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
                     {
-                        this.iconImageSeven.Image = ResourceBitmaps.Bitmap07();
+                        this.iconImageSeven.Image = ResourceBitmaps.FailIcon();
                         aborted = true;
                     }
                     else
@@ -720,7 +720,7 @@ public sealed partial class MainForm : Form
                     }
                     if (this.cancelRequested)
                     {
-                        this.iconImageSeven.Image = ResourceBitmaps.Bitmap07();
+                        this.iconImageSeven.Image = ResourceBitmaps.FailIcon();
                         aborted = true;
                     }
                     else
@@ -735,11 +735,11 @@ public sealed partial class MainForm : Form
                     {
                         this.RefreshRowStates();
                         this.ShowActionWarning(result);
-                        this.iconImageSeven.Image = ResourceBitmaps.Bitmap07();
+                        this.iconImageSeven.Image = ResourceBitmaps.FailIcon();
                     }
                     else if (this.ShowRangeWarning(AppState.ExtendedMode, true) == DialogResult.No)
                     {
-                        this.iconImageSeven.Image = ResourceBitmaps.Bitmap07();
+                        this.iconImageSeven.Image = ResourceBitmaps.FailIcon();
                     }
                     else
                     {
@@ -775,7 +775,7 @@ public sealed partial class MainForm : Form
                         }
                         if (!AppState.oe(this, ref this.progressBar, array))
                         {
-                            this.iconImageSeven.Image = ResourceBitmaps.Bitmap07();
+                            this.iconImageSeven.Image = ResourceBitmaps.FailIcon();
                         }
                         else
                         {
@@ -783,7 +783,7 @@ public sealed partial class MainForm : Form
                             this.progressBar.PerformStep();
                             this.isCompleted = true;
                             this.isBusy2 = false;
-                            this.iconImageSeven.Image = ResourceBitmaps.Bitmap14();
+                            this.iconImageSeven.Image = ResourceBitmaps.PassIcon();
                             this.ShowBusyOverlay(false, string.Empty, false);
                             MessageBox.Show(this, StringTable.ahu(218850996), StringTable.ahu(218851052), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         }
@@ -837,9 +837,9 @@ public sealed partial class MainForm : Form
         }
         this.SetControlsEnabled(false);
         this.Cursor = Cursors.WaitCursor;
-        this.iconImageTwo.Image = ResourceBitmaps.Bitmap16();
-        this.iconImageFour.Image = ResourceBitmaps.Bitmap15();
-        this.iconImageThree.Image = ResourceBitmaps.Bitmap15();
+        this.iconImageTwo.Image = ResourceBitmaps.RunningIcon();
+        this.iconImageFour.Image = ResourceBitmaps.PendingIcon();
+        this.iconImageThree.Image = ResourceBitmaps.PendingIcon();
         int num2 = this.CollectCheckedRows(ref array);
         this.progressBar.Value = 0;
         this.progressBar.Step = 1;
@@ -862,7 +862,7 @@ public sealed partial class MainForm : Form
                 // then skipped.
                 if (!AppState.SendCommand(ref AppState.Device, str, ref reply, 300))
                 {
-                    this.iconImageTwo.Image = ResourceBitmaps.Bitmap07();
+                    this.iconImageTwo.Image = ResourceBitmaps.FailIcon();
                     MessageBox.Show(this, StringTable.ahu(218852980), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     aborted = true;
                     break;
@@ -882,7 +882,7 @@ public sealed partial class MainForm : Form
             this.ResetRowFlags();
             this.UpdateRowValues(true);
             this.progressBar.PerformStep();
-            this.iconImageTwo.Image = ResourceBitmaps.Bitmap14();
+            this.iconImageTwo.Image = ResourceBitmaps.PassIcon();
             MessageBox.Show(this, StringTable.ahu(218845378), StringTable.ahu(218845451), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         }
         if (AppState.AutoListen)
@@ -924,9 +924,9 @@ public sealed partial class MainForm : Form
         }
         this.SetControlsEnabled(false);
         this.Cursor = Cursors.WaitCursor;
-        this.iconImageEight.Image = ResourceBitmaps.Bitmap16();
-        this.iconImageTen.Image = ResourceBitmaps.Bitmap15();
-        this.iconImageNine.Image = ResourceBitmaps.Bitmap15();
+        this.iconImageEight.Image = ResourceBitmaps.RunningIcon();
+        this.iconImageTen.Image = ResourceBitmaps.PendingIcon();
+        this.iconImageNine.Image = ResourceBitmaps.PendingIcon();
         int count = this.CollectCheckedRows(ref array);
         this.progressBar.Value = 0;
         this.progressBar.Step = 1;
@@ -957,7 +957,7 @@ public sealed partial class MainForm : Form
         }
         if (!AppState.oc(this, ref this.progressBar, array))
         {
-            this.iconImageEight.Image = ResourceBitmaps.Bitmap07();
+            this.iconImageEight.Image = ResourceBitmaps.FailIcon();
         }
         else
         {
@@ -968,7 +968,7 @@ public sealed partial class MainForm : Form
             this.ResetRowFlags();
             this.UpdateRowValues(true);
             this.progressBar.PerformStep();
-            this.iconImageEight.Image = ResourceBitmaps.Bitmap14();
+            this.iconImageEight.Image = ResourceBitmaps.PassIcon();
             MessageBox.Show(this, StringTable.ahu(218845378), StringTable.ahu(218845451), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         }
         if (AppState.AutoListen)

@@ -49,9 +49,9 @@ public sealed partial class MainForm : Form
 
             Cursor = Cursors.WaitCursor;
 
-            iconImageFive.Image = ResourceBitmaps.Bitmap16();
-            iconImageSeven.Image = ResourceBitmaps.Bitmap15();
-            busyPicture.Image = ResourceBitmaps.Bitmap15();
+            iconImageFive.Image = ResourceBitmaps.RunningIcon();
+            iconImageSeven.Image = ResourceBitmaps.PendingIcon();
+            busyPicture.Image = ResourceBitmaps.PendingIcon();
 
             cz = CollectCheckedRows(ref bools);
             progressBar.Value = 0;
@@ -83,7 +83,7 @@ public sealed partial class MainForm : Form
             // On failure the reload and the grid refresh are skipped and only the status icon
             // changes.
             if (!AppState.RunRows(this, ref progressBar, bools))
-                iconImageFive.Image = ResourceBitmaps.Bitmap07();
+                iconImageFive.Image = ResourceBitmaps.FailIcon();
             else
             {
                 AppState.Reload(ref AppState.Device, AppState.ReloadMode);
@@ -92,7 +92,7 @@ public sealed partial class MainForm : Form
                 UpdateFormWidth(); ClearRowData(); ResetRowFlags(); UpdateRowValues(true);
 
                 progressBar.PerformStep();
-                iconImageFive.Image = ResourceBitmaps.Bitmap14();
+                iconImageFive.Image = ResourceBitmaps.PassIcon();
 
                 MessageBox.Show(this, StringTable.Get(218845378), StringTable.Get(218845451),
                     MessageBoxButtons.OK, MessageBoxIcon.Asterisk);

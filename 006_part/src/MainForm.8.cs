@@ -44,8 +44,8 @@ public sealed partial class MainForm : Form
         this.dataGrid.Columns[this.columnIndexes[ColumnKey.Data_CalibrationManualReadingsFileName]].Visible = false;
         this.dataGrid.Columns[this.columnIndexes[ColumnKey.Data_CalibrationAutoReadingsFileName]].Visible = false;
         this.dataGrid.Columns[this.columnIndexes[ColumnKey.Data_BackupAutoFileName]].Visible = false;
-        this.iconProgress.Image = ResourceBitmaps.Bitmap16();
-        this.firstIconPicture.Image = ResourceBitmaps.Bitmap15();
+        this.iconProgress.Image = ResourceBitmaps.RunningIcon();
+        this.firstIconPicture.Image = ResourceBitmaps.PendingIcon();
         this.dataGrid.ClearSelection();
         // Controls stay disabled for the whole transfer. The lines after it enable them again
         // whether it succeeded or failed.
@@ -72,7 +72,7 @@ public sealed partial class MainForm : Form
         // A failure only swaps the icon; the cleanup below runs in both cases.
         if (!this.TransferSelectedRows(flagArray))
         {
-            this.iconProgress.Image = ResourceBitmaps.Bitmap07();
+            this.iconProgress.Image = ResourceBitmaps.FailIcon();
         }
         // In this mode listening is stopped after each channel's measurement, so it is started
         // again here.
@@ -403,7 +403,7 @@ public sealed partial class MainForm : Form
         // The log and these flags are set only once every checked row has been written.
         this.isCompleted = true;
         this.isBusy2 = false;
-        this.iconProgress.Image = ResourceBitmaps.Bitmap14();
+        this.iconProgress.Image = ResourceBitmaps.PassIcon();
         MessageBox.Show(this, StringTable.DecodeConstString(218848066), StringTable.DecodeConstString(218848179), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         return true;
     }

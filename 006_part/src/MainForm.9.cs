@@ -50,7 +50,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
             // The checks above return before the try block, so the finally block does not run for
             // them. Nothing has been disabled at that point.
             try {
-                iconProgress.Image=ResourceBitmaps.Bitmap16();
+                iconProgress.Image=ResourceBitmaps.RunningIcon();
                 // Result columns stay hidden for the whole run.
                 dataGrid.Columns[columnIndexes[AppState.ColumnKey.ResultB1]].Visible=false;
                 dataGrid.Columns[columnIndexes[AppState.ColumnKey.ResultC1]].Visible=false;
@@ -120,7 +120,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                         if (!System.Linq.Enumerable.Contains(selectedRows, index+1)) continue;
                         if (!AppState.SendCommand(ref AppState.Device, StringTable.Get(218841759)+(index + 1).ToString(StringTable.Get(218837633)), ref reply, 5000)) {
                             System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218841826), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
-                            iconProgress.Image = ResourceBitmaps.Bitmap07();
+                            iconProgress.Image = ResourceBitmaps.FailIcon();
                             return;
                         }
                         selectCommand=string.Empty;
@@ -130,7 +130,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                          else  selectCommand=StringTable.Get(218852882)+(index + 1).ToString(StringTable.Get(218837633))+StringTable.Get(218852966);
                         if (!AppState.SendCommand(ref AppState.Device, selectCommand, ref reply, 300)) {
                             System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218852980), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
-                            iconProgress.Image = ResourceBitmaps.Bitmap07();
+                            iconProgress.Image = ResourceBitmaps.FailIcon();
                             return;
                         }
                         // Scale is reset to 1 and the three status cells are set for every channel
@@ -163,7 +163,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                                 phaseList+=(name==phaseNames[phase] ? System.Environment.NewLine+StringTable.Get(218841892)+name+StringTable.Get(218841865) : System.Environment.NewLine+StringTable.Get(218841892)+name+StringTable.Get(218841917));
                             }
                             if (System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218847451)+phaseNames[phase]+StringTable.Get(218841860)+System.Environment.NewLine+StringTable.Get(218841876)+phaseList, phaseNames[phase]+StringTable.Get(218841924)+System.Environment.NewLine+StringTable.Get(218841936), System.Windows.Forms.MessageBoxButtons.OKCancel, System.Windows.Forms.MessageBoxIcon.Asterisk)==System.Windows.Forms.DialogResult.Cancel) {
-                                iconProgress.Image = ResourceBitmaps.Bitmap07();
+                                iconProgress.Image = ResourceBitmaps.FailIcon();
                                 return;
                             }
                             // Waits 2 s after the operator confirms before measuring.
@@ -192,7 +192,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                             stopEvent.Reset();
                             while (!stopEvent.WaitOne(5)&&!cancelRequested) System.Windows.Forms.Application.DoEvents();
                             if (cancelRequested) {
-                                iconProgress.Image=ResourceBitmaps.Bitmap07();
+                                iconProgress.Image=ResourceBitmaps.FailIcon();
                                 return;
                             }
                             ShowBusyOverlay(false, string.Empty, false);
@@ -203,7 +203,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                         if (status!=AppState.RunStatus.Ok) {
                             RefreshRowStates();
                             ShowActionWarning(status);
-                            iconProgress.Image=ResourceBitmaps.Bitmap07();
+                            iconProgress.Image=ResourceBitmaps.FailIcon();
                             return;
                         }
                         // records is filled as an out argument by RunSteps. In remote mode it is
@@ -234,7 +234,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                     // to the device directly. The finally block starts it again.
                     if (AppState.RemoteMode) StopListening();
                     if (System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842099), StringTable.Get(218842159), System.Windows.Forms.MessageBoxButtons.OKCancel, System.Windows.Forms.MessageBoxIcon.Exclamation)==System.Windows.Forms.DialogResult.Cancel) {
-                        iconProgress.Image=ResourceBitmaps.Bitmap07();
+                        iconProgress.Image=ResourceBitmaps.FailIcon();
                     }
                      else  {
                         // Writes each checked channel in a fixed order. For each phase it sends
@@ -262,7 +262,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                             // below allow 30000 ms.
                             if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 1000)) {
                                 System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842180)+command+StringTable.Get(218840323), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
-                                iconProgress.Image=ResourceBitmaps.Bitmap07();
+                                iconProgress.Image=ResourceBitmaps.FailIcon();
                                 return;
                             }
                             value=0;
@@ -270,7 +270,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                             command=StringTable.Get(218842252)+row.ToString(StringTable.Get(218837633))+value.ToString(StringTable.Get(218847703)).Replace(',', '.');
                             if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 1000)) {
                                 System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842180)+command+StringTable.Get(218840323), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
-                                iconProgress.Image=ResourceBitmaps.Bitmap07();
+                                iconProgress.Image=ResourceBitmaps.FailIcon();
                                 return;
                             }
                             value=0;
@@ -278,7 +278,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                             command=StringTable.Get(218842268)+row.ToString(StringTable.Get(218837633))+string.Format(StringTable.Get(218842338), value).Replace(',', '.');
                             if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 1000)) {
                                 System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842180)+command+StringTable.Get(218840323), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
-                                iconProgress.Image=ResourceBitmaps.Bitmap07();
+                                iconProgress.Image=ResourceBitmaps.FailIcon();
                                 return;
                             }
                             statusLabel2.Text=StringTable.Get(218842356)+row.ToString()+StringTable.Get(218849660);
@@ -287,19 +287,19 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                             command=StringTable.Get(218842431)+row.ToString(StringTable.Get(218837633))+string.Format(StringTable.Get(218842338), firstA[row-1]).Replace(',', '.');
                             if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 1000)) {
                                 System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842180)+command+StringTable.Get(218840323), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
-                                iconProgress.Image=ResourceBitmaps.Bitmap07();
+                                iconProgress.Image=ResourceBitmaps.FailIcon();
                                 return;
                             }
                             command=StringTable.Get(218842377)+row.ToString(StringTable.Get(218837633))+string.Format(StringTable.Get(218842338), firstB[row-1]).Replace(',', '.');
                             if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 1000)) {
                                 System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842180)+command+StringTable.Get(218840323), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
-                                iconProgress.Image=ResourceBitmaps.Bitmap07();
+                                iconProgress.Image=ResourceBitmaps.FailIcon();
                                 return;
                             }
                             command=StringTable.Get(218842395)+row.ToString(StringTable.Get(218837633))+string.Format(StringTable.Get(218842338), firstC[row-1]).Replace(',', '.');
                             if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 1000)) {
                                 System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842180)+command+StringTable.Get(218840323), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
-                                iconProgress.Image=ResourceBitmaps.Bitmap07();
+                                iconProgress.Image=ResourceBitmaps.FailIcon();
                                 return;
                             }
                             progressBar.PerformStep();
@@ -309,7 +309,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                             command=StringTable.Get(218842458)+row.ToString(StringTable.Get(218837633))+value.ToString(StringTable.Get(218847703)).Replace(',', '.');
                             if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 30000)) {
                                 System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842180)+command+StringTable.Get(218840323), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
-                                iconProgress.Image=ResourceBitmaps.Bitmap07();
+                                iconProgress.Image=ResourceBitmaps.FailIcon();
                                 return;
                             }
                             value=0;
@@ -317,7 +317,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                             command=StringTable.Get(218842536)+row.ToString(StringTable.Get(218837633))+value.ToString(StringTable.Get(218847703)).Replace(',', '.');
                             if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 30000)) {
                                 System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842180)+command+StringTable.Get(218840323), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
-                                iconProgress.Image=ResourceBitmaps.Bitmap07();
+                                iconProgress.Image=ResourceBitmaps.FailIcon();
                                 return;
                             }
                             value=0;
@@ -325,26 +325,26 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                             command=StringTable.Get(218842558)+row.ToString(StringTable.Get(218837633))+string.Format(StringTable.Get(218842338), value).Replace(',', '.');
                             if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 30000)) {
                                 System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842180)+command+StringTable.Get(218840323), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
-                                iconProgress.Image=ResourceBitmaps.Bitmap07();
+                                iconProgress.Image=ResourceBitmaps.FailIcon();
                                 return;
                             }
                             statusLabel2.Text=StringTable.Get(218842498)+row.ToString()+StringTable.Get(218849660);
                             command=StringTable.Get(218842571)+row.ToString(StringTable.Get(218837633))+string.Format(StringTable.Get(218842338), secondA[row-1]).Replace(',', '.');
                             if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 30000)) {
                                 System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842180)+command+StringTable.Get(218840323), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
-                                iconProgress.Image=ResourceBitmaps.Bitmap07();
+                                iconProgress.Image=ResourceBitmaps.FailIcon();
                                 return;
                             }
                             command=StringTable.Get(218842587)+row.ToString(StringTable.Get(218837633))+string.Format(StringTable.Get(218842338), secondB[row-1]).Replace(',', '.');
                             if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 30000)) {
                                 System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842180)+command+StringTable.Get(218840323), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
-                                iconProgress.Image=ResourceBitmaps.Bitmap07();
+                                iconProgress.Image=ResourceBitmaps.FailIcon();
                                 return;
                             }
                             command=StringTable.Get(218842667)+row.ToString(StringTable.Get(218837633))+string.Format(StringTable.Get(218842338), secondC[row-1]).Replace(',', '.');
                             if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 30000)) {
                                 System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842180)+command+StringTable.Get(218840323), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
-                                iconProgress.Image=ResourceBitmaps.Bitmap07();
+                                iconProgress.Image=ResourceBitmaps.FailIcon();
                                 return;
                             }
                             progressBar.PerformStep();
@@ -354,7 +354,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                             command=StringTable.Get(218842731)+row.ToString(StringTable.Get(218837633))+value.ToString(StringTable.Get(218847703)).Replace(',', '.');
                             if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 30000)) {
                                 System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842180)+command+StringTable.Get(218840323), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
-                                iconProgress.Image=ResourceBitmaps.Bitmap07();
+                                iconProgress.Image=ResourceBitmaps.FailIcon();
                                 return;
                             }
                             value=0;
@@ -362,7 +362,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                             command=StringTable.Get(218842744)+row.ToString(StringTable.Get(218837633))+value.ToString(StringTable.Get(218847703)).Replace(',', '.');
                             if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 30000)) {
                                 System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842180)+command+StringTable.Get(218840323), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
-                                iconProgress.Image=ResourceBitmaps.Bitmap07();
+                                iconProgress.Image=ResourceBitmaps.FailIcon();
                                 return;
                             }
                             value=0;
@@ -370,26 +370,26 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                             command=StringTable.Get(218842697)+row.ToString(StringTable.Get(218837633))+string.Format(StringTable.Get(218842338), value).Replace(',', '.');
                             if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 30000)) {
                                 System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842180)+command+StringTable.Get(218840323), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
-                                iconProgress.Image=ResourceBitmaps.Bitmap07();
+                                iconProgress.Image=ResourceBitmaps.FailIcon();
                                 return;
                             }
                             statusLabel2.Text=StringTable.Get(218842716)+row.ToString()+StringTable.Get(218849660);
                             command=StringTable.Get(218842756)+row.ToString(StringTable.Get(218837633))+string.Format(StringTable.Get(218842338), thirdA[row-1]).Replace(',', '.');
                             if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 30000)) {
                                 System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842180)+command+StringTable.Get(218840323), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
-                                iconProgress.Image=ResourceBitmaps.Bitmap07();
+                                iconProgress.Image=ResourceBitmaps.FailIcon();
                                 return;
                             }
                             command=StringTable.Get(218842775)+row.ToString(StringTable.Get(218837633))+string.Format(StringTable.Get(218842338), thirdB[row-1]).Replace(',', '.');
                             if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 30000)) {
                                 System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842180)+command+StringTable.Get(218840323), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
-                                iconProgress.Image=ResourceBitmaps.Bitmap07();
+                                iconProgress.Image=ResourceBitmaps.FailIcon();
                                 return;
                             }
                             command=StringTable.Get(218842854)+row.ToString(StringTable.Get(218837633))+string.Format(StringTable.Get(218842338), thirdC[row-1]).Replace(',', '.');
                             if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 30000)) {
                                 System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842180)+command+StringTable.Get(218840323), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
-                                iconProgress.Image=ResourceBitmaps.Bitmap07();
+                                iconProgress.Image=ResourceBitmaps.FailIcon();
                                 return;
                             }
                             progressBar.PerformStep();
@@ -400,7 +400,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                             command=StringTable.Get(218849238)+row.ToString(StringTable.Get(218837633));
                             if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 10000)) {
                                 System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842180)+command+StringTable.Get(218840323), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
-                                iconProgress.Image=ResourceBitmaps.Bitmap07();
+                                iconProgress.Image=ResourceBitmaps.FailIcon();
                                 return;
                             }
                             progressBar.PerformStep();
@@ -410,11 +410,11 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                         // aborted run never reaches it.
                         AppState.Synchronize(ref AppState.Device, AppState.SyncMode);
                         // These flags and the success icon are set only on this path. Every device
-                        // or status failure above sets Bitmap07 instead.
+                        // or status failure above sets FailIcon instead.
                         isCompleted=true;
                         isBusy2=false;
                         AppState.Log(StringTable.Get(218842921));
-                        iconProgress.Image=ResourceBitmaps.Bitmap14();
+                        iconProgress.Image=ResourceBitmaps.PassIcon();
                         ShowBusyOverlay(false, string.Empty, false);
                         System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218848066), StringTable.Get(218848179), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
                     }
@@ -455,10 +455,10 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                 if (System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218842887)+AppState.DeviceCount.ToString(StringTable.Get(218837633))+StringTable.Get(218845976)+System.Environment.NewLine+StringTable.Get(218826005), StringTable.Get(218846029), System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question)==System.Windows.Forms.DialogResult.Yes) {
                     SetControlsEnabled(false);
                     this.Cursor= System.Windows.Forms.Cursors.WaitCursor;
-                    iconAction.Image=ResourceBitmaps.Bitmap16();
-                    iconPrimary.Image=ResourceBitmaps.Bitmap15();
-                    iconProgress.Image=ResourceBitmaps.Bitmap15();
-                    firstIconPicture.Image=ResourceBitmaps.Bitmap15();
+                    iconAction.Image=ResourceBitmaps.RunningIcon();
+                    iconPrimary.Image=ResourceBitmaps.PendingIcon();
+                    iconProgress.Image=ResourceBitmaps.PendingIcon();
+                    firstIconPicture.Image=ResourceBitmaps.PendingIcon();
                     int checkedCount=CollectCheckedRows(ref checkedRows);
                     progressBar.Value=0;
                     progressBar.Step=1;
@@ -475,7 +475,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                             // cleared on the device, and the grid reset below is skipped.
                             if (!AppState.SendCommand(ref AppState.Device, StringTable.Get(218835691)+(index + 1).ToString(StringTable.Get(218837633)), ref reply, 3000)) {
                                 System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218848699), StringTable.Get(218837858), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
-                                iconAction.Image=ResourceBitmaps.Bitmap07();
+                                iconAction.Image=ResourceBitmaps.FailIcon();
                                 return;
                             }
                             dataGrid.Rows[index].Cells[columnIndexes[AppState.ColumnKey.Marker]].Value=StringTable.Get(218837641);
@@ -501,7 +501,7 @@ public sealed partial class MainForm : System.Windows.Forms.Form {
                     // was reset.
                     AppState.Synchronize(ref AppState.Device, AppState.SyncMode);
                     progressBar.PerformStep();
-                    iconAction.Image=ResourceBitmaps.Bitmap14();
+                    iconAction.Image=ResourceBitmaps.PassIcon();
                     System.Windows.Forms.MessageBox.Show(this, StringTable.Get(218845378), StringTable.Get(218845451), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
                 }
             }

@@ -917,12 +917,12 @@ partial class MainForm
         this.passIcon.Name = "passIcon";
         this.passIcon.Size = new System.Drawing.Size(16, 16);
         this.passIcon.Visible = false;
-        this.passIcon.Image = ResourceBitmaps.Bitmap14();
+        this.passIcon.Image = ResourceBitmaps.PassIcon();
         this.failIcon.Location = new System.Drawing.Point(0, 0);
         this.failIcon.Name = "failIcon";
         this.failIcon.Size = new System.Drawing.Size(16, 16);
         this.failIcon.Visible = false;
-        this.failIcon.Image = ResourceBitmaps.Bitmap07();
+        this.failIcon.Image = ResourceBitmaps.FailIcon();
         this.busyPanel.Location = new System.Drawing.Point(300, 200);
         this.busyPanel.Name = "busyPanel";
         this.busyPanel.Size = new System.Drawing.Size(320, 130);

@@ -64,7 +64,7 @@ internal sealed class ResourceBitmaps
 		return (Bitmap)ResourceManager().GetObject($"STRING.{218836491}", resourceCulture);
 	}
 
-	internal static Bitmap Bitmap07()
+	internal static Bitmap FailIcon()
 	{
 		return (Bitmap)ResourceManager().GetObject($"STRING.{218836585}", resourceCulture);
 	}
@@ -99,22 +99,22 @@ internal sealed class ResourceBitmaps
 		return (Bitmap)ResourceManager().GetObject($"STRING.{218836662}", resourceCulture);
 	}
 
-	internal static Bitmap Bitmap14()
+	internal static Bitmap PassIcon()
 	{
 		return (Bitmap)ResourceManager().GetObject($"STRING.{218836634}", resourceCulture);
 	}
 
-	internal static Bitmap Bitmap15()
+	internal static Bitmap PendingIcon()
 	{
 		return (Bitmap)ResourceManager().GetObject($"STRING.{218836715}", resourceCulture);
 	}
 
-	internal static Bitmap Bitmap16()
+	internal static Bitmap RunningIcon()
 	{
 		return (Bitmap)ResourceManager().GetObject($"STRING.{218836731}", resourceCulture);
 	}
 
-	internal static Bitmap Bitmap17()
+	internal static Bitmap WarningIcon()
 	{
 		return (Bitmap)ResourceManager().GetObject($"STRING.{218836686}", resourceCulture);
 	}
