@@ -87,10 +87,10 @@ public class PromptDialog : DialogFrame
     }
 }
 
-/// <summary>Asks for a whole number (aos).</summary>
+/// <summary>Asks for a whole number (Value).</summary>
 public class ValueInputDialog : DialogFrame
 {
-    public int aos;
+    public int Value;
     private readonly NumericUpDown valueBox = new NumericUpDown();
 
     public ValueInputDialog() : base(220, "Value")
@@ -101,14 +101,14 @@ public class ValueInputDialog : DialogFrame
         valueBox.Value = Math.Max(0, AppState.FirmwareVersion);
         Controls.Add(valueBox);
         AddOkCancel();
-        FormClosing += (s, e) => { if (DialogResult == DialogResult.OK) { aos = (int)valueBox.Value; } };
+        FormClosing += (s, e) => { if (DialogResult == DialogResult.OK) { Value = (int)valueBox.Value; } };
     }
 }
 
-/// <summary>Options of an import: aoi fills only the ticked rows.</summary>
+/// <summary>Options of an import: SelectedRowsOnly fills only the ticked rows.</summary>
 public class ImportOptionsDialog : DialogFrame
 {
-    public bool aoi;
+    public bool SelectedRowsOnly;
     private readonly CheckBox selectedOnlyBox = new CheckBox();
 
     public ImportOptionsDialog() : base(260, "Import")
@@ -118,7 +118,7 @@ public class ImportOptionsDialog : DialogFrame
         selectedOnlyBox.AutoSize = true;
         Controls.Add(selectedOnlyBox);
         AddOkCancel();
-        FormClosing += (s, e) => { aoi = selectedOnlyBox.Checked; };
+        FormClosing += (s, e) => { SelectedRowsOnly = selectedOnlyBox.Checked; };
     }
 }
 
@@ -133,7 +133,7 @@ public class ImportSummaryDialog : DialogFrame
     }
 }
 
-/// <summary>A message with a second line set by jk; OK or Cancel.</summary>
+/// <summary>A message with a second line set by SetDetail; OK or Cancel.</summary>
 public class InfoDialog : DialogFrame
 {
     private readonly Label detail;
@@ -145,7 +145,7 @@ public class InfoDialog : DialogFrame
         AddOkCancel();
     }
 
-    public void jk(string text)
+    public void SetDetail(string text)
     {
         detail.Text = text;
     }

@@ -108,7 +108,7 @@ public sealed partial class MainForm : Form
 
             // The entered value is sent with a prefix through AppState.oa, with 2000 passed
             // through. If this fails, AppState.FirmwareVersion and the button text stay unchanged.
-            if (!AppState.SendCommand(ref AppState.Device, StringTable.ahu(218844844) + input.aos, ref response, 2000))
+            if (!AppState.SendCommand(ref AppState.Device, StringTable.ahu(218844844) + input.Value, ref response, 2000))
             {
                 MessageBox.Show(this, StringTable.ahu(218844849) + Environment.NewLine + StringTable.ahu(218844901), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
@@ -118,7 +118,7 @@ public sealed partial class MainForm : Form
 
                 // The stored value and button text change only after the device exchange
                 // succeeded.
-                AppState.FirmwareVersion = input.aos;
+                AppState.FirmwareVersion = input.Value;
                 currentValueButton.Text = AppState.FirmwareVersion.ToString();
 
                 bool calculated = true;
@@ -375,7 +375,7 @@ public sealed partial class MainForm : Form
                 {
                     return;
                 }
-                fillSelectedOnly = options.aoi;
+                fillSelectedOnly = options.SelectedRowsOnly;
             }
 
             using (StreamReader sr = new StreamReader(path))
@@ -1046,11 +1046,11 @@ public sealed partial class MainForm : Form
         {
             if (AppState.ExtendedMode)
             {
-                dialog.jk(StringTable.ahu(218827028));
+                dialog.SetDetail(StringTable.ahu(218827028));
             }
             else
             {
-                dialog.jk(StringTable.ahu(218827082));
+                dialog.SetDetail(StringTable.ahu(218827082));
             }
 
             // dataLoaded is cleared only when the dialog returns OK.
