@@ -8,7 +8,7 @@ using System.Drawing;
 /// </summary>
 public sealed class ComponentSelectionForm : Form
 {
-    private int selectedIndex;
+    private int itemCount;
 
     private System.Collections.Generic.List<string> itemNames;
 
@@ -16,21 +16,21 @@ public sealed class ComponentSelectionForm : Form
 
     private System.Collections.Generic.List<bool> itemStates;
 
-    public string SelectedMode = StringTable.ahu(218832767);
+    public string Separator = StringTable.ahu(218832767);
 
     public List<bool> SelectedItems = new List<bool>();
 
-    public bool AutoLaunch = true;
+    public bool WriteHeader = true;
 
     /// <summary>
-    /// The lists are kept by reference. selected needs at least as many entries as tables, or
+    /// The lists are kept by reference. selected needs at least as many entries as names, or
     /// PopulateItems throws.
     /// </summary>
-    public ComponentSelectionForm(int sel, List<string> tables, List<int> idx, List<bool> selected) {
+    public ComponentSelectionForm(int count, List<string> names, List<int> columns, List<bool> selected) {
         InitializeComponent();
-        selectedIndex = sel;
-        itemNames = tables;
-        itemIndexes = idx;
+        itemCount = count;
+        itemNames = names;
+        itemIndexes = columns;
         itemStates = selected;
         // When AppState.ny is false, the form is recolored and shortened to end 35 pixels below
         // the OK button.
@@ -77,30 +77,30 @@ public sealed class ComponentSelectionForm : Form
     }
 
     private void OnOkClick(object sender, EventArgs e) {
-        // If no mode radio is checked, SelectedMode falls back to the same default it starts with.
-        if (modeFirstRadio.Checked) {
-            SelectedMode = StringTable.ahu(218832711);
-        } else if (modeSecondRadio.Checked) {
-            SelectedMode = StringTable.ahu(218832735);
-        } else if (modeThirdRadio.Checked) {
-            SelectedMode = StringTable.ahu(218832727);
+        // If no separator radio is checked, Separator falls back to the same default it starts with.
+        if (separatorFirstRadio.Checked) {
+            Separator = StringTable.ahu(218832711);
+        } else if (separatorSecondRadio.Checked) {
+            Separator = StringTable.ahu(218832735);
+        } else if (separatorThirdRadio.Checked) {
+            Separator = StringTable.ahu(218832727);
         } else {
-            SelectedMode = StringTable.ahu(218832767);
+            Separator = StringTable.ahu(218832767);
         }
 
-        AutoLaunch = autoLaunchCheck.Checked;
+        WriteHeader = writeHeaderCheck.Checked;
 
         // do not close the dialog unless the user selects at least one item
         SelectedItems.Clear();
-        bool helpVal = false;
+        bool anyChecked = false;
         for (int i = 0; i < itemNames.Count; i++) {
-            bool hel = ((CheckBox)this.itemsPanel.Controls[StringTable.ahu(218832759) + i.ToString()]).Checked;
-            SelectedItems.Add(hel);
-            helpVal |= hel;
+            bool isChecked = ((CheckBox)this.itemsPanel.Controls[StringTable.ahu(218832759) + i.ToString()]).Checked;
+            SelectedItems.Add(isChecked);
+            anyChecked |= isChecked;
         }
         // DialogResult is left unset, so the form stays open. The OK button has no DialogResult of
         // its own.
-        if (!helpVal) {
+        if (!anyChecked) {
             MessageBox.Show(this, StringTable.ahu(218832815), StringTable.ahu(218832773), MessageBoxButtons.OK, MessageBoxIcon.Warning);
         } else {
             this.DialogResult = DialogResult.OK;
@@ -117,15 +117,15 @@ public sealed class ComponentSelectionForm : Form
 
     private System.ComponentModel.IContainer components;
 
-    private System.Windows.Forms.GroupBox modeGroup;
+    private System.Windows.Forms.GroupBox separatorGroup;
 
-    private System.Windows.Forms.RadioButton modeDefaultRadio;
+    private System.Windows.Forms.RadioButton separatorDefaultRadio;
 
-    private System.Windows.Forms.RadioButton modeThirdRadio;
+    private System.Windows.Forms.RadioButton separatorThirdRadio;
 
-    private System.Windows.Forms.RadioButton modeSecondRadio;
+    private System.Windows.Forms.RadioButton separatorSecondRadio;
 
-    private System.Windows.Forms.RadioButton modeFirstRadio;
+    private System.Windows.Forms.RadioButton separatorFirstRadio;
 
     private System.Windows.Forms.GroupBox itemsGroup;
 
@@ -133,7 +133,7 @@ public sealed class ComponentSelectionForm : Form
 
     private System.Windows.Forms.GroupBox optionsGroup;
 
-    private System.Windows.Forms.CheckBox autoLaunchCheck;
+    private System.Windows.Forms.CheckBox writeHeaderCheck;
 
     private System.Windows.Forms.Button cancelButton;
 
@@ -144,76 +144,76 @@ public sealed class ComponentSelectionForm : Form
     /// the contents of this method with the code editor.
     /// </summary>
     private void InitializeComponent() {
-        this.modeGroup = new System.Windows.Forms.GroupBox();
-        this.modeDefaultRadio = new System.Windows.Forms.RadioButton();
-        this.modeThirdRadio = new System.Windows.Forms.RadioButton();
-        this.modeSecondRadio = new System.Windows.Forms.RadioButton();
-        this.modeFirstRadio = new System.Windows.Forms.RadioButton();
+        this.separatorGroup = new System.Windows.Forms.GroupBox();
+        this.separatorDefaultRadio = new System.Windows.Forms.RadioButton();
+        this.separatorThirdRadio = new System.Windows.Forms.RadioButton();
+        this.separatorSecondRadio = new System.Windows.Forms.RadioButton();
+        this.separatorFirstRadio = new System.Windows.Forms.RadioButton();
         this.itemsGroup = new System.Windows.Forms.GroupBox();
         this.itemsPanel = new System.Windows.Forms.Panel();
         this.optionsGroup = new System.Windows.Forms.GroupBox();
-        this.autoLaunchCheck = new System.Windows.Forms.CheckBox();
+        this.writeHeaderCheck = new System.Windows.Forms.CheckBox();
         this.cancelButton = new System.Windows.Forms.Button();
         this.okButton = new System.Windows.Forms.Button();
-        this.modeGroup.SuspendLayout();
+        this.separatorGroup.SuspendLayout();
         this.itemsGroup.SuspendLayout();
         this.optionsGroup.SuspendLayout();
         this.SuspendLayout();
         // 
-        // modeGroup
+        // separatorGroup
         // 
-        this.modeGroup.Controls.Add(this.modeDefaultRadio);
-        this.modeGroup.Controls.Add(this.modeThirdRadio);
-        this.modeGroup.Controls.Add(this.modeSecondRadio);
-        this.modeGroup.Controls.Add(this.modeFirstRadio);
-        this.modeGroup.Location = new System.Drawing.Point(12, 12);
-        this.modeGroup.Name = StringTable.ahu(218832867);
-        this.modeGroup.Size = new System.Drawing.Size(122, 133);
-        this.modeGroup.TabIndex = 1;
-        this.modeGroup.TabStop = false;
-        this.modeGroup.Text = StringTable.ahu(218832886);
+        this.separatorGroup.Controls.Add(this.separatorDefaultRadio);
+        this.separatorGroup.Controls.Add(this.separatorThirdRadio);
+        this.separatorGroup.Controls.Add(this.separatorSecondRadio);
+        this.separatorGroup.Controls.Add(this.separatorFirstRadio);
+        this.separatorGroup.Location = new System.Drawing.Point(12, 12);
+        this.separatorGroup.Name = StringTable.ahu(218832867);
+        this.separatorGroup.Size = new System.Drawing.Size(122, 133);
+        this.separatorGroup.TabIndex = 1;
+        this.separatorGroup.TabStop = false;
+        this.separatorGroup.Text = StringTable.ahu(218832886);
         // 
-        // modeDefaultRadio
+        // separatorDefaultRadio
         // 
-        this.modeDefaultRadio.AutoSize = true;
-        this.modeDefaultRadio.Checked = true;
-        this.modeDefaultRadio.Location = new System.Drawing.Point(17, 98);
-        this.modeDefaultRadio.Name = StringTable.ahu(218832862);
-        this.modeDefaultRadio.Size = new System.Drawing.Size(78, 17);
-        this.modeDefaultRadio.TabIndex = 4;
-        this.modeDefaultRadio.TabStop = true;
-        this.modeDefaultRadio.Text = StringTable.ahu(218824737);
-        this.modeDefaultRadio.UseVisualStyleBackColor = true;
+        this.separatorDefaultRadio.AutoSize = true;
+        this.separatorDefaultRadio.Checked = true;
+        this.separatorDefaultRadio.Location = new System.Drawing.Point(17, 98);
+        this.separatorDefaultRadio.Name = StringTable.ahu(218832862);
+        this.separatorDefaultRadio.Size = new System.Drawing.Size(78, 17);
+        this.separatorDefaultRadio.TabIndex = 4;
+        this.separatorDefaultRadio.TabStop = true;
+        this.separatorDefaultRadio.Text = StringTable.ahu(218824737);
+        this.separatorDefaultRadio.UseVisualStyleBackColor = true;
         // 
-        // modeThirdRadio
+        // separatorThirdRadio
         // 
-        this.modeThirdRadio.AutoSize = true;
-        this.modeThirdRadio.Location = new System.Drawing.Point(17, 75);
-        this.modeThirdRadio.Name = StringTable.ahu(218824759);
-        this.modeThirdRadio.Size = new System.Drawing.Size(71, 17);
-        this.modeThirdRadio.TabIndex = 3;
-        this.modeThirdRadio.Text = StringTable.ahu(218824728);
-        this.modeThirdRadio.UseVisualStyleBackColor = true;
+        this.separatorThirdRadio.AutoSize = true;
+        this.separatorThirdRadio.Location = new System.Drawing.Point(17, 75);
+        this.separatorThirdRadio.Name = StringTable.ahu(218824759);
+        this.separatorThirdRadio.Size = new System.Drawing.Size(71, 17);
+        this.separatorThirdRadio.TabIndex = 3;
+        this.separatorThirdRadio.Text = StringTable.ahu(218824728);
+        this.separatorThirdRadio.UseVisualStyleBackColor = true;
         // 
-        // modeSecondRadio
+        // separatorSecondRadio
         // 
-        this.modeSecondRadio.AutoSize = true;
-        this.modeSecondRadio.Location = new System.Drawing.Point(17, 52);
-        this.modeSecondRadio.Name = StringTable.ahu(218824815);
-        this.modeSecondRadio.Size = new System.Drawing.Size(71, 17);
-        this.modeSecondRadio.TabIndex = 2;
-        this.modeSecondRadio.Text = StringTable.ahu(218824822);
-        this.modeSecondRadio.UseVisualStyleBackColor = true;
+        this.separatorSecondRadio.AutoSize = true;
+        this.separatorSecondRadio.Location = new System.Drawing.Point(17, 52);
+        this.separatorSecondRadio.Name = StringTable.ahu(218824815);
+        this.separatorSecondRadio.Size = new System.Drawing.Size(71, 17);
+        this.separatorSecondRadio.TabIndex = 2;
+        this.separatorSecondRadio.Text = StringTable.ahu(218824822);
+        this.separatorSecondRadio.UseVisualStyleBackColor = true;
         // 
-        // modeFirstRadio
+        // separatorFirstRadio
         // 
-        this.modeFirstRadio.AutoSize = true;
-        this.modeFirstRadio.Location = new System.Drawing.Point(17, 30);
-        this.modeFirstRadio.Name = StringTable.ahu(218824775);
-        this.modeFirstRadio.Size = new System.Drawing.Size(92, 17);
-        this.modeFirstRadio.TabIndex = 1;
-        this.modeFirstRadio.Text = StringTable.ahu(218824866);
-        this.modeFirstRadio.UseVisualStyleBackColor = true;
+        this.separatorFirstRadio.AutoSize = true;
+        this.separatorFirstRadio.Location = new System.Drawing.Point(17, 30);
+        this.separatorFirstRadio.Name = StringTable.ahu(218824775);
+        this.separatorFirstRadio.Size = new System.Drawing.Size(92, 17);
+        this.separatorFirstRadio.TabIndex = 1;
+        this.separatorFirstRadio.Text = StringTable.ahu(218824866);
+        this.separatorFirstRadio.UseVisualStyleBackColor = true;
         // 
         // itemsGroup
         // 
@@ -235,7 +235,7 @@ public sealed class ComponentSelectionForm : Form
         // 
         // optionsGroup
         // 
-        this.optionsGroup.Controls.Add(this.autoLaunchCheck);
+        this.optionsGroup.Controls.Add(this.writeHeaderCheck);
         this.optionsGroup.Location = new System.Drawing.Point(12, 151);
         this.optionsGroup.Name = StringTable.ahu(218824948);
         this.optionsGroup.Size = new System.Drawing.Size(122, 132);
@@ -243,17 +243,17 @@ public sealed class ComponentSelectionForm : Form
         this.optionsGroup.TabStop = false;
         this.optionsGroup.Text = StringTable.ahu(218824900);
         // 
-        // autoLaunchCheck
+        // writeHeaderCheck
         // 
-        this.autoLaunchCheck.AutoSize = true;
-        this.autoLaunchCheck.Checked = true;
-        this.autoLaunchCheck.CheckState = System.Windows.Forms.CheckState.Checked;
-        this.autoLaunchCheck.Location = new System.Drawing.Point(8, 19);
-        this.autoLaunchCheck.Name = StringTable.ahu(218824918);
-        this.autoLaunchCheck.Size = new System.Drawing.Size(104, 17);
-        this.autoLaunchCheck.TabIndex = 0;
-        this.autoLaunchCheck.Text = StringTable.ahu(218824996);
-        this.autoLaunchCheck.UseVisualStyleBackColor = true;
+        this.writeHeaderCheck.AutoSize = true;
+        this.writeHeaderCheck.Checked = true;
+        this.writeHeaderCheck.CheckState = System.Windows.Forms.CheckState.Checked;
+        this.writeHeaderCheck.Location = new System.Drawing.Point(8, 19);
+        this.writeHeaderCheck.Name = StringTable.ahu(218824918);
+        this.writeHeaderCheck.Size = new System.Drawing.Size(104, 17);
+        this.writeHeaderCheck.TabIndex = 0;
+        this.writeHeaderCheck.Text = StringTable.ahu(218824996);
+        this.writeHeaderCheck.UseVisualStyleBackColor = true;
         // 
         // cancelButton
         // 
@@ -284,7 +284,7 @@ public sealed class ComponentSelectionForm : Form
         this.Controls.Add(this.okButton);
         this.Controls.Add(this.optionsGroup);
         this.Controls.Add(this.itemsGroup);
-        this.Controls.Add(this.modeGroup);
+        this.Controls.Add(this.separatorGroup);
         this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
         this.KeyPreview = true;
         this.MaximizeBox = false;
@@ -296,8 +296,8 @@ public sealed class ComponentSelectionForm : Form
         this.Text = StringTable.ahu(218824988);
         this.Load += new System.EventHandler(this.OnFormLoad);
         this.KeyUp += new System.Windows.Forms.KeyEventHandler(this.OnFormKeyUp);
-        this.modeGroup.ResumeLayout(false);
-        this.modeGroup.PerformLayout();
+        this.separatorGroup.ResumeLayout(false);
+        this.separatorGroup.PerformLayout();
         this.itemsGroup.ResumeLayout(false);
         this.optionsGroup.ResumeLayout(false);
         this.optionsGroup.PerformLayout();

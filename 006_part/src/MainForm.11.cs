@@ -960,10 +960,10 @@ public sealed partial class MainForm : Form
                 return false;
             }
 
-            // The form's SelectedMode becomes the separator and AutoLaunch decides whether a
+            // The form's Separator becomes the separator and WriteHeader decides whether a
             // header row is written. The defaults set above apply only if these are never read.
-            separator = selection.SelectedMode;
-            writeHeader = selection.AutoLaunch;
+            separator = selection.Separator;
+            writeHeader = selection.WriteHeader;
             selected = selection.SelectedItems;
         }
 
