@@ -35,32 +35,32 @@ public sealed class ColumnPickerForm : Form
     private char FileColumnDelimiter;
     private string FileSampleData;
     private string file;
-    private List<string> data = new List<string>();
-    private List<int> value = new List<int>();
+    private List<string> fieldNames = new List<string>();
+    private List<int> gridColumns = new List<int>();
     private int[] prevKeyData;
     private int previewOffset;
     private bool didLoad = false;
     private List<ComboBox> combobox = new List<ComboBox>();
 
     /// <summary>
-    /// text holds the field names and colors one value per field. keys holds the previous column
-    /// for each field (negative means Blank) and needs at least as many entries as text. offset is
+    /// fieldNames holds the field names and gridColumns one grid column per field. keys holds the previous column
+    /// for each field (negative means Blank) and needs at least as many entries as fieldNames. offset is
     /// the previous start row index, or -1.
     /// </summary>
-    public ColumnPickerForm(string f, int columns, char delimiter, string sample, List<string> text, List<int> colors, int[] keys, int offset)
+    public ColumnPickerForm(string fileName, int columns, char delimiter, string sample, List<string> fieldNames, List<int> gridColumns, int[] keys, int offset)
     { // Constructor
         // Required to support the Form Designer
         InitializeComponent();
 
         // Initialize 
-        file = f;
+        file = fileName;
         FileColumns = columns;
         // The row count comes from the loaded lines in AppState.ng, not from the columns argument.
         FileTotalRows = AppState.ng.Count;
         FileColumnDelimiter = delimiter;
         FileSampleData = sample;
-        data = text;
-        value = colors;
+        this.fieldNames = fieldNames;
+        this.gridColumns = gridColumns;
         prevKeyData = keys;
         previewOffset = offset;
 
@@ -124,7 +124,7 @@ public sealed class ColumnPickerForm : Form
         blank.Name = "column_Blank";
         dataGridView.Columns.Add(blank);
         int c;
-        for (c = 0; c < data.Count; c++)
+        for (c = 0; c < fieldNames.Count; c++)
         { // define column
             DataGridViewColumn col = new DataGridViewTextBoxColumn();
             col.ValueType = typeof(string);
@@ -235,7 +235,7 @@ public sealed class ColumnPickerForm : Form
         // Create a label and combobox for each data field
         int i, j;
         Label tempLabel;
-        for (i = 0; i < data.Count; i++)
+        for (i = 0; i < fieldNames.Count; i++)
         { // add column selectors
             // Create new label
             tempLabel = new Label();
@@ -245,7 +245,7 @@ public sealed class ColumnPickerForm : Form
             tempLabel.AutoSize = false;
             tempLabel.Size = new Size(110, 15);
             tempLabel.TextAlign = ContentAlignment.MiddleRight;
-            tempLabel.Text = data[i] + ":";
+            tempLabel.Text = fieldNames[i] + ":";
             tempLabel.Visible = true;
 
             // Create new combobox
@@ -359,7 +359,7 @@ public sealed class ColumnPickerForm : Form
     /// Draws up to five parsed lines, starting at the start row and stepping by the row step. Lines
     /// without the delimiter use no grid row.
     /// </summary>
-    private void fillPreviewDataGrid(int value)
+    private void fillPreviewDataGrid(int startRow)
     { // fillPreviewDataGrid()
         // Declare
         int i, j, count;
@@ -397,7 +397,7 @@ public sealed class ColumnPickerForm : Form
         for (i = 0; i < combobox.Count; i++)
         {
             // The match is against the literal field name "Label A".
-            if (combobox[i].SelectedIndex > 0 && data[i] == "Label A")
+            if (combobox[i].SelectedIndex > 0 && fieldNames[i] == "Label A")
             { // label is set
                 colSet = true;
                 break;
@@ -445,7 +445,7 @@ public sealed class ColumnPickerForm : Form
                         { // populate entire data grid
                             if (combobox[column].SelectedIndex > 0)
                             { // column is mapped
-                                if (data[column] == "Label A")
+                                if (fieldNames[column] == "Label A")
                                 {
                                     dataGridView[0, count].Value = processedData[combobox[column].SelectedIndex - 1].Trim();
                                 }
@@ -515,10 +515,10 @@ public sealed class ColumnPickerForm : Form
         { // column checker
             // A field counts as undefined if it is unmapped or its value is -1. Such a field is
             // left out of both lists.
-            if (combobox[column].SelectedIndex > 0 && value[column] != -1)
+            if (combobox[column].SelectedIndex > 0 && gridColumns[column] != -1)
             { // set field data lists
                 AppState.nj.Add(combobox[column].SelectedIndex - 1);
-                AppState.nk.Add(value[column]);
+                AppState.nk.Add(gridColumns[column]);
             } // set field data lists
             else
             { // undefined column, warn
@@ -566,13 +566,13 @@ public sealed class ColumnPickerForm : Form
                     } // verify the selected columns exist
                     if (add)
                     { // add that data
-                        AppState.nh.Add(like(i));
+                        AppState.nh.Add(NewSourceRow(i));
                         added = true;
                     } // add that data
                 } // have column delimiter
                 else if (!groupBox_FileInfo.Enabled)
                 { // no delimiter used
-                    AppState.nh.Add(like(i));
+                    AppState.nh.Add(NewSourceRow(i));
                     added = true;
                 } // no delimiter used
             } // have data
@@ -600,15 +600,15 @@ public sealed class ColumnPickerForm : Form
     /// <summary>
     /// Builds a row from a line index. pb holds the untrimmed line.
     /// </summary>
-    private AppState.SourceRow like(int data)
+    private AppState.SourceRow NewSourceRow(int line)
     { // new data type
         // Declared without new, so SourceRow is a struct and every one of its fields must be
         // assigned before the return. A new field needs a line here.
         AppState.SourceRow holder;
         holder.ox = string.Empty;
-        holder.pa = data;
+        holder.pa = line;
         holder.oy = holder.oz = 0.0f;
-        holder.pb = AppState.ng[data];
+        holder.pb = AppState.ng[line];
         return holder;
     } // new data type
 
