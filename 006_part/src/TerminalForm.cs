@@ -89,7 +89,7 @@ public sealed class TerminalForm : Form
     }
   }
 
-  void FormLoad(object b, EventArgs a)
+  void FormLoad(object sender, EventArgs e)
   {
     historyIndex = 0;
     historyState = -1;
@@ -100,7 +100,7 @@ public sealed class TerminalForm : Form
   /// indicatorTicks counts down in milliseconds by the timer interval. 100 gives about ten 10 ms
   /// ticks before the idle image returns.
   /// </summary>
-  void RefreshUpYellow(object a, EventArgs b)
+  void RefreshUpYellow(object sender, EventArgs e)
   {
     if (indicatorTicks > 0)
     {
@@ -113,41 +113,41 @@ public sealed class TerminalForm : Form
     }
   }
 
-  void AppendReceivedText(string a)
+  void AppendReceivedText(string text)
   {
     // Serial data arrives on a port thread, so the call is re-posted to the UI thread before
     // touching controls.
     if (outputBox.InvokeRequired)
     {
-      AppendTextHandler a1 = new AppendTextHandler(AppendReceivedText);
-      Invoke(a1, new object[] { a });
+      AppendTextHandler handler = new AppendTextHandler(AppendReceivedText);
+      Invoke(handler, new object[] { text });
       return;
     }
     outputBox.SelectionStart = outputBox.Text.Length;
     outputBox.SelectionColor = Color.Blue;
-    outputBox.SelectedText = a;
+    outputBox.SelectedText = text;
     outputBox.ScrollToCaret();
     activityIcon.Image = receiveIcon.Image;
     indicatorTicks = 100;
     indicatorTimer.Enabled = true;
   }
 
-  void SerialDataReceived(object a, SerialDataReceivedEventArgs b)
+  void SerialDataReceived(object sender, SerialDataReceivedEventArgs e)
   {
-    SerialPort a1 = (SerialPort)a;
-    if (a1.BytesToRead == 0)
+    SerialPort port = (SerialPort)sender;
+    if (port.BytesToRead == 0)
     {
       return;
     }
-    string r = a1.ReadExisting();
-    if (r.Length > 0)
+    string text = port.ReadExisting();
+    if (text.Length > 0)
     {
-      r = r.Replace(StringTable.Get(218833787), string.Empty);
-      AppendReceivedText(r);
+      text = text.Replace(StringTable.Get(218833787), string.Empty);
+      AppendReceivedText(text);
     }
   }
 
-  void RemoveDisplay(object a, EventArgs b)
+  void RemoveDisplay(object sender, EventArgs e)
   {
     if (MessageBox.Show(this, StringTable.Get(218889194), StringTable.Get(218889181), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
     {
@@ -156,7 +156,7 @@ public sealed class TerminalForm : Form
     inputBox.Focus();
   }
 
-  public void PrintOutput(object a, EventArgs b)
+  public void PrintOutput(object sender, EventArgs e)
   {
     if (outputBox.Text.Length == 0)
     {
@@ -214,35 +214,35 @@ public sealed class TerminalForm : Form
   /// outputBox.Text so the colour at that spot (blue received, black sent) becomes the brush
   /// colour.
   /// </summary>
-  void PrintDocumentPage(object a, PrintPageEventArgs b)
+  void PrintDocumentPage(object sender, PrintPageEventArgs e)
   {
-    int x = b.MarginBounds.Left;
-    int y = b.MarginBounds.Top;
+    int x = e.MarginBounds.Left;
+    int y = e.MarginBounds.Top;
     while (printLineIndex < printLines.Count())
     {
       if (printLines[printLineIndex].Length > 0)
       {
         outputBox.SelectionStart = printCharOffset;
-        Brush p = new SolidBrush(outputBox.SelectionColor);
-        b.Graphics.DrawString(printLines[printLineIndex], outputBox.Font, p, x, y);
+        Brush brush = new SolidBrush(outputBox.SelectionColor);
+        e.Graphics.DrawString(printLines[printLineIndex], outputBox.Font, brush, x, y);
         printCharOffset = printCharOffset + printLines[printLineIndex].Length;
-        p.Dispose();
+        brush.Dispose();
       }
       printLineIndex++;
       // Adds one for the separator that Split consumed; "ab\ncd" puts "ab" at 0 and "cd" at 2+1=3.
       // Empty entries from "\r\n" pairs still advance by one, matching their single character.
       printCharOffset++;
       y += 15;
-      if (y >= b.MarginBounds.Bottom)
+      if (y >= e.MarginBounds.Bottom)
       {
-        b.HasMorePages = true;
+        e.HasMorePages = true;
         return;
       }
     }
-    b.HasMorePages = false;
+    e.HasMorePages = false;
   }
 
-  void SaveOutput(object a, EventArgs b)
+  void SaveOutput(object sender, EventArgs e)
   {
     if (outputBox.Text.Length == 0)
     {
@@ -285,15 +285,15 @@ public sealed class TerminalForm : Form
     historyState = 0;
   }
 
-  void Exit(object a, EventArgs b)
+  void Exit(object sender, EventArgs e)
   {
     Close();
   }
 
-  void KeyPress(object a, KeyPressEventArgs b)
+  void InputKeyPress(object sender, KeyPressEventArgs e)
   {
     bool f = false;
-    if (b.KeyChar == '\r')
+    if (e.KeyChar == '\r')
     {
       if (inputBox.Text.Length == 0)
       {
@@ -314,14 +314,14 @@ public sealed class TerminalForm : Form
       if (inputBox.Text.ToUpper() == StringTable.Get(218889466))
       {
         Close();
-        b.Handled = true;
+        e.Handled = true;
         return;
       }
 
       if (inputBox.Text.ToUpper().Contains(StringTable.Get(218889457)))
       {
         MessageBox.Show(this, StringTable.Get(218889411) + Environment.NewLine + StringTable.Get(218889479), StringTable.Get(218889538), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-        b.Handled = true;
+        e.Handled = true;
         return;
       }
 
@@ -333,7 +333,7 @@ public sealed class TerminalForm : Form
           outputBox.Clear();
         }
         inputBox.Focus();
-        b.Handled = true;
+        e.Handled = true;
         return;
       }
       // On a failed send the input is cleared, and the command is neither stored in history nor
@@ -348,7 +348,7 @@ public sealed class TerminalForm : Form
         MessageBox.Show(this, StringTable.Get(218889702) + Environment.NewLine + StringTable.Get(218889766), StringTable.Get(218889753), MessageBoxButtons.OK, MessageBoxIcon.Hand);
         inputBox.Clear();
 
-        b.Handled = true;
+        e.Handled = true;
         return;
       }
       // Receiving or polling starts only after the first successful send. The constructor leaves
@@ -384,49 +384,49 @@ public sealed class TerminalForm : Form
       inputBox.Clear();
       outputBox.SelectionStart = outputBox.Text.Length;
 
-      b.Handled = true;
+      e.Handled = true;
       return;
     }
     // Pasted text goes straight into the selection and is not run through the character filter.
-    if (b.KeyChar == 22)
+    if (e.KeyChar == 22)
     {  //Ctrl-V
       if (Clipboard.ContainsText())
       {
         inputBox.SelectedText = Clipboard.GetText();
       }
-      b.Handled = true;
+      e.Handled = true;
       return;
     }
 
-    if (b.KeyChar == 24)
+    if (e.KeyChar == 24)
     {  //Ctrl-X
       if (inputBox.SelectedText.Length > 0)
       {
         Clipboard.SetText(inputBox.SelectedText);
         inputBox.SelectedText = string.Empty;
       }
-      b.Handled = true;
+      e.Handled = true;
       return;
     }
 
     // Only these characters reach the box: '#'..'&', '('..'+', '-'..'~' except '`', and controls
     // below '\n' such as backspace. Space, '!', '"', '\'', ',', '`' and anything above '~' are
     // swallowed by Handled below.
-    if ((b.KeyChar >= '#' && b.KeyChar <= '&') ||
-        (b.KeyChar >= '(' && b.KeyChar <= '+') ||
-        (b.KeyChar >= '-' && b.KeyChar <= '~' && b.KeyChar != '`') ||
-        b.KeyChar < '\n')
+    if ((e.KeyChar >= '#' && e.KeyChar <= '&') ||
+        (e.KeyChar >= '(' && e.KeyChar <= '+') ||
+        (e.KeyChar >= '-' && e.KeyChar <= '~' && e.KeyChar != '`') ||
+        e.KeyChar < '\n')
     {
       historyIndex = 0;
       historyState = 0;
       return;
     }
 
-    b.Handled = true;
+    e.Handled = true;
   }
-  void KeyDown(object a, KeyEventArgs b)
+  void InputKeyDown(object sender, KeyEventArgs e)
   {
-    if (b.KeyValue == 38)
+    if (e.KeyValue == 38)
     {
       if (historyCount == 0)
       {
@@ -441,10 +441,10 @@ public sealed class TerminalForm : Form
       inputBox.Text = history[historyIndex];
       inputBox.SelectionStart = history[historyIndex].Length;
       historyState = 1;
-      b.Handled = true;
+      e.Handled = true;
       return;
     }
-    if (b.KeyValue == 40)
+    if (e.KeyValue == 40)
     {
       if (historyCount == 0 ||
           historyState == 0)
@@ -459,14 +459,14 @@ public sealed class TerminalForm : Form
       inputBox.Text = history[historyIndex];
       inputBox.SelectionStart = history[historyIndex].Length;
       historyState = 2;
-      b.Handled = true;
+      e.Handled = true;
     }
   }
 
   /// <summary>
   /// Stops receiving or polling as the form closes.
   /// </summary>
-  void Closing(object a, FormClosingEventArgs b)
+  void StopReceiving(object sender, FormClosingEventArgs e)
   {
     if (AppState.UsesSerialPort)
     {
@@ -480,9 +480,9 @@ public sealed class TerminalForm : Form
   /// Tag holds the last key released here. A 'C' released right after the Control key (value 17)
   /// still copies. A null or non-int Tag throws on the cast, and the empty catch ignores that.
   /// </summary>
-  void OutputKeyUp(object a, KeyEventArgs b)
+  void OutputKeyUp(object sender, KeyEventArgs e)
   {
-    if (b.Control && (b.KeyValue == 'C' || b.KeyValue == 'c'))
+    if (e.Control && (e.KeyValue == 'C' || e.KeyValue == 'c'))
     {
       if (outputBox.SelectedText.Length > 0)
       {
@@ -492,7 +492,7 @@ public sealed class TerminalForm : Form
     }
     else
     {
-      if (b.KeyValue == 'C' || b.KeyValue == 'c')
+      if (e.KeyValue == 'C' || e.KeyValue == 'c')
       {
         try
         {
@@ -508,27 +508,27 @@ public sealed class TerminalForm : Form
       }
       else
       {
-        outputBox.Tag = b.KeyValue;
+        outputBox.Tag = e.KeyValue;
       }
     }
 
-    b.Handled = true;
+    e.Handled = true;
   }
 
-  void RefreshTextBox(object a, EventArgs b)
+  void RefreshTextBox(object sender, EventArgs e)
   {
     pollTimer.Enabled = false;
-    string s = AppState.Device.ReadPending();
-    int k = s.Length;
-    if (k > 0)
+    string text = AppState.Device.ReadPending();
+    int length = text.Length;
+    if (length > 0)
     {
       // Poll interval shrinks as the backlog grows. 300 or more characters means 20 ms, 100 to 299
       // means 32 ms, otherwise 40 ms, and 60 ms when nothing was pending.
-      if (k >= 300)
+      if (length >= 300)
       {
         pollTimer.Interval = 20;
       }
-      else if (k >= 100)
+      else if (length >= 100)
       {
         pollTimer.Interval = 32;
       }
@@ -537,12 +537,12 @@ public sealed class TerminalForm : Form
         pollTimer.Interval = 40;
       }
 
-      s = s.Replace(Convert.ToString((char)4), string.Empty);
-      k = s.Length;
+      text = text.Replace(Convert.ToString((char)4), string.Empty);
+      length = text.Length;
 
       outputBox.SelectionStart = outputBox.Text.Length;
       outputBox.SelectionColor = Color.Blue;
-      outputBox.SelectedText = s;
+      outputBox.SelectedText = text;
       outputBox.ScrollToCaret();
 
       inputBox.Clear();
@@ -558,19 +558,19 @@ public sealed class TerminalForm : Form
     pollTimer.Enabled = true;
   }
 
-  protected override void Dispose(bool a)
+  protected override void Dispose(bool disposing)
   {
-    if (a && (components != null))
+    if (disposing && (components != null))
     {
       components.Dispose();
     }
-    base.Dispose(a);
+    base.Dispose(disposing);
   }
 
   void InitializeComponent()
   {
     components = new System.ComponentModel.Container();
-    System.ComponentModel.ComponentResourceManager c = new System.ComponentModel.ComponentResourceManager(typeof(TerminalForm));
+    System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(TerminalForm));
     infoLabel = new Label();
     headerLabel = new Label();
     outputBox = new RichTextBox();
@@ -627,10 +627,10 @@ public sealed class TerminalForm : Form
     inputBox.Name = StringTable.Get(218889944);
     inputBox.Size = new Size(602, 21);
     inputBox.TabIndex = 1;
-    inputBox.KeyDown += new KeyEventHandler(KeyDown);
-    inputBox.KeyPress += new KeyPressEventHandler(KeyPress);
+    inputBox.KeyDown += new KeyEventHandler(InputKeyDown);
+    inputBox.KeyPress += new KeyPressEventHandler(InputKeyPress);
     printDialog.UseEXDialog = true;
-    closeButton.Image = (Image)c.GetObject(StringTable.Get(218890025));
+    closeButton.Image = (Image)resources.GetObject(StringTable.Get(218890025));
     closeButton.Location = new Point(214, 5);
     closeButton.Name = StringTable.Get(218890034);
     closeButton.Size = new Size(68, 30);
@@ -638,7 +638,7 @@ public sealed class TerminalForm : Form
     closeButton.UseVisualStyleBackColor = true;
     closeButton.Click += Exit;
     idleIcon.Anchor = (AnchorStyles)(((AnchorStyles.Bottom | AnchorStyles.Right)));
-    idleIcon.Image = (Image)c.GetObject(StringTable.Get(218889997));
+    idleIcon.Image = (Image)resources.GetObject(StringTable.Get(218889997));
     idleIcon.Location = new Point(612, 321);
     idleIcon.Name = StringTable.Get(218890089);
     idleIcon.Size = new Size(24, 23);
@@ -648,7 +648,7 @@ public sealed class TerminalForm : Form
     idleIcon.Tag = string.Empty;
     idleIcon.Visible = false;
     sendIcon.Anchor = (AnchorStyles)(((AnchorStyles.Bottom | AnchorStyles.Right)));
-    sendIcon.Image = (Image)c.GetObject(StringTable.Get(218890099));
+    sendIcon.Image = (Image)resources.GetObject(StringTable.Get(218890099));
     sendIcon.Location = new Point(552, 321);
     sendIcon.Name = StringTable.Get(218890079);
     sendIcon.Size = new Size(24, 23);
@@ -658,7 +658,7 @@ public sealed class TerminalForm : Form
     sendIcon.Tag = string.Empty;
     sendIcon.Visible = false;
     receiveIcon.Anchor = (AnchorStyles)(((AnchorStyles.Bottom | AnchorStyles.Right)));
-    receiveIcon.Image = (Image)c.GetObject(StringTable.Get(218890145));
+    receiveIcon.Image = (Image)resources.GetObject(StringTable.Get(218890145));
     receiveIcon.Location = new Point(582, 321);
     receiveIcon.Name = StringTable.Get(218890112);
     receiveIcon.Size = new Size(24, 23);
@@ -668,7 +668,7 @@ public sealed class TerminalForm : Form
     receiveIcon.Tag = string.Empty;
     receiveIcon.Visible = false;
     activityIcon.Anchor = (AnchorStyles)(((AnchorStyles.Bottom | AnchorStyles.Right)));
-    activityIcon.Image = (Image)c.GetObject(StringTable.Get(218890217));
+    activityIcon.Image = (Image)resources.GetObject(StringTable.Get(218890217));
     activityIcon.Location = new Point(612, 381);
     activityIcon.Name = StringTable.Get(218890187);
     activityIcon.Size = new Size(24, 23);
@@ -676,7 +676,7 @@ public sealed class TerminalForm : Form
     activityIcon.TabIndex = 9;
     activityIcon.TabStop = false;
     activityIcon.Tag = string.Empty;
-    clearButton.Image = (Image)c.GetObject(StringTable.Get(218890195));
+    clearButton.Image = (Image)resources.GetObject(StringTable.Get(218890195));
     clearButton.Location = new Point(147, 5);
     clearButton.Name = StringTable.Get(218882107);
     clearButton.Size = new Size(68, 30);
@@ -684,7 +684,7 @@ public sealed class TerminalForm : Form
     toolTip.SetToolTip(clearButton, StringTable.Get(218882057));
     clearButton.UseVisualStyleBackColor = true;
     clearButton.Click += RemoveDisplay;
-    printButton.Image = (Image)c.GetObject(StringTable.Get(218882073));
+    printButton.Image = (Image)resources.GetObject(StringTable.Get(218882073));
     printButton.Location = new Point(80, 5);
     printButton.Name = StringTable.Get(218882146);
     printButton.Size = new Size(68, 30);
@@ -692,7 +692,7 @@ public sealed class TerminalForm : Form
     toolTip.SetToolTip(printButton, StringTable.Get(218882173));
     printButton.UseVisualStyleBackColor = true;
     printButton.Click += PrintOutput;
-    saveButton.Image = (Image)c.GetObject(StringTable.Get(218882121));
+    saveButton.Image = (Image)resources.GetObject(StringTable.Get(218882121));
     saveButton.Location = new Point(13, 5);
     saveButton.Name = StringTable.Get(218882141);
     saveButton.Size = new Size(68, 30);
@@ -716,14 +716,14 @@ public sealed class TerminalForm : Form
     Controls.Add(printButton);
     Controls.Add(saveButton);
     Controls.Add(infoLabel);
-    Icon = (Icon)c.GetObject(StringTable.Get(218864833));
+    Icon = (Icon)resources.GetObject(StringTable.Get(218864833));
     MaximizeBox = false;
     MinimizeBox = false;
     Name = StringTable.Get(218882234);
     ShowInTaskbar = false;
     StartPosition = FormStartPosition.CenterScreen;
     Text = StringTable.Get(218882184);
-    FormClosing += new FormClosingEventHandler(Closing);
+    FormClosing += new FormClosingEventHandler(StopReceiving);
     Load += new EventHandler(FormLoad);
     ((System.ComponentModel.ISupportInitialize)idleIcon).EndInit();
     ((System.ComponentModel.ISupportInitialize)sendIcon).EndInit();
@@ -732,5 +732,5 @@ public sealed class TerminalForm : Form
     ResumeLayout(false);
     PerformLayout();
   }
-  delegate void AppendTextHandler(string tx);
+  delegate void AppendTextHandler(string text);
 }

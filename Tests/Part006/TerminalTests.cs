@@ -20,7 +20,7 @@ namespace Tests.Part006
         {
             var input = Ui.Field<TextBox>(terminal, "inputBox");
             input.Text = text;
-            Ui.Call(terminal, "KeyPress", input, new KeyPressEventArgs('\r'));
+            Ui.Call(terminal, "InputKeyPress", input, new KeyPressEventArgs('\r'));
         }
 
         [Fact]
@@ -44,7 +44,7 @@ namespace Tests.Part006
                         Type(terminal, "ABC1");
                         Until(() => box.Text.Contains(marker));
                         output = box.Text;
-                        Ui.Call(terminal, "KeyDown", null, new KeyEventArgs(Keys.Up));
+                        Ui.Call(terminal, "InputKeyDown", null, new KeyEventArgs(Keys.Up));
                         recalled = Ui.Field<TextBox>(terminal, "inputBox").Text;
                         terminal.PrintOutput(null, EventArgs.Empty);
                         printed = true;
