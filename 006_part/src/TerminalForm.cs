@@ -292,7 +292,6 @@ public sealed class TerminalForm : Form
 
   void InputKeyPress(object sender, KeyPressEventArgs e)
   {
-    bool f = false;
     if (e.KeyChar == '\r')
     {
       if (inputBox.Text.Length == 0)
@@ -340,8 +339,7 @@ public sealed class TerminalForm : Form
       // followed by receiving.
       try
       {
-        if (!f)
-          AppState.Device.Write(inputBox.Text);
+        AppState.Device.Write(inputBox.Text);
       }
       catch
       {
@@ -426,7 +424,7 @@ public sealed class TerminalForm : Form
   }
   void InputKeyDown(object sender, KeyEventArgs e)
   {
-    if (e.KeyValue == 38)
+    if (e.KeyCode == Keys.Up)
     {
       if (historyCount == 0)
       {
@@ -444,7 +442,7 @@ public sealed class TerminalForm : Form
       e.Handled = true;
       return;
     }
-    if (e.KeyValue == 40)
+    if (e.KeyCode == Keys.Down)
     {
       if (historyCount == 0 ||
           historyState == 0)
@@ -496,7 +494,7 @@ public sealed class TerminalForm : Form
       {
         try
         {
-          if (((int)outputBox.Tag) == 17)
+          if (((int)outputBox.Tag) == (int)Keys.ControlKey)
           {
             Clipboard.SetText(outputBox.SelectedText);
           }
