@@ -137,55 +137,55 @@ public sealed class RoundedPanel : Panel
 		this.bitmap = new Bitmap(base.ClientSize.Width, base.ClientSize.Height);
 		Graphics graphics = Graphics.FromImage(this.bitmap);
 		graphics.Clear(base.BackColor);
-		Brush brush = new SolidBrush(this.fillColor);
-		Brush brush2 = new SolidBrush(this.borderColor);
-		int num = this.cornerRadius * 2;
+		Brush fillBrush = new SolidBrush(this.fillColor);
+		Brush borderBrush = new SolidBrush(this.borderColor);
+		int diameter = this.cornerRadius * 2;
 		int left = base.Padding.Left;
 		int top = base.Padding.Top;
-		int num2 = base.ClientRectangle.Width - base.Padding.Right;
-		int num3 = base.ClientRectangle.Height - base.Padding.Bottom;
-		int i = this.borderWidth;
+		int right = base.ClientRectangle.Width - base.Padding.Right;
+		int bottom = base.ClientRectangle.Height - base.Padding.Bottom;
+		int border = this.borderWidth;
 		if (this.borderWidth > 0)
 		{
-			graphics.FillRectangle(brush2, left + this.cornerRadius, top, base.ClientRectangle.Width - base.Padding.Left - this.cornerRadius * 2 - base.Padding.Right, base.ClientRectangle.Height - base.Padding.Top - base.Padding.Bottom);
-			graphics.FillRectangle(brush2, left, top + this.cornerRadius, base.ClientRectangle.Width - base.Padding.Left - base.Padding.Right, base.ClientRectangle.Height - base.Padding.Top - this.cornerRadius * 2 - base.Padding.Bottom);
+			graphics.FillRectangle(borderBrush, left + this.cornerRadius, top, base.ClientRectangle.Width - base.Padding.Left - this.cornerRadius * 2 - base.Padding.Right, base.ClientRectangle.Height - base.Padding.Top - base.Padding.Bottom);
+			graphics.FillRectangle(borderBrush, left, top + this.cornerRadius, base.ClientRectangle.Width - base.Padding.Left - base.Padding.Right, base.ClientRectangle.Height - base.Padding.Top - this.cornerRadius * 2 - base.Padding.Bottom);
 			graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
-			graphics.FillPie(brush2, left, top, num, num, 180, 90);
+			graphics.FillPie(borderBrush, left, top, diameter, diameter, 180, 90);
 			// The extra -1 keeps the right and bottom arcs inside the last pixel row and column.
-			graphics.FillPie(brush2, num2 - num - 1, top, num, num, 270, 90);
-			graphics.FillPie(brush2, num2 - num - 1, num3 - num - 1, num, num, 0, 90);
-			graphics.FillPie(brush2, left, num3 - num - 1, num, num, 90, 90);
+			graphics.FillPie(borderBrush, right - diameter - 1, top, diameter, diameter, 270, 90);
+			graphics.FillPie(borderBrush, right - diameter - 1, bottom - diameter - 1, diameter, diameter, 0, 90);
+			graphics.FillPie(borderBrush, left, bottom - diameter - 1, diameter, diameter, 90, 90);
 		}
-		int num4 = i;
+		int fillTop = border;
 		if (this.caption.Length > 0)
 		{
-			SizeF sizeF = graphics.MeasureString(this.caption, this.Font);
+			SizeF captionSize = graphics.MeasureString(this.caption, this.Font);
 			// With radius 8 the caption sits 3 pixels in from the padding corner; small radii
 			// still give at least 1.
-			int num5 = Math.Max(this.cornerRadius / 2, 2);
-			Brush brush3 = new SolidBrush(this.ForeColor);
-			graphics.DrawString(this.caption, this.Font, brush3, (float)(base.Padding.Left + num5 - 1), (float)(base.Padding.Top + num5 - 1));
-			brush3.Dispose();
+			int captionInset = Math.Max(this.cornerRadius / 2, 2);
+			Brush textBrush = new SolidBrush(this.ForeColor);
+			graphics.DrawString(this.caption, this.Font, textBrush, (float)(base.Padding.Left + captionInset - 1), (float)(base.Padding.Top + captionInset - 1));
+			textBrush.Dispose();
 			// Without a caption the fill starts just below the border; with one it also clears the
 			// text height plus 2.
-			num4 += (int)sizeF.Height + 2;
+			fillTop += (int)captionSize.Height + 2;
 		}
 		// Straight rectangles are drawn without anti-aliasing so their edges stay sharp; only the
 		// rounded corners are smoothed.
 		graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.Default;
-		// The fill is inset by the border width on each side and pushed down by num4, so the
+		// The fill is inset by the border width on each side and pushed down by fillTop, so the
 		// border colour shows as a ring and a caption band. With width 193, radius 8, border 1 and
 		// no padding, this rectangle starts at x 9 and is 175 wide.
-		graphics.FillRectangle(brush, left + this.cornerRadius + i, top + num4, base.ClientRectangle.Width - base.Padding.Left - this.cornerRadius * 2 - base.Padding.Right - i * 2, base.ClientRectangle.Height - base.Padding.Top - base.Padding.Bottom - num4 - i);
-		graphics.FillRectangle(brush, left + i, top + this.cornerRadius + num4, base.ClientRectangle.Width - base.Padding.Left - base.Padding.Right - i * 2, base.ClientRectangle.Height - base.Padding.Top - base.Padding.Bottom - this.cornerRadius * 2 - num4 - i);
+		graphics.FillRectangle(fillBrush, left + this.cornerRadius + border, top + fillTop, base.ClientRectangle.Width - base.Padding.Left - this.cornerRadius * 2 - base.Padding.Right - border * 2, base.ClientRectangle.Height - base.Padding.Top - base.Padding.Bottom - fillTop - border);
+		graphics.FillRectangle(fillBrush, left + border, top + this.cornerRadius + fillTop, base.ClientRectangle.Width - base.Padding.Left - base.Padding.Right - border * 2, base.ClientRectangle.Height - base.Padding.Top - base.Padding.Bottom - this.cornerRadius * 2 - fillTop - border);
 		graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
-		graphics.FillEllipse(brush, left + i, top + num4, num, num);
-		graphics.FillEllipse(brush, num2 - num - 1 - i, top + num4, num, num);
-		graphics.FillEllipse(brush, num2 - num - 1 - i, num3 - num - 1 - i, num, num);
-		graphics.FillEllipse(brush, left + i, num3 - num - 1 - i, num, num);
+		graphics.FillEllipse(fillBrush, left + border, top + fillTop, diameter, diameter);
+		graphics.FillEllipse(fillBrush, right - diameter - 1 - border, top + fillTop, diameter, diameter);
+		graphics.FillEllipse(fillBrush, right - diameter - 1 - border, bottom - diameter - 1 - border, diameter, diameter);
+		graphics.FillEllipse(fillBrush, left + border, bottom - diameter - 1 - border, diameter, diameter);
 		graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.Default;
-		brush.Dispose();
-		brush2.Dispose();
+		fillBrush.Dispose();
+		borderBrush.Dispose();
 		graphics.Dispose();
 		this.BackgroundImage = this.bitmap;
 	}
