@@ -148,7 +148,7 @@ public sealed class OptionsDialog : Form
 		levelTrackBar.TickStyle = System.Windows.Forms.TickStyle.Both;
 		levelTrackBar.Value = 15;
 		levelTrackBar.ValueChanged += new System.EventHandler(OnTrackValueChanged);
-		okButton.Image = (System.Drawing.Image)ResourceBitmaps.OkIcon();
+		okButton.Image = ResourceBitmaps.OkIcon();
 		okButton.Location = new System.Drawing.Point(185, 192);
 		okButton.Name = $"STRING.{218831593}";
 		okButton.Size = new System.Drawing.Size(87, 26);
@@ -156,7 +156,7 @@ public sealed class OptionsDialog : Form
 		okButton.UseVisualStyleBackColor = true;
 		okButton.Click += new System.EventHandler(OnOkClick);
 		cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-		cancelButton.Image = (System.Drawing.Image)ResourceBitmaps.CancelIcon();
+		cancelButton.Image = ResourceBitmaps.CancelIcon();
 		cancelButton.Location = new System.Drawing.Point(185, 224);
 		cancelButton.Name = $"STRING.{218831589}";
 		cancelButton.Size = new System.Drawing.Size(87, 26);

@@ -164,7 +164,7 @@ public sealed class RoundedPanel : Panel
 			// still give at least 1.
 			int captionInset = Math.Max(this.cornerRadius / 2, 2);
 			Brush textBrush = new SolidBrush(this.ForeColor);
-			graphics.DrawString(this.caption, this.Font, textBrush, (float)(base.Padding.Left + captionInset - 1), (float)(base.Padding.Top + captionInset - 1));
+			graphics.DrawString(this.caption, this.Font, textBrush, base.Padding.Left + captionInset - 1, base.Padding.Top + captionInset - 1);
 			textBrush.Dispose();
 			// Without a caption the fill starts just below the border; with one it also clears the
 			// text height plus 2.

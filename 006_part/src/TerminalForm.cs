@@ -596,9 +596,9 @@ public sealed class TerminalForm : Form
     infoLabel.TabIndex = 0;
     infoLabel.Text = StringTable.Get(218889848);
     infoLabel.TextAlign = ContentAlignment.MiddleLeft;
-    headerLabel.Anchor = (AnchorStyles)(AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
+    headerLabel.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
     headerLabel.BackColor = Color.Gray;
-    headerLabel.Font = new Font(StringTable.Get(218837038), 8.25f, FontStyle.Bold, GraphicsUnit.Point, (byte)0);
+    headerLabel.Font = new Font(StringTable.Get(218837038), 8.25f, FontStyle.Bold, GraphicsUnit.Point, 0);
     headerLabel.ForeColor = Color.White;
     headerLabel.Location = new Point(0, 41);
     headerLabel.Name = StringTable.Get(218831963);
@@ -606,9 +606,9 @@ public sealed class TerminalForm : Form
     headerLabel.TabIndex = 6;
     headerLabel.Text = StringTable.Get(218889983);
     headerLabel.TextAlign = ContentAlignment.MiddleCenter;
-    outputBox.Anchor = (AnchorStyles)((((AnchorStyles.Top | AnchorStyles.Bottom) | AnchorStyles.Left) | AnchorStyles.Right));
+    outputBox.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
     outputBox.BackColor = SystemColors.Window;
-    outputBox.Font = new Font(StringTable.Get(218838622), 9f, FontStyle.Regular, GraphicsUnit.Point, (byte)0);
+    outputBox.Font = new Font(StringTable.Get(218838622), 9f, FontStyle.Regular, GraphicsUnit.Point, 0);
     outputBox.Location = new Point(0, 61);
     outputBox.Name = StringTable.Get(218889930);
     outputBox.ReadOnly = true;
@@ -618,9 +618,9 @@ public sealed class TerminalForm : Form
     outputBox.KeyUp += new KeyEventHandler(OutputKeyUp);
     inputBox.AcceptsReturn = true;
     inputBox.AcceptsTab = true;
-    inputBox.Anchor = (AnchorStyles)(((AnchorStyles.Bottom | AnchorStyles.Left) | AnchorStyles.Right));
+    inputBox.Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
     inputBox.BackColor = Color.FromArgb(253, 251, 255);
-    inputBox.Font = new Font(StringTable.Get(218838622), 9f, FontStyle.Regular, GraphicsUnit.Point, (byte)0);
+    inputBox.Font = new Font(StringTable.Get(218838622), 9f, FontStyle.Regular, GraphicsUnit.Point, 0);
     inputBox.Location = new Point(4, 381);
     inputBox.Name = StringTable.Get(218889944);
     inputBox.Size = new Size(602, 21);
@@ -635,7 +635,7 @@ public sealed class TerminalForm : Form
     closeButton.TabIndex = 5;
     closeButton.UseVisualStyleBackColor = true;
     closeButton.Click += Exit;
-    idleIcon.Anchor = (AnchorStyles)(((AnchorStyles.Bottom | AnchorStyles.Right)));
+    idleIcon.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
     idleIcon.Image = (Image)resources.GetObject(StringTable.Get(218889997));
     idleIcon.Location = new Point(612, 321);
     idleIcon.Name = StringTable.Get(218890089);
@@ -645,7 +645,7 @@ public sealed class TerminalForm : Form
     idleIcon.TabStop = false;
     idleIcon.Tag = string.Empty;
     idleIcon.Visible = false;
-    sendIcon.Anchor = (AnchorStyles)(((AnchorStyles.Bottom | AnchorStyles.Right)));
+    sendIcon.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
     sendIcon.Image = (Image)resources.GetObject(StringTable.Get(218890099));
     sendIcon.Location = new Point(552, 321);
     sendIcon.Name = StringTable.Get(218890079);
@@ -655,7 +655,7 @@ public sealed class TerminalForm : Form
     sendIcon.TabStop = false;
     sendIcon.Tag = string.Empty;
     sendIcon.Visible = false;
-    receiveIcon.Anchor = (AnchorStyles)(((AnchorStyles.Bottom | AnchorStyles.Right)));
+    receiveIcon.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
     receiveIcon.Image = (Image)resources.GetObject(StringTable.Get(218890145));
     receiveIcon.Location = new Point(582, 321);
     receiveIcon.Name = StringTable.Get(218890112);
@@ -665,7 +665,7 @@ public sealed class TerminalForm : Form
     receiveIcon.TabStop = false;
     receiveIcon.Tag = string.Empty;
     receiveIcon.Visible = false;
-    activityIcon.Anchor = (AnchorStyles)(((AnchorStyles.Bottom | AnchorStyles.Right)));
+    activityIcon.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
     activityIcon.Image = (Image)resources.GetObject(StringTable.Get(218890217));
     activityIcon.Location = new Point(612, 381);
     activityIcon.Name = StringTable.Get(218890187);
