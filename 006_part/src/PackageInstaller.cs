@@ -93,17 +93,17 @@ internal sealed class PackageInstaller
     /// Returns true if a config file exists for the given file path
     /// </summary>
     /// <param name="fileName">the full name and path of the file being checked</param>
-    /// <param name="data">the name of the product folder</param>
+    /// <param name="product">the name of the product folder</param>
     /// <returns>true if a config file was found false otherwise</returns>
-    public bool HasConfigFile(string fileName, string data) {
+    public bool HasConfigFile(string fileName, string product) {
         // On the newer layout the config file sits beside the given file. On the older one it sits
-        // in a subfolder named after the lower-cased product, so data must not be null there.
+        // in a subfolder named after the lower-cased product, so product must not be null there.
         if (isNewOs) {
             return File.Exists(Path.Combine(Path.GetFullPath(Path.GetDirectoryName(fileName)), StringTable.ahu(218837063)));
         }
         else {
             return File.Exists(Path.Combine(Path.GetFullPath(Path.Combine(
-                Path.GetFullPath(Path.GetDirectoryName(fileName)), StringTable.ahu(218837162), StringTable.ahu(218837155), data.ToLower(
+                Path.GetFullPath(Path.GetDirectoryName(fileName)), StringTable.ahu(218837162), StringTable.ahu(218837155), product.ToLower(
                 ))), StringTable.ahu(218837063)));
         }
     }
@@ -111,15 +111,15 @@ internal sealed class PackageInstaller
     /// <summary>
     /// Initializes variables under provided paths
     /// </summary>
-    /// <param name="fileName">the base path</param>
-    /// <param name="data">the product name</param>
-    /// <param name="version">the branch name</param>
-    public void InitializePaths(string fileName, string data, string version) {
+    /// <param name="path">the base path</param>
+    /// <param name="product">the product name</param>
+    /// <param name="branch">the branch name</param>
+    public void InitializePaths(string path, string product, string branch) {
         // The older layout always uses lower-cased names. The newer layout keeps the casing it is
         // given.
-        productName = isNewOs ? data : data.ToLower();
-        branchName = isNewOs ? version : version.ToLower();
-        basePath = fileName;
+        productName = isNewOs ? product : product.ToLower();
+        branchName = isNewOs ? branch : branch.ToLower();
+        basePath = path;
         // This must run before CreateDirectories, InstallFile or WriteInfoFile. Until then the
         // folder fields are null and Path.Combine throws.
         rootFolder = isNewOs ? Path.Combine(basePath, StringTable.ahu(218837135)) : Path.Combine(basePath, StringTable.ahu(218837177));
@@ -134,18 +134,18 @@ internal sealed class PackageInstaller
     private void EnsureDirectory(string sourcePath) {
         // Builds the path one level at a time. Only Path.DirectorySeparatorChar splits it, so a
         // part holding '/' is created as one step. An empty part from a trailing separator leaves
-        // helpPath unchanged.
+        // currentPath unchanged.
         string[] pathParts = sourcePath.Split(Path.DirectorySeparatorChar);
         // On the older layout the walk starts from a fixed root instead of the first path part, so
         // pathParts[0] is never created there.
-        string helpPath = isNewOs ? pathParts[0] : StringTable.ahu(218837219);
-        if (!Directory.Exists(helpPath)) {
-            Directory.CreateDirectory(helpPath);
+        string currentPath = isNewOs ? pathParts[0] : StringTable.ahu(218837219);
+        if (!Directory.Exists(currentPath)) {
+            Directory.CreateDirectory(currentPath);
         }
         for (int i = 1; i < pathParts.Length; i++) {
-            helpPath = Path.Combine(helpPath, pathParts[i]);
-            if (!Directory.Exists(helpPath)) {
-                Directory.CreateDirectory(helpPath);
+            currentPath = Path.Combine(currentPath, pathParts[i]);
+            if (!Directory.Exists(currentPath)) {
+                Directory.CreateDirectory(currentPath);
             }
         }
     }
@@ -173,18 +173,18 @@ internal sealed class PackageInstaller
     /// Creates any necessary paths for the data folder
     /// </summary>
     public void CreateDataFolder() {
-        var scriptPath = isNewOs ? Path.Combine(rootFolder, StringTable.ahu(218837204)) : Path.Combine(rootFolder, StringTable.ahu(218837243), StringTable.ahu(218837184));
-        EnsureDirectory(scriptPath);
-        dataFolder = scriptPath;
+        var folder = isNewOs ? Path.Combine(rootFolder, StringTable.ahu(218837204)) : Path.Combine(rootFolder, StringTable.ahu(218837243), StringTable.ahu(218837184));
+        EnsureDirectory(folder);
+        dataFolder = folder;
     }
 
     /// <summary>
     /// Creates any necessary paths for the cache folder
     /// </summary>
     public void CreateCacheFolder() {
-        var scriptPath = isNewOs ? Path.Combine(rootFolder, StringTable.ahu(218837262)) : Path.Combine(rootFolder, StringTable.ahu(218837243), StringTable.ahu(218837304));
-        EnsureDirectory(scriptPath);
-        cacheFolder = scriptPath;
+        var folder = isNewOs ? Path.Combine(rootFolder, StringTable.ahu(218837262)) : Path.Combine(rootFolder, StringTable.ahu(218837243), StringTable.ahu(218837304));
+        EnsureDirectory(folder);
+        cacheFolder = folder;
     }
 
     /// <summary>
@@ -352,26 +352,26 @@ internal sealed class PackageInstaller
     /// Reads the file version, the version folder and the installed file name
     /// from the config file.
     /// </summary>
-    /// <param name="helpPath">the file whose folder holds the config file</param>
-    /// <param name="data">the product name</param>
+    /// <param name="fileName">the file whose folder holds the config file</param>
+    /// <param name="product">the product name</param>
     /// <returns>true if the config file was successfully parsed</returns>
-    public bool ReadManifest(string helpPath, string data) {
-        string helpText, assignment, val;
+    public bool ReadManifest(string fileName, string product) {
+        string line, assignment, val;
         int state = 0;
 
-        string exportPath = Path.GetDirectoryName(helpPath);
+        string folder = Path.GetDirectoryName(fileName);
 
         // init config file param
         string configFile = string.Empty;
 
         // rootFolder is recomputed from the file's own folder, replacing any value InitializePaths
         // set.
-        rootFolder = Path.GetFullPath(Path.Combine(exportPath, StringTable.ahu(218837162)));
+        rootFolder = Path.GetFullPath(Path.Combine(folder, StringTable.ahu(218837162)));
 
         if (isNewOs) {
-            configFile = Path.Combine(exportPath, StringTable.ahu(218837063));
+            configFile = Path.Combine(folder, StringTable.ahu(218837063));
         } else {
-            configFile = Path.GetFullPath(Path.Combine(rootFolder, StringTable.ahu(218837155), data.ToLower(), StringTable.ahu(218837063)));
+            configFile = Path.GetFullPath(Path.Combine(rootFolder, StringTable.ahu(218837155), product.ToLower(), StringTable.ahu(218837063)));
         }
 
         if (configFile.Length > 0) {
@@ -385,40 +385,40 @@ internal sealed class PackageInstaller
                     // EndOfStream is true. The file must end with a line carrying no setting, as
                     // the closing marker from WriteInfoFile does. An empty file yields true with
                     // nothing read.
-                    helpText = sr.ReadLine();
+                    line = sr.ReadLine();
                     while (!sr.EndOfStream) {
-                        helpText = helpText.Trim();
+                        line = line.Trim();
                         // State 0 is outside any section, 1 is the first section and 2 is the
                         // second. Section markers are matched against the upper-cased line, but
                         // keys are matched exactly as written.
                         if (state == 0) {
-                            assignment = helpText.ToUpper();
+                            assignment = line.ToUpper();
                             if (assignment == StringTable.ahu(218837589)) {
                                 state = 1;
                             } else if (assignment == StringTable.ahu(218837733)) {
                                 state = 2;
                             }
-                        } else if (helpText.ToUpper() == StringTable.ahu(218837737)) {
+                        } else if (line.ToUpper() == StringTable.ahu(218837737)) {
                             state = 0;
                         } else if (state == 1) {
-                            assignment = GetSettingPart(helpText, 0);
-                            val = GetSettingPart(helpText, 1);
+                            assignment = GetSettingPart(line, 0);
+                            val = GetSettingPart(line, 1);
                             if (assignment == StringTable.ahu(218837886)) {
                                 fileVersion = val;
                             }
                         } else if (state == 2) {
-                            assignment = GetSettingPart(helpText, 0);
-                            val = GetSettingPart(helpText, 1);
+                            assignment = GetSettingPart(line, 0);
+                            val = GetSettingPart(line, 1);
                             if (assignment == StringTable.ahu(218837137)) {
                                 // targetFolder and versionFolder are only set when the version key
                                 // is present. Otherwise they keep earlier values.
-                                targetFolder = exportPath;
-                                versionFolder = Path.GetFullPath(Path.Combine(exportPath, val));
+                                targetFolder = folder;
+                                versionFolder = Path.GetFullPath(Path.Combine(folder, val));
                             } else if (assignment == StringTable.ahu(218837832)) {
                                 installedFileName = val;
                             }
                         }
-                        helpText = sr.ReadLine();
+                        line = sr.ReadLine();
                     }
                 }
                 return true;
@@ -512,12 +512,12 @@ internal sealed class PackageInstaller
         dest = destPath;
 
         // Get the files in the directory and copy them to the new location.
-        foreach (string helpFile in Directory.GetFiles(source, StringTable.ahu(218838053))) {
+        foreach (string file in Directory.GetFiles(source, StringTable.ahu(218838053))) {
             // CountFiles applies the same two exclusions, so its total equals the number of
             // callback calls made here.
-            if ((helpFile != StringTable.ahu(218837917)) && (helpFile != StringTable.ahu(218837162))) {
-                string helpPath = System.IO.Path.Combine(dest, System.IO.Path.GetFileName(helpFile));
-                System.IO.File.Copy(helpFile, helpPath, true);
+            if ((file != StringTable.ahu(218837917)) && (file != StringTable.ahu(218837162))) {
+                string destFile = System.IO.Path.Combine(dest, System.IO.Path.GetFileName(file));
+                System.IO.File.Copy(file, destFile, true);
                 if (callback != null) {
                     // Called with 1 per copied file. The returned bool is not used.
                     callback(1);
