@@ -49,13 +49,13 @@ public sealed class InstallLocator
 				};
 				// Candidates are tried in array order; the first whose stored file exists and
 				// whose folder contains subFolder wins.
-				foreach (string text in candidates)
+				foreach (string candidate in candidates)
 				{
-					if (!subKeyNames.Contains(text))
+					if (!subKeyNames.Contains(candidate))
 					{
 						continue;
 					}
-					entryKey = Registry.LocalMachine.OpenSubKey(basePath + $"STRING.{218838220}" + text, false);
+					entryKey = Registry.LocalMachine.OpenSubKey(basePath + $"STRING.{218838220}" + candidate, false);
 					if (entryKey != null)
 					{
 						if (entryKey.GetValueNames().Contains($"STRING.{218838212}"))

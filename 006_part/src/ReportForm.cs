@@ -89,7 +89,7 @@ public sealed class ReportForm : Form
         this.titleLabel.Text = StringTable.ahu(218887923) + AppConfig.Title;
         this.subtitleLabel.Text = StringTable.ahu(218887885) + AppConfig.Subtitle;
         this.footerLabel.Text = StringTable.ahu(218887893) + AppConfig.Footer;
-        string[] array = new string[]
+        string[] prefixes = new string[]
         {
             StringTable.ahu(218830339),
             StringTable.ahu(218830360),
@@ -97,10 +97,10 @@ public sealed class ReportForm : Form
         };
         // Subtitle needs at least two characters for Substring. Only its first two characters are
         // matched, and with no match the picture stays empty.
-        int index = Array.IndexOf<string>(array, AppConfig.Subtitle.Substring(0, 2));
+        int index = Array.IndexOf<string>(prefixes, AppConfig.Subtitle.Substring(0, 2));
         if (index != -1)
         {
-            this.logoPictureBox.Image = (ResourceBitmaps.ResourceManager().GetObject(StringTable.ahu(218887992) + array[index]) as Image);
+            this.logoPictureBox.Image = (ResourceBitmaps.ResourceManager().GetObject(StringTable.ahu(218887992) + prefixes[index]) as Image);
         }
         // Row numbering starts at 1, so there is nothing before the first row.
         this.currentRow = 1;
@@ -170,22 +170,22 @@ public sealed class ReportForm : Form
         {
             // These four checks keep the same order as in GetValues and BuildSummary. Keep all
             // three aligned when a kind is added.
-            List<AppConfig.DataKind> list = new List<AppConfig.DataKind>();
+            List<AppConfig.DataKind> kinds = new List<AppConfig.DataKind>();
             if (this.dataTypes.Contains(StringTable.ahu(218844748)))
             {
-                list.Add(AppConfig.DataKind.Charge0);
+                kinds.Add(AppConfig.DataKind.Charge0);
             }
             if (this.dataTypes.Contains(StringTable.ahu(218828132)))
             {
-                list.Add(AppConfig.DataKind.Mass);
+                kinds.Add(AppConfig.DataKind.Mass);
             }
             if (this.dataTypes.Contains(StringTable.ahu(218844758)))
             {
-                list.Add(AppConfig.DataKind.Ionized);
+                kinds.Add(AppConfig.DataKind.Ionized);
             }
             if (this.dataTypes.Contains(StringTable.ahu(218844741)))
             {
-                list.Add(AppConfig.DataKind.Alpha);
+                kinds.Add(AppConfig.DataKind.Alpha);
             }
             this.statusLabel.Text = StringTable.ahu(218888053);
             Thread.Sleep(100);
@@ -193,7 +193,7 @@ public sealed class ReportForm : Form
             if (MessageBox.Show(this, StringTable.ahu(218888026) + Environment.NewLine + StringTable.ahu(218888100), StringTable.ahu(218838205), MessageBoxButtons.OKCancel, MessageBoxIcon.None) != DialogResult.Cancel)
             {
                 this.progressBar.Visible = true;
-                if (AppConfig.dr(this, (int)this.countUpDown.Value, true, list.ToArray()))
+                if (AppConfig.dr(this, (int)this.countUpDown.Value, true, kinds.ToArray()))
                 {
                     this.statusLabel.Text = StringTable.ahu(218888164);
                     Thread.Sleep(100);
@@ -224,53 +224,53 @@ public sealed class ReportForm : Form
     }
     private float[] GetValues()
     {
-        List<float> list = new List<float>();
+        List<float> values = new List<float>();
         if (this.dataTypes.Contains(StringTable.ahu(218844748)))
         {
             // Some kinds add more than one value, so the array length varies. With all four kinds
             // selected it holds 2 + 1 + 3 + 1 = 7 floats.
-            list.Add(AppConfig.WidthRatio);
-            list.Add(AppConfig.HeightRatio);
+            values.Add(AppConfig.WidthRatio);
+            values.Add(AppConfig.HeightRatio);
         }
         if (this.dataTypes.Contains(StringTable.ahu(218828132)))
         {
-            list.Add(AppConfig.Tolerance);
+            values.Add(AppConfig.Tolerance);
         }
         if (this.dataTypes.Contains(StringTable.ahu(218844758)))
         {
-            list.Add(AppConfig.MarginLeft);
-            list.Add(AppConfig.MarginTop);
-            list.Add(AppConfig.Threshold);
+            values.Add(AppConfig.MarginLeft);
+            values.Add(AppConfig.MarginTop);
+            values.Add(AppConfig.Threshold);
         }
         if (this.dataTypes.Contains(StringTable.ahu(218844741)))
         {
-            list.Add(AppConfig.OffsetX);
+            values.Add(AppConfig.OffsetX);
         }
-        return list.ToArray();
+        return values.ToArray();
     }
     private string BuildSummary()
     {
-        string text = string.Empty;
+        string summary = string.Empty;
         if (this.dataTypes.Contains(StringTable.ahu(218844748)))
         {
-            text = text + StringTable.ahu(218888227) + AppConfig.WidthRatio.ToString(StringTable.ahu(218847703)) + Environment.NewLine;
-            text = text + StringTable.ahu(218888249) + AppConfig.HeightRatio.ToString(StringTable.ahu(218847703)) + Environment.NewLine;
+            summary = summary + StringTable.ahu(218888227) + AppConfig.WidthRatio.ToString(StringTable.ahu(218847703)) + Environment.NewLine;
+            summary = summary + StringTable.ahu(218888249) + AppConfig.HeightRatio.ToString(StringTable.ahu(218847703)) + Environment.NewLine;
         }
         if (this.dataTypes.Contains(StringTable.ahu(218828132)))
         {
-            text = text + StringTable.ahu(218888247) + AppConfig.Tolerance.ToString(StringTable.ahu(218888218)) + StringTable.ahu(218888215) + Environment.NewLine;
+            summary = summary + StringTable.ahu(218888247) + AppConfig.Tolerance.ToString(StringTable.ahu(218888218)) + StringTable.ahu(218888215) + Environment.NewLine;
         }
         if (this.dataTypes.Contains(StringTable.ahu(218844758)))
         {
-            text = text + StringTable.ahu(218888300) + AppConfig.MarginLeft.ToString(StringTable.ahu(218840946)) + Environment.NewLine;
-            text = text + StringTable.ahu(218888314) + AppConfig.MarginTop.ToString(StringTable.ahu(218840946)) + Environment.NewLine;
-            text = text + StringTable.ahu(218888304) + AppConfig.Threshold.ToString(StringTable.ahu(218840946)) + Environment.NewLine;
+            summary = summary + StringTable.ahu(218888300) + AppConfig.MarginLeft.ToString(StringTable.ahu(218840946)) + Environment.NewLine;
+            summary = summary + StringTable.ahu(218888314) + AppConfig.MarginTop.ToString(StringTable.ahu(218840946)) + Environment.NewLine;
+            summary = summary + StringTable.ahu(218888304) + AppConfig.Threshold.ToString(StringTable.ahu(218840946)) + Environment.NewLine;
         }
         if (this.dataTypes.Contains(StringTable.ahu(218844741)))
         {
-            text = text + AppConfig.ds(StringTable.ahu(218830028), AppConfig.Subtitle) + StringTable.ahu(218888270) + AppConfig.OffsetX.ToString() + Environment.NewLine;
+            summary = summary + AppConfig.ds(StringTable.ahu(218830028), AppConfig.Subtitle) + StringTable.ahu(218888270) + AppConfig.OffsetX.ToString() + Environment.NewLine;
         }
-        return text;
+        return summary;
     }
     /// <summary>
     /// Returns the text of the first checked option, or an empty string when none is checked or
@@ -296,12 +296,12 @@ public sealed class ReportForm : Form
     private void applyAllButton_Click(object sender, EventArgs e)
     {
         MainForm mainForm = base.Owner as MainForm;
-        float[] array = this.GetValues();
-        string text = this.GetSelectedOption();
+        float[] values = this.GetValues();
+        string option = this.GetSelectedOption();
         // Rows are 1-based, like currentRow, and the upper bound is inclusive.
         for (int i = 1; i <= AppState.ChannelCount; i++)
         {
-            mainForm.SetRowValues(i, array, text);
+            mainForm.SetRowValues(i, values, option);
         }
     }
     private void ReportForm_KeyUp(object sender, KeyEventArgs e)
