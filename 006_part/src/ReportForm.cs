@@ -278,10 +278,9 @@ public sealed class ReportForm : Form
     /// </summary>
     private string GetSelectedOption()
     {
-        RadioButton[] array = this.optionButtons;
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < this.optionButtons.Length; i++)
         {
-            RadioButton radioButton = array[i];
+            RadioButton radioButton = this.optionButtons[i];
             if (radioButton.Checked)
             {
                 return radioButton.Text;
