@@ -48,7 +48,7 @@ public sealed class LevelPickerForm : Form
     } // UpdateValueDisplay()
 
     /// <summary>
-    /// The form is disabled while saving. ml changes only after the write reports success. On
+    /// The form is disabled while saving. AppState.FirmwareVersion changes only after the write reports success. On
     /// failure or an exception, the dialog stays open with the old level.
     /// </summary>
     public void SaveLevel(object sender, EventArgs e)
