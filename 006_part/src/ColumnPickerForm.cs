@@ -326,7 +326,7 @@ public sealed class ColumnPickerForm : Form
         FileColumns = TKHeaders.Length;
 
         // Refill the items of every column selector
-        for (i = 0; i < Enumerable.Count<ComboBox>(combobox); i++)
+        for (i = 0; i < combobox.Count; i++)
         { // refill combobox
             ComboBox cb = combobox[i];
 
