@@ -37,8 +37,8 @@ public sealed partial class MainForm : Form
             MessageBox.Show(this, StringTable.ahu(218856041) + Environment.NewLine + StringTable.ahu(218856112), StringTable.ahu(218856186), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
         }
-        this.gainRatioIcon.Image = ResourceBitmaps.Bitmap16();
-        this.verifyFactorIcon.Image = ResourceBitmaps.Bitmap15();
+        this.gainRatioIcon.Image = ResourceBitmaps.RunningIcon();
+        this.verifyFactorIcon.Image = ResourceBitmaps.PendingIcon();
         this.dataGrid.Columns[this.columnIndexes[AppState.ColumnKey.ResultA]].Visible = false;
         this.dataGrid.ClearSelection();
         this.SetControlsEnabled(false);
@@ -71,7 +71,7 @@ public sealed partial class MainForm : Form
         // Any shaded reference stops the run before any command is sent.
         if (hasZero)
         {
-            this.gainRatioIcon.Image = ResourceBitmaps.Bitmap07();
+            this.gainRatioIcon.Image = ResourceBitmaps.FailIcon();
             MessageBox.Show(this, StringTable.ahu(218852785) + Environment.NewLine + StringTable.ahu(218852855), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
         }
         else
@@ -101,7 +101,7 @@ public sealed partial class MainForm : Form
                     // to the cleanup.
                     if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 300))
                     {
-                        this.gainRatioIcon.Image = ResourceBitmaps.Bitmap07();
+                        this.gainRatioIcon.Image = ResourceBitmaps.FailIcon();
                         MessageBox.Show(this, StringTable.ahu(218852980), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         aborted = true;
                         break;
@@ -125,7 +125,7 @@ public sealed partial class MainForm : Form
                 {
                     if (MessageBox.Show(this, StringTable.ahu(218849435), StringTable.ahu(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
                     {
-                        this.gainRatioIcon.Image = ResourceBitmaps.Bitmap07();
+                        this.gainRatioIcon.Image = ResourceBitmaps.FailIcon();
                         aborted = true;
                     }
                     else
@@ -159,7 +159,7 @@ public sealed partial class MainForm : Form
                     }
                     if (this.cancelRequested)
                     {
-                        this.gainRatioIcon.Image = ResourceBitmaps.Bitmap07();
+                        this.gainRatioIcon.Image = ResourceBitmaps.FailIcon();
                         aborted = true;
                     }
                     else
@@ -175,7 +175,7 @@ public sealed partial class MainForm : Form
                 {
                     this.RefreshRowStates();
                     this.ShowActionWarning(result);
-                    this.gainRatioIcon.Image = ResourceBitmaps.Bitmap07();
+                    this.gainRatioIcon.Image = ResourceBitmaps.FailIcon();
                 }
                 else
                 {
@@ -183,7 +183,7 @@ public sealed partial class MainForm : Form
                     // Only an answer of No stops here; any other result continues to the write.
                     if (this.ShowRangeWarning(AppState.ExtendedMode, true) == DialogResult.No)
                     {
-                        this.gainRatioIcon.Image = ResourceBitmaps.Bitmap07();
+                        this.gainRatioIcon.Image = ResourceBitmaps.FailIcon();
                     }
                     else
                     {
@@ -223,7 +223,7 @@ public sealed partial class MainForm : Form
                                     command += ratio.ToString(StringTable.ahu(218840946)).Replace(',', '.');
                                     if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 300))
                                     {
-                                        this.gainRatioIcon.Image = ResourceBitmaps.Bitmap07();
+                                        this.gainRatioIcon.Image = ResourceBitmaps.FailIcon();
                                         MessageBox.Show(this, StringTable.ahu(218853005), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                                         aborted = true;
                                         break;
@@ -252,7 +252,7 @@ public sealed partial class MainForm : Form
                             this.progressBar.PerformStep();
                             if (skippedRows.Length > 0)
                             {
-                                this.gainRatioIcon.Image = ResourceBitmaps.Bitmap07();
+                                this.gainRatioIcon.Image = ResourceBitmaps.FailIcon();
                                 // Row numbers hold only digits, so a comma can appear only after a
                                 // separator was added. That is what picks the message for several
                                 // channels.
@@ -269,7 +269,7 @@ public sealed partial class MainForm : Form
                             {
                                 this.isCompleted = true;
                                 this.hasUnwrittenChanges = false;
-                                this.gainRatioIcon.Image = ResourceBitmaps.Bitmap14();
+                                this.gainRatioIcon.Image = ResourceBitmaps.PassIcon();
                                 this.ShowBusyOverlay(false, string.Empty, false);
                                 MessageBox.Show(this, StringTable.ahu(218850996), StringTable.ahu(218851052), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                             }
@@ -355,8 +355,8 @@ public sealed partial class MainForm : Form
             MessageBox.Show(this, StringTable.ahu(218856041) + Environment.NewLine + StringTable.ahu(218856112), StringTable.ahu(218856186), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
         }
-        this.offsetIcon.Image = ResourceBitmaps.Bitmap16();
-        this.verifyZeroIcon.Image = ResourceBitmaps.Bitmap15();
+        this.offsetIcon.Image = ResourceBitmaps.RunningIcon();
+        this.verifyZeroIcon.Image = ResourceBitmaps.PendingIcon();
         this.dataGrid.ClearSelection();
         this.SetControlsEnabled(false);
         this.Cursor = Cursors.WaitCursor;
@@ -389,7 +389,7 @@ public sealed partial class MainForm : Form
         }
         if (hasZero)
         {
-            this.offsetIcon.Image = ResourceBitmaps.Bitmap07();
+            this.offsetIcon.Image = ResourceBitmaps.FailIcon();
             MessageBox.Show(this, StringTable.ahu(218853230) + Environment.NewLine + StringTable.ahu(218852855), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
         }
         else
@@ -420,7 +420,7 @@ public sealed partial class MainForm : Form
             // stay zero.
             if (!AppState.WriteOffsets(this, ref this.progressBar, selected))
             {
-                this.offsetIcon.Image = ResourceBitmaps.Bitmap07();
+                this.offsetIcon.Image = ResourceBitmaps.FailIcon();
             }
             else
             {
@@ -429,7 +429,7 @@ public sealed partial class MainForm : Form
                 {
                     if (MessageBox.Show(this, StringTable.ahu(218849435), StringTable.ahu(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
                     {
-                        this.offsetIcon.Image = ResourceBitmaps.Bitmap07();
+                        this.offsetIcon.Image = ResourceBitmaps.FailIcon();
                         aborted = true;
                     }
                     else
@@ -454,7 +454,7 @@ public sealed partial class MainForm : Form
                     }
                     if (this.cancelRequested)
                     {
-                        this.offsetIcon.Image = ResourceBitmaps.Bitmap07();
+                        this.offsetIcon.Image = ResourceBitmaps.FailIcon();
                         aborted = true;
                     }
                     else
@@ -469,11 +469,11 @@ public sealed partial class MainForm : Form
                     {
                         this.RefreshRowStates();
                         this.ShowActionWarning(result);
-                        this.offsetIcon.Image = ResourceBitmaps.Bitmap07();
+                        this.offsetIcon.Image = ResourceBitmaps.FailIcon();
                     }
                     else if (this.ShowRangeWarning(AppState.ExtendedMode, true) == DialogResult.No)
                     {
-                        this.offsetIcon.Image = ResourceBitmaps.Bitmap07();
+                        this.offsetIcon.Image = ResourceBitmaps.FailIcon();
                     }
                     else
                     {
@@ -519,7 +519,7 @@ public sealed partial class MainForm : Form
                         // succeeds.
                         if (!AppState.WriteOffsets(this, ref this.progressBar, selected))
                         {
-                            this.offsetIcon.Image = ResourceBitmaps.Bitmap07();
+                            this.offsetIcon.Image = ResourceBitmaps.FailIcon();
                         }
                         else
                         {
@@ -527,7 +527,7 @@ public sealed partial class MainForm : Form
                             this.progressBar.PerformStep();
                             this.isCompleted = true;
                             this.hasUnwrittenChanges = false;
-                            this.offsetIcon.Image = ResourceBitmaps.Bitmap14();
+                            this.offsetIcon.Image = ResourceBitmaps.PassIcon();
                             this.ShowBusyOverlay(false, string.Empty, false);
                             MessageBox.Show(this, StringTable.ahu(218850996), StringTable.ahu(218851052), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         }
@@ -616,8 +616,8 @@ public sealed partial class MainForm : Form
             MessageBox.Show(this, StringTable.ahu(218856041) + Environment.NewLine + StringTable.ahu(218856112), StringTable.ahu(218856186), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
         }
-        this.rangeIcon.Image = ResourceBitmaps.Bitmap16();
-        this.verifyRangeIcon.Image = ResourceBitmaps.Bitmap15();
+        this.rangeIcon.Image = ResourceBitmaps.RunningIcon();
+        this.verifyRangeIcon.Image = ResourceBitmaps.PendingIcon();
         this.dataGrid.ClearSelection();
         this.SetControlsEnabled(false);
         this.Cursor = Cursors.WaitCursor;
@@ -651,7 +651,7 @@ public sealed partial class MainForm : Form
         // The message depends on run mode, matching the range checked above.
         if (outOfRange)
         {
-            this.rangeIcon.Image = ResourceBitmaps.Bitmap07();
+            this.rangeIcon.Image = ResourceBitmaps.FailIcon();
             if (AppState.Mode == AppState.RunMode.Extended)
             {
                 MessageBox.Show(this, StringTable.ahu(218853252) + Environment.NewLine + StringTable.ahu(218853336), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -684,7 +684,7 @@ public sealed partial class MainForm : Form
             this.progressBar.PerformStep();
             if (!AppState.WriteRangeOffsets(this, ref this.progressBar, selected))
             {
-                this.rangeIcon.Image = ResourceBitmaps.Bitmap07();
+                this.rangeIcon.Image = ResourceBitmaps.FailIcon();
             }
             else
             {
@@ -695,7 +695,7 @@ public sealed partial class MainForm : Form
                 {
                     if (MessageBox.Show(this, StringTable.ahu(218849435), StringTable.ahu(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
                     {
-                        this.rangeIcon.Image = ResourceBitmaps.Bitmap07();
+                        this.rangeIcon.Image = ResourceBitmaps.FailIcon();
                         aborted = true;
                     }
                     else
@@ -720,7 +720,7 @@ public sealed partial class MainForm : Form
                     }
                     if (this.cancelRequested)
                     {
-                        this.rangeIcon.Image = ResourceBitmaps.Bitmap07();
+                        this.rangeIcon.Image = ResourceBitmaps.FailIcon();
                         aborted = true;
                     }
                     else
@@ -735,11 +735,11 @@ public sealed partial class MainForm : Form
                     {
                         this.RefreshRowStates();
                         this.ShowActionWarning(result);
-                        this.rangeIcon.Image = ResourceBitmaps.Bitmap07();
+                        this.rangeIcon.Image = ResourceBitmaps.FailIcon();
                     }
                     else if (this.ShowRangeWarning(AppState.ExtendedMode, true) == DialogResult.No)
                     {
-                        this.rangeIcon.Image = ResourceBitmaps.Bitmap07();
+                        this.rangeIcon.Image = ResourceBitmaps.FailIcon();
                     }
                     else
                     {
@@ -775,7 +775,7 @@ public sealed partial class MainForm : Form
                         }
                         if (!AppState.WriteRangeOffsets(this, ref this.progressBar, selected))
                         {
-                            this.rangeIcon.Image = ResourceBitmaps.Bitmap07();
+                            this.rangeIcon.Image = ResourceBitmaps.FailIcon();
                         }
                         else
                         {
@@ -783,7 +783,7 @@ public sealed partial class MainForm : Form
                             this.progressBar.PerformStep();
                             this.isCompleted = true;
                             this.hasUnwrittenChanges = false;
-                            this.rangeIcon.Image = ResourceBitmaps.Bitmap14();
+                            this.rangeIcon.Image = ResourceBitmaps.PassIcon();
                             this.ShowBusyOverlay(false, string.Empty, false);
                             MessageBox.Show(this, StringTable.ahu(218850996), StringTable.ahu(218851052), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         }
@@ -837,9 +837,9 @@ public sealed partial class MainForm : Form
         }
         this.SetControlsEnabled(false);
         this.Cursor = Cursors.WaitCursor;
-        this.clearResultsIcon.Image = ResourceBitmaps.Bitmap16();
-        this.gainRatioIcon.Image = ResourceBitmaps.Bitmap15();
-        this.verifyFactorIcon.Image = ResourceBitmaps.Bitmap15();
+        this.clearResultsIcon.Image = ResourceBitmaps.RunningIcon();
+        this.gainRatioIcon.Image = ResourceBitmaps.PendingIcon();
+        this.verifyFactorIcon.Image = ResourceBitmaps.PendingIcon();
         int count = this.CollectCheckedRows(ref selected);
         this.progressBar.Value = 0;
         this.progressBar.Step = 1;
@@ -862,7 +862,7 @@ public sealed partial class MainForm : Form
                 // then skipped.
                 if (!AppState.SendCommand(ref AppState.Device, command, ref reply, 300))
                 {
-                    this.clearResultsIcon.Image = ResourceBitmaps.Bitmap07();
+                    this.clearResultsIcon.Image = ResourceBitmaps.FailIcon();
                     MessageBox.Show(this, StringTable.ahu(218852980), StringTable.ahu(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                     aborted = true;
                     break;
@@ -882,7 +882,7 @@ public sealed partial class MainForm : Form
             this.ResetRowFlags();
             this.UpdateRowValues(true);
             this.progressBar.PerformStep();
-            this.clearResultsIcon.Image = ResourceBitmaps.Bitmap14();
+            this.clearResultsIcon.Image = ResourceBitmaps.PassIcon();
             MessageBox.Show(this, StringTable.ahu(218845378), StringTable.ahu(218845451), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         }
         if (AppState.AutoListen)
@@ -924,9 +924,9 @@ public sealed partial class MainForm : Form
         }
         this.SetControlsEnabled(false);
         this.Cursor = Cursors.WaitCursor;
-        this.resetOffsetsIcon.Image = ResourceBitmaps.Bitmap16();
-        this.offsetIcon.Image = ResourceBitmaps.Bitmap15();
-        this.verifyZeroIcon.Image = ResourceBitmaps.Bitmap15();
+        this.resetOffsetsIcon.Image = ResourceBitmaps.RunningIcon();
+        this.offsetIcon.Image = ResourceBitmaps.PendingIcon();
+        this.verifyZeroIcon.Image = ResourceBitmaps.PendingIcon();
         int count = this.CollectCheckedRows(ref selected);
         this.progressBar.Value = 0;
         this.progressBar.Step = 1;
@@ -957,7 +957,7 @@ public sealed partial class MainForm : Form
         }
         if (!AppState.WriteOffsets(this, ref this.progressBar, selected))
         {
-            this.resetOffsetsIcon.Image = ResourceBitmaps.Bitmap07();
+            this.resetOffsetsIcon.Image = ResourceBitmaps.FailIcon();
         }
         else
         {
@@ -968,7 +968,7 @@ public sealed partial class MainForm : Form
             this.ResetRowFlags();
             this.UpdateRowValues(true);
             this.progressBar.PerformStep();
-            this.resetOffsetsIcon.Image = ResourceBitmaps.Bitmap14();
+            this.resetOffsetsIcon.Image = ResourceBitmaps.PassIcon();
             MessageBox.Show(this, StringTable.ahu(218845378), StringTable.ahu(218845451), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         }
         if (AppState.AutoListen)

@@ -18,7 +18,7 @@ public sealed partial class MainForm : Form
 	/// <summary>
 	/// Builds the install folder of the product for the current mode, combined with subPath. Admin
 	/// runs start from the parent of the startup folder. Non-admin 64-bit runs go two levels up
-	/// from the executable folder. If the candidate does not exist, InstallLocator2 is asked to
+	/// from the executable folder. If the candidate does not exist, InstallLocator is asked to
 	/// find it by the product's executable. An unmatched mode returns string.Empty.
 	/// </summary>
 	private string ResolveFolder(string subPath)
@@ -42,7 +42,7 @@ public sealed partial class MainForm : Form
 					folder = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", "EPSON RC+ 7.0", subPath });
 			}
 
-			InstallLocator2 locator = new InstallLocator2();
+			InstallLocator locator = new InstallLocator();
 			// Search for the install only when the expected location is missing.
 			if (!Directory.Exists(folder))
 			{
@@ -66,7 +66,7 @@ public sealed partial class MainForm : Form
 					folder = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"MELFA-Works", @"3DCAD", subPath });
 			}
 
-			InstallLocator2 locator = new InstallLocator2();
+			InstallLocator locator = new InstallLocator();
 			if (!Directory.Exists(folder))
 			{
 				folder = locator.FindInstallPath("MELFAWorks3DCAD.exe", Path.Combine("Program Files", @"MELFA-Works\3DCAD", subPath));
@@ -89,7 +89,7 @@ public sealed partial class MainForm : Form
 					folder = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", "EPSON RC+ 5.0", subPath });
 			}
 
-			InstallLocator2 locator = new InstallLocator2();
+			InstallLocator locator = new InstallLocator();
 			if (!Directory.Exists(folder))
 			{
 				folder = locator.FindInstallPath("RCPLUSX.exe", Path.Combine("Program Files", @"EPSON RC+ 5.0", subPath));
@@ -112,7 +112,7 @@ public sealed partial class MainForm : Form
 					folder = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"MELFA-Works\3D One-Body CAD R3S ver.1.0", subPath });
 			}
 
-			InstallLocator2 locator = new InstallLocator2();
+			InstallLocator locator = new InstallLocator();
 			if (!Directory.Exists(folder))
 			{
 				folder = locator.FindInstallPath("MELFA3D.exe", Path.Combine("Program Files", @"MELFA-Works\3D One-Body CAD R3S ver.1.0", subPath));
@@ -135,7 +135,7 @@ public sealed partial class MainForm : Form
 					folder = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"EPSON RC", subPath });
 			}
 
-			InstallLocator2 locator = new InstallLocator2();
+			InstallLocator locator = new InstallLocator();
 			if (!Directory.Exists(folder))
 			{
 				folder = locator.FindInstallPath("EPROBO.exe", Path.Combine("Program Files", @"EPSON RC", subPath));
@@ -158,7 +158,7 @@ public sealed partial class MainForm : Form
 					folder = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"EPSON RC+", subPath });
 			}
 
-			InstallLocator2 locator = new InstallLocator2();
+			InstallLocator locator = new InstallLocator();
 			if (!Directory.Exists(folder))
 			{
 				folder = locator.FindInstallPath("eprc.exe", Path.Combine("Program Files", @"EPSON RC+", subPath));
@@ -181,7 +181,7 @@ public sealed partial class MainForm : Form
 					folder = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"MELFA-Works\R2Software", subPath });
 			}
 
-			InstallLocator2 locator = new InstallLocator2();
+			InstallLocator locator = new InstallLocator();
 			if (!Directory.Exists(folder))
 			{
 				folder = locator.FindInstallPath("MELFAWorksR2Software.exe", Path.Combine("Program Files", @"MELFA-Works\R2Software", subPath));
@@ -204,7 +204,7 @@ public sealed partial class MainForm : Form
 					folder = Path.Combine(new string[] { "C:", "..", "..", "..", "..", "Program Files", @"Mitsubishi Electric\R3Simulator", subPath });
 			}
 
-			InstallLocator2 locator = new InstallLocator2();
+			InstallLocator locator = new InstallLocator();
 			if (!Directory.Exists(folder))
 			{
 				folder = locator.FindInstallPath("R3Simulator.exe", Path.Combine("Program Files", @"Mitsubishi Electric\R3Simulator", subPath));
@@ -391,7 +391,7 @@ public sealed partial class MainForm : Form
 			return;
 		}
 
-		compareIcon.Image = ResourceBitmaps.Bitmap16();
+		compareIcon.Image = ResourceBitmaps.RunningIcon();
 		dataGrid.ClearSelection();
 		SetControlsEnabled(false);
 		this.Cursor = Cursors.WaitCursor;
@@ -707,22 +707,22 @@ public sealed partial class MainForm : Form
 					// later branches each cover only one kind.
 					if (ratioOutOfRange && offsetOutOfRange)
 					{
-						compareIcon.Image = ResourceBitmaps.Bitmap17();
+						compareIcon.Image = ResourceBitmaps.WarningIcon();
 						_ = MessageBox.Show(this, "変化点の割合、変化点、補正値が基準外です。\r\n先ページ下の白黒の画面を確認する必要があります。\r\nよろしければ『キャリブレーション用PCソフトへ』を押し、\r\nキャリブレーション用PCソフトで作成してください。", "計算結果", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					}
 					else if (ratioOutOfRange)
 					{
-						compareIcon.Image = ResourceBitmaps.Bitmap17();
+						compareIcon.Image = ResourceBitmaps.WarningIcon();
 						_ = MessageBox.Show(this, "変化点の割合が基準外です。\r\n先ページ下の白黒の画面を確認する必要があります。\r\nよろしければ『キャリブレーション用PCソフトへ』を押し、\r\nキャリブレーション用PCソフトで作成してください。", "計算結果", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					}
 					else if (offsetOutOfRange)
 					{
-						compareIcon.Image = ResourceBitmaps.Bitmap17();
+						compareIcon.Image = ResourceBitmaps.WarningIcon();
 						_ = MessageBox.Show(this, "変化点変化及び補正値が基準外です。\r\n先ページ下の白黒の画面を確認する必要があります。\r\nよろしければ『キャリブレーション用PCソフトへ』を押し、\r\nキャリブレーション用PCソフトで作成してください。", "計算結果", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					}
 					else
 					{
-						compareIcon.Image = ResourceBitmaps.Bitmap14();
+						compareIcon.Image = ResourceBitmaps.PassIcon();
 						_ = MessageBox.Show(this, "指標されている値は新しい値と殆ど変わっていません。\r\nキャリブレーション用PCソフトの使用は推奨されません。\r\n先ページ下の白黒の画面は値の比較を行っています。", "計算結果", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 					}
 				}

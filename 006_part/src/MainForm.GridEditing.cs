@@ -49,9 +49,9 @@ public sealed partial class MainForm : Form
 
             Cursor = Cursors.WaitCursor;
 
-            runSelectedIcon.Image = ResourceBitmaps.Bitmap16();
-            rangeIcon.Image = ResourceBitmaps.Bitmap15();
-            verifyRangeIcon.Image = ResourceBitmaps.Bitmap15();
+            runSelectedIcon.Image = ResourceBitmaps.RunningIcon();
+            rangeIcon.Image = ResourceBitmaps.PendingIcon();
+            verifyRangeIcon.Image = ResourceBitmaps.PendingIcon();
 
             count = CollectCheckedRows(ref selected);
             progressBar.Value = 0;
@@ -83,7 +83,7 @@ public sealed partial class MainForm : Form
             // On failure the reload and the grid refresh are skipped and only the status icon
             // changes.
             if (!AppState.RunRows(this, ref progressBar, selected))
-                runSelectedIcon.Image = ResourceBitmaps.Bitmap07();
+                runSelectedIcon.Image = ResourceBitmaps.FailIcon();
             else
             {
                 AppState.Reload(ref AppState.Device, AppState.ReloadMode);
@@ -92,7 +92,7 @@ public sealed partial class MainForm : Form
                 UpdateFormWidth(); ClearRowData(); ResetRowFlags(); UpdateRowValues(true);
 
                 progressBar.PerformStep();
-                runSelectedIcon.Image = ResourceBitmaps.Bitmap14();
+                runSelectedIcon.Image = ResourceBitmaps.PassIcon();
 
                 MessageBox.Show(this, StringTable.Get(218845378), StringTable.Get(218845451),
                     MessageBoxButtons.OK, MessageBoxIcon.Asterisk);

@@ -44,8 +44,8 @@ public sealed partial class MainForm : Form
         this.dataGrid.Columns[this.columnIndexes[ColumnKey.Data_CalibrationManualReadingsFileName]].Visible = false;
         this.dataGrid.Columns[this.columnIndexes[ColumnKey.Data_CalibrationAutoReadingsFileName]].Visible = false;
         this.dataGrid.Columns[this.columnIndexes[ColumnKey.Data_BackupAutoFileName]].Visible = false;
-        this.primaryActionIcon.Image = ResourceBitmaps.Bitmap16();
-        this.compareIcon.Image = ResourceBitmaps.Bitmap15();
+        this.primaryActionIcon.Image = ResourceBitmaps.RunningIcon();
+        this.compareIcon.Image = ResourceBitmaps.PendingIcon();
         this.dataGrid.ClearSelection();
         // Controls stay disabled for the whole transfer. The lines after it enable them again
         // whether it succeeded or failed.
@@ -72,7 +72,7 @@ public sealed partial class MainForm : Form
         // A failure only swaps the icon; the cleanup below runs in both cases.
         if (!this.TransferSelectedRows(selectedRows))
         {
-            this.primaryActionIcon.Image = ResourceBitmaps.Bitmap07();
+            this.primaryActionIcon.Image = ResourceBitmaps.FailIcon();
         }
         // In this mode listening is stopped after each channel's measurement, so it is started
         // again here.
@@ -400,7 +400,7 @@ public sealed partial class MainForm : Form
         // The log and these flags are set only once every checked row has been written.
         this.isCompleted = true;
         this.hasUnwrittenChanges = false;
-        this.primaryActionIcon.Image = ResourceBitmaps.Bitmap14();
+        this.primaryActionIcon.Image = ResourceBitmaps.PassIcon();
         MessageBox.Show(this, StringTable.DecodeConstString(218848066), StringTable.DecodeConstString(218848179), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         return true;
     }

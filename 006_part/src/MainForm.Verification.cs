@@ -29,7 +29,7 @@ public sealed partial class MainForm : Form
 		}
 		try
 		{
-			this.verifyTripleIcon.Image = ResourceBitmaps.Bitmap16();
+			this.verifyTripleIcon.Image = ResourceBitmaps.RunningIcon();
 			this.dataGrid.ClearSelection();
 			this.SetControlsEnabled(false);
 			this.Cursor = Cursors.WaitCursor;
@@ -49,7 +49,7 @@ public sealed partial class MainForm : Form
 					// divisor in the relative deviation.
 					if (Convert.ToDouble(this.dataGrid.Rows[index].Cells[this.columnIndexes[AppState.ColumnKey.ValueA]].Value) == 0.0 || Convert.ToDouble(this.dataGrid.Rows[index].Cells[this.columnIndexes[AppState.ColumnKey.ValueB]].Value) == 0.0 || Convert.ToDouble(this.dataGrid.Rows[index].Cells[this.columnIndexes[AppState.ColumnKey.ValueC]].Value) == 0.0)
 					{
-						this.verifyTripleIcon.Image = ResourceBitmaps.Bitmap07();
+						this.verifyTripleIcon.Image = ResourceBitmaps.FailIcon();
 						MessageBox.Show(this, StringTable.Get(218844076) + Environment.NewLine + StringTable.Get(218844056), StringTable.Get(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 						return;
 					}
@@ -61,7 +61,7 @@ public sealed partial class MainForm : Form
 			{
 				if (MessageBox.Show(this, StringTable.Get(218849435), StringTable.Get(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
 				{
-					this.verifyTripleIcon.Image = ResourceBitmaps.Bitmap07();
+					this.verifyTripleIcon.Image = ResourceBitmaps.FailIcon();
 					return;
 				}
 				this.statusLabel.Text = StringTable.Get(218855620);
@@ -86,7 +86,7 @@ public sealed partial class MainForm : Form
 				}
 				if (this.cancelRequested)
 				{
-					this.verifyTripleIcon.Image = ResourceBitmaps.Bitmap07();
+					this.verifyTripleIcon.Image = ResourceBitmaps.FailIcon();
 					return;
 				}
 				this.ShowBusyOverlay(false, string.Empty, false);
@@ -96,7 +96,7 @@ public sealed partial class MainForm : Form
 			{
 				this.RefreshRowStates();
 				this.ShowActionWarning(status);
-				this.verifyTripleIcon.Image = ResourceBitmaps.Bitmap07();
+				this.verifyTripleIcon.Image = ResourceBitmaps.FailIcon();
 			}
 			else
 			{
@@ -176,12 +176,12 @@ public sealed partial class MainForm : Form
 				}
 				if (hasDeviation)
 				{
-					this.verifyTripleIcon.Image = ResourceBitmaps.Bitmap17();
+					this.verifyTripleIcon.Image = ResourceBitmaps.WarningIcon();
 					MessageBox.Show(this, StringTable.Get(218850756), StringTable.Get(218850834), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				}
 				else
 				{
-					this.verifyTripleIcon.Image = ResourceBitmaps.Bitmap14();
+					this.verifyTripleIcon.Image = ResourceBitmaps.PassIcon();
 					MessageBox.Show(this, StringTable.Get(218866022), StringTable.Get(218848179), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				}
 			}
@@ -222,7 +222,7 @@ public sealed partial class MainForm : Form
 		}
 		try
 		{
-			this.verifyRangeIcon.Image = ResourceBitmaps.Bitmap16();
+			this.verifyRangeIcon.Image = ResourceBitmaps.RunningIcon();
 			this.dataGrid.ClearSelection();
 			this.SetControlsEnabled(false);
 			this.Cursor = Cursors.WaitCursor;
@@ -259,7 +259,7 @@ public sealed partial class MainForm : Form
 			}
 			if (outOfRange)
 			{
-				this.verifyRangeIcon.Image = ResourceBitmaps.Bitmap07();
+				this.verifyRangeIcon.Image = ResourceBitmaps.FailIcon();
 				if (AppState.Mode == AppState.RunMode.HighRange)
 				{
 					MessageBox.Show(this, StringTable.Get(218853252) + Environment.NewLine + StringTable.Get(218853336), StringTable.Get(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -276,7 +276,7 @@ public sealed partial class MainForm : Form
 				{
 					if (MessageBox.Show(this, StringTable.Get(218849435), StringTable.Get(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
 					{
-						this.verifyRangeIcon.Image = ResourceBitmaps.Bitmap07();
+						this.verifyRangeIcon.Image = ResourceBitmaps.FailIcon();
 						return;
 					}
 					this.statusLabel.Text = StringTable.Get(218855620);
@@ -297,7 +297,7 @@ public sealed partial class MainForm : Form
 					}
 					if (this.cancelRequested)
 					{
-						this.verifyRangeIcon.Image = ResourceBitmaps.Bitmap07();
+						this.verifyRangeIcon.Image = ResourceBitmaps.FailIcon();
 						return;
 					}
 					this.ShowBusyOverlay(false, string.Empty, false);
@@ -307,7 +307,7 @@ public sealed partial class MainForm : Form
 				{
 					this.RefreshRowStates();
 					this.ShowActionWarning(status);
-					this.verifyRangeIcon.Image = ResourceBitmaps.Bitmap07();
+					this.verifyRangeIcon.Image = ResourceBitmaps.FailIcon();
 				}
 				else
 				{
@@ -344,12 +344,12 @@ public sealed partial class MainForm : Form
 					}
 					if (hasDeviation)
 					{
-						this.verifyRangeIcon.Image = ResourceBitmaps.Bitmap17();
+						this.verifyRangeIcon.Image = ResourceBitmaps.WarningIcon();
 						MessageBox.Show(this, StringTable.Get(218850756), StringTable.Get(218850834), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					}
 					else
 					{
-						this.verifyRangeIcon.Image = ResourceBitmaps.Bitmap14();
+						this.verifyRangeIcon.Image = ResourceBitmaps.PassIcon();
 						MessageBox.Show(this, StringTable.Get(218866022), StringTable.Get(218848179), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 					}
 				}
@@ -394,7 +394,7 @@ public sealed partial class MainForm : Form
 			this.dataGrid.ClearSelection();
 			this.SetControlsEnabled(false);
 			this.Cursor = Cursors.WaitCursor;
-			this.verifyFactorIcon.Image = ResourceBitmaps.Bitmap16();
+			this.verifyFactorIcon.Image = ResourceBitmaps.RunningIcon();
 			int count = this.CollectCheckedRows(ref checkedRows);
 			this.progressBar.Value = 0;
 			this.progressBar.Step = 1;
@@ -420,7 +420,7 @@ public sealed partial class MainForm : Form
 			}
 			if (hasZero)
 			{
-				this.verifyFactorIcon.Image = ResourceBitmaps.Bitmap07();
+				this.verifyFactorIcon.Image = ResourceBitmaps.FailIcon();
 				MessageBox.Show(this, StringTable.Get(218852785) + Environment.NewLine + StringTable.Get(218852855), StringTable.Get(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			}
 			else
@@ -430,7 +430,7 @@ public sealed partial class MainForm : Form
 				{
 					if (MessageBox.Show(this, StringTable.Get(218849435), StringTable.Get(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
 					{
-						this.verifyFactorIcon.Image = ResourceBitmaps.Bitmap07();
+						this.verifyFactorIcon.Image = ResourceBitmaps.FailIcon();
 						return;
 					}
 					this.statusLabel.Text = StringTable.Get(218855620);
@@ -451,7 +451,7 @@ public sealed partial class MainForm : Form
 					}
 					if (this.cancelRequested)
 					{
-						this.verifyFactorIcon.Image = ResourceBitmaps.Bitmap07();
+						this.verifyFactorIcon.Image = ResourceBitmaps.FailIcon();
 						return;
 					}
 					this.ShowBusyOverlay(false, string.Empty, false);
@@ -461,7 +461,7 @@ public sealed partial class MainForm : Form
 				{
 					this.RefreshRowStates();
 					this.ShowActionWarning(status);
-					this.verifyFactorIcon.Image = ResourceBitmaps.Bitmap07();
+					this.verifyFactorIcon.Image = ResourceBitmaps.FailIcon();
 				}
 				else
 				{
@@ -498,12 +498,12 @@ public sealed partial class MainForm : Form
 					}
 					if (hasDeviation)
 					{
-						this.verifyFactorIcon.Image = ResourceBitmaps.Bitmap17();
+						this.verifyFactorIcon.Image = ResourceBitmaps.WarningIcon();
 						MessageBox.Show(this, StringTable.Get(218850756), StringTable.Get(218850834), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					}
 					else
 					{
-						this.verifyFactorIcon.Image = ResourceBitmaps.Bitmap14();
+						this.verifyFactorIcon.Image = ResourceBitmaps.PassIcon();
 						MessageBox.Show(this, StringTable.Get(218866022), StringTable.Get(218848179), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 					}
 				}
@@ -545,7 +545,7 @@ public sealed partial class MainForm : Form
 		}
 		try
 		{
-			this.verifyZeroIcon.Image = ResourceBitmaps.Bitmap16();
+			this.verifyZeroIcon.Image = ResourceBitmaps.RunningIcon();
 			// This first collection only fills the flags for the zero check. Controls stay enabled
 			// until the check passes.
 			this.CollectCheckedRows(ref checkedRows);
@@ -571,7 +571,7 @@ public sealed partial class MainForm : Form
 			}
 			if (hasZero)
 			{
-				this.verifyZeroIcon.Image = ResourceBitmaps.Bitmap07();
+				this.verifyZeroIcon.Image = ResourceBitmaps.FailIcon();
 				MessageBox.Show(this, StringTable.Get(218853230) + Environment.NewLine + StringTable.Get(218852855), StringTable.Get(218837858), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			}
 			else
@@ -592,7 +592,7 @@ public sealed partial class MainForm : Form
 				{
 					if (MessageBox.Show(this, StringTable.Get(218849435), StringTable.Get(218849551), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1) == DialogResult.Cancel)
 					{
-						this.verifyZeroIcon.Image = ResourceBitmaps.Bitmap07();
+						this.verifyZeroIcon.Image = ResourceBitmaps.FailIcon();
 						return;
 					}
 					this.statusLabel.Text = StringTable.Get(218855620);
@@ -613,7 +613,7 @@ public sealed partial class MainForm : Form
 					}
 					if (this.cancelRequested)
 					{
-						this.verifyZeroIcon.Image = ResourceBitmaps.Bitmap07();
+						this.verifyZeroIcon.Image = ResourceBitmaps.FailIcon();
 						return;
 					}
 					this.ShowBusyOverlay(false, string.Empty, false);
@@ -623,7 +623,7 @@ public sealed partial class MainForm : Form
 				{
 					this.RefreshRowStates();
 					this.ShowActionWarning(status);
-					this.verifyZeroIcon.Image = ResourceBitmaps.Bitmap07();
+					this.verifyZeroIcon.Image = ResourceBitmaps.FailIcon();
 				}
 				else
 				{
@@ -675,12 +675,12 @@ public sealed partial class MainForm : Form
 					}
 					if (hasDeviation)
 					{
-						this.verifyZeroIcon.Image = ResourceBitmaps.Bitmap17();
+						this.verifyZeroIcon.Image = ResourceBitmaps.WarningIcon();
 						MessageBox.Show(this, StringTable.Get(218850756), StringTable.Get(218850834), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					}
 					else
 					{
-						this.verifyZeroIcon.Image = ResourceBitmaps.Bitmap14();
+						this.verifyZeroIcon.Image = ResourceBitmaps.PassIcon();
 						MessageBox.Show(this, StringTable.Get(218866022), StringTable.Get(218848179), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 					}
 				}

@@ -3,9 +3,9 @@ using System;
 using System.IO;
 using System.Linq;
 
-public sealed class InstallLocator2
+public sealed class InstallLocator
 {
-	public InstallLocator2()
+	public InstallLocator()
 	{
 	}
 
@@ -49,13 +49,13 @@ public sealed class InstallLocator2
 				};
 				// Candidates are tried in array order; the first whose stored file exists and
 				// whose folder contains subFolder wins.
-				foreach (string text in candidates)
+				foreach (string candidate in candidates)
 				{
-					if (!subKeyNames.Contains(text))
+					if (!subKeyNames.Contains(candidate))
 					{
 						continue;
 					}
-					entryKey = Registry.LocalMachine.OpenSubKey(basePath + $"STRING.{218838220}" + text, false);
+					entryKey = Registry.LocalMachine.OpenSubKey(basePath + $"STRING.{218838220}" + candidate, false);
 					if (entryKey != null)
 					{
 						if (entryKey.GetValueNames().Contains($"STRING.{218838212}"))
