@@ -1,11 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-
-
-
-
-
 internal static class ApplicationStartup
 {
 /// <summary>
@@ -45,23 +40,6 @@ else
 {
 MessageBox.Show("Only one instance is allowed." + Environment.NewLine + "_Verifying previous instance of the application", "_ICT Configuration Tool ", MessageBoxButtons.OK, MessageBoxIcon.Information);
 Application.Exit();
-}
-}
-}
-
-
-namespace ICT_Config.Properties
-{
-[global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "14.0.0.0")]
-internal sealed class Settings : global::System.Configuration.ApplicationSettingsBase
-{
-public Settings()
-{
-}
-private static Settings defaultInstance = ((Settings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new Settings())));
-public static Settings GetDefault()
-{
-return defaultInstance;
 }
 }
 }
