@@ -8,11 +8,11 @@ using System.Threading;
 using System.Windows.Forms;
 using ict::ICT_Config;
 using Xunit;
-using LicenseValidator = ict::LicenseValidator;
+using BoardCommands = ict::BoardCommands;
 
 namespace Tests.IctConfig
 {
-    // 003's LACommands (hub) and 001's LicenseValidator (board), both through clsComm, against stubs/hub.py.
+    // 003's LACommands (hub) and 001's BoardCommands (board), both through clsComm, against stubs/hub.py.
     public class SerialTests
     {
         static int Open(clsComm comm, HubDevice device)
@@ -86,25 +86,25 @@ namespace Tests.IctConfig
         }
 
         [Fact]
-        public void LicenseValidatorAgainstTheBoard()
+        public void BoardCommandsAgainstTheBoard()
         {
             using (var board = new HubDevice("--mode", "board", "--board-version", "VERSION 2.0", "--dut-serial", "DUT0360",
                 "--entry", "7:2", "--entry", "8:0", "--entry", "9:5", "--silent", "D7,500"))
             {
-                var validator = new LicenseValidator();
+                var commands = new BoardCommands();
                 int slot = 0;
                 Assert.Equal(0, MessageBoxes(() =>
                 {
                     slot = Open(ict::AppState.ServiceClient, board);
                     // The read keeps the board's terminator (AppState.ServiceEndpoint) after the text.
-                    Assert.Equal("VERSION 2.0" + ict::AppState.ServiceEndpoint, validator.FetchKeyFromServer());
-                    Assert.Equal("DUT0360" + ict::AppState.ServiceEndpoint, validator.FetchSecondaryKey());
-                    Assert.True(validator.VerifyActivation());
-                    Assert.True(validator.ValidateServerCode(3));
-                    Assert.False(validator.ValidateServerCode(7));    // no reply within 500 ms
+                    Assert.Equal("VERSION 2.0" + ict::AppState.ServiceEndpoint, commands.GetBoardVersion());
+                    Assert.Equal("DUT0360" + ict::AppState.ServiceEndpoint, commands.GetDutSerialNumber());
+                    Assert.True(commands.ReadDeviceInformation());
+                    Assert.True(commands.SendDCommand(3));
+                    Assert.False(commands.SendDCommand(7));    // no reply within 500 ms
 
                     ict::AppState.EntryCount = 0;
-                    Assert.True(validator.LoadServerEntries());
+                    Assert.True(commands.ReadDutSupportedList());
                     Assert.Equal(2, ict::AppState.EntryCount);            // 8 has quantity 0, "OK" is no entry
                     Assert.Equal(new[] { 7, 2, 9, 5 }, ict::AppState.Entries.Take(2).SelectMany(e => new[] { e.Number, e.Quantity }));
                 }));
@@ -125,11 +125,11 @@ namespace Tests.IctConfig
             Assert.Equal(-1, la.GetLAtype(names[0] + "-4"));
             Assert.Equal(-1, la.GetLAtype(""));
 
-            var validator = new LicenseValidator();
+            var commands = new BoardCommands();
             foreach (string v in new[] { "VERSION 2.5.4", "VERSION 1.4", "VERSION 2.0", "NVRAM_V1.3", "NVRAM_V1.2", "NVRAMxV1" })
-                Assert.Equal(5, validator.ValidateKeyFormat(v));
+                Assert.Equal(5, commands.GetBoardType(v));
             foreach (string v in new[] { "VERSION 2.5", "NVRAM_V2.0", "NVRAM", "2.5.4", "" })
-                Assert.Equal(-1, validator.ValidateKeyFormat(v));
+                Assert.Equal(-1, commands.GetBoardType(v));
         }
     }
 }

@@ -15,10 +15,10 @@ public float ScaleFactor = 0;
 
 
 /// <summary>
-/// One validator per form; its methods send commands through the static AppState.ServiceClient, so
+/// One BoardCommands per form; its methods send commands through the static AppState.ServiceClient, so
 /// every form shares one link.
 /// </summary>
-private LicenseValidator licenseValidator = new LicenseValidator();
+private BoardCommands boardCommands = new BoardCommands();
 
 /// <summary>
 /// Start empty rather than null so string methods can be called on them before any read.

@@ -1,8 +1,8 @@
 using System;
 
-public sealed class LicenseValidator
+public sealed class BoardCommands
 {
-public LicenseValidator()
+public BoardCommands()
 {
 
 }
@@ -10,7 +10,7 @@ public LicenseValidator()
 /// Returns 5 for an accepted version string and -1 otherwise. A null argument passes the equality
 /// tests and throws at the Length check.
 /// </summary>
-public int ValidateKeyFormat(string version)
+public int GetBoardType(string version)
 {
 if (version == "VERSION 2.5.4")
 {
@@ -34,7 +34,7 @@ return 5;
 return -1;
 }
 
-public string FetchKeyFromServer()
+public string GetBoardVersion()
 {
 AppState.ServiceClient.SendCommand("L," + "0," + "4");
 ICT_Config.clsComm.ComResp response = AppState.ServiceClient.ReceiveData(300, 0, AppState.ServiceEndpoint, true);
@@ -52,7 +52,7 @@ return response.Response;
 }
 }
 
-public string FetchSecondaryKey()
+public string GetDutSerialNumber()
 
 {
 AppState.ServiceClient.SendCommand("L," + "0," + "0");
@@ -68,7 +68,7 @@ return response.Response;
 }
 }
 
-public bool VerifyActivation()
+public bool ReadDeviceInformation()
 {
 
 AppState.ServiceClient.SendCommand("I");
@@ -84,7 +84,7 @@ return true;
 }
 }
 
-public bool ValidateServerCode(int code)
+public bool SendDCommand(int code)
 {
 // With code 3 the command is "D3,500". Unlike the other reads, failure shows no message.
 AppState.ServiceClient.SendCommand("D" + Convert.ToString(code) + ",500");
@@ -99,7 +99,7 @@ return true;
 }
 }
 
-public bool LoadServerEntries()
+public bool ReadDutSupportedList()
 {
 long index;
 string[] lines = new string[200];
