@@ -5,7 +5,7 @@ It makes a pty pair, links the program's end as the given /dev/ttyUSB<n> (remove
 SIGTERM or SIGINT) and answers each command line (ended by LF, a CR before it dropped) from its
 settings:
   --mode hub    the hub of 004 (Legend_Operator_Mode) and 003 (ICT_Config): replies end CR LF 0x04.
-  --mode board  the board of 001's BoardCommands: replies end with --end (AppState.ServiceEndpoint).
+  --mode board  the board of 001's BoardCommands: replies end with --end (AppState.ReplyTerminator).
   --mode silent answers nothing.
 --record FILE appends every byte received to FILE, in any mode (the serial printer stand-in).
 It also ends when the process that started it ends.
@@ -65,7 +65,7 @@ def parse_args(argv):
     hub.add_argument("--detect-first", action="store_true",
                      help="CAPTURETEST, GETPORTDETAILS and PORTINFO answer DETECT NOT DONE until DETECT")
     board = p.add_argument_group("board mode")
-    board.add_argument("--end", default="COM1", help="reply terminator (AppState.ServiceEndpoint)")
+    board.add_argument("--end", default="COM1", help="reply terminator (AppState.ReplyTerminator)")
     board.add_argument("--board-version", default="VERSION 2.5.4", help="reply to L,0,4")
     board.add_argument("--dut-serial", default="DUT0001", help="reply to L,0,0")
     board.add_argument("--entry", action="append", metavar="NUMBER:QUANTITY",

@@ -95,10 +95,10 @@ namespace Tests.IctConfig
                 int slot = 0;
                 Assert.Equal(0, MessageBoxes(() =>
                 {
-                    slot = Open(ict::AppState.ServiceClient, board);
-                    // The read keeps the board's terminator (AppState.ServiceEndpoint) after the text.
-                    Assert.Equal("VERSION 2.0" + ict::AppState.ServiceEndpoint, commands.GetBoardVersion());
-                    Assert.Equal("DUT0360" + ict::AppState.ServiceEndpoint, commands.GetDutSerialNumber());
+                    slot = Open(ict::AppState.Comm, board);
+                    // The read keeps the board's terminator (AppState.ReplyTerminator) after the text.
+                    Assert.Equal("VERSION 2.0" + ict::AppState.ReplyTerminator, commands.GetBoardVersion());
+                    Assert.Equal("DUT0360" + ict::AppState.ReplyTerminator, commands.GetDutSerialNumber());
                     Assert.True(commands.ReadDeviceInformation());
                     Assert.True(commands.SendDCommand(3));
                     Assert.False(commands.SendDCommand(7));    // no reply within 500 ms
@@ -109,7 +109,7 @@ namespace Tests.IctConfig
                     Assert.Equal(new[] { 7, 2, 9, 5 }, ict::AppState.Entries.Take(2).SelectMany(e => new[] { e.Number, e.Quantity }));
                 }));
                 Assert.Contains("L,0,4\r\nL,0,0\r\nI\r\nD3,500\r\nD7,500\r\nY\r\n", board.Recorded);
-                ict::AppState.ServiceClient.ClosePort(slot);
+                ict::AppState.Comm.ClosePort(slot);
             }
         }
 

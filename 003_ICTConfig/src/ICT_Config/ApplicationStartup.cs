@@ -19,12 +19,12 @@ System.OperatingSystem osInfo = System.Environment.OSVersion; // Grab System Inf
 // IndexOf matches substrings, so Win32NT, Win32S and Win32Windows all set the flag.
 if (osInfo.Platform.ToString().IndexOf("Win32") != -1 || osInfo.VersionString.IndexOf("Microsoft ") != -1 || osInfo.VersionString.IndexOf("Macintosh") != -1)
 {
-AppState.IsWineHost = true;
+AppState.IsWindows = true;
 
 }
 else
 {
-AppState.IsWineHost = false;
+AppState.IsWindows = false;
 }
 
 Application.EnableVisualStyles();

@@ -36,8 +36,8 @@ return -1;
 
 public string GetBoardVersion()
 {
-AppState.ServiceClient.SendCommand("L," + "0," + "4");
-ICT_Config.clsComm.ComResp response = AppState.ServiceClient.ReceiveData(300, 0, AppState.ServiceEndpoint, true);
+AppState.Comm.SendCommand("L," + "0," + "4");
+ICT_Config.clsComm.ComResp response = AppState.Comm.ReceiveData(300, 0, AppState.ReplyTerminator, true);
 // Each check compares Elapsed against the same number passed first to the read call, so change both
 // together. The single | evaluates both operands.
 if (response.Elapsed >= 300 | response.SyntaxError)
@@ -55,8 +55,8 @@ return response.Response;
 public string GetDutSerialNumber()
 
 {
-AppState.ServiceClient.SendCommand("L," + "0," + "0");
-ICT_Config.clsComm.ComResp response = AppState.ServiceClient.ReceiveData(300, 0, AppState.ServiceEndpoint, true);
+AppState.Comm.SendCommand("L," + "0," + "0");
+ICT_Config.clsComm.ComResp response = AppState.Comm.ReceiveData(300, 0, AppState.ReplyTerminator, true);
 if (response.Elapsed >= 300 | response.SyntaxError)
 {
 System.Windows.Forms.MessageBox.Show("DUT Serial number read failed.", string.Empty, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -71,8 +71,8 @@ return response.Response;
 public bool ReadDeviceInformation()
 {
 
-AppState.ServiceClient.SendCommand("I");
-ICT_Config.clsComm.ComResp response = AppState.ServiceClient.ReceiveData(4500, 0, "5," + AppState.ServiceEndpoint, true);
+AppState.Comm.SendCommand("I");
+ICT_Config.clsComm.ComResp response = AppState.Comm.ReceiveData(4500, 0, "5," + AppState.ReplyTerminator, true);
 if (response.Elapsed >= 4500 | response.SyntaxError)
 {
 System.Windows.Forms.MessageBox.Show("Device Information read failed.", string.Empty, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -87,8 +87,8 @@ return true;
 public bool SendDCommand(int code)
 {
 // With code 3 the command is "D3,500". Unlike the other reads, failure shows no message.
-AppState.ServiceClient.SendCommand("D" + Convert.ToString(code) + ",500");
-ICT_Config.clsComm.ComResp response = AppState.ServiceClient.ReceiveData(500, 0, "5," + AppState.ServiceEndpoint, true);
+AppState.Comm.SendCommand("D" + Convert.ToString(code) + ",500");
+ICT_Config.clsComm.ComResp response = AppState.Comm.ReceiveData(500, 0, "5," + AppState.ReplyTerminator, true);
 if (response.Elapsed >= 500 | response.SyntaxError)
 {
 return false;
@@ -111,8 +111,8 @@ char[] lineBreaks = {
 	(char)13,
 	(char)10
 };
-AppState.ServiceClient.SendCommand("Y");
-ICT_Config.clsComm.ComResp response = AppState.ServiceClient.ReceiveData(1200, 0, AppState.ServiceEndpoint, false);
+AppState.Comm.SendCommand("Y");
+ICT_Config.clsComm.ComResp response = AppState.Comm.ReceiveData(1200, 0, AppState.ReplyTerminator, false);
 if (response.Response.Length < 10 | response.SyntaxError)
 {
 System.Windows.Forms.MessageBox.Show("Read DUT Supported List Failed.", string.Empty, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -162,13 +162,13 @@ public static int LastError;
 public static string UserName;
 public static string ProductName;
 public static string ClientVersion;
-public static ICT_Config.clsComm ServiceClient = new ICT_Config.clsComm();
-public static string ServiceEndpoint = "COM1";
+public static ICT_Config.clsComm Comm = new ICT_Config.clsComm();
+public static string ReplyTerminator = "COM1";
 
 // form_information_entry VARIABLES
 public static bool UserConfirmed = false;
 public static int SelectedChoice = 0;
-public static bool IsWineHost = false;
+public static bool IsWindows = false;
 
 /// <summary>
 /// Splits at the first comma. Part 0 gives the text before it; any other part gives everything

@@ -15,7 +15,7 @@ public float ScaleFactor = 0;
 
 
 /// <summary>
-/// One BoardCommands per form; its methods send commands through the static AppState.ServiceClient, so
+/// One BoardCommands per form; its methods send commands through the static AppState.Comm, so
 /// every form shares one link.
 /// </summary>
 private BoardCommands boardCommands = new BoardCommands();
