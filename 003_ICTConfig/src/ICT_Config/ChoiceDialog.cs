@@ -71,7 +71,7 @@ this.cancelButton = new System.Windows.Forms.Button();
 this.promptLabel = new System.Windows.Forms.Label();
 this.choiceLink = new FlatListLib.FlatListCtl();
 this.SuspendLayout();
-this.cancelButton.Image = Resources2.GetPromptButtonImage();
+this.cancelButton.Image = BoardImages.GetPromptButtonImage();
 this.cancelButton.Location = new System.Drawing.Point(192, 183);
 this.cancelButton.Name = "cancelButton";
 this.cancelButton.Size = new System.Drawing.Size(80, 26);

@@ -17,7 +17,7 @@ using System.Reflection;
 // To add or remove a member, edit your .ResX file then rerun ResGen
 // with the /str option, or rebuild your VS project.
 [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0"), global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-public sealed class Resources2
+public sealed class BoardImages
 {
 	
 	/// <summary>
@@ -34,7 +34,7 @@ public sealed class Resources2
 	/// <summary>
 	/// All members are static, so no instance is ever needed.
 	/// </summary>
-	internal Resources2()
+	internal BoardImages()
 	{
 	}
 	
@@ -47,7 +47,7 @@ public sealed class Resources2
 		{
 			// The base name must match the embedded .resources name in this assembly, or every
 			// lookup throws MissingManifestResourceException.
-			global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("ICT_CONFIG.al", typeof(Resources2).Assembly);
+			global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("ICT_CONFIG.al", typeof(BoardImages).Assembly);
 			resourceMan = temp;
 		}
 		return resourceMan;
