@@ -78,102 +78,102 @@ public sealed class BoardImages
 	/// another type throws InvalidCastException. Names are matched case-sensitively, so mixed
 	/// spellings such as "RA3x_DiAG_PING" must stay exactly as stored.
 	/// </summary>
-	public static global::System.Drawing.Bitmap GetImage01()
+	public static global::System.Drawing.Bitmap GetOVERLOADSbmOnline()
 	{
 		return ((global::System.Drawing.Bitmap)(GetResourceManager().GetObject("OVERLOADSbmOnline", resourceCulture)));
 	}
 	
-	public static global::System.Drawing.Bitmap GetImage02()
+	public static global::System.Drawing.Bitmap GetBLUE()
 	{
 		return ((global::System.Drawing.Bitmap)(GetResourceManager().GetObject("BLUE", resourceCulture)));
 	}
 	
-	public static global::System.Drawing.Bitmap GetImage03()
+	public static global::System.Drawing.Bitmap GetGREEN()
 	{
 		return ((global::System.Drawing.Bitmap)(GetResourceManager().GetObject("GREEN", resourceCulture)));
 	}
 	
-	public static global::System.Drawing.Bitmap GetImage04()
+	public static global::System.Drawing.Bitmap GetRA3x_SW_UPDATE()
 	{
 		return ((global::System.Drawing.Bitmap)(GetResourceManager().GetObject("RA3x_SW_UPDATE", resourceCulture)));
 	}
 	
-	public static global::System.Drawing.Bitmap GetImage05()
+	public static global::System.Drawing.Bitmap GetRA3x_CONFIGURE()
 	{
 		return ((global::System.Drawing.Bitmap)(GetResourceManager().GetObject("RA3x_CONFIGURE", resourceCulture)));
 	}
 	
-	public static global::System.Drawing.Bitmap GetImage06()
+	public static global::System.Drawing.Bitmap GetRA3x_DEBUG_TICKVALUE()
 	{
 		return ((global::System.Drawing.Bitmap)(GetResourceManager().GetObject("RA3x_DEBUG_TICKVALUE", resourceCulture)));
 	}
 	
-	public static global::System.Drawing.Bitmap GetImage07()
+	public static global::System.Drawing.Bitmap GetRA3x_DEBUG_TICKVALUE01()
 	{
 		return ((global::System.Drawing.Bitmap)(GetResourceManager().GetObject("RA3x_DEBUG_TICKVALUE01", resourceCulture)));
 	}
 	
-	public static global::System.Drawing.Bitmap GetImage08()
+	public static global::System.Drawing.Bitmap GetRA3x_DiAG_PING()
 	{
 		return ((global::System.Drawing.Bitmap)(GetResourceManager().GetObject("RA3x_DiAG_PING", resourceCulture)));
 	}
 	
-	public static global::System.Drawing.Bitmap GetImage09()
+	public static global::System.Drawing.Bitmap GetRA3x_DIAG_STATIC_IP()
 	{
 		return ((global::System.Drawing.Bitmap)(GetResourceManager().GetObject("RA3x_DIAG_STATIC_IP", resourceCulture)));
 	}
 	
-	public static global::System.Drawing.Bitmap GetImage10()
+	public static global::System.Drawing.Bitmap GetRA3x_DIAG_MAIN()
 	{
 		return ((global::System.Drawing.Bitmap)(GetResourceManager().GetObject("RA3x_DIAG_MAIN", resourceCulture)));
 	}
 	
-	public static global::System.Drawing.Bitmap GetImage11()
+	public static global::System.Drawing.Bitmap GetRA3x_ADMIN_CENTER_LO()
 	{
 		return ((global::System.Drawing.Bitmap)(GetResourceManager().GetObject("RA3x_ADMIN_CENTER_LO", resourceCulture)));
 	}
 	
-	public static global::System.Drawing.Bitmap GetImage12()
+	public static global::System.Drawing.Bitmap GetRA3x_ADMIN_CENTER()
 	{
 		return ((global::System.Drawing.Bitmap)(GetResourceManager().GetObject("RA3x_ADMIN_CENTER", resourceCulture)));
 	}
 	
-	public static global::System.Drawing.Bitmap GetImage13()
+	public static global::System.Drawing.Bitmap GetRA3x_CROSS()
 	{
 		return ((global::System.Drawing.Bitmap)(GetResourceManager().GetObject("RA3x_CROSS", resourceCulture)));
 	}
 	
-	public static global::System.Drawing.Bitmap GetImage14()
+	public static global::System.Drawing.Bitmap GetRA3x_LED()
 	{
 		return ((global::System.Drawing.Bitmap)(GetResourceManager().GetObject("RA3x_LED", resourceCulture)));
 	}
 	
-	public static global::System.Drawing.Bitmap GetImage15()
+	public static global::System.Drawing.Bitmap GetRA3x_DIAG_TOD()
 	{
 		return ((global::System.Drawing.Bitmap)(GetResourceManager().GetObject("RA3x_DIAG_TOD", resourceCulture)));
 	}
 	
-	public static global::System.Drawing.Bitmap GetImage16()
+	public static global::System.Drawing.Bitmap GetRED()
 	{
 		return ((global::System.Drawing.Bitmap)(GetResourceManager().GetObject("RED", resourceCulture)));
 	}
 	
-	public static global::System.Drawing.Bitmap GetImage17()
+	public static global::System.Drawing.Bitmap GetBLACK()
 	{
 		return ((global::System.Drawing.Bitmap)(GetResourceManager().GetObject("BLACK", resourceCulture)));
 	}
 	
-	public static global::System.Drawing.Bitmap GetImage18()
+	public static global::System.Drawing.Bitmap GetHEADER()
 	{
 		return ((global::System.Drawing.Bitmap)(GetResourceManager().GetObject("HEADER", resourceCulture)));
 	}
 	
-	public static global::System.Drawing.Bitmap GetImage19()
+	public static global::System.Drawing.Bitmap GetHEADER_WHITE()
 	{
 		return ((global::System.Drawing.Bitmap)(GetResourceManager().GetObject("HEADER_WHITE", resourceCulture)));
 	}
 	
-	public static global::System.Drawing.Bitmap GetImage20()
+	public static global::System.Drawing.Bitmap GetRA4x_SW_UPDATE()
 	{
 		return ((global::System.Drawing.Bitmap)(GetResourceManager().GetObject("RA4x_SW_UPDATE", resourceCulture)));
 	}
@@ -187,27 +187,27 @@ public sealed class BoardImages
 		return ((global::System.Drawing.Bitmap)(GetResourceManager().GetObject("RA4x_CONFIGURE", resourceCulture)));
 	}
 	
-	public static global::System.Drawing.Bitmap GetImage21()
+	public static global::System.Drawing.Bitmap GetRA4x_DiAG_NETWORK()
 	{
 		return ((global::System.Drawing.Bitmap)(GetResourceManager().GetObject("RA4x_DiAG_NETWORK", resourceCulture)));
 	}
 	
-	public static global::System.Drawing.Bitmap GetImage22()
+	public static global::System.Drawing.Bitmap GetRA4x_DIAG_DEBUG()
 	{
 		return ((global::System.Drawing.Bitmap)(GetResourceManager().GetObject("RA4x_DIAG_DEBUG", resourceCulture)));
 	}
 	
-	public static global::System.Drawing.Bitmap GetImage23()
+	public static global::System.Drawing.Bitmap GetRA4x_DIAG_MAIN()
 	{
 		return ((global::System.Drawing.Bitmap)(GetResourceManager().GetObject("RA4x_DIAG_MAIN", resourceCulture)));
 	}
 	
-	public static global::System.Drawing.Bitmap GetImage24()
+	public static global::System.Drawing.Bitmap GetRA4x_ADMIN_CENTER_LO()
 	{
 		return ((global::System.Drawing.Bitmap)(GetResourceManager().GetObject("RA4x_ADMIN_CENTER_LO", resourceCulture)));
 	}
 	
-	public static global::System.Drawing.Bitmap GetImage25()
+	public static global::System.Drawing.Bitmap GetRA4x_ADMIN_CENTER()
 	{
 		return ((global::System.Drawing.Bitmap)(GetResourceManager().GetObject("RA4x_ADMIN_CENTER", resourceCulture)));
 	}
