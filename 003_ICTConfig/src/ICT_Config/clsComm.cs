@@ -128,7 +128,7 @@ namespace ICT_Config
 						SendCommand("\r\n");
 						// The wait is long enough for about 1200 bits at this rate. At 9600 baud
 						// that is ceil(1200/9600*1000) = 125 ms; at 460800 it is 3 ms.
-						Timeout = Convert.ToInt32(Math.Ceiling((double)(1200f/Convert.ToSingle(BaudRates[i])*1000f)));
+						Timeout = Convert.ToInt32(Math.Ceiling(1200f/Convert.ToSingle(BaudRates[i])*1000f));
 						Response = ReceiveData(Timeout, 100, "", false);
 
 						// A second read drains whatever else arrives in the same window before the
@@ -139,17 +139,17 @@ namespace ICT_Config
 							// Swallows the rest of the reply, up to the 0x04 end marker, so it is
 							// not mixed into the next command. The wait is 24 bits with 10% spare
 							// plus 20 ms.
-							Timeout = Convert.ToInt32(Math.Ceiling((double)(24f/Convert.ToSingle(BaudRates[i])*1000f*1.1f)))+20;
+							Timeout = Convert.ToInt32(Math.Ceiling(24f/Convert.ToSingle(BaudRates[i])*1000f*1.1f))+20;
 							Response = ReceiveData(Timeout, 0, "\u0004", false);
 							this.Baudrate=Baudrate=BaudRates[i];
 							return true;
 						}else if(SendCommand("GETHW")){
-							Timeout = Convert.ToInt32(Math.Ceiling((double)(192f/Convert.ToSingle(BaudRates[i])*1000f*1.1f)))+20;
+							Timeout = Convert.ToInt32(Math.Ceiling(192f/Convert.ToSingle(BaudRates[i])*1000f*1.1f))+20;
 							Response = ReceiveData(Timeout, 0, "\r\n", false);
 							// Any reply longer than four characters that is not just our own
 							// "GETHW" echoed back is taken as a live device at this rate.
 							if(Response.Response.Length>4 && Response.Response.IndexOf("GETHW\r\n")==-1){
-								Timeout = Convert.ToInt32(Math.Ceiling((double)(24f/Convert.ToSingle(BaudRates[i])*1000f*1.1f)))+20;
+								Timeout = Convert.ToInt32(Math.Ceiling(24f/Convert.ToSingle(BaudRates[i])*1000f*1.1f))+20;
 								Response = ReceiveData(Timeout, 0, "\u0004", false);
 								this.Baudrate=Baudrate=BaudRates[i];
 								return true;
@@ -160,7 +160,7 @@ namespace ICT_Config
 			}else{
                 try
                 {
-                    ComPort = new SerialPort(PortsAvailable[PortNumber].Name, Baudrate, Parity.None, (int)8, StopBits.One);
+                    ComPort = new SerialPort(PortsAvailable[PortNumber].Name, Baudrate, Parity.None, 8, StopBits.One);
                 }catch{
 					return false;
 				}
@@ -175,21 +175,21 @@ namespace ICT_Config
 					try{ComPort.DiscardInBuffer();}catch{};
 					try{ComPort.DiscardOutBuffer();}catch{};
 					SendCommand("\r\n");
-					Timeout = Convert.ToInt32(Math.Ceiling((double)(1200f/Convert.ToSingle(Baudrate)*1000f)));
+					Timeout = Convert.ToInt32(Math.Ceiling(1200f/Convert.ToSingle(Baudrate)*1000f));
 					Response = ReceiveData(Timeout, 100, "", false);
 					if(Response.Response.Length>0)ReceiveData(Timeout, 100, "", false);
 					
                     if (Response.Response.IndexOf("SYNTAX ERROR") != -1 || Response.Response.IndexOf("ERROR:") != -1)
                     {
-						Timeout = Convert.ToInt32(Math.Ceiling((double)(24f/Convert.ToSingle(Baudrate)*1000f*1.1f)))+20;
+						Timeout = Convert.ToInt32(Math.Ceiling(24f/Convert.ToSingle(Baudrate)*1000f*1.1f))+20;
 						Response = ReceiveData(Timeout, 0, "\u0004", false);
 						this.Baudrate=Baudrate;
 						return true;
 					}else if(SendCommand("GETHW")){
-						Timeout = Convert.ToInt32(Math.Ceiling((double)(192f/Convert.ToSingle(Baudrate)*1000f*1.1f)))+20;
+						Timeout = Convert.ToInt32(Math.Ceiling(192f/Convert.ToSingle(Baudrate)*1000f*1.1f))+20;
 						Response = ReceiveData(Timeout, 0, "\r\n", false);
 						if(Response.Response.Length>4 && Response.Response.IndexOf("GETHW\r\n")==-1){
-							Timeout = Convert.ToInt32(Math.Ceiling((double)(24f/Convert.ToSingle(Baudrate)*1000f*1.1f)))+20;
+							Timeout = Convert.ToInt32(Math.Ceiling(24f/Convert.ToSingle(Baudrate)*1000f*1.1f))+20;
 							Response = ReceiveData(Timeout, 0, "\u0004", false);
 							this.Baudrate=Baudrate;
 							return true;
