@@ -106,7 +106,6 @@ string[] lines = new string[200];
 string[] parts = new string[500];
 int quantity;
 int number;
-string[] fields;
 char[] lineBreaks = {
 	(char)13,
 	(char)10
@@ -129,7 +128,6 @@ for (index = 0; index < lines.Length; index++)
 if (lines[index].Trim().Length > 0 && lines[index] != "OK" && lines[index] != Convert.ToString('\x4'))
 {
 parts = lines[index].Trim().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-fields = lines[index].Split(' ');
 // A line "7 2" gives number 7 and quantity 2; only lines with a quantity above zero are stored.
 if (parts.Length < 2 || !int.TryParse(parts[1], out quantity))
 {
