@@ -5,7 +5,7 @@ It makes a pty pair, links the program's end as the given /dev/ttyUSB<n> (remove
 SIGTERM or SIGINT) and answers each command line (ended by LF, a CR before it dropped) from its
 settings:
   --mode hub    the hub of 004 (Legend_Operator_Mode) and 003 (ICT_Config): replies end CR LF 0x04.
-  --mode board  the board of 001's BoardCommands: replies end with --end (AppState.ReplyTerminator).
+  --mode board  the board of ICT_Config's BoardCommands: replies end with --end (AppState.ReplyTerminator).
   --mode silent answers nothing.
 --record FILE appends every byte received to FILE, in any mode (the serial printer stand-in).
 It also ends when the process that started it ends.

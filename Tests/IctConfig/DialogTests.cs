@@ -10,7 +10,7 @@ using ChoiceDialog = ict::ChoiceDialog;
 
 namespace Tests.IctConfig
 {
-    // frmSelectLA (003) and ChoiceDialog (001): the same pick dialog over FlatListCtl, with its results
+    // frmSelectLA and ChoiceDialog: the same pick dialog over FlatListCtl, with its results
     // in Global and in AppState.
     public class DialogTests
     {

@@ -34,7 +34,7 @@ namespace Tests.IctConfig
             return null;
         }
 
-        // Program.Main, the README's start, opens 001's MainForm as frmMain; a second start while it
+        // Program.Main, the README's start, opens MainForm as frmMain; a second start while it
         // runs says so and opens no second window.
         [Fact]
         public void TheMainWindowOpensOnce()

@@ -12,7 +12,7 @@ using BoardCommands = ict::BoardCommands;
 
 namespace Tests.IctConfig
 {
-    // 003's LACommands (hub) and 001's BoardCommands (board), both through clsComm, against stubs/hub.py.
+    // LACommands (hub) and BoardCommands (board), both through clsComm, against stubs/hub.py.
     public class SerialTests
     {
         static int Open(clsComm comm, HubDevice device)
@@ -113,7 +113,7 @@ namespace Tests.IctConfig
             }
         }
 
-        // Both classifiers, with the accepted texts read from the code (003's hardware names, 001's versions).
+        // Both classifiers, with the accepted texts read from the code (LACommands' hardware names, BoardCommands' versions).
         [Fact]
         public void HardwareAndVersionTextsAreClassified()
         {
