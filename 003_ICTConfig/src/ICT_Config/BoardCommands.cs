@@ -1,8 +1,8 @@
 using System;
 
-public sealed class LicenseValidator
+public sealed class BoardCommands
 {
-public LicenseValidator()
+public BoardCommands()
 {
 
 }
@@ -10,7 +10,7 @@ public LicenseValidator()
 /// Returns 5 for an accepted version string and -1 otherwise. A null argument passes the equality
 /// tests and throws at the Length check.
 /// </summary>
-public int ValidateKeyFormat(string version)
+public int GetBoardType(string version)
 {
 if (version == "VERSION 2.5.4")
 {
@@ -34,10 +34,10 @@ return 5;
 return -1;
 }
 
-public string FetchKeyFromServer()
+public string GetBoardVersion()
 {
-AppState.ServiceClient.SendCommand("L," + "0," + "4");
-ICT_Config.clsComm.ComResp response = AppState.ServiceClient.ReceiveData(300, 0, AppState.ServiceEndpoint, true);
+AppState.Comm.SendCommand("L," + "0," + "4");
+ICT_Config.clsComm.ComResp response = AppState.Comm.ReceiveData(300, 0, AppState.ReplyTerminator, true);
 // Each check compares Elapsed against the same number passed first to the read call, so change both
 // together. The single | evaluates both operands.
 if (response.Elapsed >= 300 | response.SyntaxError)
@@ -52,11 +52,11 @@ return response.Response;
 }
 }
 
-public string FetchSecondaryKey()
+public string GetDutSerialNumber()
 
 {
-AppState.ServiceClient.SendCommand("L," + "0," + "0");
-ICT_Config.clsComm.ComResp response = AppState.ServiceClient.ReceiveData(300, 0, AppState.ServiceEndpoint, true);
+AppState.Comm.SendCommand("L," + "0," + "0");
+ICT_Config.clsComm.ComResp response = AppState.Comm.ReceiveData(300, 0, AppState.ReplyTerminator, true);
 if (response.Elapsed >= 300 | response.SyntaxError)
 {
 System.Windows.Forms.MessageBox.Show("DUT Serial number read failed.", string.Empty, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -68,11 +68,11 @@ return response.Response;
 }
 }
 
-public bool VerifyActivation()
+public bool ReadDeviceInformation()
 {
 
-AppState.ServiceClient.SendCommand("I");
-ICT_Config.clsComm.ComResp response = AppState.ServiceClient.ReceiveData(4500, 0, "5," + AppState.ServiceEndpoint, true);
+AppState.Comm.SendCommand("I");
+ICT_Config.clsComm.ComResp response = AppState.Comm.ReceiveData(4500, 0, "5," + AppState.ReplyTerminator, true);
 if (response.Elapsed >= 4500 | response.SyntaxError)
 {
 System.Windows.Forms.MessageBox.Show("Device Information read failed.", string.Empty, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -84,11 +84,11 @@ return true;
 }
 }
 
-public bool ValidateServerCode(int code)
+public bool SendDCommand(int code)
 {
 // With code 3 the command is "D3,500". Unlike the other reads, failure shows no message.
-AppState.ServiceClient.SendCommand("D" + Convert.ToString(code) + ",500");
-ICT_Config.clsComm.ComResp response = AppState.ServiceClient.ReceiveData(500, 0, "5," + AppState.ServiceEndpoint, true);
+AppState.Comm.SendCommand("D" + Convert.ToString(code) + ",500");
+ICT_Config.clsComm.ComResp response = AppState.Comm.ReceiveData(500, 0, "5," + AppState.ReplyTerminator, true);
 if (response.Elapsed >= 500 | response.SyntaxError)
 {
 return false;
@@ -99,20 +99,19 @@ return true;
 }
 }
 
-public bool LoadServerEntries()
+public bool ReadDutSupportedList()
 {
 long index;
 string[] lines = new string[200];
 string[] parts = new string[500];
 int quantity;
 int number;
-string[] fields;
 char[] lineBreaks = {
 	(char)13,
 	(char)10
 };
-AppState.ServiceClient.SendCommand("Y");
-ICT_Config.clsComm.ComResp response = AppState.ServiceClient.ReceiveData(1200, 0, AppState.ServiceEndpoint, false);
+AppState.Comm.SendCommand("Y");
+ICT_Config.clsComm.ComResp response = AppState.Comm.ReceiveData(1200, 0, AppState.ReplyTerminator, false);
 if (response.Response.Length < 10 | response.SyntaxError)
 {
 System.Windows.Forms.MessageBox.Show("Read DUT Supported List Failed.", string.Empty, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -129,7 +128,6 @@ for (index = 0; index < lines.Length; index++)
 if (lines[index].Trim().Length > 0 && lines[index] != "OK" && lines[index] != Convert.ToString('\x4'))
 {
 parts = lines[index].Trim().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-fields = lines[index].Split(' ');
 // A line "7 2" gives number 7 and quantity 2; only lines with a quantity above zero are stored.
 if (parts.Length < 2 || !int.TryParse(parts[1], out quantity))
 {
@@ -162,13 +160,13 @@ public static int LastError;
 public static string UserName;
 public static string ProductName;
 public static string ClientVersion;
-public static ICT_Config.clsComm ServiceClient = new ICT_Config.clsComm();
-public static string ServiceEndpoint = "COM1";
+public static ICT_Config.clsComm Comm = new ICT_Config.clsComm();
+public static string ReplyTerminator = "COM1";
 
 // form_information_entry VARIABLES
 public static bool UserConfirmed = false;
 public static int SelectedChoice = 0;
-public static bool IsWineHost = false;
+public static bool IsWindows = false;
 
 /// <summary>
 /// Splits at the first comma. Part 0 gives the text before it; any other part gives everything
